@@ -1,0 +1,63 @@
+using System;
+using BCSConnector.Objects;
+
+namespace BCSConnector.Helper
+{
+	/// <summary>
+	/// Class to encapsulate complex validation behavior.
+	/// </summary>
+	internal class ValidationHelper
+	{
+        /// <summary>
+        /// Validates a comparison filter upon an entity.
+        /// </summary>
+        public static int ValidateComparisonFilter(FilterDescriptorInfo fdi, EntityInfo ei)
+        {
+            if (fdi.MappingType == MappingTypes.Field)
+            {
+                // This assumes the mapped field exists; a missing field or type is not handled
+                // here.
+                Type t = TypeHelper.GetDotNetType(ei.Fields[fdi.MappingName].TypeName);
+
+                if (t.FullName == typeof(Int32).FullName)
+                {
+                    int i;
+                    if (!Int32.TryParse(fdi.DefaultValue, out i))
+                    {
+                        // The codes are 0 for valid, 1 for an unsupported type, 2 for a mapping
+                        // that is not a field, and 3, 4 and 5 for an unparsable Int32, Decimal or
+                        // Double.
+                        return 3;
+                    }
+                }
+                else if (t.FullName == typeof(Decimal).FullName)
+                {
+                    decimal i;
+                    if (!Decimal.TryParse(fdi.DefaultValue, out i))
+                    {
+                        return 4;
+                    }
+                }
+                else if (t.FullName == typeof(Double).FullName)
+                {
+                    double i;
+                    if (!Double.TryParse(fdi.DefaultValue, out i))
+                    {
+                        return 5;
+                    }
+                }
+                else if (t.FullName != typeof(String).FullName)
+                {
+                    return 1;
+                }
+            }
+            else
+            {
+                return 2;
+            }
+
+            // Keine Fehler
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+using System;
+using Newtonsoft.Json.Converters;
+
+
+namespace ERPConnectServices
+{
+	internal static class ERPJsonSerializerConfiguration
+	{
+		public static JsonSerializerSettings CreateSettings(Formatting formatting)
+		{
+			return CreateSettings(new ERPJsonDataContractSerializerSettings() { Formatting = formatting });
+		}
+
+		/// <summary>
+		/// Each call builds a new settings object and a new instance of every converter found, so
+		/// converters are not shared between settings.
+		/// </summary>
+		public static JsonSerializerSettings CreateSettings(ERPJsonDataContractSerializerSettings settings = null)
+		{
+			if (settings == null) settings = new ERPJsonDataContractSerializerSettings();
+
+			var settings_Json = new JsonSerializerSettings()
+			{
+				Formatting = settings.Formatting,
+				// use mixed casing, see REST-268
+				ContractResolver = new ERPJsonContractResolver()
+			};
+			// load all converters which are children of ERPJsonConverter<T> and add them to settings.Converters
+			var jsonConverterInterfaceType = typeof(ERPJsonConverter<>);
+
+			var jsonConverterInterfaces = ERPJsonKnownTypes.GetJsonConverterTypes(jsonConverterInterfaceType);
+			foreach (Type jsonConverterInterface in jsonConverterInterfaces)
+			{
+				// Every matching converter type must have a public parameterless constructor, or
+				// Activator.CreateInstance throws here.
+				settings_Json.Converters.Add((JsonConverter)Activator.CreateInstance(jsonConverterInterface));
+			}
+
+			// load all internal custom converters of type CustomCreationConverter
+
+			var customCreationConverterType = typeof(CustomCreationConverter<>);
+			var ccc = ERPJsonKnownTypes.GetJsonConverterTypes(customCreationConverterType);
+
+			foreach (var cc in ccc)
+			{
+				// Open generic types cannot be instantiated, so they are skipped.
+				if (!cc.ContainsGenericParameters) settings_Json.Converters.Add((JsonConverter)Activator.CreateInstance(cc));
+			}
+
+			return settings_Json;
+		}
+	}
+}

@@ -1,0 +1,31 @@
+namespace WebServiceDesigner.Controls
+{
+    #region Enums
+
+    /// <summary>
+    /// Selects whether a field label is placed beside its field or above it.
+    /// </summary>
+    public enum FormGridLabelPosition
+    {
+        Left,
+        Top
+    }
+
+    public enum FormGridLabelAlignment
+    {
+        Left,
+        Right
+    }
+
+    /// <summary>
+    /// Normal, Ignore and Extra choose the spacing applied between grid rows.
+    /// </summary>
+    public enum FormGridSpacing
+    {
+        Normal,
+        Ignore,
+        Extra
+    }
+
+    #endregion
+}

@@ -1,0 +1,11 @@
+using System.Collections.ObjectModel;
+
+namespace WebServiceDesigner.Core
+{
+    /// <summary>
+    /// Collection of catalog entries.
+    /// </summary>
+    internal class CatalogItemCollection : Collection<CatalogItem>
+    {
+    }
+}
