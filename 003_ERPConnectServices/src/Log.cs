@@ -55,7 +55,7 @@ namespace ERPConnectServices
         {
             // File lines get a local-time stamp prefix, while console lines are written bare.
             if (_streamWriter != null)
-                _streamWriter.WriteLine(string.Format("[{0}] {1}", (object)DateTime.Now.ToString("yyyy-MM-dd HH:mm.ss"), (object)message));
+                _streamWriter.WriteLine(string.Format("[{0}] {1}", (object)DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), (object)message));
             if (_textWriter != null)
                 _textWriter.WriteLine(message);
         }
