@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
-using ERPConnectServices.Configuration;
 using Microsoft.SharePoint.Administration;
 using Microsoft.SharePoint.Administration.Claims;
 using Microsoft.Win32;
-using WIF = Microsoft.IdentityModel.Tokens;
 using System.Globalization;
 using System.Security.Claims;
 

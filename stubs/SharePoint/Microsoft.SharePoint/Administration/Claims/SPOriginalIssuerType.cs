@@ -1,0 +1,8 @@
+// Stand-in for SharePoint's claims types.
+namespace Microsoft.SharePoint.Administration.Claims
+{
+    public enum SPOriginalIssuerType
+    {
+        Windows
+    }
+}
