@@ -357,12 +357,12 @@ namespace ERPConnectServices
 		/// </summary>
 		public Int32 ReadInteger()
 		{
-			// Accepts integer, string and null tokens. A string token is skipped and yields 0.
-			// Null goes through Convert.ToInt32(null), which is also 0.
+			// Accepts integer, string and null tokens. A string token is parsed, and an empty one
+			// yields 0. Null goes through Convert.ToInt32(null), which is also 0.
 			if ((_reader.TokenType != JsonToken.Integer) && (_reader.TokenType != JsonToken.String) && (_reader.TokenType != JsonToken.Null)) throw CreateUnexpectedTokenException(_reader.TokenType, JsonToken.Integer);
 
 			Int32 value = 0;
-			if ((_reader.TokenType == JsonToken.Integer) || (_reader.TokenType != JsonToken.String))
+			if ((_reader.TokenType != JsonToken.String) || !String.IsNullOrEmpty((string)_reader.Value))
 			{
 				value = Convert.ToInt32(_reader.Value, CultureInfo.InvariantCulture);
 			}
@@ -386,9 +386,9 @@ namespace ERPConnectServices
 					throw CreateUnexpectedTokenException(_reader.TokenType, JsonToken.Float);
 
 			decimal value = 0;
-			// A string token yields 0 without being parsed. Float, integer and null tokens are
+			// An empty string token yields 0; other strings, float, integer and null tokens are
 			// converted, and null gives 0.
-			if (_reader.TokenType == JsonToken.Float || _reader.TokenType == JsonToken.Integer ||  (_reader.TokenType != JsonToken.String))
+			if ((_reader.TokenType != JsonToken.String) || !String.IsNullOrEmpty((string)_reader.Value))
 			{
 				value = Convert.ToDecimal(_reader.Value, CultureInfo.InvariantCulture);
 			}
@@ -412,8 +412,8 @@ namespace ERPConnectServices
 					throw CreateUnexpectedTokenException(_reader.TokenType, JsonToken.Float);
 
 			double value = 0;
-			// Same token handling as ReadDecimal: string gives 0, null gives 0.
-			if (_reader.TokenType == JsonToken.Float || _reader.TokenType == JsonToken.Integer || (_reader.TokenType != JsonToken.String))
+			// Same token handling as ReadDecimal: an empty string gives 0, null gives 0.
+			if ((_reader.TokenType != JsonToken.String) || !String.IsNullOrEmpty((string)_reader.Value))
 			{
 				value = Convert.ToDouble(_reader.Value, CultureInfo.InvariantCulture);
 			}

@@ -24,11 +24,10 @@ namespace ERPConnectServices
                 // type checks and conversions.
                 int index = IndexOf(parameterName);
 
+                // A name that is not found gives null, so callers can test for a parameter.
                 if (index == -1)
-                    throw new ArgumentOutOfRangeException("parameterName");
+                    return null;
 
-                // A name that is not found throws ArgumentOutOfRangeException rather than
-                // returning null.
                 return Items[index];
             }
             set

@@ -137,8 +137,9 @@ namespace ERPConnectServices
 
                 int index = _columns.IndexOf(columnName);
 
+                // An unknown column gives null, so callers can test for a column.
                 if (index == -1)
-                    throw new ArgumentOutOfRangeException("columnName");
+                    return null;
 
                 return base[index];
             }

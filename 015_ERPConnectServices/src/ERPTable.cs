@@ -69,9 +69,8 @@ namespace ERPConnectServices
             {
                 _columns = value != null ? value : new ERPTableColumnCollection();
                 // The rows are rebuilt on every assignment, so setting Columns discards any
-                // existing rows. The raw value is passed here, so a null assignment gives the rows
-                // a null column reference while _columns gets an empty collection.
-                _rows = new ERPStructureCollection(value);
+                // existing rows.
+                _rows = new ERPStructureCollection(_columns);
             }
         }
 
@@ -266,7 +265,7 @@ namespace ERPConnectServices
         {
             // Column references are detached before writing, so the column layout is serialized
             // once through Columns rather than once per row. OnDeserialized restores the
-            // references.
+            // references, on the sender too once it has been written.
             Rows.Columns = null;
 
             if (RowCount > 0)
@@ -282,9 +281,12 @@ namespace ERPConnectServices
         /// Assigns the columns collection to all rows after deserialization without resetting their values.
         /// </summary>
         /// <param name="context">Streaming context</param>
+        [OnSerialized]
         [OnDeserialized]
         private void OnDeserialized(StreamingContext context)
         {
+            Rows.Columns = _columns;
+
             //Set rows columns collection without value resetting
             if (RowCount > 0)
             {
@@ -419,9 +421,9 @@ namespace ERPConnectServices
         #region IList
         Int32 IList.Add(object value)
         {
-            // An ArgumentException is thrown when IsValidDataRow returns true. A non-ERPStructure
+            // An ArgumentException is thrown when IsValidDataRow returns false. A non-ERPStructure
             // value is passed as null.
-            if (Rows.IsValidDataRow(value as ERPStructure))
+            if (!Rows.IsValidDataRow(value as ERPStructure))
             {
                 throw new ArgumentException("Value is not valid.");
             }
@@ -454,8 +456,8 @@ namespace ERPConnectServices
         void IList.Insert(int index, object value)
         {
             // The same test as IList.Add applies here: the insert is refused when IsValidDataRow
-            // returns true.
-            if (Rows.IsValidDataRow(value as ERPStructure))
+            // returns false.
+            if (!Rows.IsValidDataRow(value as ERPStructure))
             {
                 throw new ArgumentException("Value is not valid.");
             }
@@ -496,7 +498,7 @@ namespace ERPConnectServices
             set
             {
                 // The same test as IList.Add applies to replacement by index.
-                if (Rows.IsValidDataRow(value as ERPStructure))
+                if (!Rows.IsValidDataRow(value as ERPStructure))
                 {
                     throw new ArgumentException("Value is not valid.");
                 }

@@ -20,14 +20,13 @@ namespace ERPConnectServices
         {
             get
             {
-                // IndexOf throws ArgumentNullException for a null or empty name before the
-                // not-found check is reached.
-                int index = IndexOf(name);
+                // A null or empty name finds no table.
+                int index = String.IsNullOrEmpty(name) ? -1 : IndexOf(name);
 
-                // Table cannot be found.
+                // Table cannot be found: null, so callers can test for a table.
                 if (index == -1)
                 {
-                    throw new ArgumentOutOfRangeException("name");
+                    return null;
                 }
 
                 return Items[index];
