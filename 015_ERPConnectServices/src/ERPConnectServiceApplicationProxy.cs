@@ -3,6 +3,8 @@ using System.Data;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
 using Microsoft.SharePoint.Administration;
 
 namespace ERPConnectServices
@@ -162,21 +164,11 @@ namespace ERPConnectServices
                 throw new ERPConnectServiceException(Messages.ERPConnectServiceApplicationProxy_ServiceApplicationIsNotAvailable);
 
             var factory = new ChannelFactory<IERPConnectServiceApplication>(CreateBinding(ServiceEndpointUri), new EndpointAddress(ServiceEndpointUri));
-            IERPConnectServiceApplication channel = factory.CreateChannel();
+            factory.Endpoint.Behaviors.Add(new SSOTicketInspector(context));
             try
             {
-                T result;
-                using (new OperationContextScope((IContextChannel)channel))
-                {
-                    if (!string.IsNullOrEmpty(context.SSOTicket))
-                        OperationContext.Current.OutgoingMessageHeaders.Add(MessageHeader.CreateHeader(SSOTicketHeaderName, SSOTicketHeaderNamespace, context.SSOTicket));
-
-                    result = operation(channel);
-
-                    int index = OperationContext.Current.IncomingMessageHeaders.FindHeader(SSOTicketHeaderName, SSOTicketHeaderNamespace);
-                    if (index >= 0)
-                        context.SSOTicket = OperationContext.Current.IncomingMessageHeaders.GetHeader<string>(index);
-                }
+                IERPConnectServiceApplication channel = factory.CreateChannel();
+                T result = operation(channel);
                 ((IClientChannel)channel).Close();
                 factory.Close();
                 return result;
@@ -192,6 +184,50 @@ namespace ERPConnectServices
             finally
             {
                 factory.Abort();
+            }
+        }
+
+        /// <summary>
+        /// Sends the context's SSO ticket with the request and takes a ticket in the reply back.
+        /// </summary>
+        private sealed class SSOTicketInspector : IClientMessageInspector, IEndpointBehavior
+        {
+            private readonly ERPConnectServiceApplicationProxyContext _context;
+
+            public SSOTicketInspector(ERPConnectServiceApplicationProxyContext context)
+            {
+                _context = context;
+            }
+
+            public object BeforeSendRequest(ref Message request, IClientChannel channel)
+            {
+                if (!string.IsNullOrEmpty(_context.SSOTicket))
+                    request.Headers.Add(MessageHeader.CreateHeader(SSOTicketHeaderName, SSOTicketHeaderNamespace, _context.SSOTicket));
+                return null;
+            }
+
+            public void AfterReceiveReply(ref Message reply, object correlationState)
+            {
+                int index = reply.Headers.FindHeader(SSOTicketHeaderName, SSOTicketHeaderNamespace);
+                if (index >= 0)
+                    _context.SSOTicket = reply.Headers.GetHeader<string>(index);
+            }
+
+            public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime)
+            {
+                clientRuntime.MessageInspectors.Add(this);
+            }
+
+            public void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters)
+            {
+            }
+
+            public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
+            {
+            }
+
+            public void Validate(ServiceEndpoint endpoint)
+            {
             }
         }
     }

@@ -8,6 +8,10 @@ namespace ERPConnectServices
     [DataContract(Name = "ERPExecutionInfoOf{0}", Namespace = "http://www.wellano-software.com/ERPConnectServices")]
     public class ERPExecutionInfo<T>
     {
+        public ERPExecutionInfo()
+        {
+        }
+
         public ERPExecutionInfo(T result)
         {
             Result = result;

@@ -278,10 +278,19 @@ namespace ERPConnectServices
         }
 
         /// <summary>
-        /// Assigns the columns collection to all rows after deserialization without resetting their values.
+        /// Gives the rows their columns back once the table has been written.
         /// </summary>
         /// <param name="context">Streaming context</param>
         [OnSerialized]
+        private void OnSerialized(StreamingContext context)
+        {
+            OnDeserialized(context);
+        }
+
+        /// <summary>
+        /// Assigns the columns collection to all rows after deserialization without resetting their values.
+        /// </summary>
+        /// <param name="context">Streaming context</param>
         [OnDeserialized]
         private void OnDeserialized(StreamingContext context)
         {

@@ -267,14 +267,15 @@ namespace Microsoft.SharePoint.Administration
 
         private static string TypeName(Type type)
         {
-            return type.Assembly == typeof(object).Assembly ? type.FullName : type.FullName + ", " + type.Assembly.GetName().Name;
+            return type.FullName + ", " + type.Assembly.GetName().Name;
         }
 
         private static Type ResolveType(string name)
         {
             return Type.GetType(name,
                 assemblyName => AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == assemblyName.Name) ?? LoadAssembly(assemblyName),
-                null, false);
+                (assembly, typeName, ignoreCase) => assembly != null ? assembly.GetType(typeName, false, ignoreCase) : Type.GetType(typeName, false, ignoreCase),
+                false);
         }
 
         private static Assembly LoadAssembly(AssemblyName name)
