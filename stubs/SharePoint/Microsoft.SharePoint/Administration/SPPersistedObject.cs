@@ -155,6 +155,20 @@ namespace Microsoft.SharePoint.Administration
             return _items().OfType<TValue>().FirstOrDefault(o => o.Id == id);
         }
 
+        /// <summary>
+        /// The object of this name, added to the farm first if it is not there yet.
+        /// </summary>
+        internal TValue Ensure<TValue>(string name, Func<TValue> create) where TValue : T
+        {
+            TValue value = GetValue<TValue>(name);
+            if (value == null)
+            {
+                value = create();
+                value.Update();
+            }
+            return value;
+        }
+
         public IEnumerator<T> GetEnumerator()
         {
             return _items().ToList().GetEnumerator();

@@ -108,17 +108,7 @@ namespace Microsoft.SharePoint.Administration
         /// </summary>
         public static SPServer Local
         {
-            get
-            {
-                SPFarm farm = SPFarm.Local;
-                SPServer server = farm.Servers.GetValue<SPServer>(Environment.MachineName);
-                if (server == null)
-                {
-                    server = new SPServer(Environment.MachineName, farm);
-                    server.Update();
-                }
-                return server;
-            }
+            get { return SPFarm.Local.Servers.Ensure(Environment.MachineName, () => new SPServer(Environment.MachineName, SPFarm.Local)); }
         }
     }
 }

@@ -25,17 +25,7 @@ namespace Microsoft.SharePoint.Administration
         /// </summary>
         public static SPWebService ContentService
         {
-            get
-            {
-                SPFarm farm = SPFarm.Local;
-                SPWebService service = farm.Services.GetValue<SPWebService>(string.Empty);
-                if (service == null)
-                {
-                    service = new SPWebService(string.Empty, farm);
-                    service.Update();
-                }
-                return service;
-            }
+            get { return SPFarm.Local.Services.Ensure(string.Empty, () => new SPWebService(string.Empty, SPFarm.Local)); }
         }
 
         /// <summary>
