@@ -156,7 +156,7 @@ namespace ERPConnectServices
                                     if (fp.Into.Equals("RETVAL", StringComparison.OrdinalIgnoreCase))
                                     {
                                         CreateResultTableFromFunction(function, fp);
-                                        break;
+                                        return;
                                     }
                                 }
                             }
@@ -280,7 +280,7 @@ namespace ERPConnectServices
                 throw new XQLException("Work space of SELECT-QUERY '{0}' must be either 'G' for global workspace or 'S' for standard workspace.", select.Name);
             }
 
-            WorkSpace workSpace = query[0] == "G" ? WorkSpace.GlobalWorkspace : WorkSpace.Standard;
+            WorkSpace workSpace = query[0] == "G" ? WorkSpace.Global : WorkSpace.Standard;
             string name = query[1];
             string owner = query[2];
 

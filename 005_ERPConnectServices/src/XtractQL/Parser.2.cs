@@ -1,6 +1,5 @@
 namespace ERPConnectServices.XtractQL
 {
-	using Microsoft.VisualStudio.Shell.Interop;
 	using System;
 	using System.Collections;
 	using System.Collections.Specialized;

@@ -692,11 +692,14 @@ namespace ERPConnectServices.XtractQL {
             MDX result = new MDX();
 
             Eat(TokenKind.MDX, "Missing keyword MDX after EXECUTE.");
+            Set("EXECUTE MDX command is not defined correctly.");
             // The MDX text is passed through unparsed.
             result.Query = Eat(TokenKind.StringPassThrough);
             if (Try(TokenKind.Into)) {
                 result.Into = ParseInto();
             }
+
+            Reset();
 
             return result;
         }

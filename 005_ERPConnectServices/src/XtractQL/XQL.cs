@@ -187,7 +187,7 @@ namespace ERPConnectServices.XtractQL {
                                 // A direct cast: any other command type throws
                                 // InvalidCastException, which the catch does not wrap.
                                 Select select = ((Select)(cmd));
-                                if ((select.Type == Select.Types.QueryCatalog)) {
+                                if ((select.Type == Select.Types.Query)) {
                                     this.ExecuteQuery(myConnection, select);
                                 }
                                 else {
@@ -195,7 +195,7 @@ namespace ERPConnectServices.XtractQL {
                                         this.ExecuteQueryBW(myConnection, select);
                                     }
                                     else {
-                                        // Any Select type other than QueryCatalog and QueryBW is
+                                        // Any Select type other than Query and QueryBW is
                                         // run as a table read.
                                         this.ExecuteTable(myConnection, select);
                                     }
@@ -1566,21 +1566,21 @@ namespace ERPConnectServices.XtractQL {
             // Codes not listed here fall back to CHAR.
             switch (type) {
                 case "C":
-                    return ERPConnect.RFCTYPE.RFCTYPE_CHAR;
+                    return ERPConnect.RFCTYPE.CHAR;
                 case "N":
-                    return ERPConnect.RFCTYPE.RFCTYPE_NUM;
+                    return ERPConnect.RFCTYPE.NUM;
                 case "I":
-                    return ERPConnect.RFCTYPE.RFCTYPE_INT;
+                    return ERPConnect.RFCTYPE.INT;
                 case "F":
-                    return ERPConnect.RFCTYPE.RFCTYPE_FLOAT;
+                    return ERPConnect.RFCTYPE.FLOAT;
                 case "D":
-                    return ERPConnect.RFCTYPE.RFCTYPE_DATE;
+                    return ERPConnect.RFCTYPE.DATE;
                 case "T":
-                    return ERPConnect.RFCTYPE.RFCTYPE_TIME;
+                    return ERPConnect.RFCTYPE.TIME;
                 case "P":
-                    return ERPConnect.RFCTYPE.RFCTYPE_BCD;
+                    return ERPConnect.RFCTYPE.BCD;
                 default:
-                    return ERPConnect.RFCTYPE.RFCTYPE_CHAR;
+                    return ERPConnect.RFCTYPE.CHAR;
             }
         }
         
