@@ -13,6 +13,11 @@ namespace Microsoft.SharePoint
 
         public string Url { get; private set; }
 
+        public string HostName
+        {
+            get { return new Uri(Url).Host; }
+        }
+
         public SPWeb RootWeb
         {
             get { return OpenWeb(); }
@@ -46,6 +51,14 @@ namespace Microsoft.SharePoint
         /// Whether changes may be saved during a GET request; callers switch it on around an update.
         /// </summary>
         public bool AllowUnsafeUpdates { get; set; }
+
+        /// <summary>
+        /// The features activated on this site.
+        /// </summary>
+        public SPFeatureCollection Features
+        {
+            get { return new SPFeatureCollection(Url); }
+        }
 
         public void Dispose()
         {

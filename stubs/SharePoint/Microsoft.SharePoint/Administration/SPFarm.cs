@@ -68,6 +68,16 @@ namespace Microsoft.SharePoint.Administration
             get { return new SPPersistedObjectCollection<SPServer>(this); }
         }
 
+        public SPSolutionCollection Solutions
+        {
+            get { return new SPSolutionCollection(this); }
+        }
+
+        public SPFeatureDefinitionCollection FeatureDefinitions
+        {
+            get { return new SPFeatureDefinitionCollection(this); }
+        }
+
         internal static IEnumerable<SPPersistedObject> Objects
         {
             get

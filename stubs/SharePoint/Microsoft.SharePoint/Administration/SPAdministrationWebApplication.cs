@@ -1,0 +1,48 @@
+// Stand-in for the Central Administration web application: only its address, kept in the farm.
+// The address is http://localhost/ unless the environment variable ECS_CENTRAL_ADMIN_URL names
+// another one when the farm first needs it.
+using System;
+
+namespace Microsoft.SharePoint.Administration
+{
+    public enum SPUrlZone
+    {
+        Default,
+        Intranet,
+        Internet,
+        Custom,
+        Extranet
+    }
+
+    public sealed class SPAdministrationWebApplication : SPPersistedObject
+    {
+        private const string ObjectName = "SharePoint Central Administration v4";
+
+        [Persisted]
+        private string m_Url;
+
+        private SPAdministrationWebApplication()
+        {
+        }
+
+        private SPAdministrationWebApplication(SPFarm farm)
+            : base(ObjectName, farm)
+        {
+            m_Url = Environment.GetEnvironmentVariable("ECS_CENTRAL_ADMIN_URL") ?? "http://localhost/";
+        }
+
+        public static SPAdministrationWebApplication Local
+        {
+            get
+            {
+                var farm = SPFarm.Local;
+                return new SPPersistedObjectCollection<SPAdministrationWebApplication>(farm).Ensure(ObjectName, () => new SPAdministrationWebApplication(farm));
+            }
+        }
+
+        public Uri GetResponseUri(SPUrlZone zone)
+        {
+            return new Uri(m_Url);
+        }
+    }
+}
