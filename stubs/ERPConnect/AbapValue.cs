@@ -1,7 +1,6 @@
 // Stands in for the SAP RFC library (ERPConnect45): how ABAP values appear in .NET. CHAR, NUM,
 // DATE (yyyyMMdd), TIME (HHmmss) and STRING are strings; INT, INT1 and INT2 are int; FLOAT is
-// double; BCD is decimal; BYTE and XSTRING are byte arrays; a STRUCTURE column holds an
-// RFCStructure and an ITAB column an RFCTable.
+// double; BCD is decimal; BYTE and XSTRING are byte arrays.
 using System;
 using System.Globalization;
 
@@ -24,21 +23,9 @@ namespace ERPConnect
                 case RFCTYPE.BYTE:
                 case RFCTYPE.XSTRING:
                     return typeof(byte[]);
-                case RFCTYPE.STRUCTURE:
-                case RFCTYPE.ITAB:
-                    return typeof(object);
                 default:
                     return typeof(string);
             }
-        }
-
-        public static object Initial(RFCTableColumn column)
-        {
-            if (column.Type == RFCTYPE.STRUCTURE)
-                return new RFCStructure(column.NestedColumns);
-            if (column.Type == RFCTYPE.ITAB)
-                return new RFCTable(column.Name, column.NestedColumns);
-            return Initial(column.Type, column.Length);
         }
 
         public static object Initial(RFCTYPE type, int length)
@@ -57,13 +44,6 @@ namespace ERPConnect
                 case RFCTYPE.XSTRING: return new byte[0];
                 default: return string.Empty;
             }
-        }
-
-        public static object Convert(RFCTableColumn column, object value)
-        {
-            if (column.Type == RFCTYPE.STRUCTURE || column.Type == RFCTYPE.ITAB)
-                return value;
-            return Convert(column.Name, column.Type, column.Length, column.Decimals, value);
         }
 
         /// <summary>Converts a value to the .NET form of the ABAP type; a value that does not fit throws.</summary>

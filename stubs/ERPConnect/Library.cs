@@ -6,7 +6,6 @@ using System.Text;
 namespace ERPConnect
 {
     /// <summary>An error reported by the SAP system or by the RFC layer.</summary>
-    [Serializable]
     public class ERPException : Exception
     {
         public ERPException(string message) : base(message) { }

@@ -15,8 +15,6 @@ namespace ERPConnect
 
         internal SapSystem System { get; private set; }
 
-        internal SapUser User { get; private set; }
-
         public R3Connection()
         {
         }
@@ -88,7 +86,7 @@ namespace ERPConnect
             if (System != null)
                 return;
             SapSystem system = SapSystem.Find(this);
-            User = system.Logon(this);
+            system.Logon(this);
             System = system;
         }
 
@@ -104,7 +102,7 @@ namespace ERPConnect
             if (System != null)
                 return;
             SapSystem system = SapSystem.Find(this);
-            User = system.LogonWithTicket(this, ticket);
+            system.LogonWithTicket(this, ticket);
             System = system;
         }
 
@@ -116,7 +114,6 @@ namespace ERPConnect
         public void Close()
         {
             System = null;
-            User = null;
         }
 
         public void Dispose()

@@ -30,14 +30,13 @@ namespace ERPConnect
 
     public class RFCTableColumn
     {
-        internal RFCTableColumn(string name, RFCTYPE type, int length, int decimals, int offset, RFCTableColumnCollection nestedColumns)
+        internal RFCTableColumn(string name, RFCTYPE type, int length, int decimals, int offset)
         {
             Name = name;
             Type = type;
             Length = length;
             Decimals = decimals;
             Offset = offset;
-            NestedColumns = nestedColumns;
         }
 
         public string Name { get; private set; }
@@ -50,7 +49,7 @@ namespace ERPConnect
 
         public int Offset { get; private set; }
 
-        /// <summary>The columns of a STRUCTURE or ITAB column; null for a flat column.</summary>
+        /// <summary>The columns of a STRUCTURE or ITAB column; the dictionary has flat columns only, so null.</summary>
         public RFCTableColumnCollection NestedColumns { get; private set; }
     }
 
@@ -90,9 +89,9 @@ namespace ERPConnect
             }
         }
 
-        internal void Add(string name, RFCTYPE type, int length, int decimals, RFCTableColumnCollection nestedColumns)
+        internal void Add(string name, RFCTYPE type, int length, int decimals)
         {
-            columns.Add(new RFCTableColumn(name, type, length, decimals, FixedLength, nestedColumns));
+            columns.Add(new RFCTableColumn(name, type, length, decimals, FixedLength));
             FixedLength += length;
         }
 
@@ -122,7 +121,7 @@ namespace ERPConnect
             Columns = columns;
             values = new object[columns.Count];
             for (int i = 0; i < values.Length; i++)
-                values[i] = AbapValue.Initial(columns[i]);
+                values[i] = AbapValue.Initial(columns[i].Type, columns[i].Length);
         }
 
         public RFCTableColumnCollection Columns { get; private set; }
@@ -130,13 +129,18 @@ namespace ERPConnect
         public object this[int index]
         {
             get { return values[index]; }
-            set { values[index] = AbapValue.Convert(Columns[index], value); }
+            set { values[index] = Convert(Columns[index], value); }
         }
 
         public object this[string name]
         {
             get { return values[ColumnIndex(name)]; }
-            set { int i = ColumnIndex(name); values[i] = AbapValue.Convert(Columns[i], value); }
+            set { int i = ColumnIndex(name); values[i] = Convert(Columns[i], value); }
+        }
+
+        private static object Convert(RFCTableColumn column, object value)
+        {
+            return AbapValue.Convert(column.Name, column.Type, column.Length, column.Decimals, value);
         }
 
         private int ColumnIndex(string name)
@@ -282,7 +286,12 @@ namespace ERPConnect
             Decimals = decimals;
             DDICFieldType = ddicFieldType;
             Columns = columns;
-            Clear();
+            if (IsStructure())
+                value = new RFCStructure(columns);
+            else if (IsTable())
+                value = new RFCTable(name, columns);
+            else
+                value = AbapValue.Initial(type, length);
         }
 
         public string Name { get; private set; }
@@ -339,16 +348,6 @@ namespace ERPConnect
             if (!IsTable())
                 throw new ERPException("Parameter " + Name + " is not a table.");
             return (RFCTable)value;
-        }
-
-        internal void Clear()
-        {
-            if (IsStructure())
-                value = new RFCStructure(Columns);
-            else if (IsTable())
-                value = new RFCTable(Name, Columns);
-            else
-                value = AbapValue.Initial(Type, Length);
         }
     }
 
