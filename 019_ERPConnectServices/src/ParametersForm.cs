@@ -13,7 +13,7 @@ namespace ERPConnectServices
     {
         protected DataGridView Grid;
         protected DataGridViewTextBoxColumn KeyColumn;
-        protected DataGridViewComboBoxColumn TypeColumn;
+        protected DataGridViewTextBoxColumn TypeColumn;
         protected DataGridViewTextBoxColumn ValueColumn;
         protected Button Apply;
         protected Button Cancel;
@@ -29,7 +29,7 @@ namespace ERPConnectServices
         {
             foreach (KeyValuePair<string, Parameter> parameter in List)
             {
-                Grid.Rows.Add(parameter.Key, parameter.Value.Type.ToUpper(), parameter.Value.Value);
+                Grid.Rows.Add(parameter.Key, parameter.Value.Type, parameter.Value.Value);
             }
         }
 
@@ -66,9 +66,8 @@ namespace ERPConnectServices
         private void InitializeComponent()
         {
             Grid = new DataGridView();
-            KeyColumn = new DataGridViewTextBoxColumn { HeaderText = "Name", Width = 150 };
-            TypeColumn = new DataGridViewComboBoxColumn { HeaderText = "Type", Width = 90 };
-            TypeColumn.Items.AddRange("STRING", "INT32");
+            KeyColumn = new DataGridViewTextBoxColumn { HeaderText = "Name", Width = 130 };
+            TypeColumn = new DataGridViewTextBoxColumn { HeaderText = "Type (STRING or INT32)", Width = 140 };
             ValueColumn = new DataGridViewTextBoxColumn { HeaderText = "Value", AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill };
             Apply = new Button();
             Cancel = new Button();
