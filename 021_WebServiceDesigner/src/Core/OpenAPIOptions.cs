@@ -90,11 +90,11 @@ namespace WebServiceDesigner.Core
 
 
                 
-                this.UseYaml = Properties.Settings.Default.ECSCoreOpenAPIUseYaml;
-                this.AddDefaultApis = Properties.Settings.Default.ECSCoreOpenAPIAddDefaultApis;
-                this.UseVariableNamesAsTitles = Properties.Settings.Default.ECSCoreOpenAPIUseVariableNamesAsTitles;
-                this.AddXmsSummaryProperty = Properties.Settings.Default.ECSCoreOpenAPIAddXmsSummaryProperty;
-                this.AddServiceApplicationParameterToWebServices = Properties.Settings.Default.ECSCoreOpenAPIAddServiceApplicationParameterToWebServices;
+                this.UseYaml = global::WebServiceDesigner.Properties.Settings.Default.ECSCoreOpenAPIUseYaml;
+                this.AddDefaultApis = global::WebServiceDesigner.Properties.Settings.Default.ECSCoreOpenAPIAddDefaultApis;
+                this.UseVariableNamesAsTitles = global::WebServiceDesigner.Properties.Settings.Default.ECSCoreOpenAPIUseVariableNamesAsTitles;
+                this.AddXmsSummaryProperty = global::WebServiceDesigner.Properties.Settings.Default.ECSCoreOpenAPIAddXmsSummaryProperty;
+                this.AddServiceApplicationParameterToWebServices = global::WebServiceDesigner.Properties.Settings.Default.ECSCoreOpenAPIAddServiceApplicationParameterToWebServices;
             }
             catch { }
         }

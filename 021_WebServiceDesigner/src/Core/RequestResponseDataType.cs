@@ -62,7 +62,7 @@ namespace WebServiceDesigner.Core
 
             sourceCode.AppendLineWithIndent("[DataContract(Namespace = \"http://www.wellano-software.com/ERPConnectServices\")]", Name);
             // Only input classes derive from ERPRequest.
-            using (sourceCode.AppendLineWithIndent("public partial class {0}{1}", Name, ClassType == RequestResponseDataTypeClasses.InputData ? " : ERPRequest" : string.Empty).AppendBracketOpen())
+            using (sourceCode.AppendLineWithIndent("public partial class {0}{1}", Name, ClassType == RequestResponseDataTypeClasses.Request ? " : ERPRequest" : string.Empty).AppendBracketOpen())
             {
                 foreach (DataTypePropertyDescriptor descriptor in PropertyDescriptors)
                 {

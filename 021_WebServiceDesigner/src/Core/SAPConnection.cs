@@ -4,7 +4,6 @@ using ERPConnect;
 using WebServiceDesigner.DataModels;
 using WebServiceDesigner.Resources;
 using WebServiceDesigner.Properties;
-using WebServiceDesigner.ViewModels;
 
 namespace WebServiceDesigner.Core {
 	/// <summary>

@@ -8,7 +8,7 @@ namespace WebServiceDesigner.DataModels
     /// Designer model for an activity that adds one item variable to a collection, stored by the
     /// two names and emitted as a guarded Add call.
     /// </summary>
-    [ActivityVisualElement(typeof(Activities.AddItemActivity))]
+    [Activities.ActivityVisualElement("AddItemActivity")]
     class AddItemActivityInfo : ActivityInfo
     {
         private string _collection;

@@ -9,7 +9,7 @@ namespace WebServiceDesigner.DataModels
     /// Designer model for assigning either a whole expression to a target, or separate expressions
     /// to several properties of that target.
     /// </summary>
-    [ActivityVisualElement(typeof(Activities.AssignmentActivity))]
+    [Activities.ActivityVisualElement("AssignmentActivity")]
     class AssignmentActivityInfo : ActivityInfo
     {
         private string _target;

@@ -9,7 +9,7 @@ namespace WebServiceDesigner.DataModels
     /// Designer model for a block of free C# text, copied into the generated method after its
     /// expression objects are resolved.
     /// </summary>
-    [ActivityVisualElement(typeof(Activities.CodeActivity))]
+    [Activities.ActivityVisualElement("CodeActivity")]
     class CodeActivityInfo : ActivityInfo
     {
         private string _text;

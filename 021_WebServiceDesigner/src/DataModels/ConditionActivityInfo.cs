@@ -9,7 +9,7 @@ namespace WebServiceDesigner.DataModels
 	/// <summary>
 	/// Defines an activity, which checks for a condition (if...else...).
 	/// </summary>
-	[ActivityVisualElement(typeof(ConditionActivity))]
+	[ActivityVisualElement("ConditionActivity")]
 	internal class ConditionActivityInfo : ActivityInfo
 	{
 		/// <summary>

@@ -6,7 +6,7 @@ using WebServiceDesigner.Helpers;
 
 namespace WebServiceDesigner.DataModels
 {
-	[ActivityVisualElement(typeof(DoWhileActivity))]
+	[ActivityVisualElement("DoWhileActivity")]
 	internal class DoWhileActivityInfo: ActivityInfo
 	{
 		#region Fields

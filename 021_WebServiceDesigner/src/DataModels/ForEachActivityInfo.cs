@@ -6,7 +6,7 @@ using WebServiceDesigner.Helpers;
 
 namespace WebServiceDesigner.DataModels
 {
-	[ActivityVisualElement(typeof(ForEachActivity))]
+	[ActivityVisualElement("ForEachActivity")]
 	internal class ForEachActivityInfo: ActivityInfo
 	{
 		#region Fields

@@ -16,7 +16,7 @@ namespace WebServiceDesigner.DataModels
     /// kind, plus the input and output mappings that feed and read them. It validates, serialises,
     /// tracks changes and generates the C# that performs the call.
     /// </summary>
-    [ActivityVisualElement(typeof(FunctionActivity))]
+    [ActivityVisualElement("FunctionActivity")]
     [DebuggerDisplay("Name = {Name}")]
     internal class FunctionActivityInfo : ActivityInfo
     {

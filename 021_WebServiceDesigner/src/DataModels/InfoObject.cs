@@ -130,7 +130,7 @@ namespace WebServiceDesigner.DataModels
         /// <param name="value">The new value of the property.</param>
         /// <param name="field">The backing property field.</param>
         /// <param name="propertyName">The name of the property that has changed.</param>
-        public virtual void SetProperty<T>(T value, ref T field, string propertyName)
+        public virtual void SetProperty<T>(T value, ref T field, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             // Reference types without an Equals override compare by identity. Changes inside the
             // value are not observed.
@@ -178,6 +178,12 @@ namespace WebServiceDesigner.DataModels
         /// later be removed with -=. A new lambda on each call would never match the attached one.
         /// A null name shares the empty-string key.
         /// </summary>
+        public void SetProperty<T>(T value, ref T field, bool raiseChangeEvent, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+            where T : System.ComponentModel.INotifyPropertyChanged
+        {
+            SetProperty(value, ref field, propertyName, raiseChangeEvent);
+        }
+
         System.ComponentModel.PropertyChangedEventHandler GetHasChangesHandler(string propertyName)
         {
             string key = propertyName ?? string.Empty;

@@ -8,7 +8,7 @@ namespace WebServiceDesigner.DataModels
     /// Activity that ends the workflow. It holds no settings, so cloning, checking, loading and
     /// code generation do nothing.
     /// </summary>
-    [ActivityVisualElement(typeof(StopActivity))]
+    [ActivityVisualElement("StopActivity")]
     internal class StopActivityInfo : ActivityInfo
     {
         public StopActivityInfo() : base("Stop", "STOP WORKFLOW")

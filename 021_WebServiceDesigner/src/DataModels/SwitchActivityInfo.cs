@@ -10,7 +10,7 @@ namespace WebServiceDesigner.DataModels
     /// Designer model for comparing one variable against several case expressions, each running the
     /// activities of the branch with the matching ID.
     /// </summary>
-    [ActivityVisualElement(typeof(Activities.SwitchActivity))]
+    [Activities.ActivityVisualElement("SwitchActivity")]
     class SwitchActivityInfo : ActivityInfo
     {
         private string _variable;

@@ -10,7 +10,7 @@ using WebServiceDesigner.Helpers;
 
 namespace WebServiceDesigner.DataModels
 {
-	[ActivityVisualElement(typeof(TableActivity))]
+	[ActivityVisualElement("TableActivity")]
 	[DebuggerDisplay("Name = {Name}")]
 	internal class TableActivityInfo: ActivityInfo
 	{

@@ -55,7 +55,7 @@ namespace WebServiceDesigner.DataModels
 
 					using (ObjectContext.BeginScope())
 					{
-						if (package == null) package = App.CurrentPackage;
+						if (package == null) package = DesignerContext.CurrentPackage;
 						ObjectContext.Set(package);
 
 						if (package != null && package.IsECSCoreTarget)
@@ -252,7 +252,7 @@ namespace WebServiceDesigner.DataModels
 			var signature = GetSignatureForECSCore(out returnTypeName);
 			// For a REST API the method header is written here; other API types emit only the
 			// Execute body.
-			if (webService.Type == WebApiTypes.RestApi)
+			if (webService.Type == WebServiceTypes.Default)
 			{
 				serviceCode.AppendLineWithIndent("[HttpPost]");
 				serviceCode.AppendLineWithIndent("public {0}", signature).AppendBracketOpen(true);
@@ -392,7 +392,7 @@ namespace WebServiceDesigner.DataModels
 			serviceCode.AppendLine();
 			serviceCode.AppendLineWithIndent("});");
 
-			if (webService.Type == WebApiTypes.RestApi)
+			if (webService.Type == WebServiceTypes.Default)
 			{
 				serviceCode.AppendBracketClose(true);
 			}
@@ -578,7 +578,7 @@ namespace WebServiceDesigner.DataModels
 			var parameters = new StringBuilder();
 			foreach (var parameterInfo in Parameters.InParameters)
 			{
-				if (package.WebService.Type == WebServiceTypes.Soap)
+				if (package.WebService.Type == WebServiceTypes.Default)
 				{
 					parameters.AppendFormat("{0} {1}, ", parameterInfo.DataType.GetDataType().CSharpTypeName, parameterInfo.Name);
 				}

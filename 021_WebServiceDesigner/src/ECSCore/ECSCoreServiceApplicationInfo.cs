@@ -1,4 +1,3 @@
-using WebServiceDesigner.Extensions;
 using Newtonsoft.Json;
 
 namespace WebServiceDesigner.ECSCore

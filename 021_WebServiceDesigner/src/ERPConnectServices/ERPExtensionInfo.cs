@@ -8,6 +8,9 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using System.Diagnostics;
 using System.ComponentModel;
+using System.IO;
+using System.Text;
+using System.Xml;
 
 #endregion
 
@@ -244,6 +247,207 @@ namespace ERPConnectServices
             // Not found. Tell caller.
 
             return -1;
+        }
+    }
+
+    #endregion
+
+    #region ERPExtensionInfo
+
+    /// <summary>
+    /// An extension installed on an ECS Core server: its name, its properties (the package
+    /// metadata of an .espx file) and the web services it serves.
+    /// </summary>
+    [Serializable]
+    [DataContract(Namespace = "http://www.vendor.example/ERPConnectServices")]
+    [DebuggerDisplay("Name = {Name}, Properties = {Properties.Count}, Services = {Services.Count}")]
+    public class ERPExtensionInfo : ERPObject
+    {
+        private string _name;
+        private ERPExtensionPropertyInfoCollection _properties;
+        private ERPExtensionServiceInfoCollection _services;
+
+        /// <summary>
+        /// Name of the extension. A null assignment is stored as an empty string.
+        /// </summary>
+        [DataMember]
+        public string Name
+        {
+            get { return _name; }
+            set { _name = value == null ? String.Empty : value; }
+        }
+
+        /// <summary>
+        /// Package metadata. Never null.
+        /// </summary>
+        [DataMember]
+        public ERPExtensionPropertyInfoCollection Properties
+        {
+            get { return _properties; }
+            set { _properties = value == null ? new ERPExtensionPropertyInfoCollection() : value; }
+        }
+
+        /// <summary>
+        /// Web services of the extension. Never null.
+        /// </summary>
+        [DataMember]
+        public ERPExtensionServiceInfoCollection Services
+        {
+            get { return _services; }
+            set { _services = value == null ? new ERPExtensionServiceInfoCollection() : value; }
+        }
+
+        public ERPExtensionInfo()
+        {
+            _name = String.Empty;
+            _properties = new ERPExtensionPropertyInfoCollection();
+            _services = new ERPExtensionServiceInfoCollection();
+        }
+
+        /// <summary>
+        /// The package metadata as .espx XML:
+        /// &lt;ECSPackage&gt;&lt;Properties&gt;&lt;Property Name="..." Value="..." /&gt;...
+        /// </summary>
+        public string ToECSPackageXml()
+        {
+            using (var writer = new StringWriter())
+            {
+                using (var xml = new XmlTextWriter(writer) { Formatting = Formatting.Indented })
+                {
+                    xml.WriteStartDocument();
+                    xml.WriteStartElement("ECSPackage");
+                    xml.WriteStartElement("Properties");
+                    foreach (var property in Properties)
+                    {
+                        xml.WriteStartElement("Property");
+                        xml.WriteAttributeString("Name", property.Name);
+                        xml.WriteAttributeString("Value", property.Value);
+                        xml.WriteEndElement();
+                    }
+                    xml.WriteEndElement();
+                    xml.WriteEndElement();
+                }
+                return writer.ToString();
+            }
+        }
+
+        /// <summary>
+        /// The .espx XML as a UTF-8 stream positioned at its start.
+        /// </summary>
+        public Stream ToECSPackageStream()
+        {
+            return new MemoryStream(new UTF8Encoding(false).GetBytes(ToECSPackageXml()));
+        }
+    }
+
+    /// <summary>
+    /// Collection of ERPExtensionInfo objects.
+    /// </summary>
+    [Serializable]
+    [DataContract(Namespace = "http://www.vendor.example/ERPConnectServices")]
+    public class ERPExtensionInfoCollection : ERPObservableCollection<ERPExtensionInfo>
+    {
+        public ERPExtensionInfoCollection()
+        {
+        }
+
+        public ERPExtensionInfoCollection(IEnumerable<ERPExtensionInfo> collection)
+            : base(collection)
+        {
+        }
+    }
+
+    #endregion
+
+    #region ERPExtensionPropertyInfo
+
+    /// <summary>
+    /// A name and value of an extension's metadata.
+    /// </summary>
+    [Serializable]
+    [DataContract(Namespace = "http://www.vendor.example/ERPConnectServices")]
+    [DebuggerDisplay("Name = {Name}, Value = {Value}")]
+    public class ERPExtensionPropertyInfo : ERPObject
+    {
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string Value { get; set; }
+
+        public ERPExtensionPropertyInfo()
+        {
+        }
+
+        public ERPExtensionPropertyInfo(string name, string value)
+        {
+            Name = name;
+            Value = value;
+        }
+    }
+
+    /// <summary>
+    /// Collection of ERPExtensionPropertyInfo objects.
+    /// </summary>
+    [Serializable]
+    [DataContract(Namespace = "http://www.vendor.example/ERPConnectServices")]
+    public class ERPExtensionPropertyInfoCollection : ERPObservableCollection<ERPExtensionPropertyInfo>
+    {
+        public ERPExtensionPropertyInfoCollection()
+        {
+        }
+
+        public ERPExtensionPropertyInfoCollection(IEnumerable<ERPExtensionPropertyInfo> collection)
+            : base(collection)
+        {
+        }
+
+        /// <summary>
+        /// The property with the name. Throws ArgumentException if not found.
+        /// </summary>
+        public ERPExtensionPropertyInfo this[string name]
+        {
+            get
+            {
+                if (name == null)
+                    throw new ArgumentNullException("name");
+
+                var info = this.FirstOrDefault(p => p.Name == name);
+                if (info == null)
+                    throw new ArgumentException("Name is not valid.");
+
+                return info;
+            }
+        }
+
+        public void Add(string name, string value)
+        {
+            Add(new ERPExtensionPropertyInfo(name, value));
+        }
+    }
+
+    #endregion
+
+    #region ERPExtensionServiceActionInfo
+
+    /// <summary>
+    /// An action (operation) of an extension service.
+    /// </summary>
+    [Serializable]
+    [DataContract(Namespace = "http://www.vendor.example/ERPConnectServices")]
+    [DebuggerDisplay("Name = {Name}")]
+    public class ERPExtensionServiceActionInfo : ERPObject
+    {
+        [DataMember]
+        public string Name { get; set; }
+
+        public ERPExtensionServiceActionInfo()
+        {
+        }
+
+        public ERPExtensionServiceActionInfo(string name)
+        {
+            Name = name;
         }
     }
 

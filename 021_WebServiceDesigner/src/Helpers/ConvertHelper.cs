@@ -11,7 +11,7 @@ namespace WebServiceDesigner.Helpers
     /// Static helpers for identifier checks, escaping and delimiter-safe joining of strings kept in
     /// settings.
     /// </summary>
-    class ConvertHelper
+    static class ConvertHelper
     {
         #region Lists
 
@@ -145,7 +145,7 @@ namespace WebServiceDesigner.Helpers
         /// </summary>
         /// <param name="name">The string to be checked.</param>
         /// <returns>True if the specifed string is a valid identifier; otherwise false.</returns>
-        public static bool IsValidIdentifier(string name)
+        public static bool IsValidIdentifier(this string name)
         {
             // StartsWithLetterOrUnderscore fills letters for the loop below; the loop re-checks
             // every character, including the first.
@@ -191,7 +191,7 @@ namespace WebServiceDesigner.Helpers
         /// </summary>
         /// <param name="name">The name going to be checked.</param>
         /// <returns>True if the specifed name is a reserved name; otherwise false.</returns>
-        public static bool IsReservedName(string name)
+        public static bool IsReservedName(this string name)
         {
             if (string.IsNullOrEmpty(name))
                 return false;
@@ -206,7 +206,7 @@ namespace WebServiceDesigner.Helpers
         /// </summary>
         /// <param name="name">The string to be converted.</param>
         /// <returns>Returns a valid identifier string name.</returns>
-        public static string ConvertNameToValidIdentifier(string name)
+        public static string ConvertNameToValidIdentifier(this string name)
         {
             // Null or empty is returned unchanged, so callers may still get an empty name back.
             if (string.IsNullOrEmpty(name))
@@ -239,7 +239,7 @@ namespace WebServiceDesigner.Helpers
         /// <param name="oldChar">The character to be converted; typically characters removed.</param>
         /// <param name="newChar">The character to be used for the conversion of oldChar.</param>
         /// <returns>Returns a valid identifier string name.</returns>
-        public static string ConvertNameToValidIdentifier(string name, char oldChar, char newChar)
+        public static string ConvertNameToValidIdentifier(this string name, char oldChar, char newChar)
         {
             if (string.IsNullOrEmpty(name))
                 return name;

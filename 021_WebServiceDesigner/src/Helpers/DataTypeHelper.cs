@@ -16,7 +16,7 @@ namespace WebServiceDesigner.Helpers
     /// Maps between ABAP type codes, RFCTYPE values, .NET type names and the DataType list, and
     /// checks string values against those types.
     /// </summary>
-    class DataTypeHelper
+    static class DataTypeHelper
     {
         #region Methods public
         /// <summary>
@@ -150,79 +150,79 @@ namespace WebServiceDesigner.Helpers
             {
                 // TYPE_CHAR
                 case "C":
-                    return RFCTYPE.TYPE_CHAR;
+                    return RFCTYPE.CHAR;
 
 
                 // TYPE_NUM, Length: 1 byte (8 bits), numeric.
                 // Initial value in ABAP is blank (32 for EBCDIC, 20 for ASCII).
                 case "N":
-                    return RFCTYPE.TYPE_NUM;
+                    return RFCTYPE.NUM;
 
 
                 // TYPE_DATE
                 case "D":
-                    return RFCTYPE.TYPE_DATE;
+                    return RFCTYPE.DATE;
 
 
                 // TYPE_TIME
                 case "T":
-                    return RFCTYPE.TYPE_TIME;
+                    return RFCTYPE.TIME;
 
 
                 // TYPE_HEX, Default length: 1 byte (8 bits), raw data.
                 // Initial value in ABAP is DS'00'.
                 case "X":
-                    return RFCTYPE.TYPE_HEX;
+                    return RFCTYPE.BYTE;
 
                 // TYPE_INT4, Fixed length: 4 bytes (32 bits), integer. 
                 // Initial value in ABAP is 0.
                 case "I":
-                    return RFCTYPE.TYPE_INT;
+                    return RFCTYPE.INT;
 
 
                 // TYPE_INT1, Fixed length: 1 byte (8 bits), integer.
                 // Initial value in ABAP is 0.
                 case "B":
-                    return RFCTYPE.TYPE_BYTE;
+                    return RFCTYPE.BYTE;
 
 
                 // TYPE_INT2, Fixed length: 2 bytes (16 bits), integer.
                 // Initial value in ABAP is 0.
                 case "S":
-                    return RFCTYPE.TYPE_INT2;
+                    return RFCTYPE.INT2;
 
 
                 // Byte counter 8 bytes, 2 per digit. 
                 // Initial value in ABAP is 0.
                 case "P":
-                    return RFCTYPE.TYPE_BCD;
+                    return RFCTYPE.BCD;
 
 
                 // TYPE_FLOAT
                 case "F":
-                    return RFCTYPE.TYPE_FLOAT;
+                    return RFCTYPE.FLOAT;
 
 
                 // STRING, variable length (minimum 4 bytes), character string.
                 case "G":
-                    return RFCTYPE.TYPE_STRING;
+                    return RFCTYPE.STRING;
 
 
                 // XSTRING, variable length (minimum 1 byte), byte string.
                 case "Y":
-                    return RFCTYPE.TYPE_XSTRING;
+                    return RFCTYPE.XSTRING;
 
 
                 // CLIKE, defined, length can be specified, character string.
                 case "U":
                     // U and V map to TYPE_STRUCTURE here but to "String" in
                     // GetDataTypeFromABAPType.
-                    return RFCTYPE.TYPE_STRUCTURE;
+                    return RFCTYPE.STRUCTURE;
 
 
                 // XSEQUENCE, defined, length can be specified, byte string.
                 case "V":
-                    return RFCTYPE.TYPE_STRUCTURE;
+                    return RFCTYPE.STRUCTURE;
 
 
                 default:
@@ -242,33 +242,33 @@ namespace WebServiceDesigner.Helpers
             switch (rfcType)
             {
                 // FLOAT, Fixed length: 8 bytes (64 bits), floating point.
-                case RFCTYPE.TYPE_FLOAT:
+                case RFCTYPE.FLOAT:
                     return "Double";
 
 
                 // INT, INT2: Fixed length: 4/2 bytes (32/16 bits), integer. 
-                case RFCTYPE.TYPE_INT:
-                case RFCTYPE.TYPE_INT2:
+                case RFCTYPE.INT:
+                case RFCTYPE.INT2:
                     return "Int32";
 
 
                 // BYTE: Fixed length: 1 byte (8 bits), integer.
-                case RFCTYPE.TYPE_BYTE:
+                case RFCTYPE.BYTE:
                     return "Byte";
 
 
                 // BCD: Byte counter 8 bytes, 2 digits per byte. 
-                case RFCTYPE.TYPE_BCD:
+                case RFCTYPE.BCD:
                     return "Decimal";
 
 
                 // TABLE
-                case RFCTYPE.TYPE_TABLE:
+                case RFCTYPE.ITAB:
                     return "Table";
 
 
                 // STRUCTURE
-                case RFCTYPE.TYPE_STRUCTURE:
+                case RFCTYPE.STRUCTURE:
                     return "Structure";
 
                 default:
@@ -281,7 +281,7 @@ namespace WebServiceDesigner.Helpers
         /// </summary>
         /// <param name="typeName">The name of data type to check for.</param>
         /// <returns>True if the data type is a base data type; otherwise false.</returns>
-        public static bool IsBaseDataType(string typeName)
+        public static bool IsBaseDataType(this string typeName)
         {
             // Matches TypeName exactly and case-sensitively, unlike the lower-cased checks further
             // down.
@@ -298,7 +298,7 @@ namespace WebServiceDesigner.Helpers
         /// <summary>
         /// Determines whether the specified data type is a nullable type.
         /// </summary>
-        public static bool IsNullableType(DataType dataType)
+        public static bool IsNullableType(this DataType dataType)
         {
             // Value-like names other than "String" count as nullable; collections and user-defined
             // types do not.
@@ -318,7 +318,7 @@ namespace WebServiceDesigner.Helpers
                 || typeName == "int32" || typeName == "int64" || typeName == "single";
         }
 
-        public static bool IsPrimitiveDataType(string typeName)
+        public static bool IsPrimitiveDataType(this string typeName)
         {
             typeName = typeName.ToLower();
             return typeName == "boolean" || typeName == "decimal" || typeName == "double" || typeName == "byte"
@@ -388,7 +388,7 @@ namespace WebServiceDesigner.Helpers
         /// <param name="value">The string to be converted.</param>
         /// <param name="typeName">The given string value can be converted to a value of the type with this name.</param>
         /// <returns>True if it can be properly converted to a value of this data type; otherwise false.</returns>
-        public static bool CanConvertTo(string value, string typeName)
+        public static bool CanConvertTo(this string value, string typeName)
         {
             // Unknown type names fail the check instead of throwing.
             Type type = GetDotNetType(typeName);
@@ -515,7 +515,7 @@ namespace WebServiceDesigner.Helpers
         /// </summary>
         /// <param name="typeName">The data type name of the DataType instance to retrieve.</param>
         /// <returns>The DataType instance corresponding to the specified data type name if found; otherwise null.</returns>
-        public static DataType GetDataType(string typeName)
+        public static DataType GetDataType(this string typeName)
         {
             // Made corrections for compatibily.
             if (typeName.Equals("Float", StringComparison.OrdinalIgnoreCase))
@@ -594,7 +594,7 @@ namespace WebServiceDesigner.Helpers
                 var package = ObjectContext.Get<PackageInfo>();
                 // A package in the object context wins over the application's current package.
                 if (package == null)
-                    package = App.CurrentPackage;
+                    package = DesignerContext.CurrentPackage;
 
                 if (package == null)
                     throw new InvalidOperationException("Couldn't retrieve package instance to access custom data types.");

@@ -1,14 +1,12 @@
 using Newtonsoft.Json;
 using ERPConnect;
 using ERPConnectServices;
-using ERPConnectServices.Client;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using WebServiceDesigner.Core;
 using WebServiceDesigner.DataModels;
-using WebServiceDesigner.EventWrappers;
 
 namespace WebServiceDesigner.Helpers
 {

@@ -353,7 +353,7 @@ namespace WebServiceDesigner.Helpers
         {
             return ParseValue(value, mainItems, null, null, null, null, null);
         }
-        public static string ParseValue(string value, MappingItemCollection mainItems, MappingItemCollection mainItemsUsed, string functionOrTableName, string itemName, string sourceItemName, string loopBaseName)
+        public static string ParseValue(string value, MappingItemCollection mainItems, MappingItemCollection mainItemsUsed, string functionOrTableName, string itemName = null, string sourceItemName = null, string loopBaseName = null)
         {
             var objects = new MappingItemCollection();
             foreach (var expressionObject in ParseExpressionObjects(value))

@@ -430,7 +430,7 @@ namespace WebServiceDesigner.Helpers
                 fieldInfo.ABAPType = rfcColumn.Type.ToString();               
                 fieldInfo.ABAPLength = AdjustLength(rfcColumn.Length, isUnicode);
                 fieldInfo.ABAPDecimals = rfcColumn.Decimals;
-                if (rfcColumn.Type == RFCTYPE.RFCTYPE_STRUCTURE || rfcColumn.Type == RFCTYPE.RFCTYPE_TABLE)
+                if (rfcColumn.Type == RFCTYPE.STRUCTURE || rfcColumn.Type == RFCTYPE.ITAB)
                 {
                     // A structure or table column without nested columns is kept as a field with
                     // no children.

@@ -49,6 +49,8 @@ namespace WebServiceDesigner.Helpers
                 Settings.Default.ECSCoreOpenAPIAddDefaultApis = openAPIOptions.AddDefaultApis;
                 Settings.Default.ECSCoreOpenAPIUseVariableNamesAsTitles = openAPIOptions.UseVariableNamesAsTitles;
                 Settings.Default.ECSCoreOpenAPIUseYaml = openAPIOptions.UseYaml;
+                Settings.Default.ECSCoreOpenAPIAddXmsSummaryProperty = openAPIOptions.AddXmsSummaryProperty;
+                Settings.Default.ECSCoreOpenAPIAddServiceApplicationParameterToWebServices = openAPIOptions.AddServiceApplicationParameterToWebServices;
                 Settings.Default.Save();
             }
         }

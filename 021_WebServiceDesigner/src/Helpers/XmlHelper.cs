@@ -4,7 +4,7 @@ using WebServiceDesigner.Core;
 
 namespace WebServiceDesigner.Helpers
 {
-    internal class XmlHelper
+    internal static class XmlHelper
     {
         /// <summary>
         /// Line breaks are removed before escaping, so the result is always a single line and
@@ -20,7 +20,7 @@ namespace WebServiceDesigner.Helpers
             return System.Security.SecurityElement.Escape(text.Replace(Environment.NewLine, string.Empty));
         }
 
-        public static string DecodeText(string text)
+        public static string DecodeText(this string text)
         {
             if (string.IsNullOrEmpty(text))
             {
@@ -32,7 +32,7 @@ namespace WebServiceDesigner.Helpers
             return text.Replace("&apos;", "'").Replace("&quot;", "\"").Replace("&gt;", ">").Replace("&lt;", "<").Replace("&amp;", "&");
         }
 
-        public static string GetXmlAttributeValue(XmlNode node, string name)
+        public static string GetXmlAttributeValue(this XmlNode node, string name)
         {
             // Attributes named DataType are passed through the float-to-Single migration so older
             // files load with the current type names.
@@ -44,7 +44,7 @@ namespace WebServiceDesigner.Helpers
             return value;
         }
 
-        public static string GetXmlAttributeValue(XmlNode node, string name, string defaultValue)
+        public static string GetXmlAttributeValue(this XmlNode node, string name, string defaultValue)
         {
             return XmlHelper.GetXmlAttributeValue(node, name, false, defaultValue);
         }
@@ -53,7 +53,7 @@ namespace WebServiceDesigner.Helpers
         /// A missing attribute throws only when mandatory; an attribute that is present but empty
         /// returns its empty value, not defaultValue.
         /// </summary>
-        public static string GetXmlAttributeValue(XmlNode node, string name, bool mandatory, string defaultValue)
+        public static string GetXmlAttributeValue(this XmlNode node, string name, bool mandatory, string defaultValue)
         {
             var attribute = node.Attributes[name];
             if (attribute != null)
@@ -67,7 +67,7 @@ namespace WebServiceDesigner.Helpers
             return defaultValue;
         }
 
-        public static uint GetXmlAttributeValueAsUInt(XmlNode node, string name, uint defaultValue)
+        public static uint GetXmlAttributeValueAsUInt(this XmlNode node, string name, uint defaultValue)
         {
             return XmlHelper.GetXmlAttributeValueAsUInt(node, name, false, defaultValue);
         }
@@ -76,7 +76,7 @@ namespace WebServiceDesigner.Helpers
         /// A missing or empty attribute gives defaultValue even when mandatory is true, because the
         /// lookup is given an empty string as fallback; text that does not parse throws.
         /// </summary>
-        public static uint GetXmlAttributeValueAsUInt(XmlNode node, string name, bool mandatory, uint defaultValue)
+        public static uint GetXmlAttributeValueAsUInt(this XmlNode node, string name, bool mandatory, uint defaultValue)
         {
             string value = XmlHelper.GetXmlAttributeValue(node, name, mandatory, string.Empty);
             if (string.IsNullOrEmpty(value))
@@ -91,12 +91,12 @@ namespace WebServiceDesigner.Helpers
             return result;
         }
 
-        public static int GetXmlAttributeValueAsInteger(XmlNode node, string name, int defaultValue)
+        public static int GetXmlAttributeValueAsInteger(this XmlNode node, string name, int defaultValue)
         {
             return XmlHelper.GetXmlAttributeValueAsInteger(node, name, false, defaultValue);
         }
 
-        public static int GetXmlAttributeValueAsInteger(XmlNode node, string name, bool mandatory, int defaultValue)
+        public static int GetXmlAttributeValueAsInteger(this XmlNode node, string name, bool mandatory, int defaultValue)
         {
             string value = XmlHelper.GetXmlAttributeValue(node, name, mandatory, string.Empty);
             if (string.IsNullOrEmpty(value))
@@ -111,12 +111,12 @@ namespace WebServiceDesigner.Helpers
             return result;
         }
 
-        public static bool GetXmlAttributeValueAsBoolean(XmlNode node, string name, bool defaultValue)
+        public static bool GetXmlAttributeValueAsBoolean(this XmlNode node, string name, bool defaultValue)
         {
             return XmlHelper.GetXmlAttributeValueAsBoolean(node, name, false, defaultValue);
         }
 
-        public static bool GetXmlAttributeValueAsBoolean(XmlNode node, string name, bool mandatory, bool defaultValue)
+        public static bool GetXmlAttributeValueAsBoolean(this XmlNode node, string name, bool mandatory, bool defaultValue)
         {
             string value = XmlHelper.GetXmlAttributeValue(node, name, mandatory, string.Empty);
             if (string.IsNullOrEmpty(value))
@@ -135,7 +135,7 @@ namespace WebServiceDesigner.Helpers
         /// Returns the first name that is present, non-empty and parses; every failure is
         /// swallowed, so bad values fall through to the next name.
         /// </summary>
-        public static bool GetXmlAttributeValueAsBoolean(XmlNode node, bool defaultValue, params string[] names)
+        public static bool GetXmlAttributeValueAsBoolean(this XmlNode node, bool defaultValue, params string[] names)
         {
             foreach (var name in names)
             {
@@ -150,12 +150,12 @@ namespace WebServiceDesigner.Helpers
             return defaultValue;
         }
 
-        public static TEnumType GetXmlAttributeValueAsEnum<TEnumType>(XmlNode node, string name, TEnumType defaultValue) where TEnumType : struct
+        public static TEnumType GetXmlAttributeValueAsEnum<TEnumType>(this XmlNode node, string name, TEnumType defaultValue) where TEnumType : struct
         {
             return XmlHelper.GetXmlAttributeValueAsEnum(node, name, false, defaultValue);
         }
 
-        public static TEnumType GetXmlAttributeValueAsEnum<TEnumType>(XmlNode node, string name, bool mandatory, TEnumType defaultValue) where TEnumType : struct
+        public static TEnumType GetXmlAttributeValueAsEnum<TEnumType>(this XmlNode node, string name, bool mandatory, TEnumType defaultValue) where TEnumType : struct
         {
             string value = XmlHelper.GetXmlAttributeValue(node, name, mandatory, string.Empty);
             if (string.IsNullOrEmpty(value))

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using WebServiceDesigner.Core;
 using WebServiceDesigner.DataModels;
 using WebServiceDesigner.Generators.VisualStudio;
 using WebServiceDesigner.Helpers;

@@ -53,12 +53,12 @@ namespace WebServiceDesigner.Core
 
             public ServiceInfo GetData()
             {
-                string soapRequest = @"<s:Envelope xmlns:s=""http://schemas.xmlsoap.org/soap/envelope/""><s:Body><GetServiceInfo xmlns=""http://www.webservices.example/ERPConnectServices/WebServices""/></s:Body></s:Envelope>";
+                string soapRequest = @"<s:Envelope xmlns:s=""http://schemas.xmlsoap.org/soap/envelope/""><s:Body><GetServiceInfo xmlns=""http://www.wellano-software.com/ERPConnectServices/WebServices""/></s:Body></s:Envelope>";
 
                 HttpWebRequest request = WebRequest.Create(ServiceRoot) as HttpWebRequest;
                 // The SOAPAction header embeds the contract name, so it must match the contract
                 // the service exposes.
-                request.Headers.Add("SOAPAction", string.Format("http://www.webservices.example/ERPConnectServices/WebServices/{0}/GetServiceInfo", ContractName));
+                request.Headers.Add("SOAPAction", string.Format("http://www.wellano-software.com/ERPConnectServices/WebServices/{0}/GetServiceInfo", ContractName));
                 // The call authenticates as the current process or impersonated user.
                 request.Credentials = CredentialCache.DefaultNetworkCredentials;
                 request.Method = "POST";

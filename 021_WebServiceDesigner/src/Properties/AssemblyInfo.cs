@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("WebServiceDesigner")]
+[assembly: InternalsVisibleTo("WebServiceDesigner.Tests")]
