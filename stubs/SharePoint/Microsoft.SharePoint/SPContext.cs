@@ -1,5 +1,7 @@
-// Stand-in for SharePoint's request context: there is one only while an ASP.NET request runs
-// (pages under xsp4), and its site is the site of the requested URL.
+// Stand-in for SharePoint's request context: there is one only while an ASP.NET request (pages
+// under xsp4) or a WCF request (the _vti_bin services) runs, and its site is the site of the
+// requested URL.
+using System.ServiceModel;
 using System.Web;
 
 namespace Microsoft.SharePoint
@@ -20,7 +22,10 @@ namespace Microsoft.SharePoint
             {
                 HttpContext http = HttpContext.Current;
                 if (http == null)
-                    return null;
+                {
+                    OperationContext operation = OperationContext.Current;
+                    return operation == null ? null : new SPContext(new SPSite(operation.Channel.LocalAddress.Uri.ToString()));
+                }
                 var context = http.Items[ItemKey] as SPContext;
                 if (context == null)
                     http.Items[ItemKey] = context = new SPContext(new SPSite(http.Request.Url.ToString()));

@@ -133,10 +133,16 @@ namespace Microsoft.SharePoint
 
     public sealed class SPFeature
     {
-        internal SPFeature(SPFeatureDefinition definition)
+        internal SPFeature(SPFeatureDefinition definition, object parent)
         {
             Definition = definition;
+            Parent = parent;
         }
+
+        /// <summary>
+        /// Where the feature is activated: the site's web.
+        /// </summary>
+        public object Parent { get; private set; }
 
         public SPFeatureDefinition Definition { get; private set; }
 
@@ -177,7 +183,7 @@ namespace Microsoft.SharePoint
         /// </summary>
         public SPFeature this[Guid featureId]
         {
-            get { return Ids.Contains(featureId) ? new SPFeature(SPFarm.Local.FeatureDefinitions[featureId]) : null; }
+            get { return Ids.Contains(featureId) ? new SPFeature(SPFarm.Local.FeatureDefinitions[featureId], new SPSite(_url).RootWeb) : null; }
         }
 
         public int Count
@@ -206,7 +212,7 @@ namespace Microsoft.SharePoint
                 state.FeatureIds.Add(featureId);
             }
             state.Update();
-            return new SPFeature(definition);
+            return new SPFeature(definition, new SPSite(_url).RootWeb);
         }
 
         public void Remove(Guid featureId, bool force)
@@ -223,7 +229,7 @@ namespace Microsoft.SharePoint
 
         public IEnumerator<SPFeature> GetEnumerator()
         {
-            return Ids.Select(id => new SPFeature(SPFarm.Local.FeatureDefinitions[id])).ToList().GetEnumerator();
+            return Ids.Select(id => new SPFeature(SPFarm.Local.FeatureDefinitions[id], new SPSite(_url).RootWeb)).ToList().GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()

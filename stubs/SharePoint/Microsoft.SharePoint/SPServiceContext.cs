@@ -14,12 +14,15 @@ namespace Microsoft.SharePoint
         }
 
         /// <summary>
-        /// The context of the current request's site, or null outside a request.
+        /// The context of the innermost open SPServiceContextScope, else of the current request's
+        /// site, or null outside a request.
         /// </summary>
         public static SPServiceContext Current
         {
             get
             {
+                if (SPServiceContextScope.s_current != null)
+                    return SPServiceContextScope.s_current;
                 SPContext context = SPContext.Current;
                 return context == null ? null : GetContext(context.Site);
             }
@@ -37,6 +40,28 @@ namespace Microsoft.SharePoint
         public SPServiceApplicationProxy GetDefaultProxy(Type serviceApplicationProxyType)
         {
             return SPServiceApplicationProxyGroup.Default.DefaultProxies.FirstOrDefault(serviceApplicationProxyType.IsInstanceOfType);
+        }
+    }
+
+    /// <summary>
+    /// Makes a service context the current one on this thread until it is disposed.
+    /// </summary>
+    public sealed class SPServiceContextScope : IDisposable
+    {
+        [ThreadStatic]
+        internal static SPServiceContext s_current;
+
+        private readonly SPServiceContext _previous;
+
+        public SPServiceContextScope(SPServiceContext context)
+        {
+            _previous = s_current;
+            s_current = context;
+        }
+
+        public void Dispose()
+        {
+            s_current = _previous;
         }
     }
 }

@@ -18,6 +18,11 @@ namespace Microsoft.SharePoint
             get { return new Uri(Url).Host; }
         }
 
+        public Microsoft.SharePoint.Administration.SPWebApplication WebApplication
+        {
+            get { return new Microsoft.SharePoint.Administration.SPWebApplication(); }
+        }
+
         public SPWeb RootWeb
         {
             get { return OpenWeb(); }
@@ -51,6 +56,19 @@ namespace Microsoft.SharePoint
         /// Whether changes may be saved during a GET request; callers switch it on around an update.
         /// </summary>
         public bool AllowUnsafeUpdates { get; set; }
+
+        /// <summary>
+        /// The user of the current request (or of this process outside a request).
+        /// </summary>
+        public SPUser CurrentUser
+        {
+            get
+            {
+                var http = System.Web.HttpContext.Current;
+                string name = http != null && http.User != null ? http.User.Identity.Name : null;
+                return new SPUser(string.IsNullOrEmpty(name) ? System.Environment.UserDomainName + "\\" + System.Environment.UserName : name);
+            }
+        }
 
         /// <summary>
         /// The features activated on this site.

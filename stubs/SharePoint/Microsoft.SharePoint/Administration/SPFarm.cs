@@ -78,6 +78,14 @@ namespace Microsoft.SharePoint.Administration
             get { return new SPFeatureDefinitionCollection(this); }
         }
 
+        /// <summary>
+        /// The farm object of this id, or null.
+        /// </summary>
+        public SPPersistedObject GetObject(Guid id)
+        {
+            return Objects.FirstOrDefault(o => o.Id == id);
+        }
+
         internal static IEnumerable<SPPersistedObject> Objects
         {
             get

@@ -13,6 +13,16 @@ namespace Microsoft.SharePoint.Administration
     {
     }
 
+    public enum SPObjectStatus
+    {
+        Online,
+        Disabled,
+        Offline,
+        Unprovisioning,
+        Provisioning,
+        Upgrading
+    }
+
     public class SPPersistedObject
     {
         [Persisted]
@@ -26,6 +36,9 @@ namespace Microsoft.SharePoint.Administration
 
         [Persisted]
         internal SPPersistedObject m_Parent;
+
+        [Persisted]
+        private SPObjectStatus m_Status;
 
         /// <summary>
         /// Used when the farm rebuilds the object from its file; the fields are set afterwards.
@@ -73,6 +86,12 @@ namespace Microsoft.SharePoint.Administration
             get { return m_Properties ?? (m_Properties = new Hashtable()); }
         }
 
+        public SPObjectStatus Status
+        {
+            get { return m_Status; }
+            set { m_Status = value; }
+        }
+
         public SPFarm Farm
         {
             get { return SPFarm.Local; }
@@ -93,12 +112,19 @@ namespace Microsoft.SharePoint.Administration
             SPFarm.Remove(this);
         }
 
+        /// <summary>
+        /// Brings the object online; subclasses do their own work around it.
+        /// </summary>
         public virtual void Provision()
         {
+            m_Status = SPObjectStatus.Online;
+            Update();
         }
 
         public virtual void Unprovision()
         {
+            m_Status = SPObjectStatus.Disabled;
+            Update();
         }
 
         public override string ToString()

@@ -15,6 +15,19 @@ namespace Microsoft.SharePoint.Administration
             : base(name, farm)
         {
         }
+
+        public SPPersistedObjectCollection<SPServiceApplication> Applications
+        {
+            get { return new SPPersistedObjectCollection<SPServiceApplication>(this); }
+        }
+
+        /// <summary>
+        /// The instances of this service on the farm's servers.
+        /// </summary>
+        public SPPersistedObjectCollection<SPServiceInstance> Instances
+        {
+            get { return new SPPersistedObjectCollection<SPServiceInstance>(() => SPFarm.Objects.OfType<SPServiceInstance>().Where(i => i.Service != null && i.Service.Id == Id)); }
+        }
     }
 
     public class SPServiceProxy : SPPersistedObject
@@ -92,8 +105,22 @@ namespace Microsoft.SharePoint.Administration
         public string Description { get; private set; }
     }
 
+    public enum SPServerRole
+    {
+        Invalid,
+        WebFrontEnd,
+        Application,
+        SingleServer
+    }
+
     public class SPServer : SPPersistedObject
     {
+        [Persisted]
+        private SPServerRole m_Role;
+
+        [Persisted]
+        private string m_Address;
+
         public SPServer()
         {
         }
@@ -101,6 +128,27 @@ namespace Microsoft.SharePoint.Administration
         public SPServer(string name, SPFarm farm)
             : base(name, farm)
         {
+            m_Role = SPServerRole.SingleServer;
+            m_Address = name;
+        }
+
+        public SPServerRole Role
+        {
+            get { return m_Role; }
+        }
+
+        /// <summary>
+        /// The host name that other machines reach this server by.
+        /// </summary>
+        public string Address
+        {
+            get { return m_Address; }
+            set { m_Address = value; }
+        }
+
+        public SPPersistedObjectCollection<SPServiceInstance> ServiceInstances
+        {
+            get { return new SPPersistedObjectCollection<SPServiceInstance>(this); }
         }
 
         /// <summary>
