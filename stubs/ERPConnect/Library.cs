@@ -1,10 +1,33 @@
 // Stands in for the SAP RFC library (ERPConnect45): the small types around the connection.
 // LIC records the key and checks nothing; Obfuscation is a reversible encoding of its own.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Text;
 
 namespace ERPConnect
 {
+    /// <summary>The base of the library's collections: the library fills them, callers enumerate them.</summary>
+    public abstract class ItemCollection<T> : IEnumerable<T>
+    {
+        internal readonly List<T> Items = new List<T>();
+
+        internal void Add(T item)
+        {
+            Items.Add(item);
+        }
+
+        public IEnumerator<T> GetEnumerator()
+        {
+            return Items.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+
     /// <summary>An error reported by the SAP system or by the RFC layer.</summary>
     public class ERPException : Exception
     {

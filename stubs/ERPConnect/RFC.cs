@@ -1,10 +1,7 @@
 // Stands in for the SAP RFC library (ERPConnect45): function modules, their parameters, structures
 // and tables as the client sees them. The values live here; SapSystem runs the function modules.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Data;
-using System.Globalization;
 
 namespace ERPConnect
 {
@@ -53,10 +50,8 @@ namespace ERPConnect
         public RFCTableColumnCollection NestedColumns { get; private set; }
     }
 
-    public class RFCTableColumnCollection : IEnumerable<RFCTableColumn>
+    public class RFCTableColumnCollection : ItemCollection<RFCTableColumn>
     {
-        private readonly List<RFCTableColumn> columns = new List<RFCTableColumn>();
-
         internal RFCTableColumnCollection(string abapStructureName)
         {
             ABAPStructureName = abapStructureName;
@@ -70,12 +65,12 @@ namespace ERPConnect
 
         public int Count
         {
-            get { return columns.Count; }
+            get { return Items.Count; }
         }
 
         public RFCTableColumn this[int index]
         {
-            get { return columns[index]; }
+            get { return Items[index]; }
         }
 
         public RFCTableColumn this[string name]
@@ -85,29 +80,19 @@ namespace ERPConnect
                 int index = IndexOf(name);
                 if (index < 0)
                     throw new ERPException("Column " + name + " does not exist in " + ABAPStructureName + ".");
-                return columns[index];
+                return Items[index];
             }
         }
 
         internal void Add(string name, RFCTYPE type, int length, int decimals)
         {
-            columns.Add(new RFCTableColumn(name, type, length, decimals, FixedLength));
+            Items.Add(new RFCTableColumn(name, type, length, decimals, FixedLength));
             FixedLength += length;
         }
 
         internal int IndexOf(string name)
         {
-            return columns.FindIndex(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
-        }
-
-        public IEnumerator<RFCTableColumn> GetEnumerator()
-        {
-            return columns.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
+            return Items.FindIndex(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
         }
     }
 
@@ -152,38 +137,11 @@ namespace ERPConnect
         }
     }
 
-    public class RFCStructureCollection : IEnumerable<RFCStructure>
+    public class RFCStructureCollection : ItemCollection<RFCStructure>
     {
-        private readonly List<RFCStructure> rows = new List<RFCStructure>();
-
-        internal int Count
-        {
-            get { return rows.Count; }
-        }
-
-        internal RFCStructure this[int index]
-        {
-            get { return rows[index]; }
-        }
-
-        internal void Add(RFCStructure row)
-        {
-            rows.Add(row);
-        }
-
         public void Clear()
         {
-            rows.Clear();
-        }
-
-        public IEnumerator<RFCStructure> GetEnumerator()
-        {
-            return rows.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
+            Items.Clear();
         }
     }
 
@@ -205,7 +163,7 @@ namespace ERPConnect
 
         public int RowCount
         {
-            get { return Rows.Count; }
+            get { return Rows.Items.Count; }
         }
 
         public RFCStructure AddRow()
@@ -232,44 +190,27 @@ namespace ERPConnect
         }
     }
 
-    public class RFCTableCollection : IEnumerable<RFCTable>
+    public class RFCTableCollection : ItemCollection<RFCTable>
     {
-        private readonly List<RFCTable> tables = new List<RFCTable>();
-
         public int Count
         {
-            get { return tables.Count; }
+            get { return Items.Count; }
         }
 
         public RFCTable this[int index]
         {
-            get { return tables[index]; }
+            get { return Items[index]; }
         }
 
         public RFCTable this[string name]
         {
             get
             {
-                RFCTable table = tables.Find(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase));
+                RFCTable table = Items.Find(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase));
                 if (table == null)
                     throw new ERPException("Table parameter " + name + " does not exist.");
                 return table;
             }
-        }
-
-        internal void Add(RFCTable table)
-        {
-            tables.Add(table);
-        }
-
-        public IEnumerator<RFCTable> GetEnumerator()
-        {
-            return tables.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
     }
 
@@ -351,20 +292,8 @@ namespace ERPConnect
         }
     }
 
-    public class RFCParameterCollection : IEnumerable<RFCParameter>
+    public class RFCParameterCollection : ItemCollection<RFCParameter>
     {
-        private readonly List<RFCParameter> parameters = new List<RFCParameter>();
-
-        internal int Count
-        {
-            get { return parameters.Count; }
-        }
-
-        internal RFCParameter this[int index]
-        {
-            get { return parameters[index]; }
-        }
-
         public RFCParameter this[string name]
         {
             get
@@ -378,22 +307,7 @@ namespace ERPConnect
 
         internal RFCParameter Find(string name)
         {
-            return parameters.Find(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
-        }
-
-        internal void Add(RFCParameter parameter)
-        {
-            parameters.Add(parameter);
-        }
-
-        public IEnumerator<RFCParameter> GetEnumerator()
-        {
-            return parameters.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
+            return Items.Find(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
         }
     }
 

@@ -1,7 +1,6 @@
 // Stands in for the SAP RFC library (ERPConnect45): BW query cubes of the SAP system held in memory.
 // A cube reads its fact table: selected dimensions and properties group the rows, measures are summed,
 // and variables restrict the rows by their ranges.
-using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using ERPConnect.Queries;
@@ -66,34 +65,8 @@ namespace ERPConnect.BW
         internal string Field { get; private set; }
     }
 
-    public class DimensionCollection : IEnumerable<Dimension>
+    public class DimensionCollection : ItemCollection<Dimension>
     {
-        private readonly List<Dimension> dimensions = new List<Dimension>();
-
-        internal int Count
-        {
-            get { return dimensions.Count; }
-        }
-
-        internal Dimension this[int index]
-        {
-            get { return dimensions[index]; }
-        }
-
-        internal void Add(Dimension dimension)
-        {
-            dimensions.Add(dimension);
-        }
-
-        public IEnumerator<Dimension> GetEnumerator()
-        {
-            return dimensions.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
-        }
     }
 
     public class BWVariable
@@ -123,34 +96,8 @@ namespace ERPConnect.BW
         internal string Field { get; private set; }
     }
 
-    public class BWVariableCollection : IEnumerable<BWVariable>
+    public class BWVariableCollection : ItemCollection<BWVariable>
     {
-        private readonly List<BWVariable> variables = new List<BWVariable>();
-
-        internal int Count
-        {
-            get { return variables.Count; }
-        }
-
-        internal BWVariable this[int index]
-        {
-            get { return variables[index]; }
-        }
-
-        internal void Add(BWVariable variable)
-        {
-            variables.Add(variable);
-        }
-
-        public IEnumerator<BWVariable> GetEnumerator()
-        {
-            return variables.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
-        }
     }
 
     public class BWCube

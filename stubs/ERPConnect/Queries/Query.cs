@@ -1,8 +1,6 @@
 // Stands in for the SAP RFC library (ERPConnect45): SAP Queries (SQ01) of the SAP system held in
 // memory. A query reads its base table; selection parameters and variants restrict the rows.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Data;
 
 namespace ERPConnect.Queries
@@ -57,11 +55,9 @@ namespace ERPConnect.Queries
         public string HighValue { get; set; }
     }
 
-    public class RangeCollection
+    public class RangeCollection : ItemCollection<Range>
     {
-        internal readonly List<Range> Items = new List<Range>();
-
-        public void Add(Range range)
+        public new void Add(Range range)
         {
             Items.Add(range);
         }
@@ -90,34 +86,8 @@ namespace ERPConnect.Queries
         public int Decimals { get; private set; }
     }
 
-    public class QueryFieldCollection : IEnumerable<QueryField>
+    public class QueryFieldCollection : ItemCollection<QueryField>
     {
-        private readonly List<QueryField> fields = new List<QueryField>();
-
-        internal int Count
-        {
-            get { return fields.Count; }
-        }
-
-        internal QueryField this[int index]
-        {
-            get { return fields[index]; }
-        }
-
-        internal void Add(QueryField field)
-        {
-            fields.Add(field);
-        }
-
-        public IEnumerator<QueryField> GetEnumerator()
-        {
-            return fields.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
-        }
     }
 
     public class QuerySelectionParameter
@@ -161,34 +131,8 @@ namespace ERPConnect.Queries
         }
     }
 
-    public class QuerySelectionParameterCollection : IEnumerable<QuerySelectionParameter>
+    public class QuerySelectionParameterCollection : ItemCollection<QuerySelectionParameter>
     {
-        private readonly List<QuerySelectionParameter> parameters = new List<QuerySelectionParameter>();
-
-        internal int Count
-        {
-            get { return parameters.Count; }
-        }
-
-        internal QuerySelectionParameter this[int index]
-        {
-            get { return parameters[index]; }
-        }
-
-        internal void Add(QuerySelectionParameter parameter)
-        {
-            parameters.Add(parameter);
-        }
-
-        public IEnumerator<QuerySelectionParameter> GetEnumerator()
-        {
-            return parameters.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
-        }
     }
 
     /// <summary>An SAP Query: its output fields, selection parameters and a result after Execute.</summary>

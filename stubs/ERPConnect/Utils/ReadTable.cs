@@ -2,7 +2,6 @@
 // function module of the SAP system (RFC_READ_TABLE, or the custom one that is named) with the
 // table, field list, WHERE clause and row window, and turns the returned lines into a DataTable.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 
@@ -31,39 +30,8 @@ namespace ERPConnect.Utils
         public int Decimals { get; private set; }
     }
 
-    public class ReadTableFieldCollection : IEnumerable<ReadTableField>
+    public class ReadTableFieldCollection : ItemCollection<ReadTableField>
     {
-        private readonly List<ReadTableField> fields = new List<ReadTableField>();
-
-        internal int Count
-        {
-            get { return fields.Count; }
-        }
-
-        internal ReadTableField this[int index]
-        {
-            get { return fields[index]; }
-        }
-
-        internal void Add(ReadTableField field)
-        {
-            fields.Add(field);
-        }
-
-        internal void Clear()
-        {
-            fields.Clear();
-        }
-
-        public IEnumerator<ReadTableField> GetEnumerator()
-        {
-            return fields.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
-        }
     }
 
     public class ReadTable
@@ -126,7 +94,7 @@ namespace ERPConnect.Utils
             {
                 string[] values = ((string)line["WA"]).Split(new[] { delimiter }, StringSplitOptions.None);
                 DataRow row = result.NewRow();
-                for (int i = 0; i < Fields.Count; i++)
+                for (int i = 0; i < Fields.Items.Count; i++)
                     row[i] = i < values.Length ? values[i].Trim() : string.Empty;
                 result.Rows.Add(row);
             }
@@ -154,7 +122,7 @@ namespace ERPConnect.Utils
 
         private void ReadFields(RFCFunction function)
         {
-            Fields.Clear();
+            Fields.Items.Clear();
             foreach (RFCStructure field in function.Tables["FIELDS"].Rows)
                 Fields.Add(new ReadTableField((string)field["FIELDNAME"], (string)field["FIELDTEXT"], (string)field["TYPE"],
                     Convert.ToInt32(field["LENGTH"]), Convert.ToInt32(field["DECIMALS"])));
