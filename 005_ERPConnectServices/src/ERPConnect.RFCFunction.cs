@@ -37,9 +37,9 @@ namespace ERPConnectServices
             object value = p.ParamValue;
             // Table and structure parameters carry their converted content as the value. Other
             // types keep ParamValue as it is.
-            if (p.Type == RFCTYPE.RFCTYPE_TABLE)
+            if (p.Type == RFCTYPE.ITAB)
                 value = p.ToTable().ToERPTable();
-            else if (p.Type == RFCTYPE.RFCTYPE_STRUCTURE)
+            else if (p.Type == RFCTYPE.STRUCTURE)
                 value = p.ToStructure().ToERPStructure();
 
             return new ERPParameter(p.Name, p.Type.ToERPType(), p.Length, p.Decimals, value) { DDICFieldType = p.DDICFieldType };
@@ -69,7 +69,7 @@ namespace ERPConnectServices
 
             // Only structure and table columns carry nested columns. Flat columns keep their name,
             // length, decimals, type and offset.
-            if (c.Type == RFCTYPE.RFCTYPE_STRUCTURE || c.Type == RFCTYPE.RFCTYPE_TABLE)
+            if (c.Type == RFCTYPE.STRUCTURE || c.Type == RFCTYPE.ITAB)
                 return new ERPTableColumn(
                     c.Name, c.Length, c.Decimals, c.Type.ToERPType(), c.Offset, c.NestedColumns.ToERPTableColumnCollection());
 
@@ -110,9 +110,9 @@ namespace ERPConnectServices
             {
                 val = s[col.Name];
                 // Nested values are converted recursively, and a null nested value stays null.
-                if (col.Type == ERPType.RFCTYPE_STRUCTURE)
+                if (col.Type == ERPType.STRUCTURE)
                     str[col.Name] = val != null ? ((RFCStructure)val).ToERPStructure() : null;
-                else if (col.Type == ERPType.RFCTYPE_TABLE)
+                else if (col.Type == ERPType.ITAB)
                     str[col.Name] = val != null ? ((RFCTable)val).ToERPTable() : null;
                 else
                     str[col.Name] = s[col.Name];

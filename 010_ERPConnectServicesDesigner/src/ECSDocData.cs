@@ -59,20 +59,20 @@ namespace ERPConnectServices.Designer
 				if (string.IsNullOrEmpty(model.ClientLibrary))
 				{
 					// SharePoint is tested before Silverlight, so a project matching both gets
-					// ECS; any other project falls back to DCS.
+					// SharePoint; any other project falls back to Client.
 					if (ProjectHelper.IsSharePointProject(this.Hierarchy))
 					{
-						model.ClientLibrary = ProjectType.ECS.ToString();
+						model.ClientLibrary = ProjectType.SharePoint.ToString();
 						changed = true;
 					}
 					else if (ProjectHelper.IsSilverlightProject(this.Hierarchy))
 					{
-						model.ClientLibrary = ProjectType.ACS.ToString();
+						model.ClientLibrary = ProjectType.Silverlight.ToString();
 						changed = true;
 					}
 					else
 					{
-						model.ClientLibrary = ProjectType.DCS.ToString();
+						model.ClientLibrary = ProjectType.Client.ToString();
 						changed = true;
 					}
 				}

@@ -226,7 +226,7 @@ namespace ERPConnectServices.Designer
 
                                         // This wasn't Csharp or VB, so give an error
                                         default:
-                                            generateProgress.GeneratorError(false, 0, "Language is not supported by ECS Generator.", (uint)1, (uint)1);
+                                            generateProgress.GeneratorError(false, 0, "Language is not supported by ECS Generator.", 1, 1);
                                             return null;
                                     }
                                 }
@@ -273,7 +273,7 @@ namespace ERPConnectServices.Designer
             writer.WriteLine("using System.Collections;");
             writer.WriteLine("using System.Collections.Generic;");
 
-            if (projectType != ProjectType.StudioForWindowsForms)
+            if (projectType != ProjectType.Silverlight)
             {
                 writer.WriteLine("using System.Data;");
             }
@@ -293,7 +293,7 @@ namespace ERPConnectServices.Designer
             writer.WriteLine("\t{0} partial class {1} : ERPDataContext", modifier, className);
             writer.WriteLine("\t{");
 
-            if (projectType == ProjectType.Console)
+            if (projectType == ProjectType.Client)
             {
                 if (clientLibraryReference == "ERPConnectServices.Server.Common")
                 {
@@ -356,7 +356,7 @@ namespace ERPConnectServices.Designer
                 writer.WriteLine("\t\t{");
                 writer.WriteLine("\t\t}");
 
-                if (projectType == ProjectType.StudioForWindows)
+                if (projectType == ProjectType.SharePoint)
                 {
                     writer.WriteLine();
                     writer.WriteLine("\t\tpublic {0}(string applicationName, string ssoTicket)", className);
@@ -454,7 +454,7 @@ namespace ERPConnectServices.Designer
                 }
             }
 
-            if (projectType == ProjectType.Console || projectType == ProjectType.StudioForWindows)
+            if (projectType == ProjectType.Client || projectType == ProjectType.SharePoint)
             {
                 if (model.CreateMetadataCache)
                 {
@@ -500,7 +500,7 @@ namespace ERPConnectServices.Designer
             writer.WriteLine("Imports System.Collections");
             writer.WriteLine("Imports System.Collections.Generic");
 
-            if (projectType != ProjectType.StudioForWindowsForms)
+            if (projectType != ProjectType.Silverlight)
             {
                 writer.WriteLine("Imports System.Data");
             }
@@ -539,7 +539,7 @@ namespace ERPConnectServices.Designer
             writer.WriteLine("\t\tInherits ERPDataContext");
             writer.WriteLine();
 
-            if (projectType == ProjectType.Console)
+            if (projectType == ProjectType.Client)
             {
                 if (clientLibraryReference == "ERPConnectServices.Server.Common")
                 {
@@ -588,7 +588,7 @@ namespace ERPConnectServices.Designer
                 writer.WriteLine("\t\t\tMyBase.New(applicationName)");
                 writer.WriteLine("\t\tEnd Sub");
 
-                if (projectType == ProjectType.StudioForWindows)
+                if (projectType == ProjectType.SharePoint)
                 {
                     writer.WriteLine();
                     writer.WriteLine("\t\tPublic Sub New (ByVal applicationName As String, ByVal ssoTicket As String)");
@@ -682,7 +682,7 @@ namespace ERPConnectServices.Designer
                 }
             }
 
-            if (projectType == ProjectType.Console && model.CreateMetadataCache)
+            if ((projectType == ProjectType.Client || projectType == ProjectType.SharePoint) && model.CreateMetadataCache)
             {
                 writer.WriteLine();
                 writer.WriteLine("\t\tProtected Overrides Sub InitializeMetadataCacheInternal()");

@@ -20,6 +20,11 @@ namespace ERPConnectServices.Designer
         #region Constants & Fields
 
         /// <summary>
+        /// File extension of ECS model files.
+        /// </summary>
+        public const string ECSFileExtension = ".ecs";
+
+        /// <summary>
         /// Reserved words of C# and Visual Basic combined, all upper case. Lookups upper-case the
         /// name first, so matching ignores case.
         /// </summary>
@@ -245,15 +250,15 @@ namespace ERPConnectServices.Designer
         {
             switch (rfcType)
             {
-                case RFCTYPE.RFCTYPE_FLOAT: return "Double";
-                case RFCTYPE.RFCTYPE_INT:
-                case RFCTYPE.RFCTYPE_INT2:
-                case RFCTYPE.RFCTYPE_INT1: return "Int32";
-                case RFCTYPE.RFCTYPE_BCD: return "Decimal";
-                case RFCTYPE.RFCTYPE_BYTE:
-                case RFCTYPE.RFCTYPE_XSTRING: return "Byte[]";
-                case RFCTYPE.RFCTYPE_TABLE: return "ITAB";
-                case RFCTYPE.RFCTYPE_STRUCTURE: return "STRUCTURE";
+                case RFCTYPE.FLOAT: return "Double";
+                case RFCTYPE.INT:
+                case RFCTYPE.INT2:
+                case RFCTYPE.INT1: return "Int32";
+                case RFCTYPE.BCD: return "Decimal";
+                case RFCTYPE.BYTE:
+                case RFCTYPE.XSTRING: return "Byte[]";
+                case RFCTYPE.ITAB: return "ITAB";
+                case RFCTYPE.STRUCTURE: return "STRUCTURE";
                 default: return "String";
             }
         }

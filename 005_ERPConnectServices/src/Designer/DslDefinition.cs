@@ -862,7 +862,7 @@ namespace ERPConnectServices.Designer
 		/// Gets or sets the linked <see cref="ECSModel"/> with first role.
 		/// </summary>
 		[global::Microsoft.VisualStudio.Modeling.Design.DescriptionResourceAttribute("ERPConnectServices.Designer.ECSModelHasTables/ECSModel.Description", typeof(global::ERPConnectServices.Designer.ECSDomainModel), "ERPConnectServices.Designer.GeneratedCode.DomainModelResx")]
-		[global::Microsoft.VisualStudio.Modeling.DomainRoleAttribute(global::Microsoft.VisualStudio.Modeling.DomainRoleOrder.Source, PropertyName="Tables", PropertyDisplayNameKey="ERPConnectServices.Designer.ECSModelHasTables/ECSModel.PropertyDisplayName", PropagatesCopy=global::Microsoft.VisualStudio.Modeling.PropagatesCopyOption.PropagateCopyToLinkAndOppositeRolePlayer, Multiplicity=global::Microsoft.VisualStudio.Modeling.Multiplicity.ZeroMany)]
+		[global::Microsoft.VisualStudio.Modeling.DomainRoleAttribute(global::Microsoft.VisualStudio.Modeling.DomainRoleOrder.Source, PropertyName="Tables", PropertyDisplayNameKey="ERPConnectServices.Designer.ECSModelHasTables/ECSModel.PropertyDisplayName", PropagatesCopy=global::Microsoft.VisualStudio.Modeling.PropagatesCopyOption.PropagatesCopyToLinkAndOppositeRolePlayer, Multiplicity=global::Microsoft.VisualStudio.Modeling.Multiplicity.ZeroMany)]
 		[global::Microsoft.VisualStudio.Modeling.Design.DisplayNameResourceAttribute("ERPConnectServices.Designer.ECSModelHasTables/ECSModel.DisplayName", typeof(global::ERPConnectServices.Designer.ECSDomainModel), "ERPConnectServices.Designer.GeneratedCode.DomainModelResx")]
 		[global::Microsoft.VisualStudio.Modeling.DomainObjectIdAttribute("873f1efd-789f-4e56-9e1b-098255da2c2c")]
 		public virtual global::ERPConnectServices.Designer.ECSModel ECSModel

@@ -172,7 +172,7 @@ namespace ERPConnectServices.Designer
         /// Uses the type's GUID as both the service and the interface GUID. TService must therefore
         /// be registered under its own interface GUID.
         /// </summary>
-        public static TService QueryService<TService>(_DTE dte)
+        public static TService QueryService<TService>(DTE dte)
         {
             Guid serviceGuid = typeof(TService).GUID;
             Guid interfaceGuid = typeof(TService).GUID;
@@ -361,7 +361,7 @@ namespace ERPConnectServices.Designer
                     // framework references.
                     if (!string.IsNullOrEmpty(targetPlatform))
                     {
-                        if (targetPlatform == ERPConnectServicesProductNames.SharePoint)
+                        if (targetPlatform == TargetPlatforms.ERPConnectServicesSharePoint)
                         {
                             references.Add("ERPConnectServices.Client", assemblies["ERPConnectServices.Client"]);
                             references.Add("ERPConnectServices.Server.Common", assemblies["ERPConnectServices.Server.Common"]);
@@ -371,7 +371,7 @@ namespace ERPConnectServices.Designer
                             dependentAssemblies.Add("ERPConnectServices.Client", "ERPConnectServices.Server.Common");
                             dependentAssemblies.Add("ERPConnectServices.Server.Common", "ERPConnectServices.Client");
                         }
-                        else if (targetPlatform == ERPConnectServicesProductNames.Core)
+                        else if (targetPlatform == TargetPlatforms.ERPConnectServicesCore)
                         {
                             references.Add("ERPConnectServices.ClientCore", assemblies["ERPConnectServices.ClientCore"]);
                         }
@@ -496,12 +496,12 @@ namespace ERPConnectServices.Designer
 
                     foreach (VSLangProj.Reference reference in vsProject.References)
                     {
-                        if (reference.Name == "ERPConnectServices.Client" && targetPlatform != ERPConnectServicesProductNames.SharePoint)
+                        if (reference.Name == "ERPConnectServices.Client" && targetPlatform != TargetPlatforms.ERPConnectServicesSharePoint)
                         {
                             reference.Remove();
                         }
 
-                        if (reference.Name == "ERPConnectServices.ClientCore" && targetPlatform != ERPConnectServicesProductNames.Core)
+                        if (reference.Name == "ERPConnectServices.ClientCore" && targetPlatform != TargetPlatforms.ERPConnectServicesCore)
                         {
                             reference.Remove();
                         }
@@ -630,22 +630,22 @@ namespace ERPConnectServices.Designer
                 {
                     if (reference.Name == "ERPConnectServices.Client")
                     {
-                        return ERPConnectServicesProductNames.SharePoint;
+                        return TargetPlatforms.ERPConnectServicesSharePoint;
                     }
                     else if (reference.Name == "ERPConnectServices.ClientCore")
                     {
-                        return ERPConnectServicesProductNames.Core;
+                        return TargetPlatforms.ERPConnectServicesCore;
                     }
                 }
 
                 // check for gac only if no project reference was found
                 if (GACHelper.ExistsAssembly("ERPConnectServices.Client"))
                 {
-                    return ERPConnectServicesProductNames.SharePoint;
+                    return TargetPlatforms.ERPConnectServicesSharePoint;
                 }
                 else if (GACHelper.ExistsAssembly("ERPConnectServices.ClientCore"))
                 {
-                    return ERPConnectServicesProductNames.Core;
+                    return TargetPlatforms.ERPConnectServicesCore;
                 }
             }
             catch
@@ -700,7 +700,7 @@ namespace ERPConnectServices.Designer
                 string clientLibraryName = ProjectHelper.DetermineProjectClientLibraryReference(projectItem);
                 if (!string.IsNullOrWhiteSpace(clientLibraryName))
                 {
-                    if (targetPlatform == ERPConnectServicesProductNames.SharePoint)
+                    if (targetPlatform == TargetPlatforms.ERPConnectServicesSharePoint)
                     {
                         if (clientLibrary == ProjectType.Client.ToString())
                         {
@@ -741,7 +741,7 @@ namespace ERPConnectServices.Designer
 
         private static string GetInstallDirOfECSCore(ProjectItem projectItem)
         {
-            return GetInstallDirByInstallation(projectItem, ERPConnectServicesProductNames.Core);
+            return GetInstallDirByInstallation(projectItem, TargetPlatforms.ERPConnectServicesCore);
         }
 
         /// <summary>

@@ -302,7 +302,7 @@ namespace ERPConnectServices.Designer
 				// the ECSModel end.
 				return new ECSModelHasFunctions(partition, new RoleAssignment[] {RoleAssignment.CreatePlaceholderRoleAssignment(ECSModelHasFunctions.ECSModelDomainRoleId), 
 							RoleAssignment.CreatePlaceholderRoleAssignment(ECSModelHasFunctions.FunctionDomainRoleId)}, 
-							new PropertyAssignment(ElementFactory.IdPropertyAssignment, (object) instanceId				));
+							new PropertyAssignment[] { new PropertyAssignment(ElementFactory.IdPropertyAssignment, (object) instanceId) });
 			}
 			catch(ArgumentNullException)
 			{

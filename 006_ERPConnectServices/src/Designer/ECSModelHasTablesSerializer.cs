@@ -274,7 +274,7 @@ namespace ERPConnectServices.Designer
                 // ReadTargetRolePlayer, and the ECSModel side is never set here. Each failure path
                 // below reports an invalid Id and returns null, so the caller sees no instance
                 // rather than an exception.
-                return new ECSModelHasTables(partition, new RoleAssignment[] { RoleAssignment.CreatePlaceholderRoleAssignment(ECSModelHasTables.ECSModelDomainRoleId), RoleAssignment.CreatePlaceholderRoleAssignment(ECSModelHasTables.TableDomainRoleId) }, new PropertyAssignment(ElementFactory.IdPropertyAssignment, id ));
+                return new ECSModelHasTables(partition, new RoleAssignment[] { RoleAssignment.CreatePlaceholderRoleAssignment(ECSModelHasTables.ECSModelDomainRoleId), RoleAssignment.CreatePlaceholderRoleAssignment(ECSModelHasTables.TableDomainRoleId) }, new PropertyAssignment[] { new PropertyAssignment(ElementFactory.IdPropertyAssignment, id) });
 
             }
             catch (ArgumentNullException)
