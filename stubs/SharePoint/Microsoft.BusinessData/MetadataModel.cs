@@ -97,15 +97,15 @@ namespace Microsoft.BusinessData.MetadataModel
     {
         INamedPropertyDictionary GetProperties();
     }
-}
 
-namespace Microsoft.BusinessData.MetadataModel.Collections
-{
     /// <summary>Custom properties of a metadata object, by name.</summary>
     public interface INamedPropertyDictionary : IDictionary<string, object>
     {
     }
+}
 
+namespace Microsoft.BusinessData.MetadataModel.Collections
+{
     public interface IParameterCollection : IEnumerable<IParameter>
     {
     }
