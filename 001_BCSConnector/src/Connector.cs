@@ -328,7 +328,7 @@ namespace BCSConnector
             foreach (Parameter parameter in context.MethodParameters)
             {
                 if (parameter.Direction == DirectionType.In &&
-                    parameter.MappingType == MappingTypes.EntityField)
+                    parameter.MappingType == MappingTypes.Field)
                 {
                     switch (parameter.FilterType)
                     {

@@ -208,7 +208,7 @@ namespace BCSConnector
 				foreach(Parameter parameter in context.MethodParameters)
 				{
 					//Method parameters for finder method, declared as type "Input"
-					if(parameter.Direction == DirectionType.In && parameter.MappingType == MappingTypes.General)
+					if(parameter.Direction == DirectionType.In && parameter.MappingType == MappingTypes.Field)
 					{
 						switch(parameter.FilterType)
 						{

@@ -18,7 +18,7 @@ namespace BCSConnector.Helper
             MemoryStream ms = new MemoryStream();
             using (Aes alg = new AesManaged())
             {
-                Rfc2898DeriveBytes pdb = new Rfc2898DeriveBytes("PLACEHOLDER_PASSPHRASE", UTF8Encoding.UTF8.GetBytes("PLACEHOLDER_SALT"));
+                Rfc2898DeriveBytes pdb = new Rfc2898DeriveBytes("PLACEHOLDER_PASSWORD", UTF8Encoding.UTF8.GetBytes("PLACEHOLDER_SALT"));
                 alg.Key = pdb.GetBytes(16);
                 ms.Write(BitConverter.GetBytes(alg.IV.Length), 0, 4);
                 ms.Write(alg.IV, 0, alg.IV.Length);
@@ -45,7 +45,7 @@ namespace BCSConnector.Helper
             MemoryStream ms = new MemoryStream(Convert.FromBase64String(encryptedText.Substring(1)));
             using (Aes alg = new AesManaged())
             {
-                Rfc2898DeriveBytes pdb = new Rfc2898DeriveBytes("PLACEHOLDER_PASSPHRASE", UTF8Encoding.UTF8.GetBytes("PLACEHOLDER_SALT"));
+                Rfc2898DeriveBytes pdb = new Rfc2898DeriveBytes("PLACEHOLDER_PASSWORD", UTF8Encoding.UTF8.GetBytes("PLACEHOLDER_SALT"));
                 alg.Key = pdb.GetBytes(16);
                 alg.IV = ReadByteArray(ms);
                 CryptoStream cs = new CryptoStream(ms, alg.CreateDecryptor(), CryptoStreamMode.Read);

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 
 namespace BCSConnector.Objects
 {
@@ -94,8 +95,8 @@ namespace BCSConnector.Objects
         /// <typeparam name="T">Type of the referenced property.</typeparam>
         /// <param name="value">New value of the referenced property.</param>
         /// <param name="field">Referenced property field.</param>
-        /// <param name="propertyName">Name of the setted property. This will be used to notify clients.</param>
-        public virtual void SetProperty<T>(T value, ref T field, string propertyName)
+        /// <param name="propertyName">Name of the setted property. This will be used to notify clients; the calling property when left out.</param>
+        public virtual void SetProperty<T>(T value, ref T field, [CallerMemberName] string propertyName = null)
         {
             field = value;
             RaisePropertyChanged(propertyName);
@@ -128,6 +129,14 @@ namespace BCSConnector.Objects
             }
 
             RaisePropertyChanged(propertyName);
+        }
+
+        /// <summary>
+        /// Sets a (notifying) property value of the calling property, whose type implements <see cref="INotifyPropertyChanged"/>.
+        /// </summary>
+        public void SetProperty<T>(T value, ref T field, bool raiseEventForHasChanges, [CallerMemberName] string propertyName = null) where T : INotifyPropertyChanged
+        {
+            SetProperty(value, ref field, propertyName, raiseEventForHasChanges);
         }
 
         /// <summary>
