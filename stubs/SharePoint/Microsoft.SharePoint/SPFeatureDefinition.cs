@@ -1,8 +1,10 @@
-// Stand-in for SharePoint's feature definitions and their activation on a site: a definition holds
-// the id, scope and properties of a Feature.xml; a site's activated features are kept in the farm.
+// Stand-in for SharePoint's feature definitions and their activation on a site or web application:
+// a definition holds the id, scope, receiver, properties and folder of a Feature.xml; the activated
+// features are kept in the farm.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Microsoft.SharePoint.Administration;
@@ -85,6 +87,9 @@ namespace Microsoft.SharePoint
         [Persisted]
         private Dictionary<string, string> m_FeatureProperties = new Dictionary<string, string>();
 
+        [Persisted]
+        private string m_RootDirectory;
+
         private SPFeatureDefinition()
         {
         }
@@ -125,6 +130,38 @@ namespace Microsoft.SharePoint
             get { return m_ReceiverClass; }
         }
 
+        /// <summary>
+        /// The feature's folder in the hive (TEMPLATE\FEATURES\...) when it was installed from there.
+        /// </summary>
+        public string RootDirectory
+        {
+            get { return m_RootDirectory; }
+            internal set { m_RootDirectory = value; }
+        }
+
+        /// <summary>
+        /// Opens a file of the feature's folder.
+        /// </summary>
+        public Stream GetFile(string relativePath)
+        {
+            if (m_RootDirectory == null)
+                throw new FileNotFoundException("The feature " + Id + " has no folder in the hive.", relativePath);
+            return File.OpenRead(Path.Combine(m_RootDirectory, relativePath.Replace('\\', Path.DirectorySeparatorChar)));
+        }
+
+        /// <summary>
+        /// An instance of the receiver class the feature names, or null.
+        /// </summary>
+        internal SPFeatureReceiver Receiver
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(m_ReceiverClass))
+                    return null;
+                return (SPFeatureReceiver)Activator.CreateInstance(Type.GetType(m_ReceiverClass + ", " + m_ReceiverAssembly, true));
+            }
+        }
+
         public new SPFeaturePropertyCollection Properties
         {
             get { return new SPFeaturePropertyCollection(m_FeatureProperties ?? (m_FeatureProperties = new Dictionary<string, string>())); }
@@ -153,20 +190,43 @@ namespace Microsoft.SharePoint
     }
 
     /// <summary>
-    /// The features activated on one site, kept in the farm under the site's URL.
+    /// The features activated on one site, kept in the farm under the site's URL, or on one web
+    /// application, kept under its id. Activating or deactivating a web application's feature runs
+    /// the feature's receiver (FeatureActivated after, FeatureDeactivating before the change).
     /// </summary>
     public sealed class SPFeatureCollection : IEnumerable<SPFeature>
     {
         private readonly string _url;
+        private readonly SPWebApplication _webApplication;
 
         internal SPFeatureCollection(string url)
         {
             _url = url;
         }
 
+        internal SPFeatureCollection(SPWebApplication webApplication)
+        {
+            _webApplication = webApplication;
+        }
+
+        private string Key
+        {
+            get { return _webApplication == null ? _url : _webApplication.Id.ToString(); }
+        }
+
+        private SPFeatureScope Scope
+        {
+            get { return _webApplication == null ? SPFeatureScope.Web : SPFeatureScope.WebApplication; }
+        }
+
+        private object Parent
+        {
+            get { return _webApplication ?? (object)new SPSite(_url).RootWeb; }
+        }
+
         private ActivatedFeatures State
         {
-            get { return new SPPersistedObjectCollection<ActivatedFeatures>(SPFarm.Local)[_url]; }
+            get { return new SPPersistedObjectCollection<ActivatedFeatures>(SPFarm.Local)[Key]; }
         }
 
         private IEnumerable<Guid> Ids
@@ -183,7 +243,7 @@ namespace Microsoft.SharePoint
         /// </summary>
         public SPFeature this[Guid featureId]
         {
-            get { return Ids.Contains(featureId) ? new SPFeature(SPFarm.Local.FeatureDefinitions[featureId], new SPSite(_url).RootWeb) : null; }
+            get { return Ids.Contains(featureId) ? new SPFeature(SPFarm.Local.FeatureDefinitions[featureId], Parent) : null; }
         }
 
         public int Count
@@ -191,45 +251,65 @@ namespace Microsoft.SharePoint
             get { return Ids.Count(); }
         }
 
+        public SPFeature Add(Guid featureId)
+        {
+            return Add(featureId, false);
+        }
+
         /// <summary>
-        /// Activates an installed Web-scoped feature; activating it twice throws unless force is set.
+        /// Activates an installed feature of this scope; activating it twice throws unless force is set.
         /// </summary>
         public SPFeature Add(Guid featureId, bool force)
         {
             var definition = SPFarm.Local.FeatureDefinitions[featureId];
             if (definition == null)
                 throw new SPException("Feature with Id '" + featureId + "' is not installed in this farm, and cannot be added to this scope.");
-            if (definition.Scope != SPFeatureScope.Web)
-                throw new SPException("The feature '" + featureId + "' is not a Web feature.");
-            var state = State ?? new ActivatedFeatures(_url, SPFarm.Local);
+            if (definition.Scope != Scope)
+                throw new SPException("The feature '" + featureId + "' is not a " + Scope + " feature.");
+            if (_webApplication != null)
+                _webApplication.Update();
+            var state = State ?? new ActivatedFeatures(Key, SPFarm.Local);
             if (state.FeatureIds.Contains(featureId))
             {
                 if (!force)
-                    throw new SPException("Feature '" + featureId + "' is already activated at scope '" + _url + "'.");
+                    throw new SPException("Feature '" + featureId + "' is already activated at scope '" + Key + "'.");
             }
             else
             {
                 state.FeatureIds.Add(featureId);
             }
             state.Update();
-            return new SPFeature(definition, new SPSite(_url).RootWeb);
+            var feature = new SPFeature(definition, Parent);
+            if (_webApplication != null && definition.Receiver != null)
+                definition.Receiver.FeatureActivated(new SPFeatureReceiverProperties(definition, feature));
+            return feature;
+        }
+
+        public void Remove(Guid featureId)
+        {
+            Remove(featureId, false);
         }
 
         public void Remove(Guid featureId, bool force)
         {
             var state = State;
-            if (state == null || !state.FeatureIds.Remove(featureId))
+            if (state == null || !state.FeatureIds.Contains(featureId))
             {
                 if (!force)
-                    throw new SPException("Feature '" + featureId + "' is not activated at scope '" + _url + "'.");
+                    throw new SPException("Feature '" + featureId + "' is not activated at scope '" + Key + "'.");
                 return;
             }
+            var definition = SPFarm.Local.FeatureDefinitions[featureId];
+            if (_webApplication != null && definition != null && definition.Receiver != null)
+                definition.Receiver.FeatureDeactivating(new SPFeatureReceiverProperties(definition, new SPFeature(definition, Parent)));
+            state = State;
+            state.FeatureIds.Remove(featureId);
             state.Update();
         }
 
         public IEnumerator<SPFeature> GetEnumerator()
         {
-            return Ids.Select(id => new SPFeature(SPFarm.Local.FeatureDefinitions[id], new SPSite(_url).RootWeb)).ToList().GetEnumerator();
+            return Ids.Select(id => new SPFeature(SPFarm.Local.FeatureDefinitions[id], Parent)).ToList().GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()

@@ -15,14 +15,22 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPUser
+    public abstract class SPPrincipal
     {
-        internal SPUser(string loginName)
+        protected SPPrincipal(string loginName)
         {
             LoginName = loginName;
         }
 
         public string LoginName { get; private set; }
+    }
+
+    public class SPUser : SPPrincipal
+    {
+        internal SPUser(string loginName)
+            : base(loginName)
+        {
+        }
     }
 
     public abstract class SPFeatureReceiver

@@ -20,7 +20,7 @@ namespace Microsoft.SharePoint
 
         public Microsoft.SharePoint.Administration.SPWebApplication WebApplication
         {
-            get { return new Microsoft.SharePoint.Administration.SPWebApplication(); }
+            get { return Microsoft.SharePoint.Administration.SPWebApplication.Lookup(Url); }
         }
 
         public SPWeb RootWeb

@@ -273,21 +273,6 @@ namespace Microsoft.SharePoint.Administration
     {
     }
 
-    /// <summary>
-    /// The IIS web application of a site: its folder per zone is the folder of the running ASP.NET
-    /// application (the current folder outside ASP.NET).
-    /// </summary>
-    public sealed class SPWebApplication
-    {
-        internal SPWebApplication()
-        {
-            string path = System.Web.HttpRuntime.AppDomainAppPath ?? Environment.CurrentDirectory;
-            IisSettings = new Dictionary<SPUrlZone, SPIisSettings> { { SPUrlZone.Default, new SPIisSettings(new DirectoryInfo(path)) } };
-        }
-
-        public Dictionary<SPUrlZone, SPIisSettings> IisSettings { get; private set; }
-    }
-
     public sealed class SPIisSettings
     {
         internal SPIisSettings(DirectoryInfo path)

@@ -190,9 +190,27 @@ namespace Microsoft.SharePoint.Administration
 
     public sealed class SPFeatureDefinitionCollection : SPPersistedObjectCollection<SPFeatureDefinition>
     {
+        private readonly SPFarm _farm;
+
         internal SPFeatureDefinitionCollection(SPFarm farm)
             : base(farm)
         {
+            _farm = farm;
+        }
+
+        /// <summary>
+        /// Installs the feature whose Feature.xml lies in the hive at TEMPLATE\FEATURES\ plus the given
+        /// path; a feature that is installed already throws unless force is set.
+        /// </summary>
+        public SPFeatureDefinition Add(string relativePathToFeatureManifest, Guid solutionId, bool force)
+        {
+            string manifest = Utilities.SPUtility.GetCurrentGenericSetupPath(@"TEMPLATE\FEATURES\" + relativePathToFeatureManifest);
+            var definition = new SPFeatureDefinition(XElement.Load(manifest), solutionId, _farm);
+            if (this[definition.Id] != null && !force)
+                throw new SPException("The feature " + definition.Id + " is installed already.");
+            definition.RootDirectory = Path.GetDirectoryName(manifest);
+            definition.Update();
+            return definition;
         }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for SharePoint's content web service and the WCF settings it keeps per .svc file.
+// Stand-in for SharePoint's content web service: its web applications and the WCF settings it keeps
+// per .svc file.
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
@@ -26,6 +27,22 @@ namespace Microsoft.SharePoint.Administration
         public static SPWebService ContentService
         {
             get { return SPFarm.Local.Services.Ensure(string.Empty, () => new SPWebService(string.Empty, SPFarm.Local)); }
+        }
+
+        /// <summary>
+        /// The web applications saved in the farm.
+        /// </summary>
+        public SPPersistedObjectCollection<SPWebApplication> WebApplications
+        {
+            get { return new SPPersistedObjectCollection<SPWebApplication>(this); }
+        }
+
+        /// <summary>
+        /// Applies the web applications' web.config modifications; here there is no web.config to
+        /// write (see SPWebApplication.cs).
+        /// </summary>
+        public void ApplyWebConfigModifications()
+        {
         }
 
         /// <summary>
