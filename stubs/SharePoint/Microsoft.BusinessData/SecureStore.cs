@@ -50,9 +50,22 @@ namespace Microsoft.BusinessData.Infrastructure.SecureStore
         }
     }
 
+    /// <summary>Whether one set of credentials serves a group or each user has their own.</summary>
+    public enum TargetApplicationType
+    {
+        Individual,
+        Group,
+        IndividualWithTicketing,
+        GroupWithTicketing
+    }
+
     public class TargetApplication
     {
         public string ApplicationId { get; set; }
+
+        public string Name { get; set; }
+
+        public TargetApplicationType Type { get; set; }
 
         /// <summary>Where a user enters credentials for this application.</summary>
         public Uri CredentialManagementUrl { get; set; }
@@ -72,5 +85,23 @@ namespace Microsoft.BusinessData.Infrastructure.SecureStore
         IList<TargetApplication> GetApplications();
 
         IList<TargetApplicationField> GetUserApplicationFields(string applicationId);
+
+        IList<TargetApplicationField> GetApplicationFields(string applicationId);
+
+        void SetUserCredentials(string applicationId, Microsoft.Office.SecureStoreService.Server.SecureStoreServiceClaim claim, SecureStoreCredentialCollection credentials);
+    }
+}
+
+namespace Microsoft.Office.SecureStoreService.Server
+{
+    /// <summary>The claim of the user (or group) that credentials are stored for.</summary>
+    public class SecureStoreServiceClaim
+    {
+        public SecureStoreServiceClaim(Microsoft.SharePoint.Administration.Claims.SPClaim claim)
+        {
+            Claim = claim;
+        }
+
+        public Microsoft.SharePoint.Administration.Claims.SPClaim Claim { get; private set; }
     }
 }

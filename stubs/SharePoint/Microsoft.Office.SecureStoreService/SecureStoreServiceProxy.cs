@@ -46,7 +46,7 @@ namespace Microsoft.Office.SecureStoreService.Server
             GetApplication(applicationId);
             Dictionary<SecureStoreCredentialType, string> values;
             if (!_credentials.TryGetValue(applicationId, out values))
-                throw new InvalidOperationException(string.Format("The current user has no credentials for the target application '{0}'.", applicationId));
+                throw new SecureStoreServiceCredentialsNotFoundException(string.Format("The current user has no credentials for the target application '{0}'.", applicationId));
             return new SecureStoreCredentialCollection(values
                 .Select(v => (ISecureStoreCredential)new SecureStoreCredential(ToSecureString(v.Value), v.Key))
                 .ToList());
@@ -69,6 +69,18 @@ namespace Microsoft.Office.SecureStoreService.Server
         {
             GetApplication(applicationId);
             return _fields[applicationId];
+        }
+
+        public IList<TargetApplicationField> GetApplicationFields(string applicationId)
+        {
+            return GetUserApplicationFields(applicationId);
+        }
+
+        /// <summary>Stores the credentials as the current user's: the store serves one user.</summary>
+        public void SetUserCredentials(string applicationId, SecureStoreServiceClaim claim, SecureStoreCredentialCollection credentials)
+        {
+            foreach (ISecureStoreCredential credential in credentials)
+                SetUserCredentials(applicationId, credential.CredentialType, new System.Net.NetworkCredential(string.Empty, credential.Credential).Password);
         }
 
         private static SecureString ToSecureString(string value)
