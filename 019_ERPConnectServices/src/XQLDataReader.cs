@@ -162,6 +162,18 @@ namespace ERPConnectServices
                             }
                         }
                     }
+                    else if (obj is MDX)
+                    {
+                        // An MDX result gets its columns only when it runs, in Read. One written
+                        // into another variable moves the search on.
+                        MDX mdx = (MDX)obj;
+                        if (!string.IsNullOrEmpty(mdx.Into) && !mdx.Into.Equals("RETVAL", StringComparison.OrdinalIgnoreCase))
+                        {
+                            continue;
+                        }
+
+                        break;
+                    }
                     else if (obj is Describe)
                     {
                         Describe describe = (Describe)obj;

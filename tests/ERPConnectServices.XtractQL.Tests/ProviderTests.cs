@@ -74,6 +74,9 @@ namespace ERPConnectServices.XtractQL.Tests
                 Assert.Equal(new[] { "CARRID", "CARRNAME", "CURRCODE", "URL" }, Enumerable.Range(0, reader.FieldCount).Select(reader.GetName));
                 Assert.True(reader.Read());
                 Assert.Equal("AA", reader.GetString(0).Trim());
+
+                command.CommandText = "EXECUTE MDX |SELECT {[Measures].[SEATSOCC]} ON COLUMNS, {[0CARRID].MEMBERS} ON ROWS FROM [ZSFLIGHT/ZSFLIGHT_Q001]|";
+                Assert.Equal(3, ((XQLCommand)command).ExecuteDataTable().Rows.Count);
             }
         }
 
