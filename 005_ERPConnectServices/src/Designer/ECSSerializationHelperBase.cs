@@ -96,7 +96,9 @@ namespace ERPConnectServices.Designer
                     }
                     else if (!serializationResult.Failed)
                     {
+                        // A file whose root is not an ECS model holds no model to load.
                         ECSSerializationBehaviorSerializationMessages.UnexpectedXmlElement(serializationContext, reader);
+                        serializationResult.Failed = true;
                     }
                     serializationResult.Encoding = DetectEncoding(fileName);
                 }

@@ -150,11 +150,7 @@ namespace Microsoft.VisualStudio.Modeling.Shell
         public void Load(string fileName)
         {
             FileName = fileName;
-            using (Transaction transaction = Store.TransactionManager.BeginTransaction("Load", true))
-            {
-                Load(fileName, false);
-                transaction.Commit();
-            }
+            Load(fileName, false);
         }
 
         public void Save(string fileName, bool remember) { Save(fileName); if (remember) FileName = fileName; IsDirty = false; }
