@@ -366,7 +366,7 @@ namespace ERPConnectServices.NintexWorkflowActions
                                     ERPStructure structure = rfcfunc.Exports[parameterArray[0]].ToStructure();
                                     if (structure[parameterArray[1]] != null)
                                     {
-                                        if (structure.Columns[parameterArray[1]].Type == ERPType.Numeric)
+                                        if (structure.Columns[parameterArray[1]].Type == ERPType.BCD)
                                         {
                                             decimal test;
                                             // The value is tried in the current culture first,
@@ -395,7 +395,7 @@ namespace ERPConnectServices.NintexWorkflowActions
                         }
                         else if (rfcfunc.Exports[parameter] != null)
                         {
-                            if (rfcfunc.Exports[parameter].Type == ERPType.Numeric)
+                            if (rfcfunc.Exports[parameter].Type == ERPType.BCD)
                             {
                                 decimal test;
                                 if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CurrentCulture, out test))
@@ -438,7 +438,7 @@ namespace ERPConnectServices.NintexWorkflowActions
                                     ERPStructure structure = rfcfunc.Changings[parameterArray[0]].ToStructure();
                                     if (structure[parameterArray[1]] != null)
                                     {
-                                        if (structure.Columns[parameterArray[1]].Type == ERPType.Numeric)
+                                        if (structure.Columns[parameterArray[1]].Type == ERPType.BCD)
                                         {
                                             decimal test;
                                             if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CurrentCulture, out test))
@@ -460,7 +460,7 @@ namespace ERPConnectServices.NintexWorkflowActions
                         }
                         else if (rfcfunc.Changings[parameter] != null)
                         {
-                            if (rfcfunc.Changings[parameter].Type == ERPType.Numeric)
+                            if (rfcfunc.Changings[parameter].Type == ERPType.BCD)
                             {
                                 decimal test;
                                 if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CurrentCulture, out test))
@@ -495,7 +495,7 @@ namespace ERPConnectServices.NintexWorkflowActions
                         ds.Tables.Add(tableParameter);
                     }
 
-                    ds.Tables[tableParameter].Columns.Add(fieldParameter);
+                    ds.Tables[tableParameter].Columns.Add(new DataColumn(fieldParameter) { DefaultValue = string.Empty });
 
                     // Rows are added until the table has as many rows as the longest value list
                     // seen so far.
@@ -703,7 +703,7 @@ namespace ERPConnectServices.NintexWorkflowActions
                                 }
                                 else if (!rfcfunc.Imports[table].IsStructure())
                                 {
-                                    MultiOutput.Add(valueStorageItem.VariableName, rfcfunc.Imports[table]);
+                                    MultiOutput.Add(valueStorageItem.VariableName, rfcfunc.Imports[table].ParamValue);
                                 }
                             }
                         }
@@ -721,7 +721,7 @@ namespace ERPConnectServices.NintexWorkflowActions
                                 }
                                 else if (!rfcfunc.Changings[table].IsStructure())
                                 {
-                                    MultiOutput.Add(valueStorageItem.VariableName, rfcfunc.Changings[table]);
+                                    MultiOutput.Add(valueStorageItem.VariableName, rfcfunc.Changings[table].ParamValue);
                                 }
                             }
                         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
+using System.Workflow.ComponentModel;
 using Nintex.Workflow;
 using Nintex.Workflow.Activities.Adapters;
 using Microsoft.SharePoint;
