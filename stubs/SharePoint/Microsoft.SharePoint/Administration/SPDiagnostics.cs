@@ -54,6 +54,11 @@ namespace Microsoft.SharePoint.Administration
     {
         private readonly List<SPDiagnosticsCategory> _categories;
 
+        public SPDiagnosticsArea(string name, IEnumerable<SPDiagnosticsCategory> categories)
+            : this(name, 0, 0, false, categories)
+        {
+        }
+
         public SPDiagnosticsArea(string name, uint messageId, uint areaId, bool hidden, IEnumerable<SPDiagnosticsCategory> categories)
         {
             Name = name;
