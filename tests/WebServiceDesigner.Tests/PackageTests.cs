@@ -58,6 +58,7 @@ namespace WebServiceDesigner.Tests
             Assert.Contains("public string GetTotal(int count, string prefix)", service);
             Assert.Contains("total = count * 2;", service);
             Assert.Contains("while(names.Count < total)", service);
+            Assert.Contains("prefix = prefix + \"b\";", service);
             Assert.Contains("names.Add(prefix);", service);
             Assert.Contains("foreach(var fe1_Item in names.ToArray())", service);
             Assert.Contains("result = result + name;", service);

@@ -314,7 +314,6 @@ namespace ERPConnectServices
             {
                 using (var xml = new XmlTextWriter(writer) { Formatting = Formatting.Indented })
                 {
-                    xml.WriteStartDocument();
                     xml.WriteStartElement("ECSPackage");
                     xml.WriteStartElement("Properties");
                     foreach (var property in Properties)

@@ -1,0 +1,24 @@
+// Starts the ECS Core stand-in: ECSCore.Server.exe <base address> <extensions folder>.
+using System;
+
+namespace ECSCore.Server
+{
+    internal static class Program
+    {
+        private static int Main(string[] args)
+        {
+            if (args.Length < 2)
+            {
+                Console.WriteLine("Usage: ECSCore.Server.exe <base address, e.g. http://localhost:8080/> <extensions folder>");
+                return 1;
+            }
+            using (var server = new EcsCoreServer(args[0], args[1]))
+            {
+                server.Start();
+                Console.WriteLine("ECS Core stand-in listening on " + server.Prefix + "; press Enter to stop.");
+                Console.ReadLine();
+            }
+            return 0;
+        }
+    }
+}
