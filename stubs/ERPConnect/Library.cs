@@ -49,7 +49,8 @@ namespace ERPConnect
 
     /// <summary>
     /// Hides stored passwords from a casual reader: the text's UTF-8 bytes are XOR-ed with a running
-    /// key and written as Base64 after a marker. Text without the marker is returned unchanged by
+    /// key and written as hexadecimal digits after a marker, so that the result holds no character that
+    /// a connection string treats as a separator. Text without the marker is returned unchanged by
     /// DeobfuscateMore, and text that already carries it is returned unchanged by ObfuscateMore.
     /// </summary>
     public static class Obfuscation
@@ -60,7 +61,7 @@ namespace ERPConnect
         {
             if (string.IsNullOrEmpty(text) || text.StartsWith(Marker, StringComparison.Ordinal))
                 return text;
-            return Marker + Convert.ToBase64String(Mix(Encoding.UTF8.GetBytes(text)));
+            return Marker + BitConverter.ToString(Mix(Encoding.UTF8.GetBytes(text))).Replace("-", string.Empty);
         }
 
         public static string DeobfuscateMore(string text)
@@ -69,7 +70,11 @@ namespace ERPConnect
                 return text;
             try
             {
-                return Encoding.UTF8.GetString(Mix(Convert.FromBase64String(text.Substring(Marker.Length))));
+                string hex = text.Substring(Marker.Length);
+                byte[] bytes = new byte[hex.Length / 2];
+                for (int i = 0; i < bytes.Length; i++)
+                    bytes[i] = Convert.ToByte(hex.Substring(2 * i, 2), 16);
+                return Encoding.UTF8.GetString(Mix(bytes));
             }
             catch (FormatException)
             {
