@@ -78,7 +78,7 @@ namespace ERPConnectServices.Utilities
         /// </exception>
         /// <exception cref="ERPConnectServiceException">
         /// </exception>
-        public static string GetLogonName(string claimsName) 
+        public static string GetLogonName(this string claimsName) 
         {
             if (string.IsNullOrEmpty(claimsName)) 
             {
