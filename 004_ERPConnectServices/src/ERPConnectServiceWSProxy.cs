@@ -103,6 +103,8 @@ namespace ERPConnectServices
 
             // Default network credential
             ClientCredentials.Windows.ClientCredential = System.Net.CredentialCache.DefaultNetworkCredentials;
+            // Mono's HTTP channel takes the Ntlm credential from the user name credential only.
+            ClientCredentials.UserName.UserName = Environment.UserName;
             
             //Delegation is fine
             ClientCredentials.Windows.AllowedImpersonationLevel = System.Security.Principal.TokenImpersonationLevel.Impersonation;
@@ -144,6 +146,8 @@ namespace ERPConnectServices
             {
                 var loginName = _authenticationProvider.GetUserID(hostname, serviceUrlString);
                 var password = _authenticationProvider.GetPassword(hostname, serviceUrlString);
+                ClientCredentials.UserName.UserName = loginName;
+                ClientCredentials.UserName.Password = password;
 
                 // For domain credentials, split provided userName into Domain and UserName
                 string[] userNameParts = loginName.ToString().Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
