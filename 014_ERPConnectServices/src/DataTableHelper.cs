@@ -8,7 +8,7 @@ namespace ERPConnectServices
 {
     internal static class DataTableHelper
     {
-        public static DataTable CreateNewTableFromView(DataView view)
+        public static DataTable CreateNewTableFromView(this DataView view)
         {
             if (view == null)
             {
@@ -55,7 +55,7 @@ namespace ERPConnectServices
             return testTable;
         }
 
-        public static DataTable CreateTableFromHashtable(Hashtable table, string name)
+        public static DataTable CreateTableFromHashtable(this Hashtable table, string name)
         {
             // Null or empty input gives null, not an empty table, so callers must check for null.
             if (table == null || table.Count == 0)

@@ -664,7 +664,9 @@ namespace ERPConnectServices
         {
             return Execute("ExecuteXQL", () =>
             {
-                return ExecuteXQLAndReturnDataTable(connectionScope, query, parameters).ToERPDataTable();
+                // A script without a RETVAL table has no result table.
+                DataTable dataTable = ExecuteXQLAndReturnDataTable(connectionScope, query, parameters);
+                return dataTable == null ? null : dataTable.ToERPDataTable();
             });
         }
 

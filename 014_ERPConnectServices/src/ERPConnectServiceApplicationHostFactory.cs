@@ -4,7 +4,6 @@ using System.ServiceModel.Activation;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.BusinessData.Runtime;
 using Microsoft.SharePoint.Client.Services;
 using Microsoft.SharePoint.Utilities;
 
@@ -23,7 +22,8 @@ namespace ERPConnectServices
         /// <param name="baseAddresses">An array of base addresses for the new <see cref="ServiceHost"/>.</param>
         public override ServiceHostBase CreateServiceHost(string constructorString, Uri[] baseAddresses)
         {
-            ServiceHostBase result = base.CreateServiceHost(constructorString, baseAddresses);
+            // Mono's ServiceHostFactory leaves the form with the constructor string unimplemented.
+            ServiceHostBase result = CreateServiceHost(Type.GetType(constructorString, true), baseAddresses);
 
             // Remove the default 'DataContractSerializerOperationBehavior'
             // and replace it with NamespaceOptimizedDataContractSerializerOperationBehavior.

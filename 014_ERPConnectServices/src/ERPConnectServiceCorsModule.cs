@@ -3,12 +3,8 @@ using System.Linq;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Administration;
 using System.Web;
-using Microsoft.SharePoint.BusinessData.Runtime;
-using Microsoft.SharePoint.ApplicationPages.Administration;
-using Microsoft.SharePoint.PowerShell;
 using Microsoft.SharePoint.Utilities;
 using Microsoft.Office.SecureStoreService.Server;
-using Microsoft.Office.SecureStoreService.Server.Administration;
 
 namespace ERPConnectServices
 {

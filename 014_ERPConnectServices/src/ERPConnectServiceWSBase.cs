@@ -81,7 +81,7 @@ namespace ERPConnectServices
                 if (!foundProxy || result == null)
                 {
                     throw new ERPConnectServiceException(String.Format(
-                        ServerMessages.ApplicationProxyObjectNotAvailableFormat, applicationName));
+                        ServerMessages.ApplicationProxyObjectNotAvailableFormat, applicationName, typeof(ERPConnectServiceApplicationProxy).Name));
                 }
             }
 

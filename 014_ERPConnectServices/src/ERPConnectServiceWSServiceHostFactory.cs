@@ -4,7 +4,6 @@ using System.ServiceModel.Activation;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.BusinessData.Runtime;
 using Microsoft.SharePoint.Client.Services;
 using Microsoft.SharePoint.Utilities;
 

@@ -315,7 +315,7 @@ namespace ERPConnectServices
 					// Null nested values stay null instead of becoming empty objects.
 					structure[column.Name] = value != null ? ((RFCStructure)value).ToERPStructure() : null;
 				}
-				else if (column.Type == ERPType.TABLE)
+				else if (column.Type == ERPType.ITAB)
 				{
 					structure[column.Name] = value != null ? ((RFCTable)value).ToERPTable() : null;
 				}
@@ -329,7 +329,8 @@ namespace ERPConnectServices
 
 		public static ERPType ToERPType(this RFCTYPE t)
 		{
-			return (ERPType)Enum.Parse(typeof(ERPType), t.ToString());
+			// The names match but for tables, which ERPType calls ITAB.
+			return t == RFCTYPE.TABLE ? ERPType.ITAB : (ERPType)Enum.Parse(typeof(ERPType), t.ToString());
 		}
 
 		public static ERPDataTable ToERPDataTable(this DataTable dt)
