@@ -1,0 +1,106 @@
+// Farm host example: the part of SharePoint and IIS that serves ERPConnect Services, and no more.
+// It loads the farm (the file ECS_FARM_FILE names), provisions the ERPConnect service, one service
+// application and its proxy through the project's own ServiceHelper and
+// ERPConnectServiceApplication.Create, then opens, on 127.0.0.1 and the port ECS_PORT names, each
+// application's endpoint and the two _vti_bin endpoints, as IIS does from their .svc files, and
+// stays up until stopped (Ctrl+C). The application signs on to SAP with the settings below, which
+// name a user of the SAP stand-in's data file; ECS_SAP_* variables replace them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.ServiceModel;
+using System.ServiceModel.Activation;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Microsoft.SharePoint.Administration;
+using Microsoft.SharePoint.Utilities;
+
+namespace ERPConnectServices.FarmHost
+{
+    internal static class Program
+    {
+        private const string Address = "127.0.0.1";
+
+        private static int Main()
+        {
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(SPFarm.FarmFileVariable)))
+            {
+                Console.Error.WriteLine("Set " + SPFarm.FarmFileVariable + " to the farm file.");
+                return 2;
+            }
+            int port = int.Parse(Setting("ECS_PORT", "32843"));
+            SPServer server = SPServer.Local;
+            server.Address = Address;
+            server.Update();
+            SPIisWebServiceSettings webServiceSettings = SPIisWebServiceSettings.Default;
+            webServiceSettings.HttpPort = port;
+            webServiceSettings.Update();
+
+            ERPConnectService service = ServiceHelper.CreateERPConnectService();
+            string name = Setting("ECS_APPLICATION", "ERPConnect Services");
+            ERPConnectServiceApplication application = ServiceHelper.GetServiceApplication(name);
+            if (application == null)
+            {
+                var applicationPool = new SPIisWebServiceApplicationPool(name + " Application Pool", SPFarm.Local);
+                applicationPool.Update();
+                application = ERPConnectServiceApplication.Create(name, service, applicationPool);
+            }
+            application.UpdateSettingInternal(ERPConnectServiceSettings.SAPClient.Key, Setting("ECS_SAP_CLIENT", "800"));
+            application.UpdateSettingInternal(ERPConnectServiceSettings.SAPLanguage.Key, Setting("ECS_SAP_LANGUAGE", "E"));
+            application.UpdateSettingInternal(ERPConnectServiceSettings.SAPConnectionType.Key, "A");
+            application.UpdateSettingInternal(ERPConnectServiceSettings.SAPHost.Key, Setting("ECS_SAP_HOST", "localhost"));
+            application.UpdateSettingInternal(ERPConnectServiceSettings.SAPSystemNumber.Key, Setting("ECS_SAP_SYSNR", "00"));
+            application.UpdateSettingInternal(ERPConnectServiceSettings.SSOType.Key, "UsernamePwd");
+            application.UpdateSettingInternal(ERPConnectServiceSettings.Username.Key, Setting("ECS_SAP_USER", "ECSUSER"));
+            application.UpdateSettingInternal(ERPConnectServiceSettings.Password.Key, Setting("ECS_SAP_PASSWORD", "Welcome1"), true);
+            application.UpdateSettingInternal(ERPConnectServiceSettings.PasswordRepeated.Key, Setting("ECS_SAP_PASSWORD", "Welcome1"), true);
+            application.Update(true);
+            application.Provision();
+
+            var proxy = (ERPConnectServiceApplicationProxy)service.CreateProxy(name, true, application, null);
+            proxy.ServiceEndpointUri = application.Uri;
+            proxy.Update(true);
+            proxy.Provision();
+            ServiceHelper.SetDefaultServiceApplicationProxy(proxy);
+
+            var hosts = new List<ServiceHostBase>();
+            foreach (SPServiceApplication serviceApplication in service.Applications)
+                hosts.Add(Open(@"WebServices\ERPConnectServices\ERPConnectService.svc", serviceApplication.Uri));
+            string vtiBin = "http://" + Address + ":" + port + "/_vti_bin/";
+            hosts.Add(Open(@"ISAPI\ERPConnectService.svc", new Uri(vtiBin + "ERPConnectService.svc")));
+            hosts.Add(Open(@"ISAPI\ERPConnectServiceRest.svc", new Uri(vtiBin + "ERPConnectServiceRest.svc")));
+
+            var stop = new ManualResetEvent(false);
+            Console.CancelKeyPress += (sender, e) =>
+            {
+                e.Cancel = true;
+                stop.Set();
+            };
+            Console.WriteLine("Farm host is up; Ctrl+C stops it.");
+            stop.WaitOne();
+            foreach (ServiceHostBase host in hosts)
+                host.Abort();
+            return 0;
+        }
+
+        private static string Setting(string variable, string defaultValue)
+        {
+            return Environment.GetEnvironmentVariable(variable) ?? defaultValue;
+        }
+
+        /// <summary>
+        /// Opens the service of a .svc file at an address, through the factory the file names.
+        /// </summary>
+        private static ServiceHostBase Open(string svcFile, Uri address)
+        {
+            string directive = File.ReadAllText(SPUtility.GetCurrentGenericSetupPath(svcFile));
+            string service = Regex.Match(directive, "Service=\"([^\"]+)\"").Groups[1].Value;
+            Type factoryType = Type.GetType(Regex.Match(directive, "Factory=\"([^\"]+)\"").Groups[1].Value, true);
+            var factory = (ServiceHostFactoryBase)Activator.CreateInstance(factoryType, true);
+            ServiceHostBase host = factory.CreateServiceHost(service, new[] { address });
+            host.Open();
+            Console.WriteLine(address + " (" + service.Split(',')[0] + ")");
+            return host;
+        }
+    }
+}
