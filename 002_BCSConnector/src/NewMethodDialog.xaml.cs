@@ -288,7 +288,7 @@ namespace BCSConnector
         {
             if (App.MainWindowViewModel.RecentUsedObjects.Count > 0)
             {
-                App.MainWindowViewModel.RecentUsedObjects.ClearAndSaveSettings(ViewModel.EntityInfo.ObjectType);
+                App.MainWindowViewModel.RecentUsedObjects.ClearAndSaveSettings(ObjectTypes.Function);
                 ViewModel.RecentUsedObjects.Clear();
                 this.SearchTextBox.ItemsSource = null;
                 this.RecentUsedObjectsGrid.ItemsSource = null;

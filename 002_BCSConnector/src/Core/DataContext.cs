@@ -89,13 +89,18 @@ namespace BCSConnector.Core
         }
 
         /// <summary>
-        /// Only checks the argument; acl is not stored.
+        /// Gives the metadata object the permissions read with the model; without any it keeps its
+        /// own.
         /// </summary>
         public void SetAccessControlList(IndividuallySecurableMetadataObject metadataObject, IAccessControlList acl)
         {
             if (metadataObject == null)
             {
                 throw new ArgumentNullException("metadataObject");
+            }
+            if (acl != null)
+            {
+                metadataObject.SetAccessControlList(acl);
             }
         }
     }

@@ -1225,7 +1225,7 @@ namespace BCSConnector.Generator
 				else
 					return string.Format("\"{0}\"", ipi.Value);
 			}
-			return "null";
+			return "Nothing";
 		}
 
 		/// <summary>

@@ -120,27 +120,27 @@ namespace BCSConnector.Generator
         /// <summary>
         /// The project type GUID.
         /// </summary>
-        public string ProjectTypeGuid { get { return Language == CodeLanguage.CS ? "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}" : "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}"; } }
+        public string ProjectTypeGuid { get { return Language == CodeLanguage.CSharp ? "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}" : "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}"; } }
 
         /// <summary>
         /// The project workflow type GUID.
         /// </summary>
-        public string ProjectTypeWorkflowGuid { get { return Language == CodeLanguage.CS ? "{14822709-B5A1-4724-98CA-57A101D1B079}" : "{D59BE175-2ED0-4C54-BE3D-CDAA9F3214C8}"; } }
+        public string ProjectTypeWorkflowGuid { get { return Language == CodeLanguage.CSharp ? "{14822709-B5A1-4724-98CA-57A101D1B079}" : "{D59BE175-2ED0-4C54-BE3D-CDAA9F3214C8}"; } }
 
         /// <summary>
         /// The project type extension.
         /// </summary>
-        public string ProjectTypeExtension { get { return Language == CodeLanguage.CS ? "csproj" : "vbproj"; } }
+        public string ProjectTypeExtension { get { return Language == CodeLanguage.CSharp ? "csproj" : "vbproj"; } }
 
         /// <summary>
         /// The file extension for CS / VB files.
         /// </summary>
-        public string ProjectFileExtension { get { return Language == CodeLanguage.CS ? ".cs" : ".vb"; } }
+        public string ProjectFileExtension { get { return Language == CodeLanguage.CSharp ? ".cs" : ".vb"; } }
 
         /// <summary>
         /// The project properties folder.
         /// </summary>
-        public string ProjectPropertiesFolder { get { return Language == CodeLanguage.CS ? "Properties" : "My Project"; } }
+        public string ProjectPropertiesFolder { get { return Language == CodeLanguage.CSharp ? "Properties" : "My Project"; } }
 
         /// <summary>
         /// The model's name.
@@ -190,7 +190,7 @@ namespace BCSConnector.Generator
         /// <summary>
         /// The project template file.
         /// </summary>
-        public string ProjectFileTemplate { get { return Language == CodeLanguage.CS ? ProjectCSharpFileTemplate : ProjectVisualBasicFileTemplate; } }
+        public string ProjectFileTemplate { get { return Language == CodeLanguage.CSharp ? ProjectCSharpFileTemplate : ProjectVisualBasicFileTemplate; } }
 
         /// <summary>
         /// The CS project template file.
@@ -210,7 +210,7 @@ namespace BCSConnector.Generator
         /// <summary>
         /// The assembly info template file.
         /// </summary>
-        public string AssemblyInfoFileTemplate { get { return Language == CodeLanguage.CS ? AssemblyInfoCSharpFileTemplate : AssemblyInfoVisualBasicFileTemplate; } }
+        public string AssemblyInfoFileTemplate { get { return Language == CodeLanguage.CSharp ? AssemblyInfoCSharpFileTemplate : AssemblyInfoVisualBasicFileTemplate; } }
 
         /// <summary>
         /// The CS assembly info template file.
@@ -245,7 +245,7 @@ namespace BCSConnector.Generator
         /// <summary>
         /// The service base class template file.
         /// </summary>
-        public string ServiceBaseClassFileTemplate { get { return Language == CodeLanguage.CS ? ServiceBaseClassCSharpFileTemplate : ServiceBaseClassVisualBasicFileTemplate; } }
+        public string ServiceBaseClassFileTemplate { get { return Language == CodeLanguage.CSharp ? ServiceBaseClassCSharpFileTemplate : ServiceBaseClassVisualBasicFileTemplate; } }
 
         /// <summary>
         /// The CS service base class template file.

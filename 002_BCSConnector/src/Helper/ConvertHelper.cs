@@ -7,7 +7,7 @@ namespace BCSConnector.Helper
     /// <summary>
     /// Class <c>ConvertHelper</c> contains handy methods to simplify convert and conversion methods. 
     /// </summary>
-    internal class ConvertHelper
+    internal static class ConvertHelper
     {
         #region Class Fields
 
@@ -203,7 +203,7 @@ namespace BCSConnector.Helper
         /// </summary>
         /// <param name="name"><see cref="string"/> to convert</param>
         /// <returns>a converted valid <see cref="string"/>identifier name.</returns>
-        public static string ConvertNameToValidIdentifier(string name)
+        public static string ConvertNameToValidIdentifier(this string name)
         {
             if (string.IsNullOrEmpty(name))
             {
@@ -225,7 +225,7 @@ namespace BCSConnector.Helper
 
             string s = sb.ToString();
 
-            if (char.IsDigit(s.ToCharArray()[0]))
+            if (s.Length > 0 && char.IsDigit(s.ToCharArray()[0]))
             {
                 return string.Concat('_', s);
             }

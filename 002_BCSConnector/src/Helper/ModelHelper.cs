@@ -13,7 +13,7 @@ using BCSConnector.Resources;
 
 namespace BCSConnector.Helper
 {
-    internal class ModelHelper
+    internal static class ModelHelper
     {
         /// <summary>
         /// Errors are logged as a warning and swallowed, so a model that cannot be deleted does not
@@ -136,12 +136,12 @@ namespace BCSConnector.Helper
 
                     // Deleting the model first; the LOB system is deleted separately, because it
                     // may exist on its own.
-                    if ((context.TryGet<Model>(out newModel)))
+                    if ((context.TryGet<Model>(ref newModel)))
                     {
                         newModel.Delete();
                     }
 
-                    if ((context.TryGet<LobSystem>(out newLobSystem)))
+                    if ((context.TryGet<LobSystem>(ref newLobSystem)))
                     {
                         newLobSystem.Delete();
                     }
@@ -219,7 +219,7 @@ namespace BCSConnector.Helper
         /// Blank values are skipped, so no property is stored; use AddPropertyEmptyValue to store
         /// an empty one.
         /// </summary>
-        public static void AddPropertyValue(MetadataObject dataObject, string name, string value)
+        public static void AddPropertyValue(this MetadataObject dataObject, string name, string value)
         {
             if (dataObject == null || string.IsNullOrWhiteSpace(name) || string.IsNullOrWhiteSpace(value))
             {
@@ -229,7 +229,7 @@ namespace BCSConnector.Helper
             dataObject.Properties.Add(name, value);
         }
 
-        public static void AddPropertyEmptyValue(MetadataObject dataObject, string name)
+        public static void AddPropertyEmptyValue(this MetadataObject dataObject, string name)
         {
             if (dataObject == null || string.IsNullOrWhiteSpace(name))
             {

@@ -117,7 +117,7 @@ namespace BCSConnector.Helper
 					{
 						Name = StringTable.DefaultMethodLimitFilterName,
 						Type = FilterTypes.Limit,
-						MappingName = firstPrimaryKeyFieldName,
+						MappingName = ei.Identifiers[0].FieldName,
 						MappingType = MappingTypes.Field,
 						DefaultValue = "1000",
 						ParameterName = firstPrimaryKeyFieldName
@@ -175,7 +175,7 @@ namespace BCSConnector.Helper
 					{
 						Name = StringTable.DefaultMethodLimitFilterName,
 						Type = FilterTypes.Limit,
-						MappingName = firstPrimaryKeyFieldName,
+						MappingName = ei.Identifiers[0].FieldName,
 						MappingType = MappingTypes.Field,
 						DefaultValue = "1000",
 						ParameterName = firstPrimaryKeyFieldName
@@ -239,7 +239,7 @@ namespace BCSConnector.Helper
 							Name = fi.FieldName,
 
 							TypeName = fi.TypeName,
-							MappingName = fi.Name
+							MappingName = fi.FieldName
 						});
 				}						
 			}
@@ -392,7 +392,7 @@ namespace BCSConnector.Helper
 					case "r":
 					case "l":
 						// Nested structure, reference or raw not supported.
-						throw new ERPException(StringTable.NotSupportedABAPTypesMessageFormat);
+						throw new ERPException(string.Format(StringTable.NotSupportedABAPTypesMessageFormat, field.ABAPType));
 				}
 								
 				// Add field info to entity.
@@ -451,7 +451,7 @@ namespace BCSConnector.Helper
 			{
 				Name = StringTable.DefaultMethodLimitFilterName,
 				Type = FilterTypes.Limit,
-				MappingName = ei.Identifiers[0].Name,
+				MappingName = ei.Identifiers[0].FieldName,
 				MappingType = MappingTypes.Field,
 				DefaultValue = "1000",
 				ParameterName = "limit"
@@ -480,7 +480,7 @@ namespace BCSConnector.Helper
 				{
 					Name = fi.FieldName,
 					TypeName = fi.TypeName,
-					MappingName = fi.Name
+					MappingName = fi.FieldName
 				});
 			}
 		}

@@ -5,6 +5,7 @@ using System.Linq;
 using BCSConnector.Core;
 using BCSConnector.Resources;
 using ERPConnect;
+using ERPConnect.Utils;
 
 namespace BCSConnector.Helper
 {
@@ -186,7 +187,7 @@ namespace BCSConnector.Helper
 		{
 			foreach (RFCTableColumn column in columns)
 			{
-				if (column.Type == RFCTYPE.RFCTYPE_STRUCTURE || column.Type == RFCTYPE.RFCTYPE_TABLE)
+				if (column.Type == RFCTYPE.STRUCTURE || column.Type == RFCTYPE.ITAB)
 				{
 					return true;
 				}

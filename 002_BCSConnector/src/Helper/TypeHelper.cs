@@ -234,16 +234,16 @@ namespace BCSConnector.Helper
 
             switch(parameter.Type)
             {
-                case RFCTYPE.RFCTYPE_CHAR:
-                case RFCTYPE.RFCTYPE_DATE:
-                case RFCTYPE.RFCTYPE_TIME:
-                case RFCTYPE.RFCTYPE_NUM:
-                case RFCTYPE.RFCTYPE_INT1:
-                case RFCTYPE.RFCTYPE_INT2:
-                case RFCTYPE.RFCTYPE_INT:
-                case RFCTYPE.RFCTYPE_FLOAT:
-                case RFCTYPE.RFCTYPE_BCD:
-                case RFCTYPE.RFCTYPE_STRING:
+                case RFCTYPE.CHAR:
+                case RFCTYPE.DATE:
+                case RFCTYPE.TIME:
+                case RFCTYPE.NUM:
+                case RFCTYPE.INT1:
+                case RFCTYPE.INT2:
+                case RFCTYPE.INT:
+                case RFCTYPE.FLOAT:
+                case RFCTYPE.BCD:
+                case RFCTYPE.STRING:
                     {
                         return true;
                     }
@@ -313,7 +313,7 @@ namespace BCSConnector.Helper
 
                 switch (abapType.Type)
                 {
-                    case RFCTYPE.RFCTYPE_CHAR:
+                    case RFCTYPE.CHAR:
                         {
                             int length = CalculateLength();
 
@@ -327,9 +327,9 @@ namespace BCSConnector.Helper
 
                         break;
 
-                    case RFCTYPE.RFCTYPE_INT:
-                    case RFCTYPE.RFCTYPE_INT1:
-                    case RFCTYPE.RFCTYPE_INT2:
+                    case RFCTYPE.INT:
+                    case RFCTYPE.INT1:
+                    case RFCTYPE.INT2:
                         {
                             int intValue;
 
@@ -343,7 +343,7 @@ namespace BCSConnector.Helper
                         }
                         break;
 
-                    case RFCTYPE.RFCTYPE_FLOAT:
+                    case RFCTYPE.FLOAT:
                         {
                             double doubleValue;
 
@@ -357,7 +357,7 @@ namespace BCSConnector.Helper
                         }
                         break;
 
-                    case RFCTYPE.RFCTYPE_NUM:
+                    case RFCTYPE.NUM:
                         {
                             var chars = value.ToCharArray();
 
@@ -372,7 +372,7 @@ namespace BCSConnector.Helper
                         }
                         break;
 
-                    case RFCTYPE.RFCTYPE_BCD:
+                    case RFCTYPE.BCD:
                         {
                             decimal decimalValue;
 
@@ -386,7 +386,7 @@ namespace BCSConnector.Helper
                         }
                         break;
 
-                    case RFCTYPE.RFCTYPE_DATE:
+                    case RFCTYPE.DATE:
                         {
                             if (!DateTimeHelper.TryParseDateAndConvertTo(value, out valueConverted))
                             {
@@ -396,7 +396,7 @@ namespace BCSConnector.Helper
                         }
                         break;
 
-                    case RFCTYPE.RFCTYPE_TIME:
+                    case RFCTYPE.TIME:
                         {
                             if (!DateTimeHelper.TryParseTimeAndConvertTo(value, out valueConverted))
                             {

@@ -687,8 +687,8 @@ namespace BCSConnector.Objects
                     }
                     else
                     {
-                        mi.ReturnParameter = new ReturnParameterInfo(pvs[0]);
                         mi.ReturnParameters = new ReturnParameterInfoCollection(pvs[1]);
+                        mi.ReturnParameter = mi.ReturnParameters[ConvertHelper.Decode(pvs[0])];
                     }
                 }
             }

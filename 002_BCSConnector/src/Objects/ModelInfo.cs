@@ -188,7 +188,7 @@ namespace BCSConnector.Objects
             // The new model is stored in the context before anything else can fail, so a caller
             // can find and delete it if a later step throws.
             context.Set(newModel);
-            context.SetAccessControlList<Model>(newModel, AccessControlList);
+            context.SetAccessControlList(newModel, AccessControlList);
 
             LocalizationHelper.Add(newModel, this.LocalizedDisplayNames);
 

@@ -1,0 +1,37 @@
+using System.Linq;
+using System.Xml;
+
+namespace BCSConnector.Objects
+{
+    internal class FilterDescriptorInfoCollection : InfoObjectCollection<FilterDescriptorInfo>
+    {
+        /// <summary>
+        /// The filter with the name, or null.
+        /// </summary>
+        public FilterDescriptorInfo this[string name]
+        {
+            get { return string.IsNullOrEmpty(name) ? null : this.FirstOrDefault(f => f.Name == name); }
+        }
+
+        public override object Clone()
+        {
+            var obj = new FilterDescriptorInfoCollection();
+            foreach (FilterDescriptorInfo fdi in this)
+            {
+                obj.Add(fdi.Clone() as FilterDescriptorInfo);
+            }
+            obj.HasChangesInternal = HasChangesInternal;
+            return obj;
+        }
+
+        public void ToXml(XmlTextWriter writer)
+        {
+            writer.WriteStartElement("filterDescriptors");
+            foreach (FilterDescriptorInfo fdi in this)
+            {
+                fdi.ToXml(writer);
+            }
+            writer.WriteEndElement();
+        }
+    }
+}
