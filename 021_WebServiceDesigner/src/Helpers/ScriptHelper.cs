@@ -183,7 +183,18 @@ namespace WebServiceDesigner.Helpers
         public static void CheckForAdminService()
         {
             ServiceController adminServiceController = null;
-            foreach (var serviceController in ServiceController.GetServices())
+            ServiceController[] serviceControllers;
+            try
+            {
+                serviceControllers = ServiceController.GetServices();
+            }
+            catch (NotImplementedException)
+            {
+                // Mono has no service control manager on Unix; the farm there (the SharePoint
+                // stand-in) runs its solution jobs itself.
+                return;
+            }
+            foreach (var serviceController in serviceControllers)
             {
                 if (serviceController.ServiceName == "SPAdminV4")
                 {

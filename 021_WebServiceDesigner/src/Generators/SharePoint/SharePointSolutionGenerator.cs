@@ -176,7 +176,7 @@ namespace WebServiceDesigner.Generators.SharePoint
             this.FeatureID = Guid.NewGuid().ToString("B").ToUpper();
 
             // A blank title falls back to the package name.
-            this.FeatureTitle = this.Package.Title.IsNullOrWhiteSpace() ? this.Package.Name : this.Package.Title;
+            this.FeatureTitle = XmlHelper.EncodeText(this.Package.Title.IsNullOrWhiteSpace() ? this.Package.Name : this.Package.Title);
 
             this.FeatureReceiverAssembly = token;
 
