@@ -10,6 +10,9 @@ namespace WebServiceDesigner
     {
         private void OnStartup(object sender, StartupEventArgs e)
         {
+            // The data models, in the library WebServiceDesigner.Core, reach the open package
+            // through this.
+            DesignerContext.CurrentPackageProvider = () => CurrentPackage;
             try
             {
                 if (e.Args.Length > 0)
