@@ -21,6 +21,11 @@ namespace ERPConnectServices.FarmHost
     {
         private const string Address = "127.0.0.1";
 
+        /// <summary>
+        /// The open hosts, held until the process ends.
+        /// </summary>
+        private static readonly List<ServiceHostBase> Hosts = new List<ServiceHostBase>();
+
         private static int Main()
         {
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(SPFarm.FarmFileVariable)))
@@ -63,12 +68,11 @@ namespace ERPConnectServices.FarmHost
             proxy.Provision();
             ServiceHelper.SetDefaultServiceApplicationProxy(proxy);
 
-            var hosts = new List<ServiceHostBase>();
             foreach (SPServiceApplication serviceApplication in service.Applications)
-                hosts.Add(Open(@"WebServices\ERPConnectServices\ERPConnectService.svc", serviceApplication.Uri));
+                Open(@"WebServices\ERPConnectServices\ERPConnectService.svc", serviceApplication.Uri);
             string vtiBin = "http://" + Address + ":" + port + "/_vti_bin/";
-            hosts.Add(Open(@"ISAPI\ERPConnectService.svc", new Uri(vtiBin + "ERPConnectService.svc")));
-            hosts.Add(Open(@"ISAPI\ERPConnectServiceRest.svc", new Uri(vtiBin + "ERPConnectServiceRest.svc")));
+            Open(@"ISAPI\ERPConnectService.svc", new Uri(vtiBin + "ERPConnectService.svc"));
+            Open(@"ISAPI\ERPConnectServiceRest.svc", new Uri(vtiBin + "ERPConnectServiceRest.svc"));
 
             var stop = new ManualResetEvent(false);
             Console.CancelKeyPress += (sender, e) =>
@@ -78,8 +82,6 @@ namespace ERPConnectServices.FarmHost
             };
             Console.WriteLine("Farm host is up; Ctrl+C stops it.");
             stop.WaitOne();
-            foreach (ServiceHostBase host in hosts)
-                host.Abort();
             return 0;
         }
 
@@ -99,6 +101,7 @@ namespace ERPConnectServices.FarmHost
             var factory = (ServiceHostFactoryBase)Activator.CreateInstance(factoryType, true);
             ServiceHostBase host = factory.CreateServiceHost(service, new[] { address });
             host.Open();
+            Hosts.Add(host);
             Console.WriteLine(address + " (" + service.Split(',')[0] + ")");
             return host;
         }
