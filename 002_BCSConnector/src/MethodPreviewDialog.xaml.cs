@@ -243,7 +243,7 @@ namespace BCSConnector
 
 		private void ExecutePreview()
 		{
-			if (_entityInfo.ObjectType == EntityObjectTypes.Table)
+			if (_entityInfo.ObjectType == ObjectTypes.Table)
 			{
 				ExecutePreviewForTable();
 			}
