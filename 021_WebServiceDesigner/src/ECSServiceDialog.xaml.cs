@@ -142,12 +142,13 @@ namespace WebServiceDesigner
 					defaultServiceApplication = client.GetDefaultServiceApplication();
 
 					JObject services = JObject.Parse(client.GetServices());
-					if (services["error"] != null)
+					// The JSON answer carries the list under result.rows, or the server's error
+					// (camel-case JSON sends "error": null on success).
+					if (services["error"] != null && services["error"].Type != JTokenType.Null)
 					{
-						// The JSON answer carries the list under result.rows; nothing is
-						// deserialised unless the guard holds, leaving the list null.
-						serviceApplications = JsonConvert.DeserializeObject<List<ECSCoreServiceApplicationInfo>>(services["result"]["rows"].ToString());
+						throw new ERPConnectServices.ERPConnectServiceException((string)services["error"]["message"]);
 					}
+					serviceApplications = JsonConvert.DeserializeObject<List<ECSCoreServiceApplicationInfo>>(services["result"]["rows"].ToString());
 				}
 			}, ProgressDialogSettings.WithLabelOnly);
 

@@ -1247,10 +1247,10 @@ namespace WebServiceDesigner
         {
             this.Execute(() =>
             {
-                // A package that was never deployed (null SolutionFileName) or has unsaved changes
-                // must be deployed before it can be tested. The second clause already implies a
-                // non-null SolutionFileName, so it only adds the HasChanges check.
-                if (this.ViewModel.Package.SolutionFileName == null ||
+                // A package that was never deployed (no SolutionFileName; a package read from a
+                // file has an empty one) or has unsaved changes must be deployed before it can be
+                // tested.
+                if (this.ViewModel.Package.SolutionFileName.IsNullOrWhiteSpace() ||
                     (this.ViewModel.Package.SolutionFileName != null &&
                      this.ViewModel.Package.HasChanges))
                 {
