@@ -22,7 +22,10 @@ namespace ERPConnect
         STRUCTURE = 17,
         XMLDATA = 28,
         STRING,
-        XSTRING
+        XSTRING,
+
+        /// <summary>The name the service application (014) and 006 use for ITAB.</summary>
+        TABLE = ITAB
     }
 
     public class RFCTableColumn
