@@ -1273,7 +1273,7 @@ namespace WebServiceDesigner
                             // Deploy ran synchronously, so the flag it set is read here; it stays
                             // false on success, and also when the user cancels at the validation
                             // dialog.
-                            if (ObjectContext.Get("DeployFailed", false))
+                            if (ObjectContext.Get<bool>("DeployFailed", false))
                             {
                                 return;
                             }

@@ -49,7 +49,7 @@ namespace WebServiceDesigner
 
             // When the shared flag is set, OK and the grid are disabled, so edits made here can
             // never be confirmed. Only Cancel can end the dialog.
-            if (ObjectContext.Get("BlockParameterUpdates", false))
+            if (ObjectContext.Get<bool>("BlockParameterUpdates", false))
             {
                 OkButton.IsEnabled = false;
                 ParametersGrid.IsEnabled = false;

@@ -126,7 +126,7 @@ namespace WebServiceDesigner.ViewModels
                     {
                         // For ECS Core SOAP, an output parameter is rejected while the list has
                         // parameters but no return parameter.
-                        if (webService.Type == Core.WebServiceTypes.SOAP)
+                        if (webService.Type == Core.WebServiceTypes.Default)
                         {
                             if (this.Parameter.Direction != Core.ParameterDirections.Input && this.Parameter.Direction != Core.ParameterDirections.Output && this.Parameter.Direction != Core.ParameterDirections.Return)
                             {

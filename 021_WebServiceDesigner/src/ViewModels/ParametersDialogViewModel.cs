@@ -46,7 +46,7 @@ namespace WebServiceDesigner.ViewModels
             Parameters = parameters.Clone() as ParameterInfoCollection;
 
             // Create commands.
-            var blockParameterUpdates = ObjectContext.Get("BlockParameterUpdates", false);
+            var blockParameterUpdates = ObjectContext.Get<bool>("BlockParameterUpdates", false);
             NewParameterCommand = new RelayCommand(p => RaiseEventHandler(NewParameterCommandExecuted), c => (blockParameterUpdates == false));
             EditParameterCommand = new RelayCommand(p => RaiseEventHandler(EditParameterCommandExecuted), c => (blockParameterUpdates == false && SelectedParameter != null));
             DeleteParameterCommand = new RelayCommand(p => RaiseEventHandler(DeleteParameterCommandExecuted), c => (blockParameterUpdates == false && SelectedParameter != null));
