@@ -180,6 +180,7 @@ namespace ERPConnectServices.Designer
 		[global::Microsoft.VisualStudio.Modeling.Design.DescriptionResourceAttribute("ERPConnectServices.Designer.Function/InternalXML.Description", typeof(global::ERPConnectServices.Designer.ECSDomainModel), "ERPConnectServices.Designer.GeneratedCode.DomainModelResx")]
 		[global::Microsoft.VisualStudio.Modeling.Design.DisplayNameResourceAttribute("ERPConnectServices.Designer.Function/InternalXML.DisplayName", typeof(global::ERPConnectServices.Designer.ECSDomainModel), "ERPConnectServices.Designer.GeneratedCode.DomainModelResx")]
 		[global::System.ComponentModel.ReadOnly(true)]
+		[global::System.ComponentModel.Editor(typeof(Designer.InternalXMLPropertyEditor), typeof(global::System.Drawing.Design.UITypeEditor))]
 		public string InternalXML
 		{
 			[global::System.Diagnostics.DebuggerStepThrough]
@@ -552,6 +553,7 @@ namespace ERPConnectServices.Designer
 		[global::Microsoft.VisualStudio.Modeling.Design.DescriptionResourceAttribute("ERPConnectServices.Designer.XtractQL/InternalXML.Description", typeof(global::ERPConnectServices.Designer.ECSDomainModel), "ERPConnectServices.Designer.GeneratedCode.DomainModelResx")]
 		[global::Microsoft.VisualStudio.Modeling.Design.DisplayNameResourceAttribute("ERPConnectServices.Designer.XtractQL/InternalXML.DisplayName", typeof(global::ERPConnectServices.Designer.ECSDomainModel), "ERPConnectServices.Designer.GeneratedCode.DomainModelResx")]
 		[global::System.ComponentModel.ReadOnly(true)]
+		[global::System.ComponentModel.Editor(typeof(Designer.InternalXMLPropertyEditor), typeof(global::System.Drawing.Design.UITypeEditor))]
 		public string InternalXML
 		{
 			[global::System.Diagnostics.DebuggerStepThrough]

@@ -241,6 +241,7 @@ namespace ERPConnectServices.Designer
 		/// that goes through the handler.
 		/// </summary>
 		[global::System.ComponentModel.ReadOnly(true)]
+		[global::System.ComponentModel.Editor(typeof(Designer.InternalXMLPropertyEditor), typeof(global::System.Drawing.Design.UITypeEditor))]
 		[global::Microsoft.VisualStudio.Modeling.Design.DescriptionResourceAttribute("ERPConnectServices.Designer.Table/InternalXML.Description", typeof(global::ERPConnectServices.Designer.ECSDomainModel), "ERPConnectServices.Designer.GeneratedCode.DomainModelResx")]
 		[global::Microsoft.VisualStudio.Modeling.Design.DisplayNameResourceAttribute("ERPConnectServices.Designer.Table/InternalXML.DisplayName", typeof(global::ERPConnectServices.Designer.ECSDomainModel), "ERPConnectServices.Designer.GeneratedCode.DomainModelResx")]
 		[global::Microsoft.VisualStudio.Modeling.DomainObjectIdAttribute("599fd0b2-b56e-4964-a2ac-8dec3e5f0a7a")]

@@ -62,7 +62,7 @@ namespace ERPConnectServices.Designer
             Parameters.Clear();
             foreach (DataGridViewRow row in ParameterList.Rows)
             {
-                Parameters.Add(new XtractQLParameter(row.Cells[0].Value.ToString(), row.Cells[1].Value.ToString()));
+                Parameters.Add(new XtractQLParameter(row.Cells[0].Value.ToString(), (row.Cells[1].Value ?? string.Empty).ToString()));
             }
         }
 

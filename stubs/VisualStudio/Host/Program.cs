@@ -2,7 +2,8 @@
 // model through the designer's serialization helper, registers the custom tool against a recording
 // registration context, and for each language and project kind adds the item (Add New Item wizard,
 // item-added notification), runs the custom tool ECSGenerator, writes the generated file and builds it
-// against the references the designer added to the project.
+// against the references the designer added to the project. With --edit it opens a property's editor as
+// the property grid does (PropertyGrid.cs).
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
@@ -31,11 +32,15 @@ namespace VisualStudioHost
             { "Silverlight", "{A1591282-1198-4647-A2B1-27E5FF5F6F3B};" },
         };
 
+        [STAThread]
         public static int Main(string[] args)
         {
+            if (args.Length >= 3 && args[0] == "--edit")
+                return PropertyGrid.Edit(args[1], Path.GetFullPath(args[2]), args.Length > 3 ? args[3] : null);
             if (args.Length < 1)
             {
                 Console.WriteLine("usage: VisualStudioHost.exe <model.ecs> [output folder]");
+                Console.WriteLine("       VisualStudioHost.exe --edit <ConnectionString|Function|Table|XtractQL> <model.ecs> [element name]");
                 return 2;
             }
             string modelFile = Path.GetFullPath(args[0]);
