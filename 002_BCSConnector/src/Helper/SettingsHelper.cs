@@ -22,6 +22,7 @@ namespace BCSConnector.Helper
 				Settings.Default.SAPConnectionClient = sapConnection.Client;
 				Settings.Default.SAPConnectionLanguage = sapConnection.Language;
 				Settings.Default.SAPConnectionUsername = sapConnection.Username;
+				Settings.Default.SAPConnectionSecureStoreID = sapConnection.SecureStoreID;
 				Settings.Default.SAPConnectionConnectionType = sapConnection.ConnectionType.ToString();
 				Settings.Default.SAPConnectionHost = sapConnection.Host;
 				Settings.Default.SAPConnectionSystem = sapConnection.System;
