@@ -6,7 +6,7 @@ namespace ERPConnectServices
     /// The answer of a REST operation: its result, or the error that stopped it.
     /// </summary>
     [DataContract(Name = "ERPExecutionInfoOf{0}", Namespace = "http://www.wellano-software.com/ERPConnectServices")]
-    public class ERPExecutionInfo<T>
+    public class ERPExecutionInfo<T> : ERPObject
     {
         public ERPExecutionInfo()
         {
