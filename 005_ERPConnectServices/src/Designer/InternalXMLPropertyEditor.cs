@@ -51,13 +51,15 @@ namespace ERPConnectServices.Designer
                 XtractQLDefinition definition = string.IsNullOrEmpty(xml) ? new XtractQLDefinition(((XtractQL)element).Name, ((XtractQL)element).Name, "Public", string.Empty, string.Empty) : XtractQLDefinition.Create(xml);
                 definition.Statement = DesignHelper.DecodeXml(definition.Statement);
                 List<XtractQLParameter> parameters = XtractQLHelper.GetParametersWithValues(definition.Statement, DesignHelper.DecodeXml(definition.ParameterValues));
-                XtractQLParameterDialog dialog = new XtractQLParameterDialog(parameters);
-                if (editorService.ShowDialog(dialog) != DialogResult.OK)
+                using (XtractQLParameterDialog dialog = new XtractQLParameterDialog(parameters))
                 {
-                    return value;
+                    if (editorService.ShowDialog(dialog) != DialogResult.OK)
+                    {
+                        return value;
+                    }
                 }
 
-                definition.ParameterValues = XtractQLHelper.GetParameterValuesAsString(dialog.Parameters);
+                definition.ParameterValues = XtractQLHelper.GetParameterValuesAsString(parameters);
                 xml = definition.ToXml();
                 name = definition.Name;
             }
@@ -71,25 +73,29 @@ namespace ERPConnectServices.Designer
 
                 if (element is Function)
                 {
-                    FunctionDialog dialog = new FunctionDialog(element.Store, element.Id, model.ReuseClasses) { Connection = connection, InternalXML = xml };
-                    if (editorService.ShowDialog(dialog) != DialogResult.OK)
+                    using (FunctionDialog dialog = new FunctionDialog(element.Store, element.Id, model.ReuseClasses) { Connection = connection, InternalXML = xml })
                     {
-                        return value;
-                    }
+                        if (editorService.ShowDialog(dialog) != DialogResult.OK)
+                        {
+                            return value;
+                        }
 
-                    xml = dialog.InternalXML;
-                    name = dialog.FunctionDefinition.Name;
+                        xml = dialog.InternalXML;
+                        name = dialog.FunctionDefinition.Name;
+                    }
                 }
                 else
                 {
-                    TableDialog dialog = new TableDialog(element.Store, element.Id, model.ReuseClasses) { Connection = connection, InternalXML = xml };
-                    if (editorService.ShowDialog(dialog) != DialogResult.OK)
+                    using (TableDialog dialog = new TableDialog(element.Store, element.Id, model.ReuseClasses) { Connection = connection, InternalXML = xml })
                     {
-                        return value;
-                    }
+                        if (editorService.ShowDialog(dialog) != DialogResult.OK)
+                        {
+                            return value;
+                        }
 
-                    xml = dialog.InternalXML;
-                    name = dialog.TableDefinition.Name;
+                        xml = dialog.InternalXML;
+                        name = dialog.TableDefinition.Name;
+                    }
                 }
             }
 

@@ -223,7 +223,6 @@ namespace ERPConnectServices.Designer
             // Ok
             // 
             this.Ok.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.Ok.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.Ok.Location = new System.Drawing.Point(564, 523);
             this.Ok.Name = "Ok";
             this.Ok.Size = new System.Drawing.Size(145, 33);

@@ -349,8 +349,8 @@ namespace ERPConnectServices.Designer
 
             if (!this.ValidateInput())
             {
-                // The Ok button carries DialogResult.OK, which would close the modal form.
-                // Resetting it to None keeps the dialog open.
+                // The Ok button carries no DialogResult (Mono closes a modal form as soon as a
+                // button sets one), so the dialog stays open; OK is set below.
                 DialogResult = DialogResult.None;
                 return;
             }

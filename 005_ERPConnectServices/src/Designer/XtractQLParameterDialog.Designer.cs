@@ -50,7 +50,6 @@ namespace ERPConnectServices.Designer
             // 
             // Apply
             // 
-            this.Apply.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.Apply.Location = new System.Drawing.Point(535, 312);
             this.Apply.Name = "Apply";
             this.Apply.Size = new System.Drawing.Size(75, 23);

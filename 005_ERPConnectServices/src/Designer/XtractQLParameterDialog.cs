@@ -51,8 +51,8 @@ namespace ERPConnectServices.Designer
         {
             if (!ValidateInput())
             {
-                // Apply carries DialogResult.OK; resetting it to None keeps the dialog open after
-                // a failed check.
+                // Apply carries no DialogResult (Mono closes a modal form as soon as a button sets
+                // one), so the dialog stays open after a failed check; OK is set below.
                 DialogResult = DialogResult.None;
                 return;
             }
@@ -64,6 +64,8 @@ namespace ERPConnectServices.Designer
             {
                 Parameters.Add(new XtractQLParameter(row.Cells[0].Value.ToString(), (row.Cells[1].Value ?? string.Empty).ToString()));
             }
+
+            DialogResult = DialogResult.OK;
         }
 
         private bool ValidateInput()
