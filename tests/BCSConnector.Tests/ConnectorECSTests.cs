@@ -132,11 +132,6 @@ namespace BCSConnector.Tests
             return Model.Run(_connector, body, Model.Context(method, type, args, instance));
         }
 
-        private static string[] Codes(object result)
-        {
-            return ((EntityObjectCollection)result).Select(e => (string)e.GetFieldValue("AirlineCode")).ToArray();
-        }
-
         [Fact]
         public void FindersReadThroughTheServiceApplication()
         {
@@ -146,7 +141,7 @@ namespace BCSConnector.Tests
                 .Return();
             table.DataClass.Properties["CustomFunction"] = "Z_XTRACT_IS_TABLE";
             table.Properties["TableWhereClause"] = "CURRCODE <> 'EUR'";
-            Assert.Equal(new[] { "AA", "AF" }, Codes(Run("ExecuteStaticFinderMethodForTable", table, MethodInstanceType.Finder, "*Air*", 2, null)));
+            Assert.Equal(new[] { "AA", "AF" }, Model.Codes(Run("ExecuteStaticFinderMethodForTable", table, MethodInstanceType.Finder, "*Air*", 2, null)));
             Assert.Equal("SCARR", _service.Table);
             Assert.Equal("CARRNAME LIKE '%Air%' AND CURRCODE <> 'EUR'", _service.Query.WhereClause);
             Assert.Equal(new[] { "CARRID", "CARRNAME", "CURRCODE" }, _service.Query.Fields.ToArray());
@@ -157,7 +152,7 @@ namespace BCSConnector.Tests
                 .In("CURRENCY", filter: FilterType.Comparison, op: "ComparisonEqual", mapping: "InputParameter")
                 .In("CARRNAME", filter: FilterType.Wildcard)
                 .Return();
-            Assert.Equal(new[] { "AF" }, Codes(Run("ExecuteStaticFinderMethod", function, MethodInstanceType.Finder, "EUR", "*Air*", null)));
+            Assert.Equal(new[] { "AF" }, Model.Codes(Run("ExecuteStaticFinderMethod", function, MethodInstanceType.Finder, "EUR", "*Air*", null)));
             Assert.Equal("10", _service.Executed.Exports["MAX_ROWS"].ParamValue.ToString());
         }
 
@@ -165,10 +160,7 @@ namespace BCSConnector.Tests
         public void CreatorFillsTheServicesStructureWithinTheAbapLengths()
         {
             Method creator = Model.Method("Function", "SCARR", Model.AirlineFields, "BAPI_AIRLINE_CREATE", "AIRLINE_DATA#BCSConnector.EntityObject###<<ENTITY>>").In("airline");
-            var item = new EntityObject();
-            item.SetFieldValue("AirlineCode", "ZZ");
-            item.SetFieldValue("Name", "Zed Air");
-            item.SetFieldValue("Currency", "EUR");
+            EntityObject item = Model.Airline("ZZ", "Zed Air", "EUR");
             Run("ExecuteStaticCreatorMethod", creator, MethodInstanceType.Creator, item);
             ERPStructure sent = _service.Executed.Exports["AIRLINE_DATA"].ToStructure();
             Assert.Equal("Zed Air", sent["CARRNAME"]);

@@ -31,11 +31,6 @@ namespace BCSConnector.Tests
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
         }
 
-        private static string[] Codes(object result)
-        {
-            return ((EntityObjectCollection)result).Select(e => (string)e.GetFieldValue("AirlineCode")).ToArray();
-        }
-
         private static Method AirlineList()
         {
             return Model.Method("Function", "SCARR", Model.AirlineFields, "BAPI_AIRLINE_GETLIST",
@@ -51,9 +46,9 @@ namespace BCSConnector.Tests
                 .In("Limit", "System.Int32", filter: FilterType.Limit)
                 .Return();
 
-            Assert.Equal(new[] { "AF" }, Codes(Model.Run(_connector, "ExecuteStaticFinderMethod", method, MethodInstanceType.Finder, "EUR", "*Air*", 0, null)));
+            Assert.Equal(new[] { "AF" }, Model.Codes(Model.Run(_connector, "ExecuteStaticFinderMethod", method, MethodInstanceType.Finder, "EUR", "*Air*", 0, null)));
             // The limit caps the rows left by the filter: four airlines match.
-            Assert.Equal(2, Codes(Model.Run(_connector, "ExecuteStaticFinderMethod", method, MethodInstanceType.Finder, null, "*Air*", 2, null)).Length);
+            Assert.Equal(2, Model.Codes(Model.Run(_connector, "ExecuteStaticFinderMethod", method, MethodInstanceType.Finder, null, "*Air*", 2, null)).Length);
         }
 
         [Fact]
@@ -75,10 +70,10 @@ namespace BCSConnector.Tests
                 .Return();
             method.Properties["TableWhereClause"] = "CURRCODE <> 'EUR'";
 
-            Assert.Equal(new[] { "SQ", "UA" }, Codes(Model.Run(_connector, "ExecuteStaticFinderMethodForTable", method, MethodInstanceType.Finder, "*Air*", "B", 0, null)));
-            Assert.Equal(new[] { "AA" }, Codes(Model.Run(_connector, "ExecuteStaticFinderMethodForTable", method, MethodInstanceType.Finder, "*Air*", "A", 1, null)));
+            Assert.Equal(new[] { "SQ", "UA" }, Model.Codes(Model.Run(_connector, "ExecuteStaticFinderMethodForTable", method, MethodInstanceType.Finder, "*Air*", "B", 0, null)));
+            Assert.Equal(new[] { "AA" }, Model.Codes(Model.Run(_connector, "ExecuteStaticFinderMethodForTable", method, MethodInstanceType.Finder, "*Air*", "A", 1, null)));
             // A quote in a value is doubled, so it stays inside the literal.
-            Assert.Empty(Codes(Model.Run(_connector, "ExecuteStaticFinderMethodForTable", method, MethodInstanceType.Finder, "O'Hare*", "A", 0, null)));
+            Assert.Empty(Model.Codes(Model.Run(_connector, "ExecuteStaticFinderMethodForTable", method, MethodInstanceType.Finder, "O'Hare*", "A", 0, null)));
         }
 
         [Fact]
@@ -132,18 +127,12 @@ namespace BCSConnector.Tests
                 "AIRLINEID#System.String#CHAR,6,0##CARRID", "AIRLINE_DATA|Import~AIRLINE_DATA").In("AIRLINEID", lobName: "CARRID").Return();
             Func<EntityObject> read = () => (EntityObject)Model.Run(_connector, "ExecuteStaticSpecificFinderMethod", detail, MethodInstanceType.SpecificFinder, "ZZ", null);
 
-            var created = new EntityObject();
-            created.SetFieldValue("AirlineCode", "ZZ");
-            created.SetFieldValue("Name", "Zed Air");
-            created.SetFieldValue("Currency", "EUR");
+            EntityObject created = Model.Airline("ZZ", "Zed Air", "EUR");
             Method creator = Model.Method("Function", "SCARR", Model.AirlineFields, "BAPI_AIRLINE_CREATE", "AIRLINE_DATA#BCSConnector.EntityObject###<<ENTITY>>").In("airline");
             Model.Run(_connector, "ExecuteStaticCreatorMethod", creator, MethodInstanceType.Creator, created);
             Assert.Equal("Zed Air", read().GetFieldValue("Name"));
 
-            var changed = new EntityObject();
-            changed.SetFieldValue("AirlineCode", "ZZ");
-            changed.SetFieldValue("Name", "Zed Airways");
-            changed.SetFieldValue("Currency", "USD");
+            EntityObject changed = Model.Airline("ZZ", "Zed Airways", "USD");
             Method updater = Model.Method("Function", "SCARR", Model.AirlineFields, "BAPI_AIRLINE_CHANGE",
                 "AIRLINEID#System.String#CHAR,6,0##CARRID|AIRLINE_DATA#BCSConnector.EntityObject###<<ENTITY>>").In("AIRLINEID", lobName: "CARRID").In("airline");
             Model.Run(_connector, "ExecuteStaticUpdaterMethod", updater, MethodInstanceType.Updater, "ZZ", changed);
@@ -159,10 +148,7 @@ namespace BCSConnector.Tests
         public void WritersRefuseMissingArgumentsAndValuesLongerThanTheAbapField()
         {
             Method creator = Model.Method("Function", "SCARR", Model.AirlineFields, "BAPI_AIRLINE_CREATE", "AIRLINE_DATA#BCSConnector.EntityObject###<<ENTITY>>").In("airline");
-            var item = new EntityObject();
-            item.SetFieldValue("AirlineCode", "ZY");
-            item.SetFieldValue("Name", "Zed");
-            item.SetFieldValue("Currency", "EURO12");
+            EntityObject item = Model.Airline("ZY", "Zed", "EURO12");
             var tooLong = Assert.Throws<SPException>(() => Model.Run(_connector, "ExecuteStaticCreatorMethod", creator, MethodInstanceType.Creator, item));
             Assert.Equal("Value is too long for field 'CURRCODE'. Maximum characters allowed: 5.", tooLong.Message);
 
@@ -218,7 +204,7 @@ namespace BCSConnector.Tests
         public void SignsOnWithTheDesignersEncryptedPasswordOrTheSecureStoresCredentials()
         {
             Method method = Model.Method("Table", "SCARR", Model.AirlineFields).Return();
-            Assert.Equal(5, Codes(Model.Run(_connector, "ExecuteStaticFinderMethodForTable", Model.Context(method, MethodInstanceType.Finder, new object[1], Model.Instance(CryptoHelper.Encrypt("Welcome1"))))).Length);
+            Assert.Equal(5, Model.Codes(Model.Run(_connector, "ExecuteStaticFinderMethodForTable", Model.Context(method, MethodInstanceType.Finder, new object[1], Model.Instance(CryptoHelper.Encrypt("Welcome1"))))).Length);
 
             MemorySecureStore.Current.CreateApplication(new TargetApplication { ApplicationId = "SAP", CredentialManagementUrl = new Uri("http://portal/_layouts/SecureStoreSetCredentials.aspx?TargetAppId=SAP") },
                 new[] { new TargetApplicationField { CredentialType = SecureStoreCredentialType.UserName }, new TargetApplicationField { CredentialType = SecureStoreCredentialType.Password } });
@@ -228,7 +214,7 @@ namespace BCSConnector.Tests
 
             MemorySecureStore.Current.SetUserCredentials("SAP", SecureStoreCredentialType.UserName, "READER");
             MemorySecureStore.Current.SetUserCredentials("SAP", SecureStoreCredentialType.Password, "Reader#2");
-            Assert.Equal(5, Codes(Model.Run(_connector, "ExecuteStaticFinderMethodForTable", Model.Context(method, MethodInstanceType.Finder, new object[1], instance))).Length);
+            Assert.Equal(5, Model.Codes(Model.Run(_connector, "ExecuteStaticFinderMethodForTable", Model.Context(method, MethodInstanceType.Finder, new object[1], instance))).Length);
         }
     }
 }

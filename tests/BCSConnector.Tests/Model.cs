@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using Context = BCSConnector.Objects.Context;
@@ -17,6 +18,20 @@ namespace BCSConnector.Tests
     internal static class Model
     {
         public const string AirlineFields = "CARRID#System.String#AirlineCode#1#6|CARRNAME#System.String#Name#1#40|CURRCODE#System.String#Currency#1#10|URL#System.String#Url#0#510";
+
+        public static EntityObject Airline(string code, string name, string currency)
+        {
+            var airline = new EntityObject();
+            airline.SetFieldValue("AirlineCode", code);
+            airline.SetFieldValue("Name", name);
+            airline.SetFieldValue("Currency", currency);
+            return airline;
+        }
+
+        public static string[] Codes(object result)
+        {
+            return ((EntityObjectCollection)result).Select(e => (string)e.GetFieldValue("AirlineCode")).ToArray();
+        }
 
         public static LobSystemInstance Instance(string password = "Welcome1")
         {
