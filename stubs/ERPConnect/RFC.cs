@@ -22,10 +22,7 @@ namespace ERPConnect
         STRUCTURE = 17,
         XMLDATA = 28,
         STRING,
-        XSTRING,
-
-        /// <summary>The name the service application (014) and 006 use for ITAB.</summary>
-        TABLE = ITAB
+        XSTRING
     }
 
     public class RFCTableColumn
