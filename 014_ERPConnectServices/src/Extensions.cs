@@ -114,7 +114,7 @@ namespace ERPConnectServices
 				{
 					if (rfcParameter.Name == parameter.Name)
 					{
-						if (rfcParameter.Type == RFCTYPE.TABLE)
+						if (rfcParameter.Type == RFCTYPE.ITAB)
 						{
 							parameter.ToTable().CopyRows(rfcParameter.ToTable(), f.Name, rfcParameter.Name, "Exports");
 						}
@@ -136,7 +136,7 @@ namespace ERPConnectServices
 				{
 					if (rfcParameter.Name == parameter.Name)
 					{
-						if (rfcParameter.Type == RFCTYPE.TABLE)
+						if (rfcParameter.Type == RFCTYPE.ITAB)
 						{
 							parameter.ToTable().CopyRows(rfcParameter.ToTable(), f.Name, rfcParameter.Name, "Changings");
 						}
@@ -239,7 +239,7 @@ namespace ERPConnectServices
 
 			object value = p.ParamValue;
 			// Tables and structures are converted deeply; other parameters keep their raw value.
-			if (p.Type == RFCTYPE.TABLE)
+			if (p.Type == RFCTYPE.ITAB)
 			{
 				value = p.ToTable().ToERPTable();
 			}
@@ -276,7 +276,7 @@ namespace ERPConnectServices
 		{
 			if (c == null) throw new ArgumentNullException("c");
 
-			if (c.Type == RFCTYPE.STRUCTURE || c.Type == RFCTYPE.TABLE)
+			if (c.Type == RFCTYPE.STRUCTURE || c.Type == RFCTYPE.ITAB)
 			{
 				return new ERPTableColumn(c.Name, c.Length, c.Decimals, c.Type.ToERPType(), c.Offset, c.NestedColumns.ToERPTableColumnCollection());
 			}
@@ -329,8 +329,7 @@ namespace ERPConnectServices
 
 		public static ERPType ToERPType(this RFCTYPE t)
 		{
-			// The names match but for tables, which ERPType calls ITAB.
-			return t == RFCTYPE.TABLE ? ERPType.ITAB : (ERPType)Enum.Parse(typeof(ERPType), t.ToString());
+			return (ERPType)Enum.Parse(typeof(ERPType), t.ToString());
 		}
 
 		public static ERPDataTable ToERPDataTable(this DataTable dt)
