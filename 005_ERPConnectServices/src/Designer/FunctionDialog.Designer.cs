@@ -34,6 +34,7 @@ namespace ERPConnectServices.Designer
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyleChanging = new System.Windows.Forms.DataGridViewCellStyle();
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyleTables = new System.Windows.Forms.DataGridViewCellStyle();
             this.panel1 = new System.Windows.Forms.Panel();
+            this.AboutLink = new System.Windows.Forms.LinkLabel();
             this.label1 = new System.Windows.Forms.Label();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();
             this.Search = new System.Windows.Forms.Button();
@@ -105,6 +106,16 @@ namespace ERPConnectServices.Designer
             this.panel1.BackColor = System.Drawing.Color.White;
             this.panel1.Controls.Add(this.label1);
             this.panel1.Controls.Add(this.pictureBox1);
+            this.panel1.Controls.Add(this.AboutLink);
+            // 
+            // AboutLink
+            // 
+            this.AboutLink.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
+            this.AboutLink.AutoSize = true;
+            this.AboutLink.Location = new System.Drawing.Point(624, 14);
+            this.AboutLink.Name = "AboutLink";
+            this.AboutLink.Text = "About";
+            this.AboutLink.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.OnAboutLinkClicked);
             this.panel1.Dock = System.Windows.Forms.DockStyle.Top;
             this.panel1.Location = new System.Drawing.Point(0, 0);
             this.panel1.Name = "panel1";
@@ -736,6 +747,7 @@ namespace ERPConnectServices.Designer
         protected System.Windows.Forms.TextBox Function;
         protected System.Windows.Forms.Label FunctionLabel;
         protected System.Windows.Forms.Panel panel1;
+        private System.Windows.Forms.LinkLabel AboutLink;
         protected System.Windows.Forms.Button Ok;
         protected System.Windows.Forms.Button Cancel;
         protected System.Windows.Forms.DataGridView ImportsGrid;

@@ -19,6 +19,7 @@ namespace ERPConnectServices.Designer
         /// Windows panel element.
         /// </summary>
         protected Panel panel1;
+        private System.Windows.Forms.LinkLabel AboutLink;
 
         /// <summary>
         /// Windows bold label element.
@@ -137,6 +138,7 @@ namespace ERPConnectServices.Designer
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TableDialog));
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle2 = new System.Windows.Forms.DataGridViewCellStyle();
             this.panel1 = new System.Windows.Forms.Panel();
+            this.AboutLink = new System.Windows.Forms.LinkLabel();
             this.label1 = new System.Windows.Forms.Label();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();
             this.Table = new System.Windows.Forms.TextBox();
@@ -170,6 +172,16 @@ namespace ERPConnectServices.Designer
             this.panel1.BackColor = System.Drawing.Color.White;
             this.panel1.Controls.Add(this.label1);
             this.panel1.Controls.Add(this.pictureBox1);
+            this.panel1.Controls.Add(this.AboutLink);
+            // 
+            // AboutLink
+            // 
+            this.AboutLink.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
+            this.AboutLink.AutoSize = true;
+            this.AboutLink.Location = new System.Drawing.Point(671, 14);
+            this.AboutLink.Name = "AboutLink";
+            this.AboutLink.Text = "About";
+            this.AboutLink.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.OnAboutLinkClicked);
             this.panel1.Dock = System.Windows.Forms.DockStyle.Top;
             this.panel1.Location = new System.Drawing.Point(0, 0);
             this.panel1.Name = "panel1";
