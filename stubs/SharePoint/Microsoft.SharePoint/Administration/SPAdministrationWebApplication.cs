@@ -1,7 +1,11 @@
-// Stand-in for the Central Administration web application: only its address, kept in the farm.
-// The address is http://localhost/ unless the environment variable ECS_CENTRAL_ADMIN_URL names
-// another one when the farm first needs it.
+// Stand-in for the Central Administration web application: its address, kept in the farm, and its
+// folder per zone. The address is http://localhost/ unless the environment variable
+// ECS_CENTRAL_ADMIN_URL names another one when the farm first needs it. The folder is, as for
+// SPWebApplication, the folder of the running ASP.NET application (the current folder outside
+// ASP.NET).
 using System;
+using System.Collections.Generic;
+using System.IO;
 
 namespace Microsoft.SharePoint.Administration
 {
@@ -37,6 +41,15 @@ namespace Microsoft.SharePoint.Administration
             {
                 var farm = SPFarm.Local;
                 return new SPPersistedObjectCollection<SPAdministrationWebApplication>(farm).Ensure(ObjectName, () => new SPAdministrationWebApplication(farm));
+            }
+        }
+
+        public Dictionary<SPUrlZone, SPIisSettings> IisSettings
+        {
+            get
+            {
+                string path = System.Web.HttpRuntime.AppDomainAppPath ?? Environment.CurrentDirectory;
+                return new Dictionary<SPUrlZone, SPIisSettings> { { SPUrlZone.Default, new SPIisSettings(new DirectoryInfo(path)) } };
             }
         }
 
