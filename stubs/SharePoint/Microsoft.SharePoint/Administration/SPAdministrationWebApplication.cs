@@ -53,6 +53,14 @@ namespace Microsoft.SharePoint.Administration
             }
         }
 
+        /// <summary>
+        /// The site collections of Central Administration: the one at its address.
+        /// </summary>
+        public IList<SPSite> Sites
+        {
+            get { return new[] { new SPSite(m_Url) }; }
+        }
+
         public Uri GetResponseUri(SPUrlZone zone)
         {
             return new Uri(m_Url);

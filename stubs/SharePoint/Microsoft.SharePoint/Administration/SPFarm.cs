@@ -86,6 +86,23 @@ namespace Microsoft.SharePoint.Administration
             return Objects.FirstOrDefault(o => o.Id == id);
         }
 
+        /// <summary>
+        /// The farm object of this name, parent and class (or a subclass), or null.
+        /// </summary>
+        public SPPersistedObject GetObject(string name, Guid parentId, Type type)
+        {
+            return Objects.FirstOrDefault(o => type.IsInstanceOfType(o) && o.m_Parent != null && o.m_Parent.Id == parentId
+                && string.Equals(o.Name, name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// There are no access control lists here: every caller administers the farm.
+        /// </summary>
+        public bool CurrentUserIsAdministrator()
+        {
+            return true;
+        }
+
         internal static IEnumerable<SPPersistedObject> Objects
         {
             get

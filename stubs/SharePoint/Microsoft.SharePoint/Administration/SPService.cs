@@ -151,6 +151,11 @@ namespace Microsoft.SharePoint.Administration
             get { return new SPPersistedObjectCollection<SPServiceInstance>(this); }
         }
 
+        public static SPServerRole LocalServerRole
+        {
+            get { return Local.Role; }
+        }
+
         /// <summary>
         /// This machine; it joins the farm the first time it is asked for.
         /// </summary>

@@ -1,6 +1,7 @@
 // Stand-in for SharePoint's utilities. The SharePoint root folder (the "hive") is the folder that
 // ECS_SHAREPOINT_ROOT names, else the folder of the running program. Localized strings
 // "$Resources:File,Key" are read from the resources "File.resources" embedded in a loaded assembly.
+// The error and access denied pages are written into the current response, which they end.
 using System;
 using System.IO;
 using System.Linq;
@@ -16,6 +17,37 @@ namespace Microsoft.SharePoint.Utilities
         {
             string root = Environment.GetEnvironmentVariable("ECS_SHAREPOINT_ROOT") ?? AppDomain.CurrentDomain.BaseDirectory;
             return Path.Combine(root, (subFolder ?? string.Empty).Replace('\\', Path.DirectorySeparatorChar));
+        }
+
+        public static string GetGenericSetupPath(string subFolder)
+        {
+            return GetCurrentGenericSetupPath(subFolder);
+        }
+
+        /// <summary>
+        /// Ends the current request with SharePoint's error page showing the message.
+        /// </summary>
+        public static void TransferToErrorPage(string message)
+        {
+            EndWithPage(500, "Error", message);
+        }
+
+        /// <summary>
+        /// Ends the current request with the access denied page.
+        /// </summary>
+        public static void HandleAccessDenied(Exception exception)
+        {
+            EndWithPage(403, "Access denied", exception.Message);
+        }
+
+        private static void EndWithPage(int status, string title, string message)
+        {
+            HttpResponse response = HttpContext.Current.Response;
+            response.Clear();
+            response.StatusCode = status;
+            response.Write("<html><head><title>" + title + "</title></head><body><h1>" + title + "</h1><p id=\"ErrorMessage\">"
+                + HttpUtility.HtmlEncode(message) + "</p></body></html>");
+            response.End();
         }
 
         /// <summary>
@@ -35,6 +67,14 @@ namespace Microsoft.SharePoint.Utilities
                 return source;
             string text = new ResourceManager(file, assembly).GetString(key, new System.Globalization.CultureInfo((int)language));
             return text ?? source;
+        }
+    }
+
+    public static class SPHttpUtility
+    {
+        public static string HtmlEncode(string html)
+        {
+            return HttpUtility.HtmlEncode(html);
         }
     }
 
