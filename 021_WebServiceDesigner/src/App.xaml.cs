@@ -4,6 +4,9 @@ using WebServiceDesigner.DataModels;
 using System.Windows.Threading;
 using WebServiceDesigner.Core;
 
+// The drawing surface's controls take their looks from Themes/Generic.xaml.
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+
 namespace WebServiceDesigner
 {
     public partial class App

@@ -34,7 +34,7 @@ namespace WebServiceDesigner
 			// sees the operation being edited here.
 			ObjectContext.Set(ViewModel.Operation);
 
-			Title = Resources.StringTable.ApplicationTitle;
+			Title = WebServiceDesigner.Resources.StringTable.ApplicationTitle;
 			// Sizes the window to 0.7 and 0.8 of the reference size and centres it.
 			this.ResizeAndCenter(0.7, 0.8);
 

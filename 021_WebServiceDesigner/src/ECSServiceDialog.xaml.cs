@@ -1,3 +1,7 @@
+// The remote client (ERPConnectServices.Client) lists a SharePoint farm's service applications;
+// its types share their names with the server library's, so it is referenced under an alias.
+extern alias ecsclient;
+
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -168,7 +172,7 @@ namespace WebServiceDesigner
 				}
 				else
 				{
-					MessageBoxHelper.ShowError(Resources.StringTable.ProgressDialogErrorFormat2, exception.Message);
+					MessageBoxHelper.ShowError(WebServiceDesigner.Resources.StringTable.ProgressDialogErrorFormat2, exception.Message);
 				}
 
 				return;
@@ -243,6 +247,51 @@ namespace WebServiceDesigner
 					ServiceApplications.SelectedIndex = 0;
 					OkButton.IsEnabled = true;
 				}
+			}
+		}
+
+		#endregion
+
+		#region SharePoint Specific Methods
+
+		/// <summary>
+		/// Lists the ECS service applications of the SharePoint farm at the site URL through the
+		/// ERPConnect Services web service there, and caches them as the ECS Core search does.
+		/// </summary>
+		private void Search(string siteUrl)
+		{
+			OkButton.IsEnabled = false;
+			ServiceApplications.Items.Clear();
+
+			var serviceApplications = new List<ERPServiceApplicationDisplayInfo>();
+			ProgressDialogResult progressDialogResult = ProgressDialog.Execute(this, "Loading service applications...", () =>
+			{
+				using (var client = new ecsclient::ERPConnectServices.ERPConnectServiceClient(siteUrl))
+				{
+					foreach (ecsclient::ERPConnectServices.ERPServiceApplicationInfo serviceApplication in client.GetServiceApplicationInfoList())
+					{
+						serviceApplications.Add(new ERPServiceApplicationDisplayInfo(serviceApplication.Name, serviceApplication.ConnectionString, serviceApplication.SSOType, serviceApplication.ErrorMessage));
+					}
+				}
+			}, ProgressDialogSettings.WithLabelOnly);
+
+			if (progressDialogResult.OperationFailed)
+			{
+				MessageBoxHelper.ShowErrorForProgressDialog(progressDialogResult.Error);
+				return;
+			}
+
+			_serviceApplicationCache.Clear();
+			foreach (ERPServiceApplicationDisplayInfo serviceApplication in serviceApplications)
+			{
+				ServiceApplications.Items.Add(serviceApplication);
+				_serviceApplicationCache.Add(serviceApplication);
+			}
+
+			if (ServiceApplications.Items.Count > 0)
+			{
+				ServiceApplications.SelectedIndex = 0;
+				OkButton.IsEnabled = true;
 			}
 		}
 

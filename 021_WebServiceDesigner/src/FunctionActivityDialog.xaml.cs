@@ -218,7 +218,7 @@ namespace WebServiceDesigner
                         Value = mappingItem.Value
                     };
 
-                    MappingExpressionDialog dialog = new MappingExpressionDialog(mapping.Name, mapping.DataType, mapping.Value, functions: mappingItems)
+                    MappingExpressionDialog dialog = new MappingExpressionDialog(mapping.Name, mapping.DataType, mapping.Value, functionParameters: mappingItems)
                     {
                         Owner = this
                     };

@@ -12,6 +12,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Xml.Linq;
 using ERPConnectServices;
+using Microsoft.SharePoint;
 using Microsoft.SharePoint.Administration;
 using Microsoft.Windows.Controls.Ribbon;
 using WebServiceDesigner.Controls;

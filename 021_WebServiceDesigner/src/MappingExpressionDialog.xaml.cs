@@ -39,7 +39,7 @@ namespace WebServiceDesigner
         /// Any of the item collections may be null; callers pass null for categories that do not
         /// apply to the current mapping.
         /// </summary>
-        internal MappingExpressionDialog(string name, string dataType, string expression, MappingItemCollection fields, MappingItemCollection properties, MappingItemCollection functionParameters, MappingItemCollection tableParameters, MappingItemCollection loopVariables)
+        internal MappingExpressionDialog(string name, string dataType, string expression, MappingItemCollection fields = null, MappingItemCollection properties = null, MappingItemCollection functionParameters = null, MappingItemCollection tableParameters = null, MappingItemCollection loopVariables = null)
         {
             InitializeComponent();
 

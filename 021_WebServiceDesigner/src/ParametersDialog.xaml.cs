@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using WebServiceDesigner.AuxiliaryClasses;
 using WebServiceDesigner.Core;
 using WebServiceDesigner.DataModels;
 using WebServiceDesigner.Helpers;

@@ -4,11 +4,9 @@ namespace WebServiceDesigner
     using DataModels;
     using Helpers;
     using Core;
-    using Settings;
     using System.Windows;
     using System.Windows.Controls;
     using ViewModels;
-    using DataAccess;
     using Microsoft.Win32;
 
     /// <summary>

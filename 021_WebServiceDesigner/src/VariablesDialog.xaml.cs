@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 
-using WebServiceDesigner.AuxiliaryClasses;
 using WebServiceDesigner.Core;
 using WebServiceDesigner.DataModels;
 using WebServiceDesigner.Helpers;

@@ -26,7 +26,7 @@ namespace WebServiceDesigner.Activities
         {
             // The title and subtext are filled from the model straight away, so a loaded activity
             // shows its data before any dialog opens.
-            this.ActivityBox.Icon = Resources.AddItem.ToBitmapSource();
+            this.ActivityBox.Icon = Properties.Resources.AddItem.ToBitmapSource();
 
             this.UpdateVisuals();
         }

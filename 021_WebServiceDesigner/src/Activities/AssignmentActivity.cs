@@ -26,7 +26,7 @@ namespace WebServiceDesigner.Activities
         {
             // The icon and the text from the model are set during construction so the box is fully
             // drawn before it is added.
-            this.ActivityBox.Icon = Resources.Assignment.ToBitmapSource();
+            this.ActivityBox.Icon = Properties.Resources.Assignment.ToBitmapSource();
 
             this.UpdateVisuals();
         }

@@ -25,7 +25,7 @@ namespace WebServiceDesigner.Activities
         {
             // The icon is set before the visuals are filled, so a new box is complete once
             // construction returns.
-            this.ActivityBox.Icon = Resources.Code.ToBitmapSource();
+            this.ActivityBox.Icon = Properties.Resources.Code.ToBitmapSource();
 
             this.UpdateVisuals();
         }

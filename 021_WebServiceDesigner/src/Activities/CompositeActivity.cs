@@ -9,7 +9,6 @@ namespace WebServiceDesigner.Activities
     using WebServiceDesigner.Activities;
     using WebServiceDesigner.Core;
     using WebServiceDesigner.DataModels;
-    using WebServiceDesigner.DataModels.Tools;
     using WebServiceDesigner.Designer;
     using WebServiceDesigner.Properties;
 

@@ -50,7 +50,7 @@ namespace WebServiceDesigner.Activities
             // stays behind the box and branches.
             this.Children.Add(this._selectionRubberband);
 
-            this.ActivityBox.Icon = Resources.Condition.ToBitmapSource();
+            this.ActivityBox.Icon = Properties.Resources.Condition.ToBitmapSource();
             // An inactive condition shows no expander, matching the rule enforced when activation
             // changes.
             this.ActivityBox.ShowExpander = this.Model.IsActivated;

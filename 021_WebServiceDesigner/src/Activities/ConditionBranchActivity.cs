@@ -44,7 +44,7 @@ namespace WebServiceDesigner.Activities
 
 		#region Constructors
 		public ConditionBranchActivity(BranchInfo model)
-			: base(model, hasEndPoint: false)
+			: base(model, false)
 		{
 			// Initialize Visuals
 			Children.Add(_branchBox = new BranchBox(Model.Label));

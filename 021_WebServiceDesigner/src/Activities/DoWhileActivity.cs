@@ -36,7 +36,7 @@ namespace WebServiceDesigner.Activities {
             // it. It is inserted at index 0 again when the step is expanded.
             Children.Add(_branchLoopBorder);
 
-            ActivityBox.Icon = Resources.DoWhile.ToBitmapSource();
+            ActivityBox.Icon = Properties.Resources.DoWhile.ToBitmapSource();
             ActivityBox.ShowExpander = Model.IsActivated;
             // The box is added after the border so it covers the border's top edge.
             Children.Add(ActivityBox);

@@ -24,14 +24,14 @@ namespace WebServiceDesigner.Activities
 
 		#region Constructors
 		public ForEachActivity(ForEachActivityInfo model)
-			: base(model, hasEndPoint: true, hasBranches: false)
+			: base(model, true, false)
 		{
 			// Initialize Visuals
 
 			_branchLoopBorder = new Border() { CornerRadius = new CornerRadius(5), BorderThickness = new Thickness(1), BorderBrush = new SolidColorBrush(Colors.DarkGray) };
 			Children.Add(_branchLoopBorder);
 
-			ActivityBox.Icon = Resources.ForEach.ToBitmapSource();
+			ActivityBox.Icon = Properties.Resources.ForEach.ToBitmapSource();
 			ActivityBox.ShowExpander = Model.IsActivated;
 			Children.Add(ActivityBox);
 
@@ -247,7 +247,7 @@ namespace WebServiceDesigner.Activities
 			}
 			else if (added)
 			{
-				Delete(addToUndo: false);
+				Delete(false);
 			}
 		}
 		#endregion

@@ -17,7 +17,7 @@ namespace WebServiceDesigner.Activities
 
 		#region Constructors
 		public ForEachBranchActivity(BranchInfo model)
-			: base(model, hasEndPoint: false)
+			: base(model, false)
 		{
 			// Initialize Visuals
 			Children.Add(new BranchBox());

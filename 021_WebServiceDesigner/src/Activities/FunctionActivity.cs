@@ -17,7 +17,7 @@ namespace WebServiceDesigner.Activities
 			: base(model)
 		{
 			// Initialize Visuals
-			ActivityBox.Icon = Resources.Function.ToBitmapSource();
+			ActivityBox.Icon = Properties.Resources.Function.ToBitmapSource();
 			UpdateVisuals();
 		}
 		#endregion
@@ -58,7 +58,7 @@ namespace WebServiceDesigner.Activities
 			}
 			else if (added)
 			{
-				Delete(addToUndo: false);
+				Delete(false);
 			}
 		}
 		#endregion

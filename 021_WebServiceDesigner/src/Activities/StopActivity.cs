@@ -12,7 +12,7 @@ namespace WebServiceDesigner.Activities
 		public StopActivity(StopActivityInfo model) : base(model)
 		{
 			// Initialize Visuals
-			ActivityBox.Icon = Resources.Function.ToBitmapSource();
+			ActivityBox.Icon = Properties.Resources.Function.ToBitmapSource();
 			UpdateVisuals();
 		}
 		protected virtual void UpdateVisuals()

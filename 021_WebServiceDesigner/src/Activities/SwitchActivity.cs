@@ -40,7 +40,7 @@ namespace WebServiceDesigner.Activities {
             };
             Children.Add(_selectionRubberband);
 
-            ActivityBox.Icon = Resources.Switch.ToBitmapSource();
+            ActivityBox.Icon = Properties.Resources.Switch.ToBitmapSource();
             ActivityBox.ShowExpander = Model.IsActivated;
 
             _branches = new SwitchBranchCollection();

@@ -15,7 +15,7 @@ namespace WebServiceDesigner.Activities {
         
         public TableActivity(TableActivityInfo model)
             : base(model) {
-            ActivityBox.Icon = Resources.Table.ToBitmapSource();
+            ActivityBox.Icon = Properties.Resources.Table.ToBitmapSource();
             UpdateVisuals();
         }
         

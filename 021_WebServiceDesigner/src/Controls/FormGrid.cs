@@ -28,4 +28,12 @@ namespace WebServiceDesigner.Controls
     }
 
     #endregion
+
+    /// <summary>
+    /// A form of a dialog (one per parameter kind in the function activity dialog); the code
+    /// shows and hides it as a whole.
+    /// </summary>
+    public class FormGrid : System.Windows.Controls.Grid
+    {
+    }
 }

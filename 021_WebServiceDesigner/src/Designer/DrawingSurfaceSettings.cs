@@ -2,7 +2,6 @@ namespace WebServiceDesigner.Designer
 {
     #region Using ...
 
-    using Chart;
     using ERPConnectServices;
     using System.Windows;
     using System.Windows.Controls;

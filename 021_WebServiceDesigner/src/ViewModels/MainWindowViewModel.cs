@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using WebServiceDesigner.DataModels;
-using WebServiceDesigner.Views;
 using WebServiceDesigner.Helpers;
 using WebServiceDesigner.Core;
 using System.Collections.Generic;

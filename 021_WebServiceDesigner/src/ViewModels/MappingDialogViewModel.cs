@@ -1,5 +1,3 @@
-using Resources = WebServiceDesigner.Resources.StringTable;
-
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -11,6 +9,8 @@ using WebServiceDesigner.Helpers;
 
 namespace WebServiceDesigner.ViewModels
 {
+    using Resources = WebServiceDesigner.Resources.StringTable;
+
     /// <summary>
     /// Mapping dialog view model.
     /// </summary>

@@ -75,7 +75,7 @@ namespace WebServiceDesigner.ViewModels
             // The direction decides which side supplies function fields and which side's data type
             // supplies properties: for SourceToTarget the fields come from the target and the
             // properties from the source, otherwise the reverse.
-            if (this.Mapping.Direction == MappingDirectionTypes.SourceToTarget)
+            if (this.Mapping.Direction == MappingDirections.Input)
             {
                 if (function != null)
                 {
@@ -157,7 +157,7 @@ namespace WebServiceDesigner.ViewModels
             }
             else if (function != null)
             {
-                if (this.Mapping.Direction == MappingDirectionTypes.SourceToTarget)
+                if (this.Mapping.Direction == MappingDirections.Input)
                 {
                     sources = MappingItemHelper.GetItemCollectionForPropertyDescriptors(DataTypeHelper.GetDataType(Source.DataType));
                 }
