@@ -29,7 +29,8 @@ namespace ERPConnectServices
             {
                 string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
                 process.WaitForExit();
-                if (process.ExitCode != 0 || output.Contains("Failure"))
+                // "Failure adding ..." reports a refused assembly; the count line "Failures = 0" of -u does not.
+                if (process.ExitCode != 0 || output.Contains("Failure "))
                     throw new InvalidOperationException(output.Trim());
             }
         }
