@@ -58,6 +58,9 @@ namespace WebServiceDesigner
             this.ViewModel.MoveUpOutputMappingCommandExecuted += this.OnMoveUpOutputMappingCommandExecuted;
             this.ViewModel.MoveDownOutputMappingCommandExecuted += this.OnMoveDownOutputMappingCommandExecuted;
 
+            // Leaving a tab hands the mappings over between the standard and the advanced view
+            this.ActionViewTabControl.Items.CurrentChanging += this.OnActionViewTabControlCurrentChanging;
+
             // Focus the input mappings grid
             this.InputMappingsGrid.Focus();
         }

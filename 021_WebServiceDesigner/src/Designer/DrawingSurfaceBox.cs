@@ -131,6 +131,10 @@ namespace WebServiceDesigner.Designer
             _drawingSurfaceScrollViewer = GetTemplateChild("DrawingSurfaceScrollViewer") as ScrollViewer;
             _drawingSurfaceContainer = GetTemplateChild("DrawingSurfaceContainer") as DrawingSurfaceContainer;
             _drawingSurface = GetTemplateChild("DrawingSurface") as DrawingSurface;
+
+            // The behaviors attach to the container, which exists from here on.
+            MouseTopScrollBehavior.Register();
+            MouseWipeScrollBehavior.Register();
         }
 
         #endregion Template
