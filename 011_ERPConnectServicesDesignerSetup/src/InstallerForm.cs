@@ -557,7 +557,10 @@ namespace ERPConnectServices.Designer.Setup
             Process[] processes = Process.GetProcesses(".");
             foreach (Process process in processes)
             {
-                if (process.ProcessName.ToUpper().Contains("DEVENV"))
+                // Mono reads a process's name when asked, and throws for a process that has ended since.
+                string name;
+                try { name = process.ProcessName; } catch (InvalidOperationException) { continue; }
+                if (name.ToUpper().Contains("DEVENV"))
                 {
                     return true;
                 }
