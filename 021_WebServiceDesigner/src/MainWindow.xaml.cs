@@ -176,7 +176,12 @@ namespace WebServiceDesigner
             {
                 if (this.ConfirmIfPackageHasChanged())
                 {
-                    this.ViewModel.CreateNewPackage("ERPConnect Services SharePoint", WebServiceTypes.Default);
+                    // The new package's target platform and web service type are chosen first.
+                    var dialog = new WebServiceTypeSelectionDialog { Owner = this };
+                    if (dialog.ShowDialog().GetValueOrDefault())
+                    {
+                        this.ViewModel.CreateNewPackage(dialog.TargetPlatform, dialog.WebServiceType);
+                    }
                 }
             });
         }
