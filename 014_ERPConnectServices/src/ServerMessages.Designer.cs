@@ -168,7 +168,7 @@ namespace ERPConnectServices {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Failed to configure credentials in secure store service application {0}: {1} - {2} - {3}..
+        ///   Looks up a localized string similar to No target application of the Secure Store service can be chosen: the service is not available or holds none with a user name and a password..
         /// </summary>
         internal static string CreateServiceApplication_SecureStoreErrorFormat {
             get {
@@ -412,6 +412,15 @@ namespace ERPConnectServices {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Service instance already stopped..
+        /// </summary>
+        internal static string ERPConnectServiceInstanceAlreadyStopped {
+            get {
+                return ResourceManager.GetString("ERPConnectServiceInstanceAlreadyStopped", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to ERPConnect Service Proxy.
         /// </summary>
         internal static string ERPConnectServiceProxy_DefaultName {
@@ -493,7 +502,7 @@ namespace ERPConnectServices {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Do you really want to {0} all the selected items ?.
+        ///   Looks up a localized string similar to Do you really want to do this?.
         /// </summary>
         internal static string ManageObjects_ConfirmMessage {
             get {
@@ -502,7 +511,7 @@ namespace ERPConnectServices {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Delete all selected items.
+        ///   Looks up a localized string similar to Set as default.
         /// </summary>
         internal static string ManageObjects_DefaultActionText {
             get {
@@ -520,7 +529,7 @@ namespace ERPConnectServices {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to ERPConnect Services.
+        ///   Looks up a localized string similar to  (Default).
         /// </summary>
         internal static string ManageObjects_DefaultText {
             get {
@@ -727,7 +736,7 @@ namespace ERPConnectServices {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Could not execute remote operation on application proxy..
+        ///   Looks up a localized string similar to Could not execute remote operation on application proxy {0}: {1}.
         /// </summary>
         internal static string Test_CouldNotExecuteApplicationProxy {
             get {

@@ -528,13 +528,13 @@ namespace ERPConnectServices.AdminUI
                             {
                                 ERPConnectServiceApplicationProxy erpAppProxy = applicationProxy as ERPConnectServiceApplicationProxy;
 
-                                if (erpAppProxy.GetSetting(ERPConnectServiceSettings.SSOType.Key) == "SNC")
+                                if (erpAppProxy.GetSetting(new ERPConnectServiceApplicationProxyContext(), ERPConnectServiceSettings.SSOType.Key) == "SNC")
                                 {
-                                    sso = string.Format("SNC (Partner Name: {0})", erpAppProxy.GetSetting(ERPConnectServiceSettings.SNCPartnerName.Key) ?? "n/a");
+                                    sso = string.Format("SNC (Partner Name: {0})", erpAppProxy.GetSetting(new ERPConnectServiceApplicationProxyContext(), ERPConnectServiceSettings.SNCPartnerName.Key) ?? "n/a");
                                 }
                                 else
                                 {
-                                    sso = erpAppProxy.GetSetting(ERPConnectServiceSettings.SecureStoreApplicationID.Key);
+                                    sso = erpAppProxy.GetSetting(new ERPConnectServiceApplicationProxyContext(), ERPConnectServiceSettings.SecureStoreApplicationID.Key);
                                 }
                             }
                         }

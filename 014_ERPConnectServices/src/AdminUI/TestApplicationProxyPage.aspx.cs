@@ -144,6 +144,7 @@ namespace ERPConnectServices.AdminUI
 
             try
             {
+                bool tested = false;
                 ERPConnectServiceProxy serviceProxy = ERPConnectServiceProxy.Local;
                 if (serviceProxy != null)
                 {
@@ -151,6 +152,7 @@ namespace ERPConnectServices.AdminUI
                     {
                         if (proxyApp.Id == id)
                         {
+                            tested = true;
                             if (action == "TEST")
                             {
                                 HandleActionTest(proxyApp);
@@ -163,6 +165,13 @@ namespace ERPConnectServices.AdminUI
                             break;
                         }
                     }
+                }
+
+                // A proxy ID that names no proxy has tested nothing.
+                if (!tested)
+                {
+                    this.WriteErrorMessage(ServerMessages.Test_IDIsNotValid);
+                    return;
                 }
 
                 if (action == "TEST")

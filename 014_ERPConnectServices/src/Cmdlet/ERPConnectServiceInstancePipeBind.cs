@@ -66,9 +66,9 @@ namespace ERPConnectServices.Cmdlet
                 {
                     throw new InvalidOperationException(ServerMessages.NoFarmObjectAvailable);
                 }
-                // Name lookup goes through the farm's Services collection, with the result cast to
-                // ERPConnectServiceInstance. A name that matches nothing gives null.
-                aInstance = SPFarm.Local.Services.GetValue<ERPConnectServiceInstance>(this._name);
+                // Name lookup goes through the instances of the ERPConnect service. A name that
+                // matches nothing gives null.
+                aInstance = ERPConnectService.Local.Instances.GetValue<ERPConnectServiceInstance>(this._name);
             }
             return aInstance;
         }

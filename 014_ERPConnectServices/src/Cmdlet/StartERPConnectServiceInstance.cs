@@ -47,11 +47,11 @@ namespace ERPConnectServices.Cmdlet
         protected sealed override void InternalProcessRecord()
         {
             ERPConnectServiceInstance objectToStart = Identity.Read();
-            // WriteError does not stop execution, so a null result still reaches the Name access
-            // below.
+            // WriteError does not stop execution, so the record ends here.
             if (objectToStart == null)
             {
                 WriteError(new InvalidOperationException(ServerMessages.NoServiceInstanceObjectAvailable), ErrorCategory.ObjectNotFound, this);
+                return;
             }
 
             if (ShouldProcess(objectToStart.Name))

@@ -47,11 +47,11 @@ namespace ERPConnectServices.Cmdlet
         protected sealed override void InternalProcessRecord()
         {
             ERPConnectServiceInstance objectToStop = Identity.Read();
-            // WriteError does not stop execution, so a null result still reaches the Name access
-            // below.
+            // WriteError does not stop execution, so the record ends here.
             if (objectToStop == null)
             {
                 WriteError(new InvalidOperationException(ServerMessages.NoServiceInstanceObjectAvailable), ErrorCategory.ObjectNotFound, this);
+                return;
             }
 
             if (ShouldProcess(objectToStop.Name))
@@ -60,7 +60,7 @@ namespace ERPConnectServices.Cmdlet
                 // nothing is output.
                 if (objectToStop.Status == SPObjectStatus.Disabled)
                 {
-                    WriteWarning(string.Format(ServerMessages.ERPConnectServiceInstanceAlreadyStarted, objectToStop.Name));
+                    WriteWarning(string.Format(ServerMessages.ERPConnectServiceInstanceAlreadyStopped, objectToStop.Name));
                     return;
                 }
 

@@ -171,6 +171,10 @@ namespace ERPConnectServices.AdminUI
             {
                 webServiceOptionList.Delete(orphanOption);
             }
+            if (orphanWebServiceOptionList.Count > 0)
+            {
+                WebServiceOptionProvider.SetOptionsInSharePointFarm(webServiceOptionList);
+            }
 
             //
             // Bind to Grid
@@ -249,7 +253,7 @@ namespace ERPConnectServices.AdminUI
                 }
                 else
                 {
-                    this.WriteErrorMessage(string.Format("SAP connection test for web service '{0}' failed. [{1}]", packageData.Name, info.ConnectionTestResult));
+                    this.WriteErrorMessage(string.Format("SAP connection test for web service '{0}' failed. [{1}]", packageData.Name, info == null ? null : info.ConnectionTestResult));
                 }
             }
             catch (Exception ex)
