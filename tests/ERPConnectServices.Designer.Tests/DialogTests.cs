@@ -34,7 +34,7 @@ namespace ERPConnectServices.Designer.Tests
             if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
                 return;
             int display = Enumerable.Range(90, 100).First(n => !File.Exists("/tmp/.X" + n + "-lock"));
-            Process xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + display + " -screen 0 1024x768x24 -nolisten tcp -terminate") { UseShellExecute = false });
+            Process xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + display + " -screen 0 1024x768x24 -nolisten tcp") { UseShellExecute = false });
             for (int i = 0; i < 100 && !File.Exists("/tmp/.X11-unix/X" + display); i++)
                 Thread.Sleep(100);
             AppDomain.CurrentDomain.ProcessExit += (sender, e) => { try { xvfb.Kill(); } catch { } };
