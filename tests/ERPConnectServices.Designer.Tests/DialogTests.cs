@@ -17,6 +17,10 @@ using Microsoft.VisualStudio.Modeling;
 using Microsoft.VisualStudio.Modeling.Diagrams;
 using Xunit;
 
+// The designer runs on Visual Studio's one UI thread: its generated serialization behaviour fills its
+// serializer list on first use without a lock, and WinForms wants one thread at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ERPConnectServices.Designer.Tests
 {
     /// <summary>
@@ -34,10 +38,11 @@ namespace ERPConnectServices.Designer.Tests
             if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
                 return;
             int display = Enumerable.Range(90, 100).First(n => !File.Exists("/tmp/.X" + n + "-lock"));
-            Process xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + display + " -screen 0 1024x768x24 -nolisten tcp") { UseShellExecute = false });
+            // The server ends with the test process (which the test runner may kill without notice).
+            Process.Start(new ProcessStartInfo("/bin/sh", "-c \"Xvfb :" + display + " -screen 0 1024x768x24 -nolisten tcp & while kill -0 " +
+                Process.GetCurrentProcess().Id + " 2>/dev/null; do sleep 1; done; kill $!\"") { UseShellExecute = false });
             for (int i = 0; i < 100 && !File.Exists("/tmp/.X11-unix/X" + display); i++)
                 Thread.Sleep(100);
-            AppDomain.CurrentDomain.ProcessExit += (sender, e) => { try { xvfb.Kill(); } catch { } };
             Environment.SetEnvironmentVariable("DISPLAY", ":" + display);
         }
 
