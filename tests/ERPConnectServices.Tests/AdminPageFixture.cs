@@ -7,8 +7,8 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Hosting;
-using ERPConnectServices.NintexDialogHost;
-using SiteApplication = ERPConnectServices.NintexDialogHost.Application;
+using ERPConnectServices.WebHost;
+using SiteApplication = ERPConnectServices.WebHost.Application;
 
 namespace ERPConnectServices.Tests
 {
@@ -34,7 +34,7 @@ namespace ERPConnectServices.Tests
             string output = Path.GetDirectoryName(new Uri(typeof(AdminPageFixture).Assembly.CodeBase).LocalPath);
             string site = Path.Combine(Path.GetTempPath(), "ecs-admin-site-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(site, "bin"));
-            var names = new Queue<string>(new[] { "ERPConnectServices", "ERPConnectServices.NintexDialogHost" });
+            var names = new Queue<string>(new[] { "ERPConnectServices", "ERPConnectServices.WebHost" });
             var copied = new HashSet<string>();
             while (names.Count > 0)
             {

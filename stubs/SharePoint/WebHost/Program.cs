@@ -1,8 +1,8 @@
-// Dialog host example: the part of IIS that serves SharePoint's _layouts pages, and no more. Debian's
+// Web host: the part of IIS that serves SharePoint's pages (Central Administration, _layouts), and no more. Debian's
 // xsp4 4.2 stops at start under Mono 6.8 (its TLS types are gone from Mono.Security), so this host
 // does what xsp4 does for plain HTTP: it runs the ASP.NET application of a folder (pages, user
 // controls, static files; the assemblies in its bin folder) in an application domain of its own and
-// hands it every request that arrives at http://127.0.0.1:<port>/. Start: NintexDialogHost.exe
+// hands it every request that arrives at http://127.0.0.1:<port>/. Start: ERPConnectServices.WebHost.exe
 // <folder> [port]; this program must lie in <folder>/bin as well. Ctrl+C stops it.
 using System;
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ using System.Threading;
 using System.Web;
 using System.Web.Hosting;
 
-namespace ERPConnectServices.NintexDialogHost
+namespace ERPConnectServices.WebHost
 {
     internal static class Program
     {
@@ -21,7 +21,7 @@ namespace ERPConnectServices.NintexDialogHost
         {
             if (args.Length < 1 || !Directory.Exists(Path.Combine(args[0], "bin")))
             {
-                Console.Error.WriteLine("Usage: ERPConnectServices.NintexDialogHost.exe <folder with bin/> [port]");
+                Console.Error.WriteLine("Usage: ERPConnectServices.WebHost.exe <folder with bin/> [port]");
                 return 2;
             }
             string root = Path.GetFullPath(args[0]);
