@@ -791,7 +791,10 @@ namespace ERPConnectServices
         
         public override Int32 GetValues(Object[] values)
         {
-            return 0;
+            int count = Math.Min(values.Length, this.FieldCount);
+            for (int i = 0; i < count; i++)
+                values[i] = this._result.Rows[this._index][i];
+            return count;
         }
         
         public override Boolean IsDBNull(Int32 ordinal)

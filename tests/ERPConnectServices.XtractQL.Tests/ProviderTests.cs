@@ -41,6 +41,11 @@ namespace ERPConnectServices.XtractQL.Tests
                 while (reader.Read())
                     names.Add(reader.GetString(1).Trim());
                 Assert.Equal(new[] { "Air France", "Lufthansa" }, names);
+
+                // DataTable.Load takes each row through GetValues.
+                DataTable table = new DataTable();
+                table.Load(command.ExecuteReader());
+                Assert.Equal(names, table.Rows.Cast<DataRow>().Select(row => ((string)row["NAME"]).Trim()));
             }
         }
 
