@@ -114,7 +114,7 @@ namespace ERPConnectServices.Designer.Tests
         [Theory]
         [InlineData(ProjectType.Client)]
         [InlineData(ProjectType.SharePoint)]
-        public void FunctionWrapperCompilesAgainstTheClientLibraries(ProjectType projectType)
+        public void FunctionXtractQLAndTableWrappersCompileAgainstTheClientLibraries(ProjectType projectType)
         {
             FunctionDefinition function = FunctionDefinition.Create(FunctionXml());
             var map = new Dictionary<string, string>();
@@ -126,6 +126,11 @@ namespace ERPConnectServices.Designer.Tests
             var xql = XtractQLDefinition.Create("<xtractQL name=\"Q\" methodName=\"GetFlights\" accessModifier=\"Public\" statement=\"SELECT * FROM SFLIGHT WHERE CARRID = @carrier\" />");
             string query = Generate(sb => xql.ToCSharp(projectType, true, NoOthers, map, true, ref sb), out _);
             Assert.Contains("ExecuteXQL", query);
+
+            var table = TableDefinition.Create("<table name=\"SFLIGHT\" className=\"Flight\" accessModifier=\"Public\"><fields><field name=\"CARRID\" memberName=\"AirlineId\" dataType=\"String\" selected=\"True\" /></fields></table>");
+            string tableOutside;
+            query += Generate(sb => table.ToCSharp(projectType, true, NoOthers, map, true, ref sb), out tableOutside);
+            outside += tableOutside;
 
             string assembly = projectType == ProjectType.Client ? "ERPConnectServices.Client.dll" : "ERPConnectServices.Server.Common.dll";
             string source = "using System; using System.ComponentModel; using System.Collections; using System.Collections.Generic; using System.Data; using ERPConnectServices;\nnamespace N {\npublic partial class Context : ERPDataContext {\n public Context() : base(" +
