@@ -7,6 +7,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Hosting;
+using System.Xml.Linq;
 using ERPConnectServices.WebHost;
 using SiteApplication = ERPConnectServices.WebHost.Application;
 
@@ -15,8 +16,9 @@ namespace ERPConnectServices.Tests
     /// <summary>
     /// The Central Administration pages as the README serves them: one ASP.NET application for the
     /// test run, in a site folder laid out from this folder (the assemblies the server assembly and the
-    /// dialog host need in bin, TEMPLATE\ADMIN as _admin, TEMPLATE\LAYOUTS as _layouts), run through the
-    /// dialog host's application. Its requests share the test's farm through ECS_FARM_FILE.
+    /// dialog host need in bin, TEMPLATE\ADMIN as _admin, TEMPLATE\LAYOUTS as _layouts, and the web.config
+    /// that SharePoint makes for a web application from the CONFIG\webconfig.*.xml entries), run through
+    /// the dialog host's application. Its requests share the test's farm through ECS_FARM_FILE.
     /// </summary>
     public abstract class AdminPageFixture : FarmFixture
     {
@@ -48,6 +50,19 @@ namespace ERPConnectServices.Tests
             }
             CopyFolder(Path.Combine(output, "TEMPLATE", "ADMIN"), Path.Combine(site, "_admin"));
             CopyFolder(Path.Combine(output, "TEMPLATE", "LAYOUTS"), Path.Combine(site, "_layouts"));
+            var config = new XElement("configuration");
+            foreach (XElement add in XDocument.Load(Path.Combine(output, "CONFIG", "webconfig.erpconnectservices.xml")).Root.Elements("add"))
+            {
+                XElement node = config;
+                foreach (string name in add.Attribute("path").Value.Split('/').Skip(1))
+                {
+                    if (node.Element(name) == null)
+                        node.Add(new XElement(name));
+                    node = node.Element(name);
+                }
+                node.Add(add.Elements());
+            }
+            config.Save(Path.Combine(site, "web.config"));
             return (SiteApplication)ApplicationHost.CreateApplicationHost(typeof(SiteApplication), "/", site);
         }
 
@@ -87,10 +102,15 @@ namespace ERPConnectServices.Tests
 
         private static WebPage Send(string verb, string pathAndQuery, byte[] body)
         {
-            string[] parts = pathAndQuery.Split(new[] { '?' }, 2);
-            Response response = Site.Process(verb, parts[0], parts.Length > 1 ? parts[1] : string.Empty,
-                new[] { "Host", "127.0.0.1", "Content-Type", "application/x-www-form-urlencoded", "Content-Length", body.Length.ToString() }, body);
+            Response response = Send(verb, pathAndQuery, body, "Content-Type", "application/x-www-form-urlencoded");
             return new WebPage(pathAndQuery, response.Status, Encoding.UTF8.GetString(response.Body));
+        }
+
+        protected static Response Send(string verb, string pathAndQuery, byte[] body, params string[] headers)
+        {
+            string[] parts = pathAndQuery.Split(new[] { '?' }, 2);
+            return Site.Process(verb, parts[0], parts.Length > 1 ? parts[1] : string.Empty,
+                new[] { "Host", "127.0.0.1", "Content-Length", body.Length.ToString() }.Concat(headers).ToArray(), body);
         }
 
         /// <summary>
