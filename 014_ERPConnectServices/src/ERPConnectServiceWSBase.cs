@@ -138,7 +138,10 @@ namespace ERPConnectServices
                 ERPConnectServiceApplicationProxy proxy = this.GetServiceApplicationProxy(applicationName);
 
                 ERPConnectServiceApplicationProxyContext context = new ERPConnectServiceApplicationProxyContext();
-                string incomingRequestSSOTicket = context.SSOTicket = WebOperationContext.Current.IncomingRequest.Headers["ECSSSOTicket"];
+                // A REST caller sends the ticket as an HTTP header, the remote client as a SOAP header.
+                int ticketHeader = OperationContext.Current.IncomingMessageHeaders.FindHeader("ECSSSOTicket", "http://www.wellano-software.com/ERPConnectServices");
+                string incomingRequestSSOTicket = context.SSOTicket = WebOperationContext.Current.IncomingRequest.Headers["ECSSSOTicket"]
+                    ?? (ticketHeader < 0 ? null : OperationContext.Current.IncomingMessageHeaders.GetHeader<string>(ticketHeader));
 
                 result = operation(proxy, context);
 

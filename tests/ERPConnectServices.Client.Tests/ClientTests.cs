@@ -173,12 +173,13 @@ namespace ERPConnectServices.Client.Tests
             }
         }
 
-        [Fact]
-        public void ClientGetsTheLicenceRefusalThroughTheFarmHostsEndpoints()
+        /// <summary>
+        /// A farm of its own (ECS_FARM_FILE) with the service, the application "ECS" and its proxy,
+        /// its endpoints on the port given.
+        /// </summary>
+        private static server::ERPConnectServices.ERPConnectServiceApplication Farm(string farmFile, int port)
         {
-            string farmFile = Path.Combine(Path.GetTempPath(), "ecs-farm-" + Guid.NewGuid().ToString("N") + ".xml");
             Environment.SetEnvironmentVariable(SPFarm.FarmFileVariable, farmFile);
-            int port = FreePort();
             SPServer server = SPServer.Local;
             server.Address = "127.0.0.1";
             server.Update();
@@ -193,7 +194,15 @@ namespace ERPConnectServices.Client.Tests
             var application = server::ERPConnectServices.ERPConnectServiceApplication.Create("ECS", service, pool);
             SPServiceApplicationProxy proxy = service.CreateProxy("ECS", true, application, null);
             proxy.Update();
+            return application;
+        }
 
+        [Fact]
+        public void ClientGetsTheLicenceRefusalThroughTheFarmHostsEndpoints()
+        {
+            string farmFile = Path.Combine(Path.GetTempPath(), "ecs-farm-" + Guid.NewGuid().ToString("N") + ".xml");
+            int port = FreePort();
+            var application = Farm(farmFile, port);
             ServiceHostBase applicationHost = Open(@"WebServices\ERPConnectServices\ERPConnectService.svc", application.Uri);
             ServiceHostBase farmHost = Open(@"ISAPI\ERPConnectService.svc", new Uri("http://127.0.0.1:" + port + "/_vti_bin/ERPConnectService.svc"));
             try
@@ -209,6 +218,40 @@ namespace ERPConnectServices.Client.Tests
             finally
             {
                 applicationHost.Abort();
+                farmHost.Abort();
+                Environment.SetEnvironmentVariable(SPFarm.FarmFileVariable, null);
+                File.Delete(farmFile);
+            }
+        }
+
+        [Fact]
+        public void TicketOfTheClientReachesTheApplicationThroughTheFarmEndpoint()
+        {
+            string farmFile = Path.Combine(Path.GetTempPath(), "ecs-farm-" + Guid.NewGuid().ToString("N") + ".xml");
+            int port = FreePort();
+            var application = Farm(farmFile, FreePort());
+            ServiceHostBase farmHost = Open(@"ISAPI\ERPConnectService.svc", new Uri("http://127.0.0.1:" + port + "/_vti_bin/ERPConnectService.svc"));
+            // The application's endpoint is a listener of the test's own that keeps what the proxy sends.
+            var listener = new HttpListener();
+            listener.Prefixes.Add(new Uri(application.Uri, ".").ToString());
+            listener.Start();
+            var received = System.Threading.Tasks.Task.Run(() =>
+            {
+                HttpListenerContext context = listener.GetContext();
+                string request = new StreamReader(context.Request.InputStream).ReadToEnd();
+                context.Response.StatusCode = 500;
+                context.Response.Close();
+                return request;
+            });
+            try
+            {
+                using (var client = new ERPConnectServiceClient("http://127.0.0.1:" + port, "ECS", "ticket"))
+                    Assert.ThrowsAny<Exception>(() => client.ExecuteTableQuery("SCARR"));
+                Assert.Matches("<ECSSSOTicket xmlns=\"" + Ns + "\"[^>]*>ticket</ECSSSOTicket>", received.Result);
+            }
+            finally
+            {
+                listener.Close();
                 farmHost.Abort();
                 Environment.SetEnvironmentVariable(SPFarm.FarmFileVariable, null);
                 File.Delete(farmFile);
