@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Administration;
 using WebServiceDesigner.Generators.SharePoint;
@@ -11,58 +12,47 @@ using Xunit;
 namespace WebServiceDesigner.Tests
 {
     /// <summary>
-    /// Deploying to the SharePoint stand-in farm. The .wsp is made from the generator's own
-    /// templates and packed by CabFileHelper (the generated assembly itself is not part of it).
+    /// Exporting a package as a SharePoint solution (.wsp) and deploying it to the SharePoint
+    /// stand-in farm.
     /// </summary>
     public class SharePointTests
     {
-        private static string Solution(string title, Guid featureId)
+        private static SharePointSolutionGenerator Export(string title)
         {
+            Generation.EnterProgramFolder();
             var package = TestData.LoadOrders();
             package.Title = title;
-            package.UpdateWebServiceData();
-            string folder = TestData.NewFolder();
-            string featureFolder = "ERPConnectServices.WebServices.Orders";
-            Directory.CreateDirectory(Path.Combine(folder, featureFolder));
-            var tokens = new Dictionary<string, string>
-            {
-                { "${SOLUTIONID}", Guid.NewGuid().ToString("B").ToUpper() },
-                { "${SHAREPOINTPRODUCTVERSION}", SharePointHelper.GetSupportedProductMajorVersion() },
-                { "${ASSEMBLYNAME}", "Orders.dll" },
-                { "${SERVICENAME}", "Orders" },
-                { "${FEATUREFOLDERNAME}", featureFolder },
-                { "${FEATUREID}", featureId.ToString("B").ToUpper() },
-                { "${FEATURETITLE}", XmlHelper.EncodeText(title) },
-                { "${FEATURERECEIVERASSEMBLY}", "Orders, Version=1.0.0.0" },
-                { "${FEATURERECEIVERCLASS}", "ERPConnectServices.WebServices.Features.Feature.FeatureEventReceiver" },
-                { "${WCSNAME}", XmlHelper.EncodeText(package.Name) },
-                { "${WCSTITLE}", XmlHelper.EncodeText(package.Title) },
-                { "${WCSVERSION}", XmlHelper.EncodeText(package.Version) },
-                { "${WCSECSSERVICE}", XmlHelper.EncodeText(package.ServiceApplication) },
-                { "${WCSDESCRIPTION}", XmlHelper.EncodeText(package.Description) },
-                { "${WCSUNICODESYSTEM}", package.UnicodeSystem.ToString() },
-                { "${WCSWEBSERVICETYPE}", package.WebService.Type.ToString() },
-                { "${WCSWEBSERVICEDATA}", package.WebServiceData }
-            };
-            Write(Path.Combine(folder, "manifest.xml"), SharePointSolutionGenerator.ResourceKeys.ManifestFile, tokens);
-            Write(Path.Combine(folder, featureFolder, "Feature.xml"), SharePointSolutionGenerator.ResourceKeys.FeatureFile, tokens);
-            string wsp = Path.Combine(folder, "Orders.wsp");
-            CabFileHelper.Create(wsp, folder);
-            return wsp;
+            var generator = new SharePointSolutionGenerator(package);
+            generator.CreateSolution();
+            return generator;
         }
 
-        private static void Write(string path, string template, Dictionary<string, string> tokens)
+        [Fact]
+        public void ExportForSharePoint()
         {
-            string text = new StreamReader(typeof(SharePointSolutionGenerator).Assembly.GetManifestResourceStream(template)).ReadToEnd();
-            File.WriteAllText(path, tokens.Aggregate(text, (t, token) => t.Replace(token.Key, token.Value)));
+            var generator = Export("Orders & more");
+
+            string listing = Generation.Run("cabextract", "-l \"" + generator.SolutionPath + "\"");
+            foreach (string file in new[] { "Orders.dll", "manifest.xml", "ISAPI/Orders.svc", "ERPConnectServices.WebServices.Orders/Feature.xml" })
+                Assert.Contains(file, listing);
+
+            string assembly = Path.Combine(generator.OutputDirectory, "Orders.dll");
+            Assert.NotEmpty(AssemblyName.GetAssemblyName(assembly).GetPublicKeyToken());
+            Assert.Contains("Factory=\"ERPConnectServices.WebServices.OrdersMultipleBaseAddressBasicHttpBindingServiceHostFactory, Orders, Version=1.0.0.0, Culture=neutral, PublicKeyToken=",
+                File.ReadAllText(Path.Combine(generator.OutputDirectory, "ISAPI", "Orders.svc")));
+            string feature = File.ReadAllText(Path.Combine(generator.OutputDirectory, "ERPConnectServices.WebServices.Orders", "Feature.xml"));
+            Assert.Contains("Title=\"Orders &amp; more\"", feature);
+            Assert.Contains("ReceiverClass=\"ERPConnectServices.WebServices.Features.Feature.FeatureEventReceiver\"", feature);
+            Assert.Contains("<Assembly Location=\"Orders.dll\"", File.ReadAllText(Path.Combine(generator.OutputDirectory, "manifest.xml")));
         }
 
         [Fact]
         public void DeployRedeployListAndDeleteOnTheFarm()
         {
             var progress = new List<string>();
-            var firstFeature = Guid.NewGuid();
-            SharePointHelper.InstallSolution(Solution("Orders & more", firstFeature), firstFeature, string.Empty, Guid.Empty, progress.Add);
+            var first = Export("Orders & more");
+            var firstFeature = new Guid(first.FeatureID);
+            SharePointHelper.InstallSolution(first.SolutionPath, firstFeature, string.Empty, Guid.Empty, progress.Add);
             Assert.Equal("Solution completely installed...", progress.Last());
 
             var deployed = Assert.Single(SharePointHelper.GetPackages());
@@ -75,8 +65,9 @@ namespace WebServiceDesigner.Tests
                 Assert.NotNull(site.RootWeb.Features[firstFeature]);
 
             // A redeploy removes the solution of the same file name first.
-            var secondFeature = Guid.NewGuid();
-            SharePointHelper.InstallSolution(Solution("Orders 2", secondFeature), secondFeature, deployed.SolutionFileName, firstFeature, progress.Add);
+            var second = Export("Orders 2");
+            var secondFeature = new Guid(second.FeatureID);
+            SharePointHelper.InstallSolution(second.SolutionPath, secondFeature, deployed.SolutionFileName, firstFeature, progress.Add);
             Assert.Equal("Orders 2", Assert.Single(SharePointHelper.GetPackages()).Title);
             using (var site = new SPSite(SharePointHelper.GetCentralAdministrationSiteUrl()))
             {
