@@ -174,6 +174,45 @@ namespace ERPConnectServices.Client.Tests
         }
 
         /// <summary>
+        /// A context as the designer generates them, with its function metadata cache on.
+        /// </summary>
+        private class Context : ERPDataContext
+        {
+            public Context(ERPConnectServiceClient client) : base(client) { UseMetadataCache = true; }
+            public ERPFunction Function(string name) { return GetFromMetadataCacheOrCreateFunction(name); }
+            public void Cache(ERPFunction function) { AddToMetadataCache(function.Name, function); }
+        }
+
+        [Fact]
+        public void ContextTakesACachedFunctionWithoutAskingTheEndpoint()
+        {
+            string site = "http://127.0.0.1:" + FreePort();
+            var endpoint = new FarmEndpoint();
+            var host = new ServiceHost(endpoint);
+            host.AddServiceEndpoint(typeof(IERPConnectServiceWS), new BasicHttpBinding(), site + "/_vti_bin/ERPConnectService.svc");
+            host.Open();
+            try
+            {
+                var context = new Context(new ERPConnectServiceClient(site, "ECS"));
+                ERPFunction created = context.Function("Z_COUNT_AIRLINES");
+                Assert.Equal("ECS", endpoint.Application);
+                endpoint.Application = null;
+                context.Cache(created);
+                ERPFunction cached = context.Function("Z_COUNT_AIRLINES");
+                Assert.Null(endpoint.Application);
+                Assert.NotSame(created, cached);
+                cached.Exports["CURRENCY"].ParamValue = "USD";
+                cached.Execute();
+                Assert.Equal(2, cached.Imports["COUNT"].ParamValue);
+                context.Dispose();
+            }
+            finally
+            {
+                host.Abort();
+            }
+        }
+
+        /// <summary>
         /// A farm of its own (ECS_FARM_FILE) with the service, the application "ECS" and its proxy,
         /// its endpoints on the port given.
         /// </summary>
