@@ -1,8 +1,14 @@
 // Stands in for the ECS Core runtime: the controller base class and connection client that the
 // web services generated for ECS Core derive from and call. An operation runs inside Execute,
-// which hands back its result, or the error that stopped it, as an ERPExecutionInfo.
+// which hands back its result, or the error that stopped it, as an ERPExecutionInfo. The client
+// runs function modules and table reads in the SAP system of its service application through the
+// SAP library.
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Web.Http;
+using ERPConnect;
+using ERPConnect.Utils;
 
 namespace ERPConnectServices.Controllers
 {
@@ -36,6 +42,13 @@ namespace ERPConnectServices.Controllers
     {
         public const string DefaultServiceApplication = "ECS";
 
+        /// <summary>
+        /// The R/3 connection string of each service application (the server's settings).
+        /// </summary>
+        public static readonly Dictionary<string, string> ConnectionStrings = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        private R3Connection _connection;
+
         internal ECSClient(string serviceApplication)
         {
             ServiceApplication = serviceApplication;
@@ -51,8 +64,51 @@ namespace ERPConnectServices.Controllers
             return new Scope(this);
         }
 
+        /// <summary>
+        /// The service application's SAP connection, opened at its first use.
+        /// </summary>
+        private R3Connection Connection
+        {
+            get
+            {
+                if (_connection == null)
+                {
+                    string connectionString;
+                    if (!ConnectionStrings.TryGetValue(ServiceApplication, out connectionString))
+                        throw new InvalidOperationException("The service application '" + ServiceApplication + "' has no SAP connection.");
+                    var connection = new R3Connection(connectionString);
+                    connection.Open();
+                    _connection = connection;
+                }
+                return _connection;
+            }
+        }
+
+        public ERPFunction CreateFunction(string name)
+        {
+            return new ERPFunction(Connection.CreateFunction(name));
+        }
+
+        /// <summary>
+        /// The rows of an SAP table that the settings select (RFC_READ_TABLE or their custom function).
+        /// </summary>
+        public DataTable ExecuteTableQuery(string tableName, ExecuteTableQuerySettings settings)
+        {
+            var readTable = new ReadTable(Connection) { TableName = tableName, RowSkip = settings.RowSkip, RowCount = settings.RowCount, WhereClause = settings.WhereClause };
+            if (!string.IsNullOrEmpty(settings.CustomFunction))
+                readTable.SetCustomFunctionName(settings.CustomFunction);
+            foreach (string field in settings.Fields)
+                readTable.AddField(field);
+            readTable.Run();
+            readTable.Result.TableName = tableName;
+            return readTable.Result;
+        }
+
         public void Dispose()
         {
+            if (_connection != null)
+                _connection.Close();
+            _connection = null;
         }
 
         private sealed class Scope : IDisposable
