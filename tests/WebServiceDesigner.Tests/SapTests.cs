@@ -12,7 +12,7 @@ namespace WebServiceDesigner.Tests
     /// </summary>
     public class SapTests
     {
-        private static SAPConnection Connection(string password = "Welcome1")
+        internal static SAPConnection Connection(string password = "Welcome1")
         {
             return new SAPConnection
             {
