@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Net;
+using System.Threading.Tasks;
 using Microsoft.BusinessData.Infrastructure.SecureStore;
 using Microsoft.Office.SecureStoreService.Server;
 using Microsoft.SharePoint.Administration;
@@ -101,6 +103,35 @@ namespace ERPConnectServices.Tests
             SAPConnectionCache.Remove(scope);
             Assert.Null(SAPConnectionCache.Get(scope.ID));
             Assert.False(connection.Ping());
+        }
+
+        [Fact]
+        public void TicketIssuerGivesTheLogonTicketOfItsCookie()
+        {
+            string url = "http://127.0.0.1:" + Port + "/sap/ticket/";
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            try
+            {
+                Task served = Task.Run(() =>
+                {
+                    foreach (string cookie in new[] { "MYSAPSSO2=AjQxMDMBABhFAEMAUwBV%3d!x; path=/", null })
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        if (cookie != null)
+                            context.Response.AppendHeader("Set-Cookie", cookie);
+                        context.Response.Close();
+                    }
+                });
+                Assert.Equal("AjQxMDMBABhFAEMAUwBV%3d!x", TicketIssuerHelper.IssueTicket(url));
+                Assert.Throws<ArgumentException>(() => TicketIssuerHelper.IssueTicket(url));
+                served.Wait();
+            }
+            finally
+            {
+                listener.Close();
+            }
         }
 
         [Fact]
