@@ -13,7 +13,6 @@ using BCSConnector.Helper;
 using BCSConnector.Objects;
 using BCSConnector.Resources;
 using BCSConnector.ViewModels;
-using ERPConnect;
 using Microsoft.Office.BusinessData.Infrastructure;
 using Microsoft.SharePoint.BusinessData.Administration.Client;
 
@@ -39,11 +38,9 @@ namespace BCSConnector
             viewModel.DeleteModelCommandExecuted += OnDeleteModel;
             viewModel.OpenFromFileCommandExecuted += OnOpenFromFile;
             viewModel.SaveToFileCommandExecuted += OnSaveToFile;
-            viewModel.Test1ModelCommandExecuted += OnValidateModel;
+            // Test2 rejects the changes (RejectChanges and its confirmation, which nothing else
+            // uses); nothing tells what Test1 and Test3-5 do, so they stay unhandled.
             viewModel.Test2ModelCommandExecuted += OnRejectChanges;
-            viewModel.Test3ModelCommandExecuted += OnCheckSAPConnection;
-            viewModel.Test4ModelCommandExecuted += OnCheckSharePointConnection;
-            viewModel.Test5ModelCommandExecuted += OnReloadModel;
             viewModel.ShowPermissionsCommandExecuted += OnShowPermissions;
             viewModel.NewEntityCommandExecuted += OnNewEntity;
             viewModel.CopyEntityCommandExecuted += OnCopyEntity;
@@ -310,72 +307,11 @@ namespace BCSConnector
 
         #region Tools
 
-        private void OnValidateModel(object sender, EventArgs e)
-        {
-            ValidationInfoCollection messages;
-            if (ViewModel.Validate(out messages))
-            {
-                MessageBoxHelper.Show("The model is valid.");
-            }
-            else
-            {
-                new MessagesDialog(messages) { Owner = this }.ShowDialog();
-            }
-        }
-
         private void OnRejectChanges(object sender, EventArgs e)
         {
             if (ViewModel.HasChanges && MessageBoxHelper.Confirm(StringTable.ConfirmMessageRejectChanges))
             {
                 ViewModel.RejectChanges();
-            }
-        }
-
-        private void OnCheckSAPConnection(object sender, EventArgs e)
-        {
-            SAPConnection sapConnection = ViewModel.SAPConnection;
-            if (!sapConnection.Validate())
-            {
-                MessageBoxHelper.Show(StringTable.SAPConnectionIsNotValid);
-                return;
-            }
-            var result = ProgressDialog.Execute(this, "Checking SAP connection...", () =>
-            {
-                var connection = new R3Connection(sapConnection.ToR3ConnectionString());
-                connection.Open();
-                return SAPConnection.CheckConnection(connection);
-            }, ProgressDialogSettings.WithLabelOnly);
-            bool ok;
-            if (!ShowError(result) && result.TryGetResult(out ok))
-            {
-                MessageBoxHelper.Show(ok ? StringTable.SAPConnectionIsOk : StringTable.SAPConnectionNoConnect);
-            }
-        }
-
-        private void OnCheckSharePointConnection(object sender, EventArgs e)
-        {
-            SharePointConnection connection = ViewModel.SharePointConnection;
-            var result = ProgressDialog.Execute(this, "Checking SharePoint connection...", () => new SharePointClient(connection).GetTitle(), ProgressDialogSettings.WithLabelOnly);
-            if (!ShowError(result))
-            {
-                MessageBoxHelper.Show(StringTable.SharePointConnectionIsOk);
-            }
-        }
-
-        private void OnReloadModel(object sender, EventArgs e)
-        {
-            if (ViewModel.Model == null || !ConfirmDiscardChanges())
-            {
-                return;
-            }
-            SharePointConnection connection = ViewModel.SharePointConnection;
-            string name = ViewModel.Model.Name;
-            Model model = null;
-            var result = ProgressDialog.Execute(this, StringTable.ProgressDialogModelText, () => ModelHelper.Load(connection, name, out model), ProgressDialogSettings.WithSubLabelAndCancel);
-            ModelInfo modelInfo;
-            if (!ShowError(result) && result.TryGetResult(out modelInfo))
-            {
-                ViewModel.Create(model, modelInfo);
             }
         }
 
