@@ -72,15 +72,6 @@ namespace ERPConnectServices
             return Execute(context, application => application.GetSetting(key));
         }
 
-        public void UpdateSetting(ERPConnectServiceApplicationProxyContext context, string key, string value)
-        {
-            Execute<object>(context, application =>
-            {
-                application.UpdateSetting(key, value);
-                return null;
-            });
-        }
-
         public void ExecuteSAPPing(ERPConnectServiceApplicationProxyContext context)
         {
             Execute<object>(context, application =>

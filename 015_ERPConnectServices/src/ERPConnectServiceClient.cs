@@ -112,19 +112,9 @@ namespace ERPConnectServices
             return _proxy.CheckExtensionLisence(_context, extensionName);
         }
 
-        public virtual ERPServiceApplicationInfo GetServiceApplicationInfo()
-        {
-            return _proxy.GetServiceApplicationInfo(_context);
-        }
-
         public virtual string GetSetting(string key)
         {
             return _proxy.GetSetting(_context, key);
-        }
-
-        public virtual void UpdateSetting(string key, string value)
-        {
-            _proxy.UpdateSetting(_context, key, value);
         }
 
         public virtual void ExecuteSAPPing()
@@ -183,16 +173,6 @@ namespace ERPConnectServices
             _connectionScope = null;
         }
 
-        public virtual ERPDataTable ExecuteXQL(string query)
-        {
-            return ExecuteXQL(query, null);
-        }
-
-        public virtual ERPDataTable ExecuteXQL(string query, ERPXtractQLParameterCollection parameters)
-        {
-            return _proxy.ExecuteXQL(_context, _connectionScope, query, parameters);
-        }
-
         public virtual DataTable ExecuteXQLAndReturnDataTable(string query)
         {
             return ExecuteXQLAndReturnDataTable(query, null);
@@ -205,12 +185,7 @@ namespace ERPConnectServices
 
         public virtual ERPXtractQLResultCollection ExecuteXQLAndReturnResultSet(string query)
         {
-            return ExecuteXQLAndReturnResultSet(query, null);
-        }
-
-        public virtual ERPXtractQLResultCollection ExecuteXQLAndReturnResultSet(string query, ERPXtractQLParameterCollection parameters)
-        {
-            return _proxy.ExecuteXQLAndReturnResultSet(_context, _connectionScope, query, parameters);
+            return _proxy.ExecuteXQLAndReturnResultSet(_context, _connectionScope, query, null);
         }
 
         /// <summary>
@@ -228,11 +203,6 @@ namespace ERPConnectServices
             var result = _proxy.ExecuteFunction(_context, _connectionScope, function);
             result.Client = this;
             return result;
-        }
-
-        public virtual DataTable ExecuteTableQuery(string tableName)
-        {
-            return ExecuteTableQuery(tableName, null);
         }
 
         public virtual DataTable ExecuteTableQuery(string tableName, ExecuteTableQuerySettings settings)
