@@ -17,7 +17,6 @@ namespace ERPConnectServices
     [Guid("3F7B1B43-8E1C-4F0A-9E4F-6C2B8B9D5A17")]
     public sealed class ERPConnectServiceApplicationProxy : SPIisWebServiceApplicationProxy
     {
-        private const string SSOTicketHeaderName = "ECSSSOTicket";
         private const string SSOTicketHeaderNamespace = "http://www.wellano-software.com/ERPConnectServices";
 
         /// <summary>
@@ -193,13 +192,13 @@ namespace ERPConnectServices
             public object BeforeSendRequest(ref Message request, IClientChannel channel)
             {
                 if (!string.IsNullOrEmpty(_context.SSOTicket))
-                    request.Headers.Add(MessageHeader.CreateHeader(SSOTicketHeaderName, SSOTicketHeaderNamespace, _context.SSOTicket));
+                    request.Headers.Add(MessageHeader.CreateHeader(HeaderConstants.ECSSSOTicket, SSOTicketHeaderNamespace, _context.SSOTicket));
                 return null;
             }
 
             public void AfterReceiveReply(ref Message reply, object correlationState)
             {
-                int index = reply.Headers.FindHeader(SSOTicketHeaderName, SSOTicketHeaderNamespace);
+                int index = reply.Headers.FindHeader(HeaderConstants.ECSSSOTicket, SSOTicketHeaderNamespace);
                 if (index >= 0)
                     _context.SSOTicket = reply.Headers.GetHeader<string>(index);
             }
