@@ -7,22 +7,14 @@ namespace System.Workflow.ComponentModel
 {
     public enum ActivityExecutionStatus
     {
-        Initialized,
-        Executing,
-        Canceling,
-        Closed,
-        Compensating,
-        Faulting
+        Closed
     }
 
     public sealed class ActivityExecutionContext
     {
-        internal ActivityExecutionContext(Activity activity)
+        internal ActivityExecutionContext()
         {
-            Activity = activity;
         }
-
-        public Activity Activity { get; private set; }
     }
 
     public class Activity : DependencyObject
@@ -97,7 +89,7 @@ namespace System.Workflow.ComponentModel
         {
             foreach (Activity child in Activities.ToList())
             {
-                var childContext = new ActivityExecutionContext(child);
+                var childContext = new ActivityExecutionContext();
                 try
                 {
                     child.Execute(childContext);

@@ -83,11 +83,6 @@ namespace System.Workflow.ComponentModel
             ActivityBind bind;
             return _bindings.TryGetValue(dependencyProperty, out bind) ? bind : null;
         }
-
-        public bool IsBindingSet(DependencyProperty dependencyProperty)
-        {
-            return _bindings.ContainsKey(dependencyProperty);
-        }
     }
 
     /// <summary>

@@ -102,11 +102,8 @@ namespace Nintex.Workflow.Activities.Adapters
     {
         public NWActionConfig(GenericRenderingAction adapter)
         {
-            Adapter = adapter;
             Parameters = new ActivityParameter[0];
         }
-
-        public GenericRenderingAction Adapter { get; private set; }
 
         public ActivityParameter[] Parameters { get; set; }
 

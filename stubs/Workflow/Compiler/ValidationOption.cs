@@ -5,9 +5,7 @@ namespace System.Workflow.ComponentModel.Compiler
 {
     public enum ValidationOption
     {
-        None,
-        Optional,
-        Required
+        Optional
     }
 
     [AttributeUsage(AttributeTargets.Property)]
@@ -15,15 +13,11 @@ namespace System.Workflow.ComponentModel.Compiler
     {
         public ValidationOptionAttribute(ValidationOption validationOption)
         {
-            ValidationOption = validationOption;
         }
-
-        public ValidationOption ValidationOption { get; private set; }
     }
 
     public enum ActivityValidationOption
     {
-        Optional,
         Required
     }
 
@@ -32,9 +26,6 @@ namespace System.Workflow.ComponentModel.Compiler
     {
         public ActivityValidationOptionsAttribute(ActivityValidationOption option)
         {
-            Option = option;
         }
-
-        public ActivityValidationOption Option { get; private set; }
     }
 }

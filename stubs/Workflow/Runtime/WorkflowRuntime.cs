@@ -19,16 +19,16 @@ namespace System.Workflow.Runtime
         {
             try
             {
-                instance.Workflow.Execute(new ActivityExecutionContext(instance.Workflow));
+                instance.Workflow.Execute(new ActivityExecutionContext());
             }
             catch (Exception exception)
             {
                 if (WorkflowTerminated != null)
-                    WorkflowTerminated(this, new WorkflowTerminatedEventArgs(instance, exception));
+                    WorkflowTerminated(this, new WorkflowTerminatedEventArgs(exception));
                 return;
             }
             if (WorkflowCompleted != null)
-                WorkflowCompleted(this, new WorkflowEventArgs(instance));
+                WorkflowCompleted(this, new WorkflowEventArgs());
         }
     }
 
@@ -40,18 +40,10 @@ namespace System.Workflow.Runtime
         {
             _runtime = runtime;
             Workflow = workflow;
-            InstanceId = Guid.NewGuid();
-            workflow.InstanceId = InstanceId;
+            workflow.InstanceId = Guid.NewGuid();
         }
-
-        public Guid InstanceId { get; private set; }
 
         internal Activity Workflow { get; private set; }
-
-        public Activity GetWorkflowDefinition()
-        {
-            return Workflow;
-        }
 
         public void Start()
         {
@@ -61,18 +53,14 @@ namespace System.Workflow.Runtime
 
     public class WorkflowEventArgs : EventArgs
     {
-        internal WorkflowEventArgs(WorkflowInstance instance)
+        internal WorkflowEventArgs()
         {
-            WorkflowInstance = instance;
         }
-
-        public WorkflowInstance WorkflowInstance { get; private set; }
     }
 
     public sealed class WorkflowTerminatedEventArgs : WorkflowEventArgs
     {
-        internal WorkflowTerminatedEventArgs(WorkflowInstance instance, Exception exception)
-            : base(instance)
+        internal WorkflowTerminatedEventArgs(Exception exception)
         {
             Exception = exception;
         }
