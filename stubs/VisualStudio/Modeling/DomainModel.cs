@@ -105,13 +105,6 @@ namespace Microsoft.VisualStudio.Modeling
 
         public Type ImplementationClass { get; }
         public DomainClassInfo BaseDomainClass { get; internal set; }
-        public ReadOnlyCollection<DomainPropertyInfo> LocalDomainProperties { get { return properties.AsReadOnly(); } }
-
-        public ReadOnlyCollection<DomainPropertyInfo> AllDomainProperties
-        {
-            get { return (BaseDomainClass == null ? properties : BaseDomainClass.AllDomainProperties.Concat(properties)).ToList().AsReadOnly(); }
-        }
-
         public ReadOnlyCollection<DomainClassInfo> AllDescendants
         {
             get { return children.SelectMany(c => new[] { c }.Concat(c.AllDescendants)).ToList().AsReadOnly(); }
@@ -180,7 +173,6 @@ namespace Microsoft.VisualStudio.Modeling
         public string PropertyName { get; }
         public DomainClassInfo RolePlayer { get; }
         public bool IsEmbedding { get { return IsSource && DomainRelationship.IsEmbedding; } }
-        public bool IsEmbedded { get { return !IsSource && DomainRelationship.IsEmbedding; } }
         public DomainRoleInfo OppositeDomainRole { get { return DomainRelationship.roles.First(r => r != this); } }
 
         public ModelElement GetRolePlayer(ElementLink link)
@@ -234,9 +226,6 @@ namespace Microsoft.VisualStudio.Modeling
         private readonly Dictionary<Guid, DomainRoleInfo> roles = new Dictionary<Guid, DomainRoleInfo>();
 
         internal DomainDataDirectory(Store store) { this.store = store; }
-
-        public ICollection<DomainClassInfo> DomainClasses { get { return classes.Values; } }
-        public IEnumerable<DomainRelationshipInfo> DomainRelationships { get { return classes.Values.OfType<DomainRelationshipInfo>(); } }
 
         internal static Guid IdOf(MemberInfo member)
         {
@@ -313,8 +302,6 @@ namespace Microsoft.VisualStudio.Modeling
         {
             return FindDomainClass(type) ?? throw new ArgumentException("The type " + type.FullName + " is no domain class of a loaded domain model.", "type");
         }
-
-        public DomainRelationshipInfo GetDomainRelationship(Guid id) { return (DomainRelationshipInfo)GetDomainClass(id); }
 
         public DomainPropertyInfo GetDomainProperty(Guid id)
         {

@@ -83,8 +83,6 @@ namespace Microsoft.VisualStudio.Modeling
             foreach (RoleAssignment assignment in roleAssignments) rolePlayers[assignment.DomainRoleId] = assignment.RolePlayer;
         }
 
-        public IList<ModelElement> LinkedElements { get { return rolePlayers.Values.ToList(); } }
-
         internal bool Plays(ModelElement element) { return rolePlayers.Values.Contains(element); }
 
         internal DomainRoleInfo RoleOf(ModelElement element)
@@ -194,8 +192,7 @@ namespace Microsoft.VisualStudio.Modeling
 
     public class ProtoElement : ProtoElementBase
     {
-        internal ProtoElement(ModelElement element) { DomainClassId = element.GetDomainClass().Id; ElementId = element.Id; }
-        public Guid ElementId { get; }
+        internal ProtoElement(ModelElement element) { DomainClassId = element.GetDomainClass().Id; }
     }
 
     /// <summary>A set of elements to copy or to drop from the toolbox.</summary>

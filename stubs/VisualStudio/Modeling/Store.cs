@@ -30,7 +30,6 @@ namespace Microsoft.VisualStudio.Modeling
         public TransactionManager TransactionManager { get; }
         public ElementFactory ElementFactory { get; }
         public Dictionary<object, object> PropertyBag { get; }
-        public bool Disposed { get; private set; }
 
         public bool InSerializationTransaction
         {
@@ -53,15 +52,7 @@ namespace Microsoft.VisualStudio.Modeling
             domainModels[type] = (DomainModel)Activator.CreateInstance(type, this);
         }
 
-        public T GetDomainModel<T>() where T : DomainModel
-        {
-            DomainModel model;
-            return domainModels.TryGetValue(typeof(T), out model) ? (T)model : null;
-        }
-
-        internal IEnumerable<DomainModel> DomainModels { get { return domainModels.Values; } }
-
-        public void Dispose() { Disposed = true; }
+        public void Dispose() { }
     }
 
     public class Partition
@@ -91,13 +82,6 @@ namespace Microsoft.VisualStudio.Modeling
         }
 
         public ModelElement FindElement(Guid id) { return store.elements.FirstOrDefault(e => e.Id == id); }
-
-        public ModelElement GetElement(Guid id)
-        {
-            ModelElement element = FindElement(id);
-            if (element == null) throw new ArgumentException("No element with id " + id + " is in the store.", "id");
-            return element;
-        }
     }
 
     public class TransactionManager
@@ -105,7 +89,6 @@ namespace Microsoft.VisualStudio.Modeling
         internal TransactionManager(Store store) { Store = store; }
         public Store Store { get; }
         public Transaction CurrentTransaction { get; internal set; }
-        public bool InTransaction { get { return CurrentTransaction != null; } }
 
         internal void RequireTransaction()
         {
@@ -140,7 +123,6 @@ namespace Microsoft.VisualStudio.Modeling
         public Transaction Parent { get; }
         public bool IsSerializing { get; }
         public bool IsActive { get; private set; } = true;
-        public bool HasCommitted { get; private set; }
         public TransactionContext Context { get; }
         public Transaction TopLevelTransaction { get { return Parent == null ? this : Parent.TopLevelTransaction; } }
         public Store Store { get { return manager.Store; } }
@@ -149,7 +131,6 @@ namespace Microsoft.VisualStudio.Modeling
         {
             if (!IsActive) throw new InvalidOperationException("The transaction '" + Name + "' is no longer active.");
             if (manager.CurrentTransaction != this) throw new InvalidOperationException("A nested transaction of '" + Name + "' is still open.");
-            HasCommitted = true;
             End();
         }
 

@@ -30,14 +30,13 @@ namespace Microsoft.VisualStudio.Modeling.Validation
 
     public sealed class ValidationMessage
     {
-        internal ValidationMessage(string description, string code, ViolationType type, ModelElement[] elements)
+        internal ValidationMessage(string description, string code, ViolationType type)
         {
-            Description = description; Code = code; Type = type; ReferencedModelElements = elements;
+            Description = description; Code = code; Type = type;
         }
         public string Description { get; }
         public string Code { get; }
         public ViolationType Type { get; }
-        public IList<ModelElement> ReferencedModelElements { get; }
         public override string ToString() { return Type + " " + Code + ": " + Description; }
     }
 
@@ -46,9 +45,7 @@ namespace Microsoft.VisualStudio.Modeling.Validation
         internal readonly List<ValidationMessage> messages = new List<ValidationMessage>();
         internal ValidationContext(ValidationCategories categories) { Categories = categories; }
         public ValidationCategories Categories { get; }
-        public void LogError(string description, string code, params ModelElement[] elements) { messages.Add(new ValidationMessage(description, code, ViolationType.Error, elements)); }
-        public void LogWarning(string description, string code, params ModelElement[] elements) { messages.Add(new ValidationMessage(description, code, ViolationType.Warning, elements)); }
-        public void LogMessage(string description, string code, params ModelElement[] elements) { messages.Add(new ValidationMessage(description, code, ViolationType.Message, elements)); }
+        public void LogError(string description, string code, params ModelElement[] elements) { messages.Add(new ValidationMessage(description, code, ViolationType.Error)); }
     }
 
     public class ValidationController

@@ -31,14 +31,11 @@ namespace Microsoft.VisualStudio.Modeling.Shell
 {
     public abstract class ModelingPackage : Package
     {
-        private readonly List<IVsEditorFactory> editorFactories = new List<IVsEditorFactory>();
         private readonly Dictionary<Type, ToolWindowPane> toolWindows = new Dictionary<Type, ToolWindowPane>();
         private readonly List<Type> toolWindowTypes = new List<Type>();
 
-        public IList<IVsEditorFactory> EditorFactories { get { return editorFactories.AsReadOnly(); } }
-        public IList<ModelingToolboxItem> ToolboxItems { get; private set; }
 
-        protected void RegisterEditorFactory(IVsEditorFactory factory) { editorFactories.Add(factory); }
+        protected void RegisterEditorFactory(IVsEditorFactory factory) { }
         protected void AddToolWindow(Type toolWindowType) { toolWindowTypes.Add(toolWindowType); }
 
         public ToolWindowPane GetToolWindow(Type toolWindowType, bool create)
@@ -49,7 +46,7 @@ namespace Microsoft.VisualStudio.Modeling.Shell
             return pane;
         }
 
-        protected void SetupDynamicToolbox() { ToolboxItems = CreateToolboxItems(); }
+        protected void SetupDynamicToolbox() { CreateToolboxItems(); }
         protected virtual IList<ModelingToolboxItem> CreateToolboxItems() { return new List<ModelingToolboxItem>(); }
     }
 
@@ -96,33 +93,22 @@ namespace Microsoft.VisualStudio.Modeling.Shell
         public void SetEncoding(Encoding encoding) { Encoding = encoding; }
     }
 
-    public abstract class ErrorListItem
-    {
-        public string Message { get; protected set; }
-        public string Document { get; protected set; }
-        public TaskErrorCategory Category { get; protected set; }
-    }
+    /// <summary>An entry of the document's errors in Visual Studio's Error List (no Error List window runs here).</summary>
+    public abstract class ErrorListItem { }
 
     public class SimpleErrorListItem : ErrorListItem
     {
-        public SimpleErrorListItem(string message, string document, TaskPriority priority, TaskErrorCategory category) { Message = message; Document = document; Category = category; }
+        public SimpleErrorListItem(string message, string document, TaskPriority priority, TaskErrorCategory category) { }
     }
 
     public class SerializationErrorListItem : ErrorListItem
     {
-        public SerializationErrorListItem(IServiceProvider serviceProvider, SerializationMessage message)
-        {
-            Message = message.Message;
-            Document = message.Location;
-            Category = message.Kind == SerializationMessageKind.Error ? TaskErrorCategory.Error : TaskErrorCategory.Warning;
-        }
+        public SerializationErrorListItem(IServiceProvider serviceProvider, SerializationMessage message) { }
     }
 
     /// <summary>The document of an open model file: its store, root element and file.</summary>
     public abstract class ModelingDocData : IDisposable
     {
-        private readonly List<ErrorListItem> errorListItems = new List<ErrorListItem>();
-
         protected ModelingDocData(IServiceProvider serviceProvider, Guid editorFactoryId) { ServiceProvider = serviceProvider; EditorFactoryId = editorFactoryId; }
 
         public IServiceProvider ServiceProvider { get; }
@@ -133,8 +119,6 @@ namespace Microsoft.VisualStudio.Modeling.Shell
         public string FileName { get; private set; }
         public ModelingDocStore ModelingDocStore { get; } = new ModelingDocStore();
         public Encoding Encoding { get { return ModelingDocStore.Encoding; } }
-        public bool IsDirty { get; private set; }
-        public IList<ErrorListItem> ErrorListItems { get { return errorListItems.AsReadOnly(); } }
 
         protected virtual string FormatList { get { return string.Empty; } }
         protected virtual string SerializedModel { get { return string.Empty; } }
@@ -153,15 +137,15 @@ namespace Microsoft.VisualStudio.Modeling.Shell
             Load(fileName, false);
         }
 
-        public void Save(string fileName, bool remember) { Save(fileName); if (remember) FileName = fileName; IsDirty = false; }
+        public void Save(string fileName, bool remember) { Save(fileName); if (remember) FileName = fileName; }
 
         protected virtual void Load(string fileName, bool isReload) { }
         protected virtual void Save(string fileName) { }
         protected void SetRootElement(ModelElement rootElement) { RootElement = rootElement; }
-        public int SetDocDataDirty(int dirty) { IsDirty = dirty != 0; return VSConstants.S_OK; }
+        public int SetDocDataDirty(int dirty) { return VSConstants.S_OK; }
         protected void SuspendErrorListRefresh() { }
         protected void ResumeErrorListRefresh() { }
-        protected void AddErrorListItem(ErrorListItem item) { errorListItems.Add(item); }
+        protected void AddErrorListItem(ErrorListItem item) { }
 
         public void Dispose() { Dispose(true); }
         protected virtual void Dispose(bool disposing) { if (disposing && Store != null) Store.Dispose(); }
@@ -215,15 +199,12 @@ namespace Microsoft.VisualStudio.Modeling.Shell
 
     public abstract class ModelExplorerToolWindow : ToolWindowPane
     {
-        private ModelExplorerTreeContainer treeContainer;
-
         protected ModelExplorerToolWindow(IServiceProvider serviceProvider) : base(serviceProvider) { }
 
         public virtual string WindowTitle { get { return string.Empty; } }
         protected virtual int BitmapResource { get { return 0; } }
         protected virtual int BitmapIndex { get { return 0; } }
         protected abstract ModelExplorerTreeContainer CreateTreeContainer();
-        public ModelExplorerTreeContainer TreeContainer { get { return treeContainer ?? (treeContainer = CreateTreeContainer()); } }
         public IList SelectedComponents { get; } = new ArrayList();
         public object PrimarySelection { get { return SelectedComponents.Count > 0 ? SelectedComponents[0] : null; } }
         public IHelpService SelectionHelpService { get { return GetService(typeof(IHelpService)) as IHelpService; } }
@@ -278,19 +259,13 @@ namespace Microsoft.VisualStudio.Modeling.Shell
 
     public class CommandContextBoundMenuCommand : MenuCommand
     {
-        public CommandContextBoundMenuCommand(IServiceProvider serviceProvider, EventHandler invokeHandler, CommandID id, params Guid[] commandContexts) : base(invokeHandler, id)
-        {
-            CommandContexts = commandContexts;
-        }
-        public IList<Guid> CommandContexts { get; }
+        public CommandContextBoundMenuCommand(IServiceProvider serviceProvider, EventHandler invokeHandler, CommandID id, params Guid[] commandContexts) : base(invokeHandler, id) { }
     }
 
     public class CurrentSelectionPusher
     {
-        private readonly List<IContainer> containers = new List<IContainer>();
-        public CurrentSelectionPusher(IServiceProvider serviceProvider, ISelectionContainer selectionContainer) { SelectionContainer = selectionContainer; }
-        public ISelectionContainer SelectionContainer { get; }
-        public void AddCurrencyManagerProvidersFromContainer(IContainer container) { if (container != null) containers.Add(container); }
+        public CurrentSelectionPusher(IServiceProvider serviceProvider, ISelectionContainer selectionContainer) { }
+        public void AddCurrencyManagerProvidersFromContainer(IContainer container) { }
     }
 
     public class SubordinateDocumentLockHolder : IDisposable

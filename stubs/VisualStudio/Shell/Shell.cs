@@ -13,11 +13,9 @@ namespace Microsoft.VisualStudio
     public static class VSConstants
     {
         public const int S_OK = 0;
-        public const int S_FALSE = 1;
         public const int E_FAIL = unchecked((int)0x80004005);
         public const int E_INVALIDARG = unchecked((int)0x80070057);
         public const int E_NOTIMPL = unchecked((int)0x80004001);
-        public const int E_NOINTERFACE = unchecked((int)0x80004002);
         public static readonly Guid LOGVIEWID_Code = new Guid("7651a701-06e5-11d1-8ebd-00a0c90f26ea");
         public static readonly Guid LOGVIEWID_Primary = Guid.Empty;
         public static readonly Guid IID_IUnknown = new Guid("00000000-0000-0000-C000-000000000046");
@@ -83,8 +81,6 @@ namespace Microsoft.VisualStudio.Shell
 
         public static object GetGlobalService(Type serviceType) { return ServiceProvider.GlobalProvider == null ? null : ServiceProvider.GlobalProvider.GetService(serviceType); }
 
-        protected void AddService(Type serviceType, object service) { services[serviceType] = service; }
-
         public object GetService(Type serviceType)
         {
             object service;
@@ -97,8 +93,7 @@ namespace Microsoft.VisualStudio.Shell
         private readonly IServiceProvider provider;
         protected ToolWindowPane(IServiceProvider provider) { this.provider = provider; }
         public virtual object GetService(Type serviceType) { return provider == null ? null : provider.GetService(serviceType); }
-        public bool IsShown { get; private set; }
-        public void Show() { IsShown = true; }
+        public void Show() { }
     }
 
     /// <summary>Base of the attributes that write a package's registry keys (regpkg/pkgdef calls Register).</summary>
@@ -166,9 +161,8 @@ namespace Microsoft.VisualStudio.Shell
 
     public static class VsShellUtilities
     {
-        /// <summary>Opens a file in its editor; the stand-in records what was opened.</summary>
-        public static readonly List<string> OpenedDocuments = new List<string>();
-        public static void OpenDocument(IServiceProvider provider, string fullPath) { OpenedDocuments.Add(fullPath); }
+        /// <summary>Opens a file in its editor; no editor runs here.</summary>
+        public static void OpenDocument(IServiceProvider provider, string fullPath) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
