@@ -16,10 +16,10 @@ namespace BCSConnector.Designer.Tests
     /// <summary>Job 5: the export of a saved model to a Visual Studio solution.</summary>
     public class VisualStudioExportTests
     {
-        private static string Export(bool vs2012, CodeLanguage language, out ModelInfo model)
+        private static string Export(bool vs2012, CodeLanguage language)
         {
             SharePointConnection sharePoint = Designer.SharePoint();
-            model = Designer.NewModelWithAirlines();
+            ModelInfo model = Designer.NewModelWithAirlines();
             model.LobSystem.Entities.Add(Designer.AirlineFunctionEntity());
             Model saved = Designer.Publish(model, sharePoint);
             string suffix = vs2012 ? "VS2012" : "VS2010";
@@ -32,8 +32,7 @@ namespace BCSConnector.Designer.Tests
         [Fact]
         public void CSharpSolution_IsWrittenAndItsClassesCompileAgainstTheRuntime()
         {
-            ModelInfo model;
-            string solution = Export(false, CodeLanguage.CSharp, out model);
+            string solution = Export(false, CodeLanguage.CSharp);
             string project = Path.Combine(solution, "Airlines");
 
             Assert.Contains("# Visual Studio 2010", File.ReadAllText(Path.Combine(solution, "Airlines.sln")));
@@ -66,8 +65,7 @@ namespace BCSConnector.Designer.Tests
         [Fact]
         public void VisualBasicSolution_IsWrittenForVisualStudio2012()
         {
-            ModelInfo model;
-            string solution = Export(true, CodeLanguage.VisualBasic, out model);
+            string solution = Export(true, CodeLanguage.VisualBasic);
             string project = Path.Combine(solution, "Airlines");
 
             Assert.Contains("# Visual Studio 2012", File.ReadAllText(Path.Combine(solution, "Airlines.sln")));
