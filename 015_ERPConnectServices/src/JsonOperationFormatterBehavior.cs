@@ -13,7 +13,7 @@ namespace ERPConnectServices
     {
         protected override IDispatchMessageFormatter GetRequestDispatchFormatter(OperationDescription operationDescription, ServiceEndpoint endpoint)
         {
-            if (IsGetOperation(operationDescription) || operationDescription.Messages[0].Body.Parts.Count == 0)
+            if (!HasRequestBody(operationDescription))
                 return base.GetRequestDispatchFormatter(operationDescription, endpoint);
 
             return new JsonOperationFormatter(operationDescription, true);
@@ -29,7 +29,7 @@ namespace ERPConnectServices
 
         protected override IClientMessageFormatter GetRequestClientFormatter(OperationDescription operationDescription, ServiceEndpoint endpoint)
         {
-            if (IsGetOperation(operationDescription) || operationDescription.Messages[0].Body.Parts.Count == 0)
+            if (!HasRequestBody(operationDescription))
                 return base.GetRequestClientFormatter(operationDescription, endpoint);
 
             return new JsonOperationFormatter(operationDescription, endpoint);
@@ -43,9 +43,9 @@ namespace ERPConnectServices
             return new JsonOperationFormatter(operationDescription, endpoint);
         }
 
-        private static bool IsGetOperation(OperationDescription operation)
+        private static bool HasRequestBody(OperationDescription operation)
         {
-            return operation.Behaviors.Find<WebGetAttribute>() != null;
+            return operation.Behaviors.Find<WebGetAttribute>() == null && operation.Messages[0].Body.Parts.Count > 0;
         }
 
         private static bool HasResult(OperationDescription operation)
