@@ -128,12 +128,12 @@ namespace ERPConnect
 
         public Query CreateQuery(WorkSpace workSpace, string userGroup, string queryName)
         {
-            return RequireOpen().CreateQuery(this, workSpace, userGroup, queryName);
+            return RequireOpen().Queries.Create(workSpace, userGroup, queryName);
         }
 
         public BWCube CreateBWCube(string name)
         {
-            return RequireOpen().CreateBWCube(this, name);
+            return RequireOpen().Cubes.Create(name);
         }
 
         internal SapSystem RequireOpen()

@@ -226,7 +226,6 @@ namespace ERPConnect
             Length = length;
             Decimals = decimals;
             DDICFieldType = ddicFieldType;
-            Columns = columns;
             if (IsStructure())
                 value = new RFCStructure(columns);
             else if (IsTable())
@@ -245,8 +244,6 @@ namespace ERPConnect
 
         /// <summary>The dictionary type the parameter is typed with.</summary>
         public string DDICFieldType { get; private set; }
-
-        internal RFCTableColumnCollection Columns { get; private set; }
 
         /// <summary>The value: a .NET value for a flat type, an RFCStructure or an RFCTable.</summary>
         public object ParamValue
@@ -342,7 +339,7 @@ namespace ERPConnect
         /// <summary>Runs the function module in the SAP system; an ABAP exception becomes an ERPException.</summary>
         public void Execute()
         {
-            connection.RequireOpen().Execute(connection, this);
+            connection.RequireOpen().Execute(this);
         }
     }
 }

@@ -261,7 +261,7 @@ namespace ERPConnect
             }
         }
 
-        public DataTable ExecuteMdx(R3Connection connection, string mdx)
+        public DataTable ExecuteMdx(string mdx)
         {
             List<string> tokens = Regex.Matches(mdx ?? string.Empty, @"\[[^\]]*\]|[A-Za-z_0-9$]+|[{}(),.]").Cast<Match>().Select(m => m.Value).ToList();
             int from = tokens.FindIndex(t => t.Equals("FROM", StringComparison.OrdinalIgnoreCase));

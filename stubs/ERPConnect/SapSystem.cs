@@ -9,8 +9,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using ERPConnect.BW;
-using ERPConnect.Queries;
 
 namespace ERPConnect
 {
@@ -324,18 +322,8 @@ namespace ERPConnect
             return function;
         }
 
-        public Query CreateQuery(R3Connection connection, WorkSpace workSpace, string userGroup, string queryName)
-        {
-            return Queries.Create(workSpace, userGroup, queryName);
-        }
-
-        public BWCube CreateBWCube(R3Connection connection, string name)
-        {
-            return Cubes.Create(name);
-        }
-
         /// <summary>Runs a function module; an ABAP exception reaches the client as an ERPException.</summary>
-        public void Execute(R3Connection connection, RFCFunction function)
+        public void Execute(RFCFunction function)
         {
             SapFunctionModule module = functions.First(f => f.Name == function.Name);
             try

@@ -144,7 +144,7 @@ namespace ERPConnect.BW
 
         public void Execute()
         {
-            Result = connection.RequireOpen().Cubes.ExecuteMdx(connection, MDX);
+            Result = connection.RequireOpen().Cubes.ExecuteMdx(MDX);
         }
     }
 }
