@@ -179,11 +179,15 @@ namespace ERPConnect
             }
         }
 
-        /// <summary>The row whose key the exported key parameters give, or null.</summary>
+        /// <summary>The row whose key the exported key parameters give; else null, and RETURN says
+        /// that the entry does not exist.</summary>
         private static object[] FindByKey(SapFunctionModule module, RFCFunction function)
         {
             List<KeyValuePair<RFCParameter, int>> keys = FieldParameters(module, function.Exports).ToList();
-            return module.Table.Rows.FirstOrDefault(row => keys.All(k => Selection.Compare(module.Table.Fields[k.Value], row[k.Value], AbapValue.ToText(k.Key.ParamValue)) == 0));
+            object[] found = module.Table.Rows.FirstOrDefault(row => keys.All(k => Selection.Compare(module.Table.Fields[k.Value], row[k.Value], AbapValue.ToText(k.Key.ParamValue)) == 0));
+            if (found == null)
+                Return(function, "E", "Entry does not exist in table " + module.Table.Name);
+            return found;
         }
 
         private static void CopyRow(SapStructure table, object[] row, RFCStructure target)
@@ -235,10 +239,7 @@ namespace ERPConnect
         {
             object[] row = FindByKey(module, function);
             if (row == null)
-            {
-                Return(function, "E", "Entry does not exist in table " + module.Table.Name);
                 return;
-            }
             foreach (RFCParameter parameter in function.Imports.Where(p => p.IsStructure() && p.Name != "RETURN"))
                 CopyRow(module.Table, row, parameter.ToStructure());
         }
@@ -271,10 +272,7 @@ namespace ERPConnect
         {
             object[] row = FindByKey(module, function);
             if (row == null)
-            {
-                Return(function, "E", "Entry does not exist in table " + module.Table.Name);
                 return;
-            }
             ApplyData(module.Table, function, row, false);
             Return(function, "S", "Entry " + module.Table.KeyText(row) + " changed in table " + module.Table.Name);
         }
@@ -283,10 +281,7 @@ namespace ERPConnect
         {
             object[] row = FindByKey(module, function);
             if (row == null)
-            {
-                Return(function, "E", "Entry does not exist in table " + module.Table.Name);
                 return;
-            }
             module.Table.Rows.Remove(row);
             Return(function, "S", "Entry " + module.Table.KeyText(row) + " deleted from table " + module.Table.Name);
         }
