@@ -36,7 +36,8 @@ namespace ERPConnectServices.Controllers
     }
 
     /// <summary>
-    /// The connection an operation uses; a connection scope keeps it open across several calls.
+    /// The connection an operation uses; it stays open across the operation's calls until the
+    /// client is disposed, so a connection scope has nothing more to do.
     /// </summary>
     public sealed class ECSClient : IDisposable
     {
@@ -56,12 +57,9 @@ namespace ERPConnectServices.Controllers
 
         public string ServiceApplication { get; private set; }
 
-        public int OpenScopes { get; private set; }
-
         public IDisposable BeginConnectionScope()
         {
-            OpenScopes++;
-            return new Scope(this);
+            return new Scope();
         }
 
         /// <summary>
@@ -113,18 +111,8 @@ namespace ERPConnectServices.Controllers
 
         private sealed class Scope : IDisposable
         {
-            private ECSClient _client;
-
-            public Scope(ECSClient client)
-            {
-                _client = client;
-            }
-
             public void Dispose()
             {
-                if (_client != null)
-                    _client.OpenScopes--;
-                _client = null;
             }
         }
     }
