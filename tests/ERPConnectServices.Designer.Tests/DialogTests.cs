@@ -202,7 +202,7 @@ namespace ERPConnectServices.Designer.Tests
                 })
                 .On<PreviewDialog>(d =>
                 {
-                    preview = d.DataTable;
+                    preview = (DataTable)Find<DataGridView>(d).DataSource;
                     d.Close();
                 })
                 .On<TableDialog>(d => Click(d, "Ok"))

@@ -11,8 +11,6 @@ namespace ERPConnectServices.Designer
     {
         public PreviewDialog(DataTable dataTable)
         {
-            this.DataTable = dataTable;
-
             DataGridView grid = new DataGridView();
             grid.Dock = DockStyle.Fill;
             grid.ReadOnly = true;
@@ -30,7 +28,5 @@ namespace ERPConnectServices.Designer
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterParent;
         }
-
-        public DataTable DataTable { get; private set; }
     }
 }
