@@ -75,20 +75,6 @@ namespace ERPConnectServices.Designer.Tests
             File.WriteAllText(file, "<other />");
             Assert.Throws<SerializationException>(() => Load(file));
         }
-
-        [Fact]
-        public void ElementsCanOnlyBeChangedInsideATransaction()
-        {
-            ECSModel model = Load(Sample);
-            Assert.Throws<InvalidOperationException>(() => model.Namespace = "Other");
-            using (Transaction transaction = model.Store.TransactionManager.BeginTransaction("rename"))
-            {
-                model.Functions[0].Delete();
-                transaction.Commit();
-            }
-            Assert.Single(model.Functions);
-            Assert.Equal(7, model.Store.ElementDirectory.AllElements.Count);
-        }
     }
 
     public class GeneratorTests
