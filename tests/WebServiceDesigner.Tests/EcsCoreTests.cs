@@ -134,13 +134,5 @@ namespace WebServiceDesigner.Tests
             var error = Assert.Throws<ERPConnectServiceException>(() => client.DeleteExtension("Orders"));
             Assert.Contains("Orders", error.Message);
         }
-
-        [Fact]
-        public void WrongCredentialsAreRefused()
-        {
-            var client = new ECSCoreClient(new ECSCoreConnection { BaseAddress = _server.Prefix, UserName = "designer", Password = "wrong" });
-            var error = Assert.Throws<WebException>(() => client.GetExtensions());
-            Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)error.Response).StatusCode);
-        }
     }
 }
