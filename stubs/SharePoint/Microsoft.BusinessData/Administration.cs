@@ -2,7 +2,6 @@
 // (Microsoft.SharePoint.BusinessData.Administration.Client) and its callers use: system types, type
 // descriptor flags, cache usage, access control lists and the BDC error.
 using System;
-using System.Runtime.Serialization;
 
 namespace Microsoft.BusinessData.MetadataModel
 {
@@ -59,21 +58,6 @@ namespace Microsoft.BusinessData.Infrastructure
     [Serializable]
     public class BdcException : Exception
     {
-        public BdcException(string message)
-            : this(message, null)
-        {
-        }
-
-        public BdcException(string message, Exception innerException)
-            : base(message, innerException)
-        {
-        }
-
-        protected BdcException(SerializationInfo info, StreamingContext context)
-            : base(info, context)
-        {
-        }
-
         public string ServerStackTrace { get; set; }
 
         public BdcExceptionState State { get; set; }

@@ -284,7 +284,6 @@ namespace Microsoft.SharePoint.BusinessData.Administration.Client
             Version = version;
             EstimatedInstanceCount = estimatedInstanceCount;
             LobSystem = lobSystem;
-            Model = model;
             Identifiers = new IdentifierCollection(this);
             Methods = new MethodCollection(this);
         }
@@ -296,8 +295,6 @@ namespace Microsoft.SharePoint.BusinessData.Administration.Client
         public uint EstimatedInstanceCount { get; private set; }
 
         public LobSystem LobSystem { get; private set; }
-
-        internal Model Model { get; private set; }
 
         public bool IsActive { get; private set; }
 
@@ -412,7 +409,6 @@ namespace Microsoft.SharePoint.BusinessData.Administration.Client
         {
             IsStatic = isStatic;
             LobName = lobName;
-            Entity = entity;
             Parameters = new ParameterCollection(this);
             MethodInstances = new MethodInstanceCollection(this);
             FilterDescriptors = new FilterDescriptorCollection(this);
@@ -421,8 +417,6 @@ namespace Microsoft.SharePoint.BusinessData.Administration.Client
         public bool IsStatic { get; private set; }
 
         public string LobName { get; private set; }
-
-        internal Entity Entity { get; private set; }
 
         public ParameterCollection Parameters { get; private set; }
 

@@ -17,10 +17,7 @@ namespace Microsoft.SharePoint.Client
             {
                 throw new ArgumentNullException("webFullUrl");
             }
-            Url = webFullUrl;
         }
-
-        public string Url { get; private set; }
 
         public ICredentials Credentials { get; set; }
 

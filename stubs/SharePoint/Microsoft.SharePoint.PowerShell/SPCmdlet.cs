@@ -137,16 +137,6 @@ namespace Microsoft.SharePoint.PowerShell
         private Guid _id;
         private string _name;
 
-        public SPIisWebServiceApplicationPoolPipeBind(SPIisWebServiceApplicationPool instance)
-            : base(instance)
-        {
-        }
-
-        public SPIisWebServiceApplicationPoolPipeBind(Guid id)
-        {
-            _id = id;
-        }
-
         /// <summary>
         /// The pool's id, or its name.
         /// </summary>

@@ -54,11 +54,6 @@ namespace Microsoft.SharePoint
             }
         }
 
-        public int Count
-        {
-            get { return _values.Count; }
-        }
-
         public IEnumerator<SPFeatureProperty> GetEnumerator()
         {
             return _values.Select(p => new SPFeatureProperty(p.Key, p.Value)).GetEnumerator();
@@ -120,16 +115,6 @@ namespace Microsoft.SharePoint
             get { return m_Scope; }
         }
 
-        public string ReceiverAssembly
-        {
-            get { return m_ReceiverAssembly; }
-        }
-
-        public string ReceiverClass
-        {
-            get { return m_ReceiverClass; }
-        }
-
         /// <summary>
         /// The feature's folder in the hive (TEMPLATE\FEATURES\...) when it was installed from there.
         /// </summary>
@@ -170,9 +155,8 @@ namespace Microsoft.SharePoint
 
     public sealed class SPFeature
     {
-        internal SPFeature(SPFeatureDefinition definition, object parent)
+        internal SPFeature(object parent)
         {
-            Definition = definition;
             Parent = parent;
         }
 
@@ -180,13 +164,6 @@ namespace Microsoft.SharePoint
         /// Where the feature is activated: the site's web.
         /// </summary>
         public object Parent { get; private set; }
-
-        public SPFeatureDefinition Definition { get; private set; }
-
-        public Guid DefinitionId
-        {
-            get { return Definition.Id; }
-        }
     }
 
     /// <summary>
@@ -243,12 +220,7 @@ namespace Microsoft.SharePoint
         /// </summary>
         public SPFeature this[Guid featureId]
         {
-            get { return Ids.Contains(featureId) ? new SPFeature(SPFarm.Local.FeatureDefinitions[featureId], Parent) : null; }
-        }
-
-        public int Count
-        {
-            get { return Ids.Count(); }
+            get { return Ids.Contains(featureId) ? new SPFeature(Parent) : null; }
         }
 
         public SPFeature Add(Guid featureId)
@@ -279,7 +251,7 @@ namespace Microsoft.SharePoint
                 state.FeatureIds.Add(featureId);
             }
             state.Update();
-            var feature = new SPFeature(definition, Parent);
+            var feature = new SPFeature(Parent);
             if (_webApplication != null && definition.Receiver != null)
                 definition.Receiver.FeatureActivated(new SPFeatureReceiverProperties(definition, feature));
             return feature;
@@ -301,7 +273,7 @@ namespace Microsoft.SharePoint
             }
             var definition = SPFarm.Local.FeatureDefinitions[featureId];
             if (_webApplication != null && definition != null && definition.Receiver != null)
-                definition.Receiver.FeatureDeactivating(new SPFeatureReceiverProperties(definition, new SPFeature(definition, Parent)));
+                definition.Receiver.FeatureDeactivating(new SPFeatureReceiverProperties(definition, new SPFeature(Parent)));
             state = State;
             state.FeatureIds.Remove(featureId);
             state.Update();
@@ -309,7 +281,7 @@ namespace Microsoft.SharePoint
 
         public IEnumerator<SPFeature> GetEnumerator()
         {
-            return Ids.Select(id => new SPFeature(SPFarm.Local.FeatureDefinitions[id], Parent)).ToList().GetEnumerator();
+            return Ids.Select(id => new SPFeature(Parent)).ToList().GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()

@@ -46,10 +46,6 @@ namespace Microsoft.SharePoint
         public virtual void FeatureInstalled(SPFeatureReceiverProperties properties)
         {
         }
-
-        public virtual void FeatureUninstalling(SPFeatureReceiverProperties properties)
-        {
-        }
     }
 
     public sealed class SPFeatureReceiverProperties

@@ -71,11 +71,6 @@ namespace Microsoft.SharePoint.Administration
         {
         }
 
-        public SPService Service
-        {
-            get { return Parent as SPService; }
-        }
-
         public virtual Guid ApplicationClassId
         {
             get { return Guid.Empty; }
@@ -254,7 +249,6 @@ namespace Microsoft.SharePoint.Administration
         public int HttpsPort
         {
             get { return m_HttpsPort; }
-            set { m_HttpsPort = value; }
         }
     }
 

@@ -15,11 +15,6 @@ namespace Microsoft.SharePoint.Administration
             : base(name, serviceProxy)
         {
         }
-
-        public SPServiceProxy ServiceProxy
-        {
-            get { return Parent as SPServiceProxy; }
-        }
     }
 
     public class SPIisWebServiceApplicationProxy : SPServiceApplicationProxy

@@ -56,11 +56,6 @@ namespace Microsoft.SharePoint.Administration
             m_FeatureManifests = featureManifests;
         }
 
-        public Guid SolutionId
-        {
-            get { return Id; }
-        }
-
         public SPPersistedFile SolutionFile
         {
             get { return new SPPersistedFile(Name); }

@@ -31,11 +31,6 @@ namespace Microsoft.SharePoint.Administration
 
         public Dictionary<SPUrlZone, SPIisSettings> IisSettings { get; private set; }
 
-        public SPWebService WebService
-        {
-            get { return (SPWebService)Parent; }
-        }
-
         public Collection<SPWebConfigModification> WebConfigModifications
         {
             get { return m_WebConfigModifications ?? (m_WebConfigModifications = new Collection<SPWebConfigModification>()); }

@@ -6,21 +6,13 @@ namespace Microsoft.SharePoint.Administration.Claims
 {
     public class SPClaim
     {
-        public const string UserLogonNameClaimType = "http://schemas.microsoft.com/sharepoint/2009/08/claims/userlogonname";
-
-        public SPClaim(string claimType, string value, string valueType, string originalIssuer)
+        internal SPClaim(string value, string originalIssuer)
         {
-            ClaimType = claimType;
             Value = value;
-            ValueType = valueType;
             OriginalIssuer = originalIssuer;
         }
 
-        public string ClaimType { get; private set; }
-
         public string Value { get; private set; }
-
-        public string ValueType { get; private set; }
 
         public string OriginalIssuer { get; private set; }
 
@@ -41,7 +33,7 @@ namespace Microsoft.SharePoint.Administration.Claims
 
         public static SPClaim CreateUserClaim(string userName, SPOriginalIssuerType issuerType)
         {
-            return new SPClaim(SPClaim.UserLogonNameClaimType, userName, "http://www.w3.org/2001/XMLSchema#string", issuerType.ToString());
+            return new SPClaim(userName, issuerType.ToString());
         }
 
         public SPClaim DecodeClaim(string encodedClaim)
@@ -52,7 +44,7 @@ namespace Microsoft.SharePoint.Administration.Claims
             if (char.ToLowerInvariant(encodedClaim[5]) == 'w')
                 return CreateUserClaim(rest, SPOriginalIssuerType.Windows);
             int bar = rest.IndexOf('|');
-            return new SPClaim(SPClaim.UserLogonNameClaimType, rest.Substring(bar + 1), "http://www.w3.org/2001/XMLSchema#string", "Forms:" + rest.Substring(0, bar));
+            return new SPClaim(rest.Substring(bar + 1), "Forms:" + rest.Substring(0, bar));
         }
 
         public SPClaim ConvertSPUserToClaim(SPUser user)
