@@ -5,7 +5,6 @@
 // ASP.NET).
 using System;
 using System.Collections.Generic;
-using System.IO;
 
 namespace Microsoft.SharePoint.Administration
 {
@@ -46,11 +45,7 @@ namespace Microsoft.SharePoint.Administration
 
         public Dictionary<SPUrlZone, SPIisSettings> IisSettings
         {
-            get
-            {
-                string path = System.Web.HttpRuntime.AppDomainAppPath ?? Environment.CurrentDirectory;
-                return new Dictionary<SPUrlZone, SPIisSettings> { { SPUrlZone.Default, new SPIisSettings(new DirectoryInfo(path)) } };
-            }
+            get { return SPIisSettings.OfRunningApplication(); }
         }
 
         /// <summary>

@@ -269,9 +269,19 @@ namespace Microsoft.SharePoint.Administration
 
     public sealed class SPIisSettings
     {
-        internal SPIisSettings(DirectoryInfo path)
+        private SPIisSettings(DirectoryInfo path)
         {
             Path = path;
+        }
+
+        /// <summary>
+        /// A web application's folder per zone: here the one folder of the running ASP.NET
+        /// application (the current folder outside ASP.NET).
+        /// </summary>
+        internal static Dictionary<SPUrlZone, SPIisSettings> OfRunningApplication()
+        {
+            string path = System.Web.HttpRuntime.AppDomainAppPath ?? Environment.CurrentDirectory;
+            return new Dictionary<SPUrlZone, SPIisSettings> { { SPUrlZone.Default, new SPIisSettings(new DirectoryInfo(path)) } };
         }
 
         public DirectoryInfo Path { get; private set; }

@@ -6,7 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Runtime.Serialization;
 
 namespace Microsoft.SharePoint.Administration
@@ -18,18 +17,18 @@ namespace Microsoft.SharePoint.Administration
 
         private SPWebApplication()
         {
-            string path = System.Web.HttpRuntime.AppDomainAppPath ?? Environment.CurrentDirectory;
-            IisSettings = new Dictionary<SPUrlZone, SPIisSettings> { { SPUrlZone.Default, new SPIisSettings(new DirectoryInfo(path)) } };
         }
 
         internal SPWebApplication(string url, SPWebService service)
-            : this()
         {
             Name = url;
             m_Parent = service;
         }
 
-        public Dictionary<SPUrlZone, SPIisSettings> IisSettings { get; private set; }
+        public Dictionary<SPUrlZone, SPIisSettings> IisSettings
+        {
+            get { return SPIisSettings.OfRunningApplication(); }
+        }
 
         public Collection<SPWebConfigModification> WebConfigModifications
         {
