@@ -353,9 +353,10 @@ namespace Microsoft.SharePoint.BusinessData.Administration.Client
 
         public void Activate()
         {
-            if (Validate().Any())
+            IEnumerable<string> errors = Validate();
+            if (errors.Any())
             {
-                throw new InvalidOperationException(string.Join(" ", Validate()));
+                throw new InvalidOperationException(string.Join(" ", errors));
             }
             IsActive = true;
         }
