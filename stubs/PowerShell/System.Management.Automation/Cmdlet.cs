@@ -271,18 +271,15 @@ namespace System.Management.Automation
     /// </summary>
     public sealed class CmdletConfigurationEntry
     {
-        public CmdletConfigurationEntry(string name, Type implementingType, string helpFileName)
+        public CmdletConfigurationEntry(string name, Type implementingType)
         {
             Name = name;
             ImplementingType = implementingType;
-            HelpFileName = helpFileName;
         }
 
         public string Name { get; private set; }
 
         public Type ImplementingType { get; private set; }
-
-        public string HelpFileName { get; private set; }
     }
 
     /// <summary>
@@ -290,8 +287,6 @@ namespace System.Management.Automation
     /// </summary>
     public abstract class CustomPSSnapIn
     {
-        public abstract string Name { get; }
-
         public abstract Collection<CmdletConfigurationEntry> Cmdlets { get; }
     }
 }

@@ -168,11 +168,6 @@ namespace Microsoft.SharePoint.PowerShell
     {
         private static readonly XNamespace Ps = "urn:Microsoft.SharePoint.PowerShell";
 
-        public override string Name
-        {
-            get { return "Microsoft.SharePoint.PowerShell"; }
-        }
-
         public override Collection<CmdletConfigurationEntry> Cmdlets
         {
             get
@@ -188,7 +183,7 @@ namespace Microsoft.SharePoint.PowerShell
                         Assembly assembly = Assembly.Load((string)assemblyElement.Attribute("Name"));
                         foreach (XElement cmdlet in assemblyElement.Elements(Ps + "Cmdlet"))
                             cmdlets.Add(new CmdletConfigurationEntry((string)cmdlet.Element(Ps + "VerbName"),
-                                assembly.GetType((string)cmdlet.Element(Ps + "ClassName"), true), (string)cmdlet.Element(Ps + "HelpFile")));
+                                assembly.GetType((string)cmdlet.Element(Ps + "ClassName"), true)));
                     }
                 }
                 return cmdlets;
