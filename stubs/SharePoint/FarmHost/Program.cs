@@ -93,7 +93,7 @@ namespace ERPConnectServices.FarmHost
         /// <summary>
         /// Opens the service of a .svc file at an address, through the factory the file names.
         /// </summary>
-        private static ServiceHostBase Open(string svcFile, Uri address)
+        private static void Open(string svcFile, Uri address)
         {
             string directive = File.ReadAllText(SPUtility.GetCurrentGenericSetupPath(svcFile));
             string service = Regex.Match(directive, "Service=\"([^\"]+)\"").Groups[1].Value;
@@ -103,7 +103,6 @@ namespace ERPConnectServices.FarmHost
             host.Open();
             Hosts.Add(host);
             Console.WriteLine(address + " (" + service.Split(',')[0] + ")");
-            return host;
         }
     }
 }
