@@ -346,14 +346,6 @@ namespace ERPConnectServices
     [DataContract(Namespace = "http://www.vendor.example/ERPConnectServices")]
     public class ERPExtensionInfoCollection : ERPObservableCollection<ERPExtensionInfo>
     {
-        public ERPExtensionInfoCollection()
-        {
-        }
-
-        public ERPExtensionInfoCollection(IEnumerable<ERPExtensionInfo> collection)
-            : base(collection)
-        {
-        }
     }
 
     #endregion
@@ -392,15 +384,6 @@ namespace ERPConnectServices
     [DataContract(Namespace = "http://www.vendor.example/ERPConnectServices")]
     public class ERPExtensionPropertyInfoCollection : ERPObservableCollection<ERPExtensionPropertyInfo>
     {
-        public ERPExtensionPropertyInfoCollection()
-        {
-        }
-
-        public ERPExtensionPropertyInfoCollection(IEnumerable<ERPExtensionPropertyInfo> collection)
-            : base(collection)
-        {
-        }
-
         /// <summary>
         /// The property with the name. Throws ArgumentException if not found.
         /// </summary>
@@ -439,15 +422,6 @@ namespace ERPConnectServices
     {
         [DataMember]
         public string Name { get; set; }
-
-        public ERPExtensionServiceActionInfo()
-        {
-        }
-
-        public ERPExtensionServiceActionInfo(string name)
-        {
-            Name = name;
-        }
     }
 
     #endregion
