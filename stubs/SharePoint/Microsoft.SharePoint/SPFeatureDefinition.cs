@@ -2,7 +2,6 @@
 // a definition holds the id, scope, receiver, properties and folder of a Feature.xml; the activated
 // features are kept in the farm.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -22,18 +21,15 @@ namespace Microsoft.SharePoint
 
     public sealed class SPFeatureProperty
     {
-        public SPFeatureProperty(string name, string value)
+        public SPFeatureProperty(string value)
         {
-            Name = name;
             Value = value;
         }
-
-        public string Name { get; private set; }
 
         public string Value { get; set; }
     }
 
-    public sealed class SPFeaturePropertyCollection : IEnumerable<SPFeatureProperty>
+    public sealed class SPFeaturePropertyCollection
     {
         private readonly Dictionary<string, string> _values;
 
@@ -50,18 +46,8 @@ namespace Microsoft.SharePoint
             get
             {
                 string value;
-                return _values.TryGetValue(key, out value) ? new SPFeatureProperty(key, value) : null;
+                return _values.TryGetValue(key, out value) ? new SPFeatureProperty(value) : null;
             }
-        }
-
-        public IEnumerator<SPFeatureProperty> GetEnumerator()
-        {
-            return _values.Select(p => new SPFeatureProperty(p.Key, p.Value)).GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
     }
 
@@ -171,7 +157,7 @@ namespace Microsoft.SharePoint
     /// application, kept under its id. Activating or deactivating a web application's feature runs
     /// the feature's receiver (FeatureActivated after, FeatureDeactivating before the change).
     /// </summary>
-    public sealed class SPFeatureCollection : IEnumerable<SPFeature>
+    public sealed class SPFeatureCollection
     {
         private readonly string _url;
         private readonly SPWebApplication _webApplication;
@@ -279,15 +265,6 @@ namespace Microsoft.SharePoint
             state.Update();
         }
 
-        public IEnumerator<SPFeature> GetEnumerator()
-        {
-            return Ids.Select(id => new SPFeature(Parent)).ToList().GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
-        }
 
         internal sealed class ActivatedFeatures : SPPersistedObject
         {
