@@ -95,16 +95,9 @@ namespace ERPConnectServices.WebHost
         public Response Process(string verb, string path, string query, string[] headers, byte[] body)
         {
             var request = new WorkerRequest(verb, path, query, headers, body);
-            try
-            {
-                HttpRuntime.ProcessRequest(request);
-            }
-            catch (ThreadAbortException)
-            {
-                // Response.End aborts the thread that runs the request; under Mono that abort now
-                // and then leaves ProcessRequest, and it must not end the caller's thread.
-                Thread.ResetAbort();
-            }
+            // Response.End aborts the thread that runs the request, and under Mono that abort now and
+            // then stays pending after ProcessRequest: a thread of its own keeps it from the caller's.
+            new Thread(() => HttpRuntime.ProcessRequest(request)).Start();
             request.Done.WaitOne();
             return new Response { Status = request.Status, Headers = request.ResponseHeaders.ToArray(), Body = request.Output.ToArray() };
         }
