@@ -97,7 +97,10 @@ namespace ERPConnectServices.Designer.Tests
         private static void Click(Form form, string text)
         {
             Button button = Find<Button>(form, b => b.Text.Replace("&", "") == text);
-            form.BeginInvoke((MethodInvoker)button.PerformClick);
+            // The autopilot waits for the click, so that a slow machine never runs the next step
+            // on the form before it.
+            Autopilot.PendingClicks++;
+            form.BeginInvoke((MethodInvoker)(() => { Autopilot.PendingClicks--; button.PerformClick(); }));
         }
 
         private static void Search(SearchDialog dialog, string pattern, string pick)
@@ -370,6 +373,7 @@ namespace ERPConnectServices.Designer.Tests
             private readonly Queue<KeyValuePair<Type, Action<Form>>> steps = new Queue<KeyValuePair<Type, Action<Form>>>();
             private readonly Stopwatch watch = Stopwatch.StartNew();
             public readonly List<string> Messages = new List<string>();
+            public static int PendingClicks;
 
             public Autopilot()
             {
@@ -386,6 +390,8 @@ namespace ERPConnectServices.Designer.Tests
             private void OnTick(object sender, EventArgs e)
             {
                 Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
+                if (PendingClicks > 0 && watch.Elapsed <= TimeSpan.FromMinutes(1))
+                    return;
                 if (watch.Elapsed > TimeSpan.FromMinutes(1))
                 {
                     foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
