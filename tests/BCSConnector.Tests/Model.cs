@@ -7,8 +7,6 @@ using Microsoft.BusinessData.Host;
 using Microsoft.BusinessData.MetadataModel;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace BCSConnector.Tests
 {
     /// <summary>

@@ -3,7 +3,6 @@ using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Microsoft.Win32;
 using Xunit;
 
@@ -65,28 +64,11 @@ namespace ERPConnectServices.Designer.Setup.Tests
             start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Root, "registry");
             start.EnvironmentVariables["ECS_GAC_ROOT"] = Path.Combine(Root, "gac");
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
-            Process xvfb = null;
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
+            using (Process process = Process.Start(start))
             {
-                int display = Enumerable.Range(90, 100).First(n => !File.Exists("/tmp/.X" + n + "-lock"));
-                xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + display + " -screen 0 1024x768x24 -nolisten tcp") { UseShellExecute = false });
-                for (int i = 0; i < 100 && !File.Exists("/tmp/.X11-unix/X" + display); i++)
-                    Thread.Sleep(100);
-                start.EnvironmentVariables["DISPLAY"] = ":" + display;
-            }
-            try
-            {
-                using (Process process = Process.Start(start))
-                {
-                    string output = process.StandardOutput.ReadToEnd();
-                    process.WaitForExit();
-                    return output.Split(new[] { "== " }, StringSplitOptions.None).Skip(1).ToArray();
-                }
-            }
-            finally
-            {
-                if (xvfb != null)
-                    xvfb.Kill();
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output.Split(new[] { "== " }, StringSplitOptions.None).Skip(1).ToArray();
             }
         }
 

@@ -9,17 +9,12 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
-using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using ERPConnectServices.Designer;
 using Microsoft.VisualStudio.Modeling;
 using Microsoft.VisualStudio.Modeling.Diagrams;
 using Xunit;
-
-// The designer runs on Visual Studio's one UI thread: its generated serialization behaviour fills its
-// serializer list on first use without a lock, and WinForms wants one thread at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace ERPConnectServices.Designer.Tests
 {
@@ -31,20 +26,6 @@ namespace ERPConnectServices.Designer.Tests
     public class DialogTests
     {
         private const string Logon = "USER=ECSUSER PASSWD=Welcome1 LANG=EN CLIENT=800 ASHOST=localhost SYSNR=00";
-
-        static DialogTests()
-        {
-            // WinForms needs an X display; without one the tests start their own Xvfb.
-            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
-                return;
-            int display = Enumerable.Range(90, 100).First(n => !File.Exists("/tmp/.X" + n + "-lock"));
-            // The server ends with the test process (which the test runner may kill without notice).
-            Process.Start(new ProcessStartInfo("/bin/sh", "-c \"Xvfb :" + display + " -screen 0 1024x768x24 -nolisten tcp & while kill -0 " +
-                Process.GetCurrentProcess().Id + " 2>/dev/null; do sleep 1; done; kill $!\"") { UseShellExecute = false });
-            for (int i = 0; i < 100 && !File.Exists("/tmp/.X11-unix/X" + display); i++)
-                Thread.Sleep(100);
-            Environment.SetEnvironmentVariable("DISPLAY", ":" + display);
-        }
 
         private static ECSModel LoadModel()
         {

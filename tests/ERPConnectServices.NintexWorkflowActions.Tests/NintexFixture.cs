@@ -15,8 +15,6 @@ using Microsoft.SharePoint.WorkflowActions;
 using Nintex.Workflow;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace ERPConnectServices.NintexWorkflowActions.Tests
 {
     /// <summary>

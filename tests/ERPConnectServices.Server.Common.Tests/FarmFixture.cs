@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace ERPConnectServices.Server.Common.Tests
 {
     /// <summary>

@@ -6,8 +6,6 @@ using System.Reflection;
 using Microsoft.SharePoint.Administration;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace ERPConnectServices.Tests
 {
     /// <summary>

@@ -3,8 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace WebServiceDesigner.Tests
 {
     /// <summary>
