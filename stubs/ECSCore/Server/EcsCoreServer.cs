@@ -147,6 +147,17 @@ namespace ECSCore.Server
                     return Result(Version);
                 case "GetDefaultServiceApplication":
                     return Result(ECSClient.DefaultServiceApplication);
+                case "Services":
+                    // The service applications are those the server's settings give an SAP connection.
+                    return Result(new
+                    {
+                        rows = ECSClient.ConnectionStrings.OrderBy(s => s.Key).Select(s => new
+                        {
+                            name = s.Key,
+                            connectionType = s.Value.IndexOf("MSHOST=", StringComparison.OrdinalIgnoreCase) >= 0 ? "MessageServer" : "ApplicationServer",
+                            credentialType = s.Value.IndexOf("USER=", StringComparison.OrdinalIgnoreCase) >= 0 ? "User" : "None"
+                        }).ToList()
+                    });
                 case "Extensions":
                     return Result(Directory.GetFiles(ExtensionsFolder, "*.espx").OrderBy(f => f).Select(DescribeExtension).ToList());
                 case "UploadExtension":
