@@ -104,11 +104,11 @@ namespace ERPConnectServices
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void OnExplorerKeyUp(object sender, KeyEventArgs e)
+        private void OnExplorerKeyDown(object sender, KeyEventArgs e)
         {
-            // Only the key code is checked, not the modifiers. The form has KeyPreview set, so F5
-            // works whichever control has focus.
-            if (e.KeyCode == Keys.F5)
+            // The form has KeyPreview set, so F5 works whichever control has focus. Handled on key
+            // down, where the modifiers are certain: Ctrl+F5 is a template shortcut.
+            if (e.KeyData == Keys.F5)
             {
                 this.Execute.PerformClick();
                 e.Handled = true;
@@ -786,7 +786,7 @@ namespace ERPConnectServices
             this.Text = "XtractQL Explorer";
             this.FormClosing += new FormClosingEventHandler(this.OnExplorerFormClosing);
             this.Load += new EventHandler(this.OnExplorerLoad);
-            this.KeyUp += new KeyEventHandler(this.OnExplorerKeyUp);
+            this.KeyDown += new KeyEventHandler(this.OnExplorerKeyDown);
             ((ISupportInitialize)this.ResultGrid).EndInit();
             this.StatusBar.ResumeLayout(false);
             this.StatusBar.PerformLayout();

@@ -699,17 +699,27 @@ namespace ERPConnectServices
             Int32 bufferOffset,
             Int32 length)
         {
-            return 0;
+            Byte[] value = (Byte[])this._result.Rows[this._index][ordinal];
+            if (buffer == null)
+                return value.Length;
+            int count = (int)Math.Max(0, Math.Min(length, value.Length - dataOffset));
+            Array.Copy(value, dataOffset, buffer, bufferOffset, count);
+            return count;
         }
         
         public override Char GetChar(Int32 ordinal)
         {
-            return 'X';
+            return Convert.ToChar(this._result.Rows[this._index][ordinal]);
         }
 
         public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length)
         {
-            return 0;
+            String value = this._result.Rows[this._index][ordinal].ToString();
+            if (buffer == null)
+                return value.Length;
+            int count = (int)Math.Max(0, Math.Min(length, value.Length - dataOffset));
+            value.CopyTo((int)dataOffset, buffer, bufferOffset, count);
+            return count;
         }
         
         public override String GetDataTypeName(Int32 ordinal)
@@ -745,7 +755,7 @@ namespace ERPConnectServices
         
         public override Single GetFloat(Int32 ordinal)
         {
-            return 0;
+            return Convert.ToSingle(this._result.Rows[this._index][ordinal]);
         }
 
         public override Guid GetGuid(int ordinal)

@@ -1215,10 +1215,7 @@ namespace WebServiceDesigner
 
                             if (designerDialog.ShowDialog().GetValueOrDefault())
                             {
-                                // The operation from the name dialog is added. It is the same
-                                // object as the edited clone only if the dialog's view model holds
-                                // onto the instance it was given.
-                                this.UpdateOperation(nameDialog.ViewModel.Operation);
+                                this.UpdateOperation(designerDialog.ViewModel.Operation);
                                 return;
                             }
                         }

@@ -50,6 +50,26 @@ namespace ERPConnectServices.XtractQL.Tests
         }
 
         [Fact]
+        public void Reader_TypedGettersReadTheCurrentRow()
+        {
+            using (DbConnection connection = Open())
+            {
+                DbCommand command = connection.CreateCommand();
+                command.CommandText = "DESCRIBE TABLE 'SFLIGHT' GET FIELDS INTO @RETVAL";
+                DbDataReader reader = command.ExecuteReader();
+                Assert.True(reader.Read());
+                int name = reader.GetOrdinal("Name");
+
+                Assert.Equal('C', reader.GetChar(reader.GetOrdinal("ABAPType")));
+                Assert.Equal(3f, reader.GetFloat(reader.GetOrdinal("Length")));
+                Assert.Equal(6, reader.GetChars(name, 0, null, 0, 0));
+                char[] chars = new char[5];
+                Assert.Equal(3, reader.GetChars(name, 3, chars, 1, 4));
+                Assert.Equal("\0RID\0", new string(chars));
+            }
+        }
+
+        [Fact]
         public void ExecuteDataTable_ReturnsRetvalAndHandsEveryOtherValueBackAsParameter()
         {
             using (XQLConnection connection = (XQLConnection)Open())
