@@ -57,11 +57,13 @@ namespace WebServiceDesigner.Tests
         [Fact]
         public void ExportVisualStudio2012Solution()
         {
-            // The generator starts sn.exe in the program folder; Mono's sn.exe stands there, and
-            // MONO_IOMAP lets it take the backslash path.
+            // The generator starts sn.exe in the application's folder, here the test's: Mono looks for
+            // it in the current directory and runs it in that folder, so Mono's sn.exe stands there,
+            // and MONO_IOMAP lets it take the backslash path.
             string sn = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sn.exe");
             if (!File.Exists(sn))
                 File.Copy("/usr/lib/mono/4.5/sn.exe", sn);
+            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
             Environment.SetEnvironmentVariable("MONO_IOMAP", "all");
             string folder = TestData.NewFolder();
 

@@ -6,23 +6,17 @@ using Xunit;
 namespace WebServiceDesigner.Tests
 {
     /// <summary>
-    /// The generators compile against the files in the working directory (the program's folder):
-    /// ECSKey.snk and the reference assemblies, which the test's build output holds.
+    /// The generators compile against the files in the working directory: ECSKey.snk and the
+    /// reference assemblies, which the program's folder (the build output of the WPF program) holds.
     /// </summary>
     internal static class Generation
     {
-        private static string s_folder;
+        public static readonly string ProgramFolder =
+            File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ProgramFolder.txt")).Trim();
 
         public static void EnterProgramFolder()
         {
-            if (s_folder == null)
-            {
-                s_folder = AppDomain.CurrentDomain.BaseDirectory;
-                string key = Path.Combine(s_folder, "ECSKey.snk");
-                if (!File.Exists(key))
-                    Run("sn", "-q -k \"" + key + "\"");
-            }
-            Directory.SetCurrentDirectory(s_folder);
+            Directory.SetCurrentDirectory(ProgramFolder);
         }
 
         public static string Run(string program, string arguments)
