@@ -22,7 +22,11 @@ namespace ERPConnectServices.Designer
 			_serviceProvider = serviceProvider;
 			_components.Add(_itemsSource);
 			_itemsList.Dock = DockStyle.Fill;
-			_itemsList.DisplayMember = "Name";
+			// Tables, functions and XtractQL statements each have a Name property of their own, so
+			// each element is asked for its name; a DisplayMember would be read through one class's
+			// property from all of them.
+			_itemsList.FormattingEnabled = true;
+			_itemsList.Format += (sender, e) => e.Value = TypeDescriptor.GetProperties(e.ListItem)["Name"].GetValue(e.ListItem);
 			_itemsList.DataSource = _itemsSource;
 			Controls.Add(_itemsList);
 		}

@@ -8,12 +8,15 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using ERPConnectServices.Designer;
 using Microsoft.VisualStudio.Modeling;
 using Microsoft.VisualStudio.Modeling.Diagrams;
+using Microsoft.VisualStudio.Modeling.Shell;
+using Microsoft.VisualStudio.Shell.Interop;
 using Xunit;
 
 namespace ERPConnectServices.Designer.Tests
@@ -225,6 +228,33 @@ namespace ERPConnectServices.Designer.Tests
             Assert.Equal("carrier=", definition.ParameterValues);
             Assert.Equal("SELECT TOP 10 * FROM SFLIGHT WHERE CARRID = @carrier", definition.Statement);
             Assert.Equal(xml, statement.InternalXML);
+        }
+
+        [Fact]
+        public void DesignerViewListsEveryElementOfAMixedModelAndSelectsTheChosenOne()
+        {
+            // The document fills an empty client library from the project, which a view opened
+            // without a project has not.
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Orders.ecs")).Replace("targetPlatform=", "clientLibrary=\"Client\" targetPlatform="));
+            IntPtr view, data;
+            string caption;
+            Guid commandUI;
+            int flags;
+            new ECSEditorFactory(null).CreateEditorInstance((uint)__VSCREATEEDITORFLAGS.CEF_OPENFILE, file, string.Empty, null, 0, IntPtr.Zero, out view, out data, out caption, out commandUI, out flags);
+            var document = (ModelingDocData)Marshal.GetObjectForIUnknown(data);
+            var designer = (ModelingDocView)Marshal.GetObjectForIUnknown(view);
+            document.Load(file);
+
+            using (var window = new Form())
+            {
+                window.Controls.Add((Control)designer.Window);
+                window.Show();
+                ListBox list = Find<ListBox>(window);
+                Assert.Equal(new[] { "SFLIGHT", "BAPI_AIRLINE_GETDETAIL", "BAPI_AIRLINE_GETLIST", "FlightsOfAirline" }, list.Items.Cast<object>().Select(list.GetItemText));
+                list.SelectedIndex = 2;
+                Assert.Same(((ECSModel)document.RootElement).Functions[1], designer.PrimarySelection);
+            }
         }
 
         [Fact]

@@ -3,16 +3,19 @@
 // registration context, and for each language and project kind adds the item (Add New Item wizard,
 // item-added notification), runs the custom tool ECSGenerator, writes the generated file and builds it
 // against the references the designer added to the project. With --edit it opens a property's editor as
-// the property grid does (PropertyGrid.cs).
+// the property grid does (PropertyGrid.cs); with --view it opens the model in the designer's view.
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 using ERPConnectServices.Designer;
 using Microsoft.VisualStudio.Modeling;
 using Microsoft.VisualStudio.Modeling.Diagrams;
+using Microsoft.VisualStudio.Modeling.Shell;
 using Microsoft.VisualStudio.Modeling.Validation;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
@@ -37,10 +40,13 @@ namespace VisualStudioHost
         {
             if (args.Length >= 3 && args[0] == "--edit")
                 return PropertyGrid.Edit(args[1], Path.GetFullPath(args[2]), args.Length > 3 ? args[3] : null);
+            if (args.Length == 2 && args[0] == "--view")
+                return View(Path.GetFullPath(args[1]));
             if (args.Length < 1)
             {
                 Console.WriteLine("usage: VisualStudioHost.exe <model.ecs> [output folder]");
                 Console.WriteLine("       VisualStudioHost.exe --edit <ConnectionString|Function|Table|XtractQL> <model.ecs> [element name]");
+                Console.WriteLine("       VisualStudioHost.exe --view <model.ecs>");
                 return 2;
             }
             string modelFile = Path.GetFullPath(args[0]);
@@ -78,6 +84,46 @@ namespace VisualStudioHost
             Console.WriteLine("  XtractQL statements: {0}", string.Join(", ", model.XtractQLs.Select(x => x.Name)));
             validation.Validate(store, ValidationCategories.Menu);
             Console.WriteLine("  validation (menu): {0}", validation.ValidationMessages.Count == 0 ? "no messages" : string.Join("; ", validation.ValidationMessages));
+        }
+
+        /// <summary>
+        /// Opens the model as a double-click in Solution Explorer does: the editor factory makes the
+        /// document and its view, the document loads the file in its C# client project, and the view
+        /// shows in a document window until it is closed. Prints the names the view lists and the
+        /// element each selection in it hands to the property grid.
+        /// </summary>
+        private static int View(string modelFile)
+        {
+            var project = new FakeProject("Orders.csproj", EnvDTE.CodeModelLanguageConstants.vsCMLanguageCSharp, CSharpProject, "Contoso.Orders");
+            project.Self = Fake.Of(project);
+            project.AddItem(modelFile);
+            IntPtr view, data;
+            string caption;
+            Guid commandUI;
+            int flags;
+            new ECSEditorFactory(null).CreateEditorInstance((uint)__VSCREATEEDITORFLAGS.CEF_OPENFILE, modelFile, string.Empty, (IVsHierarchy)project.Hierarchy, 0, IntPtr.Zero,
+                out view, out data, out caption, out commandUI, out flags);
+            var docData = (ModelingDocData)Marshal.GetObjectForIUnknown(data);
+            var docView = (ModelingDocView)Marshal.GetObjectForIUnknown(view);
+            docData.Hierarchy = (IVsHierarchy)project.Hierarchy;
+            docData.Load(modelFile);
+
+            var control = (Control)docView.Window;
+            control.Dock = DockStyle.Fill;
+            var window = new Form { Text = Path.GetFileName(modelFile), ClientSize = new System.Drawing.Size(400, 300) };
+            window.Controls.Add(control);
+            ListBox list = control.Controls.OfType<ListBox>().Single();
+            object shown = null;
+            Action selected = () =>
+            {
+                object selection = docView.PrimarySelection;
+                if (selection != null && selection != shown)
+                    Console.WriteLine("selected: {0} {1}", selection.GetType().Name, TypeDescriptor.GetProperties(shown = selection)["Name"].GetValue(selection));
+            };
+            window.Shown += (sender, e) => { Console.WriteLine("listed: {0}", string.Join(", ", list.Items.Cast<object>().Select(list.GetItemText))); selected(); };
+            list.SelectedIndexChanged += (sender, e) => window.BeginInvoke(selected);
+            Application.Run(window);
+            return 0;
         }
 
         private static void Registration()

@@ -131,10 +131,18 @@ namespace Microsoft.VisualStudio.Modeling.Shell
             Store.LoadDomainModels(GetDomainModels().ToArray());
         }
 
+        internal List<ModelingDocView> Views { get; } = new List<ModelingDocView>();
+
+        /// <summary>
+        /// Loads the document as the shell does when it opens the file: the store is made before the
+        /// first load, and the document's views are loaded once the model is.
+        /// </summary>
         public void Load(string fileName)
         {
+            if (Store == null) Initialize(null);
             FileName = fileName;
             Load(fileName, false);
+            foreach (ModelingDocView view in Views) view.DocumentLoaded();
         }
 
         public void Save(string fileName, bool remember) { Save(fileName); if (remember) FileName = fileName; }
@@ -154,7 +162,7 @@ namespace Microsoft.VisualStudio.Modeling.Shell
     /// <summary>The view of a model document; it is the selection container of its window.</summary>
     public abstract class ModelingDocView : ISelectionContainer
     {
-        protected ModelingDocView(ModelingDocData docData, IServiceProvider serviceProvider) { DocData = docData; ServiceProvider = serviceProvider; }
+        protected ModelingDocView(ModelingDocData docData, IServiceProvider serviceProvider) { DocData = docData; ServiceProvider = serviceProvider; docData.Views.Add(this); }
 
         public ModelingDocData DocData { get; }
         public IServiceProvider ServiceProvider { get; }
@@ -164,6 +172,7 @@ namespace Microsoft.VisualStudio.Modeling.Shell
         public IHelpService SelectionHelpService { get { return ServiceProvider == null ? null : ServiceProvider.GetService(typeof(IHelpService)) as IHelpService; } }
 
         protected virtual bool LoadView() { return true; }
+        internal void DocumentLoaded() { LoadView(); }
         protected virtual void DoSelectObjects(uint count, object[] objects, uint flags) { }
         protected virtual void OnSelectionChanged(EventArgs e) { }
 
@@ -262,10 +271,23 @@ namespace Microsoft.VisualStudio.Modeling.Shell
         public CommandContextBoundMenuCommand(IServiceProvider serviceProvider, EventHandler invokeHandler, CommandID id, params Guid[] commandContexts) : base(invokeHandler, id) { }
     }
 
+    /// <summary>Makes the current item of each binding source of a view's controls the view's selection, at once and whenever it changes.</summary>
     public class CurrentSelectionPusher
     {
-        public CurrentSelectionPusher(IServiceProvider serviceProvider, ISelectionContainer selectionContainer) { }
-        public void AddCurrencyManagerProvidersFromContainer(IContainer container) { }
+        private readonly ISelectionContainer selectionContainer;
+
+        public CurrentSelectionPusher(IServiceProvider serviceProvider, ISelectionContainer selectionContainer) { this.selectionContainer = selectionContainer; }
+
+        public void AddCurrencyManagerProvidersFromContainer(IContainer container)
+        {
+            foreach (ICurrencyManagerProvider provider in container.Components.OfType<ICurrencyManagerProvider>())
+            {
+                CurrencyManager manager = provider.CurrencyManager;
+                EventHandler push = (sender, e) => { if (manager.Position >= 0) selectionContainer.SelectObjects(1, new[] { manager.Current }, 0); };
+                manager.CurrentChanged += push;
+                push(manager, EventArgs.Empty);
+            }
+        }
     }
 
     public class SubordinateDocumentLockHolder : IDisposable
