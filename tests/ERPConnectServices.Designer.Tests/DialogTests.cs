@@ -214,13 +214,15 @@ namespace ERPConnectServices.Designer.Tests
         {
             ECSModel model = LoadModel();
             XtractQL statement = model.XtractQLs.Single();
-            var user = new Autopilot().On<XtractQLParameterDialog>(d =>
-            {
-                DataGridView grid = Find<DataGridView>(d);
-                Assert.Equal("carrier", grid[0, 0].Value);
-                grid[1, 0].Value = null;
-                Click(d, "Apply");
-            });
+            var user = new Autopilot()
+                .On<XtractQLDialog>(d => Click(d, "Ok"))
+                .On<XtractQLParameterDialog>(d =>
+                {
+                    DataGridView grid = Find<DataGridView>(d);
+                    Assert.Equal("carrier", grid[0, 0].Value);
+                    grid[1, 0].Value = null;
+                    Click(d, "Apply");
+                });
 
             string xml = (string)Edit(statement, "InternalXML", user);
 
@@ -228,6 +230,45 @@ namespace ERPConnectServices.Designer.Tests
             Assert.Equal("carrier=", definition.ParameterValues);
             Assert.Equal("SELECT TOP 10 * FROM SFLIGHT WHERE CARRID = @carrier", definition.Statement);
             Assert.Equal(xml, statement.InternalXML);
+        }
+
+        [Fact]
+        public void NewXtractQLGetsItsStatementAndParameterValueAndTheSavedModelGeneratesItsMethod()
+        {
+            ECSModel model = LoadModel();
+            XtractQL element = Add(model, s => new XtractQL(s), x => model.XtractQLs.Add(x));
+            var user = new Autopilot()
+                .On<XtractQLDialog>(d =>
+                {
+                    d.Controls.OfType<TextBox>().ElementAt(0).Text = "AirlinesByCurrency";
+                    d.Controls.OfType<TextBox>().ElementAt(1).Text = "GetAirlines";
+                    d.Controls.OfType<TextBox>().ElementAt(2).Text = "SELECT CARRID, CARRNAME FROM SCARR\nWHERE CURRCODE = @currency";
+                    Click(d, "Ok");
+                })
+                .On<XtractQLDialog>(d =>
+                {
+                    d.Controls.OfType<TextBox>().ElementAt(1).Text = "GetAirlinesByCurrency";
+                    Click(d, "Ok");
+                })
+                .On<XtractQLParameterDialog>(d =>
+                {
+                    Find<DataGridView>(d)[1, 0].Value = "EUR";
+                    Click(d, "Apply");
+                });
+
+            Edit(element, "InternalXML", user);
+
+            Assert.Equal(new[] { "Method name is not an unique name within the context of the ECS file." }, user.Messages);
+            string file = Path.GetTempFileName();
+            ECSSerializationHelper.Instance.SaveModel(new SerializationResult(), model, file, System.Text.Encoding.UTF8, false);
+            var store = new Store(typeof(CoreDesignSurfaceDomainModel), typeof(ECSDomainModel));
+            XtractQL saved = ECSSerializationHelper.Instance.LoadModel(store, file, null, null, null).XtractQLs.Single(x => x.Name == "AirlinesByCurrency");
+            XtractQLDefinition definition = XtractQLDefinition.Create(saved.InternalXML);
+            Assert.Equal("currency=EUR", definition.ParameterValues);
+            var outside = new System.Text.StringBuilder();
+            string code = definition.ToCSharp(ProjectType.Client, true, DesignHelper.GetDefinitions(store, saved.Id), new Dictionary<string, string>(), true, ref outside);
+            Assert.Contains("public DataTable GetAirlinesByCurrency(string currency)", code);
+            Assert.Contains("Client.ExecuteXQL(@\"SELECT CARRID, CARRNAME FROM SCARR WHERE CURRCODE = @currency\", parameters)", code);
         }
 
         [Fact]

@@ -11,9 +11,10 @@ namespace ERPConnectServices.Designer
 {
     /// <summary>
     /// Modal editor for the definition (InternalXML) of a function, table or XtractQL statement:
-    /// opens the element's dialog on the stored definition, against the model's SAP connection,
-    /// and stores the dialog's definition. The property is read-only in the grid, so the editor
-    /// writes it (and the element's name) itself, in a transaction of the element's store.
+    /// opens the element's dialog on the stored definition (the function and table dialogs against
+    /// the model's SAP connection) and stores the dialog's definition. The property is read-only
+    /// in the grid, so the editor writes it (and the element's name) itself, in a transaction of
+    /// the element's store.
     /// </summary>
     internal class InternalXMLPropertyEditor : UITypeEditor
     {
@@ -47,15 +48,27 @@ namespace ERPConnectServices.Designer
 
             if (element is XtractQL)
             {
-                // The statement's @parameters get their values; the statement itself stays.
+                // The statement dialog gives the definition its name, method name and statement,
+                // then the statement's @parameters, if it has any, get their values.
                 XtractQLDefinition definition = string.IsNullOrEmpty(xml) ? new XtractQLDefinition(((XtractQL)element).Name, ((XtractQL)element).Name, "Public", string.Empty, string.Empty) : XtractQLDefinition.Create(xml);
                 definition.Statement = DesignHelper.DecodeXml(definition.Statement);
-                List<XtractQLParameter> parameters = XtractQLHelper.GetParametersWithValues(definition.Statement, DesignHelper.DecodeXml(definition.ParameterValues));
-                using (XtractQLParameterDialog dialog = new XtractQLParameterDialog(parameters))
+                using (XtractQLDialog dialog = new XtractQLDialog(element.Store, element.Id) { XtractQLDefinition = definition })
                 {
                     if (editorService.ShowDialog(dialog) != DialogResult.OK)
                     {
                         return value;
+                    }
+                }
+
+                List<XtractQLParameter> parameters = XtractQLHelper.GetParametersWithValues(definition.Statement, DesignHelper.DecodeXml(definition.ParameterValues));
+                if (parameters.Count > 0)
+                {
+                    using (XtractQLParameterDialog dialog = new XtractQLParameterDialog(parameters))
+                    {
+                        if (editorService.ShowDialog(dialog) != DialogResult.OK)
+                        {
+                            return value;
+                        }
                     }
                 }
 
