@@ -1,7 +1,8 @@
 // Stands in for an ECS Core server on this machine: an HttpListener that answers the calls of the
 // Web Service Designer's ECSCoreClient (POST <base>/ecs/<call>) and runs the web services of the
-// extensions uploaded to it (POST <base>/wsd/<extension>/<operation>). Extensions (the assembly and
-// its .espx metadata) are kept in a folder; every answer is an ERPExecutionInfo in camel-case JSON:
+// extensions uploaded to it (POST <base>/wsd/<extension>/<operation>), or their OData entity sets
+// (<base>/wsd/<extension>/<set>, see ODataService). Extensions (the assembly and its .espx metadata)
+// are kept in a folder; every answer but OData's is an ERPExecutionInfo in camel-case JSON:
 // {"result": ..., "error": null | {"typeName", "message", "stackTrace"}}.
 using System;
 using System.Collections.Generic;
@@ -14,6 +15,7 @@ using System.Web;
 using System.Web.Http;
 using System.Xml.Linq;
 using ERPConnectServices.Controllers;
+using ERPConnectServices.OData;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
@@ -26,6 +28,7 @@ namespace ECSCore.Server
 
         private readonly HttpListener _listener = new HttpListener();
         private readonly Dictionary<string, Assembly> _loaded = new Dictionary<string, Assembly>();
+        private readonly Dictionary<string, ODataService> _odata = new Dictionary<string, ODataService>();
         private readonly object _sync = new object();
 
         /// <param name="prefix">The base address to listen on, e.g. http://127.0.0.1:8080/.</param>
@@ -101,6 +104,12 @@ namespace ECSCore.Server
             }
             string path = request.Url.AbsolutePath.Substring(new Uri(Prefix).AbsolutePath.Length).Trim('/');
             string[] segments = path.Split('/');
+            ODataService odata = segments[0] == "wsd" && segments.Length >= 2 ? OData(segments[1]) : null;
+            if (odata != null)
+            {
+                odata.Handle(context, Uri.UnescapeDataString(string.Join("/", segments.Skip(2))));
+                return;
+            }
             if (request.HttpMethod != "POST" || segments.Length < 2)
             {
                 context.Response.StatusCode = (int)HttpStatusCode.NotFound;
@@ -202,7 +211,7 @@ namespace ECSCore.Server
                 throw new InvalidOperationException("An extension named '" + name + "' is installed already.");
             File.WriteAllBytes(Path.Combine(ExtensionsFolder, name + ".dll"), assembly.Value);
             File.WriteAllBytes(Path.Combine(ExtensionsFolder, name + ".espx"), metadata.Value);
-            _loaded.Remove(name);
+            Unload(name);
         }
 
         private bool Delete(string name)
@@ -212,8 +221,34 @@ namespace ECSCore.Server
                 return false;
             File.Delete(espx);
             File.Delete(Path.Combine(ExtensionsFolder, name + ".dll"));
-            _loaded.Remove(name);
+            Unload(name);
             return true;
+        }
+
+        private void Unload(string name)
+        {
+            _loaded.Remove(name);
+            ODataService odata;
+            if (_odata.TryGetValue(name, out odata))
+                odata.Dispose();
+            _odata.Remove(name);
+        }
+
+        /// <summary>
+        /// The OData service of an extension whose controllers are OData entity sets, or null.
+        /// </summary>
+        private ODataService OData(string extension)
+        {
+            ODataService odata;
+            if (!_odata.TryGetValue(extension, out odata))
+            {
+                var controllers = Controllers(extension).Where(c => typeof(ECSODataV3ControllerBase).IsAssignableFrom(c)).ToList();
+                if (controllers.Count == 0)
+                    return null;
+                odata = new ODataService(new Uri(Prefix).AbsolutePath + "wsd/" + extension, controllers);
+                _odata[extension] = odata;
+            }
+            return odata;
         }
 
         private object DescribeExtension(string espxFile)
@@ -276,7 +311,7 @@ namespace ECSCore.Server
                 assembly = Assembly.Load(File.ReadAllBytes(file));
                 _loaded[extension] = assembly;
             }
-            return assembly.GetTypes().Where(t => !t.IsAbstract && typeof(ECSControllerBase).IsAssignableFrom(t) && t.Name.EndsWith("Controller"));
+            return assembly.GetTypes().Where(t => !t.IsAbstract && typeof(ApiController).IsAssignableFrom(t) && t.Name.EndsWith("Controller"));
         }
 
         private static IEnumerable<MethodInfo> Actions(Type controller)
