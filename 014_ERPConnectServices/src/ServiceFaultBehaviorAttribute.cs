@@ -8,8 +8,9 @@ using System.ServiceModel.Dispatcher;
 namespace ERPConnectServices
 {
     /// <summary>
-    /// Sends every error that is not already a fault to the caller as an ERPConnect Services fault,
-    /// so that clients see the message instead of a generic server error.
+    /// Sends every error that is not already a fault to the caller as an ERPConnect Services fault
+    /// (as an error reply at a REST endpoint), so that clients see the message instead of a generic
+    /// server error.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ServiceFaultBehaviorAttribute : Attribute, IServiceBehavior, IErrorHandler
@@ -21,6 +22,14 @@ namespace ERPConnectServices
 
         public void ProvideFault(Exception error, MessageVersion version, ref Message fault)
         {
+            if (version == MessageVersion.None)
+            {
+                // A REST endpoint (e.g. a body its formatter refused): the error goes back as its
+                // operations give theirs, since a SOAP fault cannot be written there.
+                fault = JsonOperationFormatter.SerializeReply(version, null, new ERPExecutionInfo<object>(new ERPErrorInfo(
+                    error.GetType().FullName, error.Message, error.StackTrace)));
+                return;
+            }
             if (error is FaultException)
             {
                 return;

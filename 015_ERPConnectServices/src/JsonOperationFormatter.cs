@@ -134,6 +134,15 @@ namespace ERPConnectServices
 
         public Message SerializeReply(MessageVersion messageVersion, object[] parameters, object result)
         {
+            return SerializeReply(messageVersion, _operationDescription.Messages[1].Action, result);
+        }
+
+        /// <summary>
+        /// Writes a result as a raw JSON reply; also the reply of an error that no operation
+        /// answered (see ServiceFaultBehaviorAttribute).
+        /// </summary>
+        internal static Message SerializeReply(MessageVersion messageVersion, string action, object result)
+        {
             JsonSerializer serializer = JsonSerializer.Create(ERPJsonSerializerConfiguration.CreateSettings(null));
 
             byte[] messageBody;
@@ -154,7 +163,7 @@ namespace ERPConnectServices
             var webHttpRespMsgProperty = new HttpResponseMessageProperty();
             webHttpRespMsgProperty.Headers[HttpResponseHeader.ContentType] = "application/json";
 
-            Message replyMessage = Message.CreateMessage(messageVersion, _operationDescription.Messages[1].Action,
+            Message replyMessage = Message.CreateMessage(messageVersion, action,
                 new JsonOperationFormatterBodyWriter(messageBody));
             replyMessage.Properties.Add("WebBodyFormatMessageProperty", new WebBodyFormatMessageProperty(WebContentFormat.Raw));
             replyMessage.Properties.Add(HttpResponseMessageProperty.Name, webHttpRespMsgProperty);

@@ -59,6 +59,22 @@ namespace ERPConnectServices.Tests
             }
         }
 
+        [Fact]
+        public void AMalformedRestBodyGetsTheErrorReplyAndTheEndpointStaysUp()
+        {
+            string rest = "http://127.0.0.1:" + Port + "/_vti_bin/ERPConnectServiceRest.svc/";
+            Open(@"ISAPI\ERPConnectServiceRest.svc", new Uri(rest.TrimEnd('/')));
+
+            using (var web = new WebClient())
+            {
+                web.Headers[HttpRequestHeader.ContentType] = "application/json";
+                string reply = web.UploadString(rest + "ExecuteTableQuery", "{\"applicationName\":\"ECS\", broken");
+                Assert.Contains("\"result\":null", reply);
+                Assert.Contains("\"typeName\":\"Newtonsoft.Json.JsonReaderException\"", reply);
+                Assert.Contains("Application: ECS", web.DownloadString(rest + "Test?applicationName=ECS"));
+            }
+        }
+
         public override void Dispose()
         {
             foreach (ServiceHostBase host in _hosts)

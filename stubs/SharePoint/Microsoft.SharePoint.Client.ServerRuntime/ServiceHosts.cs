@@ -1,6 +1,7 @@
 // Stand-in for SharePoint's hosts of the _vti_bin web services: each adds, for every service
 // contract the service class implements, an endpoint at each of its base addresses (plain SOAP
 // over HTTP, or JSON/XML over HTTP for the web service host). No metadata endpoint is offered.
+// As in WCF, the service class's own behaviour attributes apply (Mono's host skips them).
 // The factories take the service type from the .svc file's Service attribute (the constructor
 // string), which Mono's ServiceHostFactory does not do.
 using System;
@@ -29,6 +30,7 @@ namespace Microsoft.SharePoint.Client.Services
             foreach (Uri address in BaseAddresses)
                 foreach (Type contract in ServiceContracts.Of(Description.ServiceType))
                     AddServiceEndpoint(contract, ServiceContracts.SoapBinding(address), address);
+            ServiceContracts.AddBehaviorAttributes(Description);
             base.OnOpening();
         }
     }
@@ -63,15 +65,16 @@ namespace Microsoft.SharePoint.Client.Services
                     endpoint.Behaviors.Add(new WebHttpBehavior());
                     endpoint.Behaviors.Add(new RawReplyBehavior());
                 }
+            ServiceContracts.AddBehaviorAttributes(Description);
             base.OnOpening();
         }
 
         /// <summary>
         /// Mono's web encoder writes a raw reply only from its own raw message class, while WCF
         /// writes any message whose body is one Binary element: such replies are handed on as
-        /// Mono's raw message.
+        /// Mono's raw message, and so are the replies that error handlers give.
         /// </summary>
-        private sealed class RawReplyBehavior : IEndpointBehavior, IDispatchMessageInspector
+        private sealed class RawReplyBehavior : IEndpointBehavior, IDispatchMessageInspector, IErrorHandler
         {
             private static readonly Type RawMessageType = typeof(WebHttpBehavior).Assembly.GetType("System.ServiceModel.Dispatcher.WebMessageFormatter+RawMessage");
 
@@ -107,9 +110,23 @@ namespace Microsoft.SharePoint.Client.Services
                 return null;
             }
 
+            /// <summary>
+            /// The last error handler: Mono adds the service's before the endpoint's.
+            /// </summary>
+            public void ProvideFault(Exception error, MessageVersion version, ref Message fault)
+            {
+                BeforeSendReply(ref fault, null);
+            }
+
+            public bool HandleError(Exception error)
+            {
+                return false;
+            }
+
             public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
             {
                 endpointDispatcher.DispatchRuntime.MessageInspectors.Add(this);
+                endpointDispatcher.ChannelDispatcher.ErrorHandlers.Add(this);
             }
 
             public void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters)
@@ -171,6 +188,17 @@ namespace Microsoft.SharePoint.Client.Services
         public static Type[] Of(Type serviceType)
         {
             return serviceType.GetInterfaces().Where(i => i.IsDefined(typeof(ServiceContractAttribute), false)).ToArray();
+        }
+
+        /// <summary>
+        /// Mono's ASP.NET compatibility attribute is left out: its members are not implemented, and
+        /// the services run without ASP.NET here.
+        /// </summary>
+        public static void AddBehaviorAttributes(ServiceDescription description)
+        {
+            foreach (IServiceBehavior behavior in description.ServiceType.GetCustomAttributes(true).OfType<IServiceBehavior>())
+                if (!(behavior is AspNetCompatibilityRequirementsAttribute) && !description.Behaviors.Contains(behavior.GetType()))
+                    description.Behaviors.Add(behavior);
         }
 
         public static BasicHttpBinding SoapBinding(Uri address)
