@@ -699,12 +699,7 @@ namespace ERPConnectServices
             Int32 bufferOffset,
             Int32 length)
         {
-            Byte[] value = (Byte[])this._result.Rows[this._index][ordinal];
-            if (buffer == null)
-                return value.Length;
-            int count = (int)Math.Max(0, Math.Min(length, value.Length - dataOffset));
-            Array.Copy(value, dataOffset, buffer, bufferOffset, count);
-            return count;
+            return Copy((Byte[])this._result.Rows[this._index][ordinal], dataOffset, buffer, bufferOffset, length);
         }
         
         public override Char GetChar(Int32 ordinal)
@@ -714,11 +709,19 @@ namespace ERPConnectServices
 
         public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length)
         {
-            String value = this._result.Rows[this._index][ordinal].ToString();
+            return Copy(this._result.Rows[this._index][ordinal].ToString().ToCharArray(), dataOffset, buffer, bufferOffset, length);
+        }
+
+        /// <summary>
+        /// Copies from a value at dataOffset into the buffer and returns the count, or the value's
+        /// length when there is no buffer, as IDataRecord.GetBytes and GetChars describe.
+        /// </summary>
+        private static Int64 Copy<T>(T[] value, Int64 dataOffset, T[] buffer, Int32 bufferOffset, Int32 length)
+        {
             if (buffer == null)
                 return value.Length;
             int count = (int)Math.Max(0, Math.Min(length, value.Length - dataOffset));
-            value.CopyTo((int)dataOffset, buffer, bufferOffset, count);
+            Array.Copy(value, dataOffset, buffer, bufferOffset, count);
             return count;
         }
         
