@@ -1,10 +1,13 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using ECSCore.Server;
+using ERPConnect;
+using ERPConnect.Utils;
 using ERPConnectServices;
 using ERPConnectServices.Controllers;
 using Newtonsoft.Json.Linq;
@@ -18,6 +21,9 @@ namespace WebServiceDesigner.Tests
 {
     public class EcsCoreTests : IDisposable
     {
+        private static readonly string[] Properties = { "AirlineId", "Name", "Currency" };
+        private static readonly string[] Fields = { "CARRID", "CARRNAME", "CURRCODE" };
+
         private readonly EcsCoreServer _server;
         private readonly ECSCoreConnection _connection;
 
@@ -72,16 +78,63 @@ namespace WebServiceDesigner.Tests
             return operation;
         }
 
-        private static JObject Post(ECSCoreClient client, string url)
+        /// <summary>
+        /// The resource type Airline (entity set Airlines, key AirlineId) as the designer builds it
+        /// from SAP metadata: GetAll reads the table SCARR, Create and Update call the airline BAPIs.
+        /// </summary>
+        private static PackageInfo AirlinePackage()
         {
-            var request = client.PrepareSimplePostRequest(url);
-            request.ContentType = "application/json";
-            byte[] body = Encoding.UTF8.GetBytes("{}");
-            using (var stream = request.GetRequestStream())
-                stream.Write(body, 0, body.Length);
-            using (var response = request.GetResponse())
+            var package = new PackageInfo { Name = "AirlineData", TargetPlatform = "ERPConnect Services Core" };
+            package.WebService.Type = WebServiceTypes.OData;
+            package.WebService.Namespace = "http://services.example/Airlines";
+            var airline = new CustomDataTypeInfo { Name = "Airline" };
+            foreach (string property in Properties)
+                airline.PropertyDescriptors.Add(new PropertyDescriptorInfo { Name = property, DataType = "String" });
+            package.WebService.CustomDataTypes.Add(airline);
+
+            var resource = new ResourceTypeInfo { CustomDataTypeName = "Airline", DataServiceKeyName = "AirlineId", EntitySetName = "Airlines" };
+            resource.SetOperations();
+            var table = SAPHelper.CreateTableActivityInfo(SapTests.Connection(), "SCARR", "Airlines");
+            var rows = new MappingInfo(MappingDirections.Output) { Name = "result", DataType = "List of Airline", Value = "${Table:RESULT}" };
+            for (int i = 0; i < Fields.Length; i++)
+                rows.Setters.Add(new MappingSetterInfo { Name = Properties[i], DataType = "String", Value = "${Field:" + Fields[i] + "}" });
+            table.Mappings.Add(rows);
+            resource.GetAllOperation.Activities.Add(table);
+            resource.CreateOperation.Activities.Add(WriteAirline("BAPI_AIRLINE_CREATE"));
+            resource.UpdateOperation.Activities.Add(WriteAirline("BAPI_AIRLINE_CHANGE"));
+            package.WebService.ResourceTypes.Add(resource);
+            return package;
+        }
+
+        private static FunctionActivityInfo WriteAirline(string name)
+        {
+            var function = SAPHelper.CreateFunctionActivityInfo(SapTests.Connection(), name, name);
+            if (name == "BAPI_AIRLINE_CHANGE")
+                function.Mappings.Add(new MappingInfo(MappingDirections.Input) { Name = "AIRLINEID", DataType = "String", Value = "${Parameter:entity}.AirlineId" });
+            var data = new MappingInfo(MappingDirections.Input) { Name = "AIRLINE_DATA", DataType = "Structure", Value = "${Parameter:entity}" };
+            for (int i = 0; i < Fields.Length; i++)
+                data.Setters.Add(new MappingSetterInfo { Name = Fields[i], DataType = "String", Value = "${Property:" + Properties[i] + "}" });
+            function.Mappings.Add(data);
+            return function;
+        }
+
+        private JObject Call(string method, string path, string body = null)
+        {
+            var request = new ECSCoreClient(_connection).PrepareSimplePostRequest(_connection.FullPathToWebservices + path);
+            request.Method = method;
+            if (body != null)
+            {
+                request.ContentType = "application/json";
+                byte[] data = Encoding.UTF8.GetBytes(body);
+                using (var stream = request.GetRequestStream())
+                    stream.Write(data, 0, data.Length);
+            }
+            using (var response = (HttpWebResponse)request.GetResponse())
             using (var reader = new StreamReader(response.GetResponseStream()))
-                return JObject.Parse(reader.ReadToEnd());
+            {
+                string text = reader.ReadToEnd();
+                return text.Length == 0 ? null : JObject.Parse(text);
+            }
         }
 
         [Fact]
@@ -121,18 +174,41 @@ namespace WebServiceDesigner.Tests
             Assert.Equal("OrdersController", extension.Services.Single().ControllerTypeName);
 
             // The operation test posts to <base>/wsd/<package>/<operation>.
-            var answer = Post(client, _connection.FullPathToWebservices + "Orders/GetTotal?count=3&prefix=a");
+            var answer = Call("POST", "Orders/GetTotal?count=3&prefix=a", "{}");
             // total = 6 names "ab", "abb", ... joined; 6 is not over 10 and matches no case.
             Assert.Equal(string.Concat(Enumerable.Range(1, 6).Select(n => "a" + new string('b', n))), (string)answer["result"]);
             Assert.Null((string)answer["error"]);
             // The function module and the table read run in the SAP system of the service application.
-            answer = Post(client, _connection.FullPathToWebservices + "Orders/GetAirlines?currency=EUR");
+            answer = Call("POST", "Orders/GetAirlines?currency=EUR", "{}");
             Assert.Equal("Air France,Lufthansa|2", (string)answer["result"]);
 
             client.DeleteExtension("Orders");
             Assert.Empty(client.GetExtensions());
             var error = Assert.Throws<ERPConnectServiceException>(() => client.DeleteExtension("Orders"));
             Assert.Contains("Orders", error.Message);
+        }
+
+        [Fact]
+        public void ODataPackageServesTheSapTable()
+        {
+            var package = AirlinePackage();
+            ECSClient.ConnectionStrings[ECSClient.DefaultServiceApplication] = SapTests.Connection().ToR3ConnectionString();
+            var generator = new ECSCoreSolutionGenerator(package);
+            generator.CreateSolution();
+            new ECSCoreClient(_connection).UploadExtension(generator.AssemlbyPath, string.Empty, package);
+
+            var connection = new R3Connection(SapTests.Connection().ToR3ConnectionString());
+            connection.Open();
+            var sap = new ReadTable(connection) { TableName = "SCARR" };
+            sap.Run();
+            var airlines = (JArray)Call("GET", "AirlineData/Airlines")["value"];
+            Assert.Equal(sap.Result.Rows.Cast<DataRow>().Select(r => (string)r["CARRID"] + " " + r["CARRNAME"]), airlines.Select(a => (string)a["AirlineId"] + " " + a["Name"]));
+            Assert.Equal("Lufthansa", (string)Call("GET", "AirlineData/Airlines('LH')")["Name"]);
+
+            Call("POST", "AirlineData/Airlines", "{\"AirlineId\":\"JL\",\"Name\":\"Japan Airlines\",\"Currency\":\"JPY\"}");
+            Call("PATCH", "AirlineData/Airlines('JL')", "{\"Name\":\"JAL\"}");
+            var created = Call("GET", "AirlineData/Airlines('JL')");
+            Assert.Equal(new[] { "JL", "JAL", "JPY" }, Properties.Select(p => (string)created[p]));
         }
     }
 }
