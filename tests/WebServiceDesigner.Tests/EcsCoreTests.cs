@@ -51,7 +51,8 @@ namespace WebServiceDesigner.Tests
 
         /// <summary>
         /// An operation as the designer builds it from SAP metadata: the names of the airlines that
-        /// BAPI_AIRLINE_GETLIST lists for a currency, and the number of SCARR rows in it.
+        /// BAPI_AIRLINE_GETLIST lists for a currency, the number of SCARR rows in it, and the seats
+        /// of its SFLIGHT flights, whose INT4 text ECSUtility.ConvertValue turns into Int32.
         /// </summary>
         private static WebServiceOperationInfo GetAirlines()
         {
@@ -60,6 +61,7 @@ namespace WebServiceDesigner.Tests
             operation.Parameters.Add(new ParameterInfo { Name = "result", DataType = "String", Direction = ParameterDirections.Return });
             operation.Variables.Add(new VariableInfo { Name = "names", DataType = "List of String" });
             operation.Variables.Add(new VariableInfo { Name = "count", DataType = "Int32" });
+            operation.Variables.Add(new VariableInfo { Name = "seats", DataType = "List of Int32" });
 
             var function = SAPHelper.CreateFunctionActivityInfo(SapTests.Connection(), "BAPI_AIRLINE_GETLIST", "List of airlines");
             function.Mappings.Add(new MappingInfo(MappingDirections.Input) { Name = "CURRENCY", DataType = "String", Value = "${Parameter:currency}" });
@@ -72,9 +74,17 @@ namespace WebServiceDesigner.Tests
             table.WhereClauseParameters.Add(new TableWhereClauseParameterInfo { Name = "@cur", Expression = "${Parameter:currency}" });
             table.Mappings.Add(new MappingInfo(MappingDirections.Output) { Name = "count", DataType = "Int32", Value = "${Table:RESULT}.Rows.Count" });
 
+            var flights = SAPHelper.CreateTableActivityInfo(SapTests.Connection(), "SFLIGHT", "Flights");
+            flights.WhereClause = "CURRENCY = '@cur'";
+            flights.WhereClauseParameters.Add(new TableWhereClauseParameterInfo { Name = "@cur", Expression = "${Parameter:currency}" });
+            var seats = new MappingInfo(MappingDirections.Output) { Name = "seats", DataType = "List of Int32", Value = "${Table:RESULT}" };
+            seats.Setters.Add(new MappingSetterInfo { Name = "Item", DataType = "Int32", Value = "${Field:SEATSMAX}" });
+            flights.Mappings.Add(seats);
+
             operation.Activities.Add(function);
             operation.Activities.Add(table);
-            operation.Activities.Add(new CodeActivityInfo { Text = "result = string.Join(\",\", names) + \"|\" + count;" });
+            operation.Activities.Add(flights);
+            operation.Activities.Add(new CodeActivityInfo { Text = "result = string.Join(\",\", names) + \"|\" + count + \"|\" + seats.Sum();" });
             return operation;
         }
 
@@ -180,7 +190,8 @@ namespace WebServiceDesigner.Tests
             Assert.Null((string)answer["error"]);
             // The function module and the table read run in the SAP system of the service application.
             answer = Call("POST", "Orders/GetAirlines?currency=EUR", "{}");
-            Assert.Equal("Air France,Lufthansa|2", (string)answer["result"]);
+            // SapSystem.xml's EUR flights have 330, 330 and 500 seats.
+            Assert.Equal("Air France,Lufthansa|2|1160", (string)answer["result"]);
 
             client.DeleteExtension("Orders");
             Assert.Empty(client.GetExtensions());

@@ -561,7 +561,7 @@ namespace WebServiceDesigner.DataModels
                                     else
                                     {
                                         DataType dataTypeOfItem = DataTypeHelper.GetDataType(dataType.Name);
-                                        assignmentsOut.AppendLineWithIndent("{0} {1} = {2};", dataTypeOfItem.CSharpTypeName, nameOfItem, dataType.CSharpDefaultValue);
+                                        assignmentsOut.AppendLineWithIndent("{0} {1} = {2};", dataTypeOfItem.CSharpTypeName, nameOfItem, dataTypeOfItem.CSharpDefaultValue);
                                         assignmentsOut.AppendLine();
                                     }
 

@@ -346,7 +346,7 @@ namespace WebServiceDesigner.DataModels
 										else
 										{
 											var dataTypeCSharp = DataTypeHelper.GetDataType(dataType.Name);
-											sourceCode.AppendLineWithIndent("{0} {1} = {2};", dataTypeCSharp.CSharpTypeName, itemName, dataType.CSharpDefaultValue);
+											sourceCode.AppendLineWithIndent("{0} {1} = {2};", dataTypeCSharp.CSharpTypeName, itemName, dataTypeCSharp.CSharpDefaultValue);
 											sourceCode.AppendLine();
 										}
 										var itemFields = this.GetFields(item);
