@@ -423,13 +423,12 @@ namespace BCSConnector
                             rowCount = parameter.GetValueOrDefault<int>(context.MethodSignatureArgs[parameter.OrdinalNumber]);
                             break;
                         case FilterTypes.Wildcard:
-                            // There is no null guard here, unlike the comparison cases below. A
-                            // missing wildcard value causes Replace to throw, and the outer catch
-                            // turns that into a RuntimeException.
+                            // A missing wildcard value is treated as empty, like the comparison
+                            // cases below.
                             value = parameter.GetValueOrDefault<string>(context.MethodSignatureArgs[parameter.OrdinalNumber]);
                             // Translates the user's * wildcard into the % wildcard that LIKE
                             // expects. For example, A*B becomes A%B.
-                            value = value.Replace("*", "%");
+                            value = (value ?? string.Empty).Replace("*", "%");
                             // Doubling the quote keeps a literal ' inside the quoted string. For
                             // example, O'N becomes O''N.
                             value = value.Replace("'", "''"); // special ABAP handling: ' represented by ''
@@ -480,7 +479,7 @@ namespace BCSConnector
                     // The statically configured clause is ANDed with the filter conditions. Its
                     // text is used as given, so a malformed clause surfaces as the ERPException
                     // that ExecuteStatic annotates.
-                    whereClause.Add(context.Method.TableWhereClause);
+                    whereClause.Add("( " + context.Method.TableWhereClause + " )");
                 }
 
                 // result
