@@ -297,7 +297,7 @@ namespace BCSConnector
 							// '*' is the user-facing wildcard and is turned into '%' for the LIKE
 							// condition; quotes are doubled so a value cannot close the literal
 							// early.
-							paramTypeValue = paramTypeValue.Replace("*", "%");
+							paramTypeValue = (paramTypeValue ?? string.Empty).Replace("*", "%");
 							paramTypeValue = paramTypeValue.Replace("'", @"''");
 
 							// The length is checked after '*' becomes '%' and each quote is
@@ -362,7 +362,7 @@ namespace BCSConnector
 				{
 					// The model's fixed WHERE clause is added last and combined with the user
 					// filters, so it always narrows the result and is never replaced by them.
-					dataFilterExpressionList.Add(context.Method.TableWhereClause);
+					dataFilterExpressionList.Add("( " + context.Method.TableWhereClause + " )");
 				}
 
 				// Conditions are joined with AND; with no filters and no model clause the string
