@@ -239,7 +239,8 @@ namespace BCSConnector.Helper
         public static int GetNumberDecimalPlaces(decimal d)
         {
             var text = Convert.ToString(d, CultureInfo.InvariantCulture);
-            return text.Length - (text.IndexOf(".") + 1);
+            var index = text.IndexOf(".");
+            return index == -1 ? 0 : text.Length - (index + 1);
         }
 
         /// <summary>
