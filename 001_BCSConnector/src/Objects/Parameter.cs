@@ -3,6 +3,7 @@ using BCSConnector.Resources;
 using Microsoft.BusinessData.MetadataModel;
 using System;
 using System.ComponentModel;
+using System.Globalization;
 
 namespace BCSConnector.Objects
 {
@@ -158,21 +159,21 @@ namespace BCSConnector.Objects
                     return Convert.ToInt32(baseValue.ToString());
                 }
 
-                // String sources parse with the current culture, so "1.5" gives 15 under a culture
-                // using comma decimals.
+                // String sources parse with the invariant culture, so "1.5" gives 1.5 under any
+                // server culture.
                 if ((targetType == typeof(Double)) && (valueType == typeof(string)))
                 {
-                    return Convert.ToDouble(baseValue.ToString());
+                    return Convert.ToDouble(baseValue.ToString(), CultureInfo.InvariantCulture);
                 }
 
                 if ((targetType == typeof(Single)) && (valueType == typeof(string)))
                 {
-                    return Convert.ToSingle(baseValue.ToString());
+                    return Convert.ToSingle(baseValue.ToString(), CultureInfo.InvariantCulture);
                 }
 
                 if ((targetType == typeof(Decimal)) && (valueType == typeof(string)))
                 {
-                    return Convert.ToDecimal(baseValue.ToString());
+                    return Convert.ToDecimal(baseValue.ToString(), CultureInfo.InvariantCulture);
                 }
 
                 // Any other type pair throws ArgumentException naming both types.
