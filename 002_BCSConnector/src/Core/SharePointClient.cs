@@ -183,7 +183,7 @@ namespace BCSConnector.Core
             // ListDefaultViewUrl keeps its previous value.
             try
             {
-                _clientContext.Load(web.Lists);
+                _clientContext.Load(web.Lists, lists => lists.Include(l => l.Title, l => l.DefaultViewUrl));
                 _clientContext.ExecuteQuery();
 
                 List exportedList = null;
