@@ -151,11 +151,12 @@ namespace BCSConnector.Generator
             {
                 if (field.IsSelected)
                 {
-                    sbFieldList.AppendFormat("\t\tPublic Property {0}() As {1}", field.Name, field.TypeName).AppendLine();
+                    string typeName = field.TypeName == typeof(decimal).FullName && !string.IsNullOrWhiteSpace(field.FormatType) ? typeof(string).FullName : field.TypeName;
+                    sbFieldList.AppendFormat("\t\tPublic Property {0}() As {1}", field.Name, typeName).AppendLine();
                     sbFieldList.AppendLine("\t\t\tGet");
                     sbFieldList.AppendFormat("\t\t\t\tReturn _{0}", field.Name).AppendLine();            
                     sbFieldList.AppendLine("\t\t\tEnd Get");
-                    sbFieldList.AppendFormat("\t\t\tSet(ByVal value As {0})", field.TypeName).AppendLine();
+                    sbFieldList.AppendFormat("\t\t\tSet(ByVal value As {0})", typeName).AppendLine();
                     sbFieldList.AppendFormat("\t\t\t\t_{0} = value", field.Name).AppendLine();
                     sbFieldList.AppendLine("\t\t\tEnd Set");
                     sbFieldList.AppendLine("\t\tEnd Property");
