@@ -188,6 +188,10 @@ namespace BCSConnector.Helper
                 catch (Exception rexc)
                 {
                     LogHelper.Error(rexc);
+                    modelReloaded = null;
+                    exception = new OperationCanceledException("Model could not be saved and original model could not be restored", exc);
+                    exception.Data.Add("XML", xmlModelBackup);
+                    exception.Data.Add("ErrorMessage", rexc.ToString());
                 }
 
                 if (exception != null)
