@@ -59,10 +59,12 @@ namespace BCSConnector.Helper
 
 			// Create field infos.
 			ProgressDialog.Current.ReportWithCancellationCheck("Connecting with SAP...");
-			// The connection is closed only on the normal path, so a cancellation or SAP error
-			// raised after Open leaves it open.
+			// The connection is closed on every path, including a cancellation or SAP error
+			// raised after Open.
 			R3Connection con = new R3Connection(connectionString);
 			con.Open();
+			try
+			{
 
 			ProgressDialog.Current.ReportWithCancellationCheck("Creating field list from table...");
 			// Fields must exist before primary keys are read, because key detection only flags
@@ -82,8 +84,11 @@ namespace BCSConnector.Helper
 				// to the first one.
 				CreateReadMethodsForTable(ei);
 			}
-
-			con.Close();
+			}
+			finally
+			{
+				con.Close();
+			}
 
 			ei.SetUnchanged();
 			return ei;
@@ -138,6 +143,8 @@ namespace BCSConnector.Helper
 				// Get remaining exports and check for input parameter.
 				R3Connection con = new R3Connection(connectionString);
 				con.Open();
+				try
+				{
 				RFCFunction fc = con.CreateFunction(functionName);
 				// Exports of the function become the finder's inputs; exports whose type fails
 				// IsExportTypeValid are left out.
@@ -196,9 +203,12 @@ namespace BCSConnector.Helper
 					mi.ReturnParameter = mi.ReturnParameters[0];
 				}
 
-				// This close is skipped when the exception above is thrown, so that path leaves
-				// the connection open.
-				con.Close();
+				}
+				finally
+				{
+					// The connection is closed on every path, including the exception above.
+					con.Close();
+				}
 			}
 			else
 			{
