@@ -284,7 +284,14 @@ namespace BCSConnector.Helper
         {
             string valueString = Convert.ToString(d, CultureInfo.InvariantCulture);
 
-            return (valueString.Length - (valueString.IndexOf(".") + 1));
+            int index = valueString.IndexOf(".");
+
+            if (index == -1)
+            {
+                return 0;
+            }
+
+            return (valueString.Length - (index + 1));
         }
 
         #endregion
