@@ -166,7 +166,6 @@ namespace BCSConnector
                 if (result.OperationFailed)
                 {
                     MessageBoxHelper.ShowErrorForProgressDialog(result.Error);
-                    ViewModel.EntityInfo = null;
                     return;
                 }
                 else
