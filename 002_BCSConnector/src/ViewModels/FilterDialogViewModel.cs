@@ -136,16 +136,20 @@ namespace BCSConnector.ViewModels
                     }
                 }
 
-                // Indexes InputParameters by MappingName before the empty-mapping check below, so
-                // for a Limit filter mapped to an input parameter the name has to be present in
-                // that collection here.
+                // Indexes InputParameters by MappingName only when the name is one of the input
+                // parameter names; otherwise the mapping check below reports the missing mapping.
                 if (this.FilterDescriptorInfo.Type == FilterTypes.Limit &&
                     this.FilterDescriptorInfo.MappingType == MappingTypes.InputParameter && 
+                    !string.IsNullOrWhiteSpace(this.FilterDescriptorInfo.MappingName) &&
+                    this.InputParameterNames.Contains(this.FilterDescriptorInfo.MappingName) &&
                     !TypeHelper.AreConvertable(this.MethodInfo.InputParameters[this.FilterDescriptorInfo.MappingName].TypeName, typeof(int).ToString()))
                 {
                     message = "Filter data type of Integer for LIMIT type cannot be assigned to input parameter.";
                 }
-                else if (string.IsNullOrWhiteSpace(this.FilterDescriptorInfo.MappingName))
+                else if (string.IsNullOrWhiteSpace(this.FilterDescriptorInfo.MappingName) ||
+                    (this.FilterDescriptorInfo.Type == FilterTypes.Limit &&
+                     this.FilterDescriptorInfo.MappingType == MappingTypes.InputParameter &&
+                     !this.InputParameterNames.Contains(this.FilterDescriptorInfo.MappingName)))
                 {
                     message = "Field or input parameter mapping must be defined.";
                 }
