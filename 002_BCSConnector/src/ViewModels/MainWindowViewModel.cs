@@ -319,10 +319,11 @@ namespace BCSConnector.ViewModels
 
             if (modelInfo == null)
             {
-                ModelInfo = new Objects.ModelInfo();
-                ModelInfo.Name = "SAP Model";
-                ModelInfo.LobSystem.Name = "SAP System";
-                ModelInfo.LobSystem.Instance.Name = DefaultLobSystemInstanceName;
+                var newModelInfo = new Objects.ModelInfo();
+                newModelInfo.Name = "SAP Model";
+                newModelInfo.LobSystem.Name = "SAP System";
+                newModelInfo.LobSystem.Instance.Name = DefaultLobSystemInstanceName;
+                ModelInfo = newModelInfo;
 
                 if (SAPConnection == null) SAPConnection = new SAPConnection();
             }
