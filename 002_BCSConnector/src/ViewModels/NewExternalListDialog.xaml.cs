@@ -57,8 +57,8 @@ namespace BCSConnector.ViewModels
         public bool Validate(ref string message)
         {
             // ExternalList is only assigned when the list passed to the constructor was non-empty,
-            // so calling this with an empty list dereferences null.
-            if (String.IsNullOrWhiteSpace(this.ExternalList.Title))
+            // so a missing list definition is treated as invalid.
+            if (this.ExternalList == null || String.IsNullOrWhiteSpace(this.ExternalList.Title))
             {
                 // The message is only written on failure; on success the caller's string keeps
                 // whatever it held before.
