@@ -238,8 +238,9 @@ namespace ERPConnectServices
             }
             catch (System.Net.WebException ex)
             {
-                // The HTTP error body is turned into the exception message; this relies on the
-                // exception having a Response.
+                // The HTTP error body is turned into the exception message; without a Response
+                // the original exception is rethrown.
+                if (ex.Response == null) throw;
                 throw new System.InvalidOperationException(new System.IO.StreamReader(ex.Response.GetResponseStream()).ReadToEnd());
             }
             catch (System.ServiceModel.Security.MessageSecurityException ex)
