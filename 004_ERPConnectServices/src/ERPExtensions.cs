@@ -38,7 +38,7 @@ namespace ERPConnectServices
                 // Only an exact eight-digit valid calendar date parses; "20240230" fails and gives
                 // -1. "20240105" yields 20240105.
                 if (DateTime.TryParseExact(s, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
-                    return Convert.ToInt32(d.ToString("yyyyMMdd"));
+                    return Convert.ToInt32(d.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
             }
             catch
             {
