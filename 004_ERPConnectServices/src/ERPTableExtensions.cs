@@ -108,9 +108,9 @@ namespace ERPConnectServices
                 object[] rowValues = new object[columns.Length];
                 for (int c = 0; c < columns.Length; c++)
                 {
-                    // Values are read by the name as passed, not the upper-cased form used for the
+                    // Values are read by the same trimmed, upper-cased name used for the
                     // schema.
-                    object columnValue = table.Rows[i, columns[c]];
+                    object columnValue = table.Rows[i, columns[c].Trim().ToUpper()];
                     // Byte arrays become lowercase hex text, two characters per byte; { 0x0A, 0xFF
                     // } gives "0aff".
                     if (columnValue is byte[])
