@@ -177,7 +177,7 @@ namespace ERPConnectServices.Designer
                     // The match includes surrounding whitespace and quotes, so key and value are
                     // trimmed here.
                     var intro = m.Value;
-                    var parts = intro.Split("=".ToCharArray());
+                    var parts = intro.Split("=".ToCharArray(), 2);
                     string key = parts[0].Trim().ToUpper();
                     string value = parts[1].Trim(" \"".ToCharArray());
 
