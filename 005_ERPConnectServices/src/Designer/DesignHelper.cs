@@ -203,7 +203,7 @@ namespace ERPConnectServices.Designer
                 case "b": return "Int32"; // 1 Byte Integer
                 case "s": return "Int32"; // 2 Byte Integer
                 case "P": return "Decimal"; // PackedFloat
-                case "F": return "Float";
+                case "F": return "Double";
                 case "g": return "String"; // String
                 case "y": return "String"; //XString
                 case "u": return "String";
