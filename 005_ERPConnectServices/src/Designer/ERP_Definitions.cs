@@ -246,12 +246,12 @@ namespace ERPConnectServices.Designer
         {
             writer.WriteStartElement("changing");
             writer.WriteAttributeString("name", this.Name);
-            // ToString is called on these strings, so DataType, Variable and StructureName must
-            // not be null here; Create leaves Variable and DataType null when absent.
-            writer.WriteAttributeString("dataType", this.DataType.ToString());
+            // DataType, Variable and StructureName may be null here, and are then written as empty
+            // attributes; Create leaves Variable and DataType null when absent.
+            writer.WriteAttributeString("dataType", this.DataType);
             writer.WriteAttributeString("passed", this.Passed);
-            writer.WriteAttributeString("variable", this.Variable.ToString());
-            writer.WriteAttributeString("structureName", this.StructureName.ToString());
+            writer.WriteAttributeString("variable", this.Variable);
+            writer.WriteAttributeString("structureName", this.StructureName);
             if (!string.IsNullOrEmpty(this.FixedLength))
                 writer.WriteAttributeString("fixedLength", this.FixedLength);
             if (!string.IsNullOrEmpty(this.ABAPStructureName))
