@@ -84,7 +84,7 @@ namespace ERPConnectServices.Designer
                     {
                         Text = error.Text,
                         ErrorCategory = error.Category,
-                        Document = projectItem.FileNames[0],
+                        Document = projectItem.FileNames[1],
                         HierarchyItem = ProjectHelper.GetHierarchy(projectItem)
                     };
 
