@@ -990,7 +990,7 @@ namespace ERPConnectServices.Designer
 
                 // If the result is already exposed as an output property, adding it again would
                 // give the args class a duplicate property and constructor parameter.
-                if (resultType != "void" && !code1Argument.Contains(resultName))  // Result is not an output parameter
+                if (resultType != "void" && !code1Argument.Contains(resultMode == "IMPORT" && !string.IsNullOrEmpty(((ImportDefinition)resultObject).Variable) ? ((ImportDefinition)resultObject).Variable : resultName))  // Result is not an output parameter
                 {
                     string variable = string.Empty;
 
@@ -1064,8 +1064,9 @@ namespace ERPConnectServices.Designer
                 ).AppendFormat("\t\t\t\t\tif({0}Completed != null)\r\n",
                     methodName
                 ).Append("\t\t\t\t\t{\r\n"
-                ).AppendFormat("\t\t\t\t\t\t{0}CompletedEventArgs args = new {0}CompletedEventArgs(e2,\r\n",
-                    methodName
+                ).AppendFormat("\t\t\t\t\t\t{0}CompletedEventArgs args = new {0}CompletedEventArgs(e2{1}\r\n",
+                    methodName,
+                    code4.Count > 0 ? "," : string.Empty
                 ).AppendFormat("\t\t\t\t\t\t\t{0}\r\n",
                     string.Join(",\r\n\t\t\t\t\t\t\t", code4.ToArray())
                 ).Append("\t\t\t\t\t\t);\r\n\r\n"
@@ -1091,7 +1092,7 @@ namespace ERPConnectServices.Designer
 
             // The args class has three constructors: one for create failure, one for execute
             // failure, and, only when there are output values, one carrying them. With no outputs
-            // the success path calls the (e2, ...) form, whose code4 join is then empty.
+            // the success path calls the (e2) form.
             if (projectType == ProjectType.Silverlight)
             {
                 StringBuilder sbc1 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
@@ -1330,7 +1331,8 @@ namespace ERPConnectServices.Designer
 
         /// <summary>
         /// Writes the classes for nested STRUCTURE and ITAB fields, depth first, in C# or VB
-        /// according to csharp. Skipped fields and their children are not generated.
+        /// according to csharp. Skipped fields get their classes too, as the parent's constructor
+        /// builds their columns from them.
         /// CanGenerateClass gates each class so shared nested types are written only once.
         /// </summary>
         private void WriteStructureAndTableRecursive(ProjectType projectType, bool csharp, StringBuilder sbc, List<StructureFieldDefinition> structureFields, string modifier, bool reuseClasses, Dictionary<string, string> generatedObjectMap, Dictionary<string, string> temporaryUsedObjectMap)
@@ -1339,9 +1341,6 @@ namespace ERPConnectServices.Designer
 
             foreach (StructureFieldDefinition field in structureFields)
             {
-                if (Convert.ToBoolean(field.Skip))
-                    continue;
-
                 if (field.DataType == "STRUCTURE")
                 {
                     dataType = string.IsNullOrEmpty(field.StructureName) ? field.Name + "Structure" : field.StructureName;
@@ -1541,9 +1540,10 @@ namespace ERPConnectServices.Designer
                     // Nested wrappers are built before the column, so their Columns can be
                     // attached as NestedColumns, and their data objects are assigned into the
                     // slots after the structure exists.
-                    sbc.AppendFormat("\t\t\t\t_{0} = new {1}();\r\n",
+                    sbc.AppendFormat("\t\t\t\t{2}_{0} = new {1}();\r\n",
                         propertyName,
-                        dataType
+                        dataType,
+                        Convert.ToBoolean(field.Skip) ? dataType + " " : string.Empty
                     );
 
                     sbc.AppendFormat("\t\t\t\tc = new ERPTableColumn(\"{0}\", {1}, {2}, ERPType.{3});\r\n",
@@ -1570,9 +1570,10 @@ namespace ERPConnectServices.Designer
 
                     propertyName = string.IsNullOrEmpty(field.Property) ? field.Name : field.Property;
 
-                    sbc.AppendFormat("\t\t\t\t_{0} = new {1}();\r\n",
+                    sbc.AppendFormat("\t\t\t\t{2}_{0} = new {1}();\r\n",
                         propertyName,
-                        tableName
+                        tableName,
+                        Convert.ToBoolean(field.Skip) ? tableName + " " : string.Empty
                     );
 
                     // Table columns take no decimals or RFC type, only name, length and ITAB.
@@ -2474,14 +2475,14 @@ namespace ERPConnectServices.Designer
                 string methodName = string.IsNullOrEmpty(this.MethodName) ? this.Name : this.MethodName;
 
                 sbc.AppendFormat("\r\n\t\t{0} Event {1}Completed As EventHandler(Of {1}CompletedEventArgs)\r\n\r\n",
-                    this.AccessModifier.ToLower(),
+                    DesignHelper.GetAccessModifierVisualBasic(this.AccessModifier.ToLower()),
                     methodName
                 );
 
                 DesignHelper.WriteXmlCommentForVisualBasic(sbc, this.Description, "\t\t");
 
                 sbc.AppendFormat("\t\t{0} Sub {1}Async({2})\r\n\r\n",
-                    this.AccessModifier.ToLower(),
+                    DesignHelper.GetAccessModifierVisualBasic(this.AccessModifier.ToLower()),
                     methodName,
                     string.Join(", ", arguments.ToArray())
                 ).Append("\t\t\tEnsureClient()\r\n\r\n"
@@ -3239,8 +3240,8 @@ namespace ERPConnectServices.Designer
 
 
         /// <summary>
-        /// The VB twin of WriteTableCSharp. Rows is cached in _rows here, so the table shares one
-        /// enumerator state across calls.
+        /// The VB twin of WriteTableCSharp. Rows is cached in _rows here, and each GetEnumerator
+        /// call on it returns a fresh enumerator.
         /// </summary>
         private void WriteTableVisualBasic(ProjectType projectType, StringBuilder sbc, string name, string tableName, string structureName, string structureCollection, List<StructureFieldDefinition> structureFields, string fixedLength, string abapStructureName, string modifier, bool reuseClasses, Dictionary<string, string> generatedObjectMap, Dictionary<string, string> temporaryUsedObjectMap)
         {
@@ -3531,7 +3532,9 @@ namespace ERPConnectServices.Designer
             sbc.AppendFormat("\t\t\tPublic Function GetEnumerator() As IEnumerator(Of {0}) Implements IEnumerable(Of {0}).GetEnumerator\r\n",
                 structureName
             );
-            sbc.Append("\t\t\t\tReturn Me\r\n");
+            sbc.AppendFormat("\t\t\t\tReturn New {0}(_collection)\r\n",
+                structureCollection
+            );
             sbc.Append("\t\t\tEnd Function\r\n\r\n");
 
             sbc.Append("\t\t\tPublic Function GetEnumerator2() As IEnumerator Implements IEnumerable.GetEnumerator\r\n");
