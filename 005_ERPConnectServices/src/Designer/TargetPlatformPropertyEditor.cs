@@ -74,7 +74,7 @@ namespace ERPConnectServices.Designer
             // Blocks until the drop-down closes.
             _editorService.DropDownControl(listBox);
 
-            if (listBox.SelectedIndex > 0)
+            if (listBox.SelectedIndex >= 0)
             {
                 return listBox.Items[listBox.SelectedIndex] as string;
             }
