@@ -166,6 +166,7 @@ namespace ERPConnectServices.XtractQL {
                 }
                 // Commands run in order, and a later one can read what an earlier one stored in
                 // Data, through @variables.
+                try {
                 foreach (object cmd in statement.Commands) {
                     // The type tests are made in this order, and anything that is not MDX,
                     // Function or Describe is taken to be a Select.
@@ -204,10 +205,12 @@ namespace ERPConnectServices.XtractQL {
                         }
                     }
                 }
-                // Reached only on success, so a failing command leaves a self-managed connection
-                // open.
+                }
+                finally {
+                // Runs whether or not a command fails, so a self-managed connection is closed.
                 if ((handleConnection && myConnection.Ping())) {
                     myConnection.Close();
+                }
                 }
             }
             catch (ERPConnect.ERPException erpEx) {
