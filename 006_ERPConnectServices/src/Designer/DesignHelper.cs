@@ -133,7 +133,7 @@ namespace ERPConnectServices.Designer
                 case "P": // Packed Number
                     return "Decimal";
                 case "F": // Floating-Point
-                    return "Float";
+                    return "Double";
                 case "g": // Character String
                     return "String";
                 case "y": // CHAR (MANDT) 11Bytes
@@ -299,10 +299,11 @@ namespace ERPConnectServices.Designer
         }
 
         /// <summary>
-        /// The value is embedded between quotes without escaping.
+        /// The value is embedded between quotes, with backslashes and double quotes escaped.
         /// </summary>
         public static string ConvertValueIntoDataTypeCSharp(string dataType, string value)
         {
+            value = value?.Replace("\\", "\\\\").Replace("\"", "\\\"");
             switch (dataType.ToUpper())
             {
                 case "DECIMAL": return String.Format("Convert.ToDecimal(\"{0}\")", value);
