@@ -11,7 +11,6 @@ namespace ERPConnectServices.Designer
 	[global::Microsoft.VisualStudio.Modeling.Design.DescriptionResource("ERPConnectServices.Designer.ECSModel.Description", typeof(global::ERPConnectServices.Designer.ECSDomainModel), "ERPConnectServices.Designer.GeneratedCode.DomainModelResx")]
 	[global::Microsoft.VisualStudio.Modeling.DomainModelOwner(typeof(global::ERPConnectServices.Designer.ECSDomainModel))]
 	[global::Microsoft.VisualStudio.Modeling.Validation.ValidationState(global::Microsoft.VisualStudio.Modeling.Validation.ValidationState.Enabled)]
-    [global::Microsoft.VisualStudio.Modeling.Validation.ValidationState(global::Microsoft.VisualStudio.Modeling.Validation.ValidationState.Enabled)]
 	public class ECSModel : global::Microsoft.VisualStudio.Modeling.ModelElement
 	{
 		#region Validation methods
