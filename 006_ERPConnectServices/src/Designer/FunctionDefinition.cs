@@ -737,8 +737,8 @@ namespace ERPConnectServices.Designer
 					AppendFormat("\t\t\tClient.CreateFunctionAsync(\"{0}\", (s1, e1) => {{\r\n\r\n", this.Name).
 					Append("\t\t\t\tif(e1.Error != null || e1.Cancelled)\r\n").
 					Append("\t\t\t\t{\r\n").
-					AppendFormat("\t\t\t\t\tif({0}Completed != null)\r\n", this.Name).
-					AppendFormat("\t\t\t\t\t\t{0}Completed(this, new {0}CompletedEventArgs(e1));\r\n\r\n", this.Name).
+					AppendFormat("\t\t\t\t\tif({0}Completed != null)\r\n", methodName).
+					AppendFormat("\t\t\t\t\t\t{0}Completed(this, new {0}CompletedEventArgs(e1));\r\n\r\n", methodName).
 					Append("\t\t\t\t\treturn;\r\n").
 					Append("\t\t\t\t}\r\n\r\n");
 			}
@@ -801,28 +801,27 @@ namespace ERPConnectServices.Designer
 
 
 
-				// returnType is reused as scratch here; this is safe only because it is re-tested
-				// just for "void" afterwards and Changing STRUCTURE or ITAB names never equal
-				// "void".
+				// A local holds each changing's type name, so returnType keeps the method's
+				// return type.
 				foreach(ChangingDefinition cd in this.Changings)
 				{
 					if(Convert.ToBoolean(cd.Passed))
 					{
 						if(cd.DataType == "STRUCTURE")
 						{
-							returnType = string.IsNullOrEmpty(cd.StructureName) ? cd.Name + "Structure" : cd.StructureName;
-							returnType = DesignHelper.GetReuseClass(returnType, reuseClasses, "S|" + cd.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
+							string changingType = string.IsNullOrEmpty(cd.StructureName) ? cd.Name + "Structure" : cd.StructureName;
+							changingType = DesignHelper.GetReuseClass(changingType, reuseClasses, "S|" + cd.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 
 							// Changing structures are read back through ToStructure(), while
 							// changing tables are read from ParamValue cast to ERPTable.
-							sbc.AppendFormat("\r\n\t\t\t{0} = new {1}(function.Changings[\"{2}\"].ToStructure());\r\n", string.IsNullOrEmpty(cd.Variable) ? cd.Name : cd.Variable, returnType, cd.Name);
+							sbc.AppendFormat("\r\n\t\t\t{0} = new {1}(function.Changings[\"{2}\"].ToStructure());\r\n", string.IsNullOrEmpty(cd.Variable) ? cd.Name : cd.Variable, changingType, cd.Name);
 						}
 						else if(cd.DataType == "ITAB")
 						{
-							returnType = (string.IsNullOrEmpty(cd.StructureName) ? cd.Name : cd.StructureName) + "Table";
-							returnType = DesignHelper.GetReuseClass(returnType, reuseClasses, "T|" + cd.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
+							string changingType = (string.IsNullOrEmpty(cd.StructureName) ? cd.Name : cd.StructureName) + "Table";
+							changingType = DesignHelper.GetReuseClass(changingType, reuseClasses, "T|" + cd.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 
-							sbc.AppendFormat("\r\n\t\t\t{0} = new {1}((ERPTable)function.Changings[\"{2}\"].ParamValue);\r\n", string.IsNullOrEmpty(cd.Variable) ? cd.Name : cd.Variable, returnType, cd.Name);
+							sbc.AppendFormat("\r\n\t\t\t{0} = new {1}((ERPTable)function.Changings[\"{2}\"].ParamValue);\r\n", string.IsNullOrEmpty(cd.Variable) ? cd.Name : cd.Variable, changingType, cd.Name);
 						}
 						else
 							sbc.AppendFormat("\r\n\t\t\t{0} = ({1})function.Changings[\"{2}\"].ParamValue;\r\n", string.IsNullOrEmpty(cd.Variable) ? cd.Name : cd.Variable, DesignHelper.GetTypeNameCSharp(cd.DataType), cd.Name);
@@ -916,19 +915,21 @@ namespace ERPConnectServices.Designer
 					}
 				}
 
+				string methodName = string.IsNullOrEmpty(this.MethodName) ? this.Name : this.MethodName;
+
 				sbc.Append("\t\t\t\te1.Function.ExecuteAsync((s2, e2) => {\r\n\r\n").
 					Append("\t\t\t\t\tif(e2.Error != null || e2.Cancelled)\r\n").
 					Append("\t\t\t\t\t{\r\n").
-					AppendFormat("\t\t\t\t\t\tif({0}Completed != null)\r\n", Name).
-					AppendFormat("\t\t\t\t\t\t\t{0}Completed(this, new {0}CompletedEventArgs(e1));\r\n\r\n", Name).
+					AppendFormat("\t\t\t\t\t\tif({0}Completed != null)\r\n", methodName).
+					AppendFormat("\t\t\t\t\t\t\t{0}Completed(this, new {0}CompletedEventArgs(e1));\r\n\r\n", methodName).
 					Append("\t\t\t\t\t\treturn;\r\n").
 					Append("\t\t\t\t\t}\r\n\r\n").
-					AppendFormat("\t\t\t\t\tif({0}Completed != null)\r\n", Name).
+					AppendFormat("\t\t\t\t\tif({0}Completed != null)\r\n", methodName).
 					Append("\t\t\t\t\t{\r\n").
-					AppendFormat("\t\t\t\t\t\t{0}CompletedEventArgs args = new {0}CompletedEventArgs(e2,\r\n", Name).
+					AppendFormat("\t\t\t\t\t\t{0}CompletedEventArgs args = new {0}CompletedEventArgs(e2,\r\n", methodName).
 					AppendFormat("\t\t\t\t\t\t\t{0}\r\n", string.Join(",\r\n\t\t\t\t\t\t\t", silverlightCompletedEventArgsReturnValues.ToArray())).
 					Append("\t\t\t\t\t\t);\r\n\r\n").
-					AppendFormat("\t\t\t\t\t\t{0}Completed(this, args);\r\n", Name).
+					AppendFormat("\t\t\t\t\t\t{0}Completed(this, args);\r\n", methodName).
 					Append("\t\t\t\t\t}\r\n\r\n").
 					Append("\t\t\t\t});\r\n");
 			}
@@ -2056,7 +2057,8 @@ namespace ERPConnectServices.Designer
 					AppendFormat("\t\t\tClient.CreateFunctionAsync(\"{0}\",\r\n", this.Name).
 					Append("\t\t\t\tSub(s1, e1)\r\n\r\n").
 					Append("\t\t\t\t\tIf e1.Error IsNot Nothing OrElse e1.Cancelled Then\r\n").
-					AppendFormat("\t\t\t\t\t\tRaiseEvent {0}Completed(Me, New {0}CompletedEventArgs(e1))\r\n", this.Name).
+					AppendFormat("\t\t\t\t\t\tRaiseEvent {0}Completed(Me, New {0}CompletedEventArgs(e1))\r\n", methodName).
+					Append("\t\t\t\t\t\tReturn\r\n").
 					Append("\t\t\t\t\tEnd If\r\n\r\n");
 			}
 
@@ -2117,17 +2119,17 @@ namespace ERPConnectServices.Designer
 					{
 						if(cd.DataType == "STRUCTURE")
 						{
-							returnType = string.IsNullOrEmpty(cd.StructureName) ? cd.Name + "Structure" : cd.StructureName;
-							returnType = DesignHelper.GetReuseClass(returnType, reuseClasses, "S|" + cd.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
+							string changingType = string.IsNullOrEmpty(cd.StructureName) ? cd.Name + "Structure" : cd.StructureName;
+							changingType = DesignHelper.GetReuseClass(changingType, reuseClasses, "S|" + cd.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 
-							sbc.AppendFormat("\r\n\t\t\t{0} = New {1}(DirectCast(func.Changings(\"{2}\").ParamValue, ERPStructure))\r\n", string.IsNullOrEmpty(cd.Variable) ? cd.Name : cd.Variable, returnType, cd.Name);
+							sbc.AppendFormat("\r\n\t\t\t{0} = New {1}(DirectCast(func.Changings(\"{2}\").ParamValue, ERPStructure))\r\n", string.IsNullOrEmpty(cd.Variable) ? cd.Name : cd.Variable, changingType, cd.Name);
 						}
 						else if(cd.DataType == "ITAB")
 						{
-							returnType = (string.IsNullOrEmpty(cd.StructureName) ? cd.Name : cd.StructureName) + "Table";
-							returnType = DesignHelper.GetReuseClass(returnType, reuseClasses, "T|" + cd.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
+							string changingType = (string.IsNullOrEmpty(cd.StructureName) ? cd.Name : cd.StructureName) + "Table";
+							changingType = DesignHelper.GetReuseClass(changingType, reuseClasses, "T|" + cd.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 
-							sbc.AppendFormat("\r\n\t\t\t{0} = New {1}(DirectCast(func.Changings(\"{2}\").ParamValue, ERPTable))\r\n", string.IsNullOrEmpty(cd.Variable) ? cd.Name : cd.Variable, returnType, cd.Name);
+							sbc.AppendFormat("\r\n\t\t\t{0} = New {1}(DirectCast(func.Changings(\"{2}\").ParamValue, ERPTable))\r\n", string.IsNullOrEmpty(cd.Variable) ? cd.Name : cd.Variable, changingType, cd.Name);
 						}
 						else
 							sbc.AppendFormat("\r\n\t\t\t{0} = DirectCast(func.Changings(\"{1}\").ParamValue, {2})\r\n", string.IsNullOrEmpty(cd.Variable) ? cd.Name : cd.Variable, cd.Name, DesignHelper.GetTypeNameVisualBasic(cd.DataType));
@@ -2218,14 +2220,16 @@ namespace ERPConnectServices.Designer
 					}
 				}
 
+				string methodName = string.IsNullOrEmpty(this.MethodName) ? this.Name : this.MethodName;
+
 				sbc.Append("\t\t\t\t\te1.Function.ExecuteAsync(\r\n").
 					Append("\t\t\t\t\t\tSub(s2, e2)\r\n\r\n").
 					Append("\t\t\t\t\t\t\tIf e2.Error IsNot Nothing OrElse e2.Cancelled Then\r\n").
-					AppendFormat("\t\t\t\t\t\t\t\tRaiseEvent {0}Completed(Me, New {0}CompletedEventArgs(e1))\r\n", Name).
+					AppendFormat("\t\t\t\t\t\t\t\tRaiseEvent {0}Completed(Me, New {0}CompletedEventArgs(e1))\r\n", methodName).
 					Append("\t\t\t\t\t\t\t\tReturn\r\n").
 					Append("\t\t\t\t\t\t\tEnd If\r\n\r\n").
-					AppendFormat("\t\t\t\t\t\t\tDim args As {0}CompletedEventArgs = New {0}CompletedEventArgs(e2, {1})\r\n", Name, string.Join(", ", silverlightCompletedEventArgsReturnValues.ToArray())).
-					AppendFormat("\t\t\t\t\t\t\tRaiseEvent {0}Completed(Me, args)\r\n\r\n", Name).
+					AppendFormat("\t\t\t\t\t\t\tDim args As {0}CompletedEventArgs = New {0}CompletedEventArgs(e2, {1})\r\n", methodName, string.Join(", ", silverlightCompletedEventArgsReturnValues.ToArray())).
+					AppendFormat("\t\t\t\t\t\t\tRaiseEvent {0}Completed(Me, args)\r\n\r\n", methodName).
 					Append("\t\t\t\t\t\tEnd Sub)\r\n");
 			}
 
@@ -2865,6 +2869,7 @@ namespace ERPConnectServices.Designer
 			sbc.Append("\t\t\tEnd Sub\r\n\r\n");
 
 			sbc.AppendFormat("\t\t\tPublic Function GetEnumerator() As IEnumerator(Of {0}) Implements IEnumerable(Of {0}).GetEnumerator\r\n", structureName);
+			sbc.Append("\t\t\t\t_position = -1\r\n");
 			sbc.Append("\t\t\t\tReturn Me\r\n");
 			sbc.Append("\t\t\tEnd Function\r\n\r\n");
 
