@@ -181,13 +181,13 @@ namespace ERPConnectServices.Designer
 		{
 			writer.WriteStartElement("changing");
 				writer.WriteAttributeString("name", Name);
-				// ToString on DataType, Variable and StructureName throws when they are null.
-				// Create can leave DataType and Variable null when the XML lacks them, so a loaded
-				// changing parameter must get those values before it is saved again.
-				writer.WriteAttributeString("dataType", DataType.ToString());
+				// DataType, Variable and StructureName are always written, even when they are null.
+				// Create can leave DataType and Variable null when the XML lacks them; such values
+				// are saved as empty attributes.
+				writer.WriteAttributeString("dataType", DataType);
                 writer.WriteAttributeString("passed", Passed);
-                writer.WriteAttributeString("variable", Variable.ToString());
-                writer.WriteAttributeString("structureName", StructureName.ToString());
+                writer.WriteAttributeString("variable", Variable);
+                writer.WriteAttributeString("structureName", StructureName);
                 if (!String.IsNullOrEmpty(FixedLength)) writer.WriteAttributeString("fixedLength", FixedLength);
                 if (!String.IsNullOrEmpty(ABAPStructureName)) writer.WriteAttributeString("abapStructureName", ABAPStructureName);
 							writer.WriteStartElement("fields");
@@ -566,9 +566,8 @@ namespace ERPConnectServices.Designer
             writer.WriteAttributeString("className", ClassName);
             writer.WriteAttributeString("accessModifier", AccessModifier);
             writer.WriteAttributeString("customFunction", CustomFunction);
-            // Description is passed through EncodeXml before it is written, and the attribute
-            // writer also escapes what it writes. Create reads the value back without decoding it,
-            // so the stored text must be handled the same way both times.
+            // Description is passed through EncodeXml before it is written, and Create decodes
+            // it again, so repeated save-load cycles add no further escaping.
             writer.WriteAttributeString("description", DesignHelper.EncodeXml(Description));
 
             writer.WriteStartElement("fields");
@@ -605,7 +604,7 @@ namespace ERPConnectServices.Designer
 				DesignHelper.GetXmlAttributeValue(document.DocumentElement, "className"),
 				DesignHelper.GetXmlAttributeValue(document.DocumentElement, "accessModifier", "public"),
 				DesignHelper.GetXmlAttributeValue(document.DocumentElement, "customFunction", String.Empty),
-                DesignHelper.GetXmlAttributeValue(document.DocumentElement, "description", String.Empty));
+                DesignHelper.DecodeXml(DesignHelper.GetXmlAttributeValue(document.DocumentElement, "description", String.Empty)));
 
             foreach (XmlNode fieldNode in document.DocumentElement.SelectNodes("fields/field"))
                 table.Fields.Add(TableFieldDefinition.Create(fieldNode));
@@ -659,7 +658,7 @@ namespace ERPConnectServices.Designer
                 MemberName = DesignHelper.GetXmlAttributeValue(node, "memberName", null),
                 DataType = DesignHelper.GetXmlAttributeValue(node, "dataType", null),
                 Selected = DesignHelper.GetXmlAttributeValue(node, "selected", null),
-                Description = DesignHelper.GetXmlAttributeValue(node, "description", null)
+                Description = DesignHelper.DecodeXml(DesignHelper.GetXmlAttributeValue(node, "description", null))
             };
         }
     }
