@@ -484,6 +484,9 @@ namespace ERPConnectServices.Designer {
           return;
         }
 
+        // Store table definition before the grid raises CellValueChanged.
+        this.TableDefinition = tableDefinition;
+
         // Create user interface.
         this.Table.Text = tableDefinition.Name;
         ClassName.Text = tableDefinition.ClassName;
@@ -512,6 +515,9 @@ namespace ERPConnectServices.Designer {
       }
       catch (Exception ex) {
         MessageBox.Show("The application could not read structure of the table.\n\n" + ex.Message, "ERPConnect Services", MessageBoxButtons.OK, MessageBoxIcon.Error);
+
+        // Without any definition the dialog cannot continue.
+        if (this.TableDefinition == null) Close();
       }
     }
 
