@@ -551,8 +551,8 @@ namespace ERPConnectServices.Designer
 
 			if (!serializationContext.Result.Failed)
 			{
-				bool valueToSerialize = instanceOfXtractQL.NoCodeGeneration;
-				string result = SerializationUtilities.GetString<bool>(serializationContext, valueToSerialize);
+				bool boolValueToSerialize = instanceOfXtractQL.NoCodeGeneration;
+				string result = SerializationUtilities.GetString<bool>(serializationContext, boolValueToSerialize);
 				if (!serializationContext.Result.Failed)
 				{
 					// The flag is written whenever its string form is non-empty, or whenever the
