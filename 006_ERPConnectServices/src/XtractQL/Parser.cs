@@ -571,7 +571,7 @@ namespace ERPConnectServices.XtractQL
 			MDX mdx = new MDX();
 
 			Eat(TokenKind.MDX, "Missing keyword MDX after EXECUTE.");
-			mdx.Query = Eat(TokenKind.StringPassThrough);
+			mdx.Query = Eat(TokenKind.StringPassThrough, "Missing query string for EXECUTE MDX command.");
 
 			if (Try(TokenKind.Into)) mdx.Into = ParseInto();
 
