@@ -95,6 +95,7 @@ namespace ERPConnectServices.XtractQL
 
 		private void Execute(string query, ParserResult parserResult, bool handleConnection)
 		{
+			R3Connection r3 = null;
 			try
 			{
 				// pasring part
@@ -115,7 +116,7 @@ namespace ERPConnectServices.XtractQL
 				}
 
 				// validating and processing part
-				R3Connection r3 = this.Connection;
+				r3 = this.Connection;
 				// Abort always throws XQLException, so execution never continues past a failed
 				// check.
 				if (r3 == null)
@@ -168,14 +169,17 @@ namespace ERPConnectServices.XtractQL
 					}
 				}
 
-				// Close is reached only after every command has succeeded. The Ping keeps Close
-				// from running on a connection that is no longer open.
-				if (handleConnection && r3.Ping())
-					r3.Close();
 			}
 			catch (ERPException exc)
 			{
 				throw new XQLException(exc.Message, exc);
+			}
+			finally
+			{
+				// Close runs whether the commands succeeded or failed. The Ping keeps Close
+				// from running on a connection that is no longer open.
+				if (handleConnection && r3 != null && r3.Ping())
+					r3.Close();
 			}
 		}
 
