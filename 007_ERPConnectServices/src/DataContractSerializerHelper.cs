@@ -148,7 +148,7 @@ namespace ERPConnectServices {
         private static T ReadObject<T>(string xml, XmlObjectSerializer serializer) {
             // The cast throws InvalidCastException if the root contract deserializes to a type not
             // assignable to T.
-            return (T)serializer.ReadObject(new XmlTextReader(new StringReader(xml)));
+            return (T)serializer.ReadObject(new XmlTextReader(new StringReader(xml)) { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null });
         }
     }
 }
