@@ -201,7 +201,7 @@ namespace ERPConnectServices.Designer
                         throw new ERPException("Format is not valid.");
                     }
 
-                    string[] keyValue = keyValuePair.Value.Split("=".ToCharArray());
+                    string[] keyValue = keyValuePair.Value.Split("=".ToCharArray(), 2);
 
                     // trim key and trim blanks and " from value
                     string key = keyValue[0].Trim().ToUpper();
