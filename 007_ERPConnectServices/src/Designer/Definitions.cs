@@ -81,11 +81,11 @@ namespace ERPConnectServices.Designer
         /// <param name="objectNames">new entries</param>
         public void UpdateObjectNames(List<string> objectNames)
         {
-            // If Update runs before the matching Get, the cache already exists, so Get skips
-            // scanning the lists and returns only the added names.
+            // If Update runs before the matching Get, the cache is first built from the lists,
+            // so the added names join the existing ones.
             if (_objectNames == null)
             {
-                _objectNames = new List<string>();
+                GetUsedObjectNames();
             }
 
             foreach (string objectName in objectNames)
@@ -109,7 +109,7 @@ namespace ERPConnectServices.Designer
         {
             if (_abapStructureNames == null)
             {
-                _abapStructureNames = new Dictionary<string, int>();
+                GetUsedABAPStructureNames();
             }
 
             foreach (string structureName in structureNames)
