@@ -593,9 +593,8 @@ namespace ERPConnectServices.Designer
                 }
                 else
                 {
-                    // In the Silverlight branch, the event and the Async method are named after
-                    // messageContainer, but the Completed handler calls below use Name. The two
-                    // names are only the same when MethodName is empty.
+                    // In the Silverlight branch, the event, the Async method and the Completed
+                    // handler calls below are all named after messageContainer.
                     String messageContainer = String.IsNullOrEmpty(this.MethodName)? this.Name : this.MethodName;
                     // Event handler
 
@@ -610,8 +609,8 @@ namespace ERPConnectServices.Designer
 						.AppendFormat("\t\t\tClient.CreateFunctionAsync(\"{0}\", (s1, e1) => {{\r\n\r\n", this.Name)
 						.Append("\t\t\t\tif(e1.Error != null || e1.Cancelled)\r\n")
 						.Append("\t\t\t\t{\r\n")
-						.AppendFormat("\t\t\t\t\tif({0}Completed != null)\r\n", Name)
-						.AppendFormat("\t\t\t\t\t\t{0}Completed(this, new {0}CompletedEventArgs(e1));\r\n\r\n", Name)
+						.AppendFormat("\t\t\t\t\tif({0}Completed != null)\r\n", messageContainer)
+						.AppendFormat("\t\t\t\t\t\t{0}Completed(this, new {0}CompletedEventArgs(e1));\r\n\r\n", messageContainer)
 						.Append("\t\t\t\t\treturn;\r\n")
 						.Append("\t\t\t\t}\r\n\r\n");
                 }
@@ -742,10 +741,10 @@ namespace ERPConnectServices.Designer
                     {
                         // A returned value already exposed as a Passed import property is not
                         // added a second time; adding it again would declare a duplicate property
-                        // and constructor parameter. The check compares resultValue, which is the
-                        // ABAP Name for imports and the variable or lower-cased class name for
-                        // tables, against the variable names in structures.
-                        if(!structures.Contains(resultValue))
+                        // and constructor parameter. The check compares the import's variable name
+                        // (its Variable, else its ABAP Name), or for tables the variable or
+                        // lower-cased class name, against the variable names in structures.
+                        if(!structures.Contains(resultMode == "IMPORT" && !String.IsNullOrEmpty(((ImportDefinition)resultObject).Variable) ? ((ImportDefinition)resultObject).Variable : resultValue))
                         {
                             String param = String.Empty;
 
@@ -793,6 +792,8 @@ namespace ERPConnectServices.Designer
                         }
                     }
 
+                    String messageContainer = String.IsNullOrEmpty(this.MethodName)? this.Name : this.MethodName;
+
                     // The second callback reports failure the same way the first does, but passes
                     // e1 rather than e2 to the args constructor. On success, resultValues must
                     // line up one-to-one and in order with constructorParameters, because both
@@ -801,17 +802,17 @@ namespace ERPConnectServices.Designer
 						"\t\t\t\te1.Function.ExecuteAsync((s2, e2) => {\r\n\r\n"
 						+ "\t\t\t\t\tif(e2.Error != null || e2.Cancelled)\r\n"
 						+ "\t\t\t\t\t{\r\n"
-						+ "\t\t\t\t\t\tif(" + Name + "Completed != null)\r\n"
-						+ "\t\t\t\t\t\t\t" + Name + "Completed(this, new " + Name + "CompletedEventArgs(e1));\r\n\r\n"
+						+ "\t\t\t\t\t\tif(" + messageContainer + "Completed != null)\r\n"
+						+ "\t\t\t\t\t\t\t" + messageContainer + "Completed(this, new " + messageContainer + "CompletedEventArgs(e1));\r\n\r\n"
 						+ "\t\t\t\t\t\treturn;\r\n"
 						+ "\t\t\t\t\t}\r\n\r\n"
 
-						+ "\t\t\t\t\tif(" + Name + "Completed != null)\r\n"
+						+ "\t\t\t\t\tif(" + messageContainer + "Completed != null)\r\n"
 						+ "\t\t\t\t\t{\r\n"
-						+ "\t\t\t\t\t\t" + Name + "CompletedEventArgs args = new " + Name + "CompletedEventArgs(e2,\r\n"
-						+ "\t\t\t\t\t\t\t" + String.Join(",\r\n\t\t\t\t\t\t\t", resultValues.ToArray()) + "\r\n"
+						+ "\t\t\t\t\t\t" + messageContainer + "CompletedEventArgs args = new " + messageContainer + "CompletedEventArgs(e2"
+						+ (resultValues.Count > 0 ? ",\r\n\t\t\t\t\t\t\t" + String.Join(",\r\n\t\t\t\t\t\t\t", resultValues.ToArray()) : String.Empty) + "\r\n"
 						+ "\t\t\t\t\t\t);\r\n\r\n"
-						+ "\t\t\t\t\t\t" + Name + "Completed(this, args);\r\n"
+						+ "\t\t\t\t\t\t" + messageContainer + "Completed(this, args);\r\n"
 						+ "\t\t\t\t\t}\r\n\r\n"
 						+ "\t\t\t\t});\r\n");
                 }
@@ -1805,6 +1806,7 @@ namespace ERPConnectServices.Designer
 						.Append("\t\t\t\tSub(s1, e1)\r\n\r\n")
 						.Append("\t\t\t\t\tIf e1.Error IsNot Nothing OrElse e1.Cancelled Then\r\n")
 						.AppendFormat("\t\t\t\t\t\tRaiseEvent {0}Completed(Me, New {0}CompletedEventArgs(e1))\r\n", Name)
+						.Append("\t\t\t\t\t\tReturn\r\n")
 						.Append("\t\t\t\t\tEnd If\r\n\r\n");
                 }
 
@@ -1972,7 +1974,7 @@ namespace ERPConnectServices.Designer
 						+ "\t\t\t\t\t\t\t\tReturn\r\n"
 						+ "\t\t\t\t\t\t\tEnd If\r\n\r\n"
 
-						+ "\t\t\t\t\t\t\tDim args As " + Name + "CompletedEventArgs = New " + Name + "CompletedEventArgs(e2, " + String.Join(", ", resultValues.ToArray()) + ")\r\n"
+						+ "\t\t\t\t\t\t\tDim args As " + Name + "CompletedEventArgs = New " + Name + "CompletedEventArgs(e2" + (resultValues.Count > 0 ? ", " + String.Join(", ", resultValues.ToArray()) : String.Empty) + ")\r\n"
 						+ "\t\t\t\t\t\t\tRaiseEvent " + Name + "Completed(Me, args)\r\n\r\n"
 
 						+ "\t\t\t\t\t\tEnd Sub)\r\n");
@@ -2338,8 +2340,8 @@ namespace ERPConnectServices.Designer
 
 			sbc.Append("\t\t\tDim _table As ERPTable\r\n");
 			// The Visual Basic table caches its Rows wrapper, so repeated enumerations share one
-			// position. Since MoveNext only advances, a second enumeration starts past the end
-			// unless Reset is called.
+			// position. The wrapper's GetEnumerator resets that position, so each enumeration
+			// starts at the first row.
 			sbc.AppendFormat("\t\t\tDim _rows As {0}\r\n\r\n", structureCollection);
 
 			sbc.Append("\t\t\tPublic ReadOnly Property Table() As ERPTable\r\n");
@@ -2531,6 +2533,7 @@ namespace ERPConnectServices.Designer
 			sbc.Append("\t\t\tEnd Sub\r\n\r\n");
 
 			sbc.AppendFormat("\t\t\tPublic Function GetEnumerator() As IEnumerator(Of {0}) Implements IEnumerable(Of {0}).GetEnumerator\r\n", structureName);
+			sbc.Append("\t\t\t\t_position = -1\r\n");
 			sbc.Append("\t\t\t\tReturn Me\r\n");
 			sbc.Append("\t\t\tEnd Function\r\n\r\n");
 
