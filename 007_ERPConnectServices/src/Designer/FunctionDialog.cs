@@ -222,7 +222,7 @@ namespace ERPConnectServices.Designer
             // Column indexes follow the designer's column order. For imports these are 0 Return, 1
             // Pass, 2 Type, 3 Name, 4 Variable, 5 Structure Name and 6 Edit. Reordering the
             // columns in the designer breaks every index in this file.
-            if (e.ColumnIndex == 6)
+            if ((e.ColumnIndex == 6) && (e.RowIndex >= 0))
             {
                 ImportDefinition parameter = this.FunctionDefinition.Imports[e.RowIndex];
                 // Only STRUCTURE and ITAB parameters have a field list to edit.
@@ -327,7 +327,7 @@ namespace ERPConnectServices.Designer
 
         private void OnExportsGridCellClick(object sender, DataGridViewCellEventArgs e)
         {
-            if (e.ColumnIndex == 6)
+            if ((e.ColumnIndex == 6) && (e.RowIndex >= 0))
             {
                 ExportDefinition parameter = this.FunctionDefinition.Exports[e.RowIndex];
                 if ((parameter.DataType != "STRUCTURE") && (parameter.DataType != "ITAB"))
@@ -386,7 +386,7 @@ namespace ERPConnectServices.Designer
 
         private void OnChangingGridCellClick(object sender, DataGridViewCellEventArgs e)
         {
-            if (e.ColumnIndex == 5)
+            if ((e.ColumnIndex == 5) && (e.RowIndex >= 0))
             {
                 ChangingDefinition parameter = this.FunctionDefinition.Changings[e.RowIndex];
                 if ((parameter.DataType != "STRUCTURE") && (parameter.DataType != "ITAB"))
@@ -448,7 +448,7 @@ namespace ERPConnectServices.Designer
             // Table parameters always carry columns, so the Edit link needs no type check. Tables
             // columns are 0 Return, 1 Pass, 2 Name, 3 Variable, 4 Table Name, 5 Structure Name and
             // 6 Edit.
-            if (e.ColumnIndex == 6)
+            if ((e.ColumnIndex == 6) && (e.RowIndex >= 0))
             {
                 StructureFieldDialog dialog = new StructureFieldDialog();
                 dialog.StructureFields = this.FunctionDefinition.Tables[e.RowIndex].StructureFields;
