@@ -61,9 +61,9 @@ namespace ERPConnectServices.Designer
             }
             _editorService.DropDownControl(modifiersListBox);
 
-            // Only indexes above 0 return an item, so choosing "Public" (index 0) yields an empty
-            // string, as does no selection.
-            return modifiersListBox.SelectedIndex > 0 ? modifiersListBox.Items[modifiersListBox.SelectedIndex] as string : string.Empty;
+            // Any selected index returns its item, including "Public" (index 0); no selection
+            // yields an empty string.
+            return modifiersListBox.SelectedIndex >= 0 ? modifiersListBox.Items[modifiersListBox.SelectedIndex] as string : string.Empty;
         }
 
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
