@@ -494,14 +494,13 @@ namespace ERPConnectServices.Designer
                 if (clientLibrary == ProjectType.Client.ToString())
                 {
                     var vsProject = (VSProject)projectItem.ContainingProject.Object;
-                    foreach (Reference projectReference in vsProject.References)
+                    foreach (Reference projectReference in vsProject.References.Cast<Reference>().ToList())
                     {
                         if (projectReference.Name == "ERPConnectServices.Client" && targetPlatform != "ERPConnect Services SharePoint")
                         {
                             projectReference.Remove();
                         }
-
-                        if (projectReference.Name == "ERPConnectServices.ClientCore" && targetPlatform != "ERPConnect Services Core")
+                        else if (projectReference.Name == "ERPConnectServices.ClientCore" && targetPlatform != "ERPConnect Services Core")
                         {
                             projectReference.Remove();
                         }
