@@ -61,9 +61,8 @@ namespace ERPConnectServices.Designer
             }
             _editorService.DropDownControl(targetPlatformsListBox);
 
-            // Only indexes above 0 return an item, so choosing the first platform yields an empty
-            // string, as does no selection.
-            return targetPlatformsListBox.SelectedIndex > 0 ? targetPlatformsListBox.Items[targetPlatformsListBox.SelectedIndex] as string : string.Empty;
+            // Any selected index returns its item; no selection yields an empty string.
+            return targetPlatformsListBox.SelectedIndex >= 0 ? targetPlatformsListBox.Items[targetPlatformsListBox.SelectedIndex] as string : string.Empty;
         }
 
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
