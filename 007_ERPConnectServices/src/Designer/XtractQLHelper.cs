@@ -28,9 +28,15 @@ namespace ERPConnectServices.Designer
                     {
                         foreach (Capture capture in parameters.Captures)
                         {
-                            // Duplicates are kept, so "@ab = @ab" yields two parameters named
+                            // Duplicates are skipped, so "@ab = @ab" yields one parameter named
                             // "ab".
-                            var parameter = new XtractQLParameter(capture.Value.Replace("@", string.Empty), string.Empty);
+                            var name = capture.Value.Replace("@", string.Empty);
+                            if (list.Any(x => x.Name == name))
+                            {
+                                continue;
+                            }
+
+                            var parameter = new XtractQLParameter(name, string.Empty);
                             list.Add(parameter);
                         }
                     }
