@@ -131,6 +131,7 @@ namespace ERPConnectServices.Designer
         /// </summary>
         private bool ValidateInput()
         {
+            int count = Parameters.Count;
             foreach (DataGridViewRow row in ParameterList.Rows)
             {
                 // The name column is read-only, so names come only from the list passed in.
@@ -145,6 +146,7 @@ namespace ERPConnectServices.Designer
                         MessageBoxIcon.Error);
 
                     // Checking stops at the first bad name, so only one message is shown.
+                    Parameters.RemoveRange(count, Parameters.Count - count);
                     return false;
                 }
                 Parameters.Add(new XtractQLParameter(name, value));
