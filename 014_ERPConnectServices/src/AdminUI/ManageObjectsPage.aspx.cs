@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Collections.Generic;
+using System.Web;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Utilities;
 using Microsoft.SharePoint.Administration;
@@ -32,6 +33,10 @@ namespace ERPConnectServices.AdminUI
         protected Button CreateServiceButton;
 
         #endregion
+
+        private const string ActionTokenCookieName = "ERPConnectActionToken";
+
+        private string actionToken;
 
         #region Classes
 
@@ -164,6 +169,14 @@ namespace ERPConnectServices.AdminUI
             catch
             {
                 this.WriteErrorMessage(ServerMessages.ManageObjects_IDIsNotValid);
+                return;
+            }
+
+            // The action link must carry the token issued to this browser
+            HttpCookie tokenCookie = Request.Cookies[ActionTokenCookieName];
+            if (tokenCookie == null || string.IsNullOrEmpty(tokenCookie.Value) || tokenCookie.Value != Request.QueryString["Token"])
+            {
+                this.WriteErrorMessage(ServerMessages.ManageObjects_ActionIsNotValid);
                 return;
             }
 
@@ -579,12 +592,34 @@ namespace ERPConnectServices.AdminUI
         /// </summary>
         protected string CreateLink(string name, string parameters)
         {
-            string actionUrl = SPHttpUtility.HtmlEncode(string.Format("{0}?{1}", Request.Path, parameters ?? string.Empty));
+            string actionUrl = SPHttpUtility.HtmlEncode(string.Format("{0}?{1}&Token={2}", Request.Path, parameters ?? string.Empty, this.GetActionToken()));
 
             return string.Format("<a href=\"{0}\" onclick=\"return confirm('{1}');\">{2}</a>",
                 actionUrl,
                 ServerMessages.ManageObjects_ConfirmMessage,
                 SPHttpUtility.HtmlEncode(name));
+        }
+
+        /// <summary>
+        /// Gets the action token of this browser, issuing one if needed
+        /// </summary>
+        private string GetActionToken()
+        {
+            if (this.actionToken == null)
+            {
+                HttpCookie cookie = Request.Cookies[ActionTokenCookieName];
+                if (cookie == null || string.IsNullOrEmpty(cookie.Value))
+                {
+                    cookie = new HttpCookie(ActionTokenCookieName, Guid.NewGuid().ToString("N"));
+                    cookie.HttpOnly = true;
+                    cookie.Secure = Request.IsSecureConnection;
+                    Response.Cookies.Add(cookie);
+                }
+
+                this.actionToken = cookie.Value;
+            }
+
+            return this.actionToken;
         }
 
         /// <summary>
