@@ -9,8 +9,8 @@ namespace ERPConnectServices
 		public static class Keys
 		{
 			/// <summary>
-			/// The key string ends in a space, so the appSettings entry must be named with that
-			/// trailing space or the default is used.
+			/// The key string ends in a space; the appSettings entry may be named with or without
+			/// that trailing space.
 			/// </summary>
 			public const string SecureStoreApplicationID = "SecureStoreApplicationID ";
 			public const string ExceptionLogging = "ExceptionLogging";
@@ -20,7 +20,7 @@ namespace ERPConnectServices
 		{
 			// Falls back to "ERPConnect Services" when the setting is missing, empty or
 			// whitespace.
-			get { return GetValue(Keys.SecureStoreApplicationID, "ERPConnect Services"); }
+			get { return GetValue(Keys.SecureStoreApplicationID.Trim(), GetValue(Keys.SecureStoreApplicationID, "ERPConnect Services")); }
 		}
 
 		public static bool ExceptionLogging
