@@ -73,13 +73,13 @@ namespace ERPConnectServices.Cmdlet
 
             if (!String.IsNullOrEmpty(ConnectionType))
             {
-                if (ConnectionType == "A")
+                if (string.Equals(ConnectionType, "A", StringComparison.OrdinalIgnoreCase))
                 {
                     // The same instance is kept in the property so that values PowerShell binds
                     // into it can be read later in UpdateDataObject.
                     objectToReturn = ApplicationServerParameters = new ERPConnectServiceApplicationApplicationServerDynamicParameters();
                 }
-                else if (ConnectionType == "M")
+                else if (string.Equals(ConnectionType, "M", StringComparison.OrdinalIgnoreCase))
                 {
                     objectToReturn = MessageServerParameters = new ERPConnectServiceApplicationMessageServerDynamicParameters();
                 }
