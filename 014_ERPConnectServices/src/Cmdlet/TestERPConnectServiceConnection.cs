@@ -55,10 +55,10 @@ namespace ERPConnectServices.Cmdlet
             }
             try
             {
-                // The full connection string built with these credentials is written to the
+                // The connection string, with the password masked, is written to the
                 // pipeline before the connection is tried.
                 string connectionString = dataObject.CreateConnectionString(new Credential(UserName ?? string.Empty, Password ?? string.Empty));
-                WriteObject(connectionString);
+                WriteObject(dataObject.CreateConnectionString(new Credential(UserName ?? string.Empty, "*****")));
                 // Opening and closing once is enough to prove host, credentials and settings work;
                 // any failure becomes an "ERROR:" line instead of a thrown error.
                 R3Connection connection = new R3Connection(connectionString);
