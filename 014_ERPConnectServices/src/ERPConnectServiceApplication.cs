@@ -625,6 +625,7 @@ namespace ERPConnectServices
                     throw;
                 }
                 UpdateSettingInternal(key, value);
+                Update();
                 return (object)null;
             });
         }
