@@ -26,7 +26,8 @@ namespace ERPConnectServices
 
                 if (!String.IsNullOrEmpty(context.Request.Headers["Origin"]))
                 {
-                    if (requestUri.Contains("/ERPConnectService.svc") || requestUri.Contains("/ERPConnectServiceRest.svc"))
+                    if ((requestUri.Contains("/ERPConnectService.svc") || requestUri.Contains("/ERPConnectServiceRest.svc"))
+                        && IsFarmOrigin(context.Request.Headers["Origin"]))
                     {
                         response.AddHeader("Access-Control-Allow-Origin", context.Request.Headers["Origin"]);
                         response.AddHeader("Access-Control-Allow-Methods", "*");
@@ -40,6 +41,22 @@ namespace ERPConnectServices
                     }
                 }
             };
+        }
+
+        /// <summary>
+        /// Determines whether the origin matches a URL configured in the farm's alternate access mappings.
+        /// </summary>
+        private static bool IsFarmOrigin(string origin)
+        {
+            Uri originUri;
+            if (!Uri.TryCreate(origin, UriKind.Absolute, out originUri))
+            {
+                return false;
+            }
+
+            return SPFarm.Local.AlternateUrlCollections.Cast<SPAlternateUrlCollection>()
+                .SelectMany(c => c.Cast<SPAlternateUrl>())
+                .Any(u => Uri.Compare(u.Uri, originUri, UriComponents.SchemeAndServer, UriFormat.Unescaped, StringComparison.OrdinalIgnoreCase) == 0);
         }
 
         /// <summary>
