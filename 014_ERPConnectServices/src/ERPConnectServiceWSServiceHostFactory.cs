@@ -25,12 +25,12 @@ namespace ERPConnectServices
 
                 if (debugBehavior != null)
                 {
-                    debugBehavior.IncludeExceptionDetailInFaults = true;
+                    debugBehavior.IncludeExceptionDetailInFaults = false;
                 }
                 else
                 {
                     debugBehavior = new ServiceDebugBehavior();
-                    debugBehavior.IncludeExceptionDetailInFaults = true;
+                    debugBehavior.IncludeExceptionDetailInFaults = false;
 
                     host.Description.Behaviors.Add(debugBehavior);
                 }
