@@ -181,8 +181,13 @@ namespace ERPConnectServices.Features.Feature
                 // Get all the servers in the farm
                 foreach (SPServer server in farm.Servers)
                 {
-                    // Unlike registration, this loop does not skip Invalid-role servers, so every
-                    // server in the farm is contacted.
+                    // As in registration, servers with an Invalid role are skipped so that no
+                    // remote registry is opened on them.
+                    if (server.Role == SPServerRole.Invalid)
+                    {
+                        continue;
+                    }
+
                     RegistryKey baseKey = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, server.Address);
                     if (baseKey != null)
                     {
