@@ -118,8 +118,8 @@ namespace ERPConnectServices
 					serializer.Serialize(jsonWriter, graph);
 				}
 
-				// WriteRaw inserts the JSON without XML escaping.
-				writer.WriteRaw(sb.ToString());
+				// WriteString inserts the JSON as XML-escaped element text.
+				writer.WriteString(sb.ToString());
 			}
 		}
 
