@@ -20,8 +20,8 @@ namespace ERPConnectServices
         {
             get
             {
-                // The setter below goes through ParamValue, so assigning by name gets the same
-                // type checks and conversions.
+                // The setter below replaces the whole parameter found at the position of the
+                // given name.
                 int index = IndexOf(parameterName);
 
                 // A name that is not found gives null, so callers can test for a parameter.
@@ -37,7 +37,7 @@ namespace ERPConnectServices
                 if (index == -1)
                     throw new ArgumentOutOfRangeException("parameterName");
 
-                Items[index].ParamValue = value;
+                this[index] = value;
             }
         }
 
