@@ -161,9 +161,8 @@ namespace ERPConnectServices
         /// <filterpriority>1</filterpriority>
         public virtual void Add(string name, int length, int decimals, ERPType type, int offset)
         {
-            // Adding through Items bypasses the overridable Add, so no insert notification is
-            // raised for these overloads.
-            Items.Add(new ERPTableColumn(name, length, decimals, type, offset));
+            // Adding through the collection's Add raises the insert notification for these overloads.
+            this.Add(new ERPTableColumn(name, length, decimals, type, offset));
         }
 
         /// <summary>
@@ -176,7 +175,7 @@ namespace ERPConnectServices
         /// <filterpriority>1</filterpriority>
         public virtual void Add(string name, int length, int decimals, ERPType type)
         {
-            Items.Add(new ERPTableColumn(name, length, decimals, type));
+            this.Add(new ERPTableColumn(name, length, decimals, type));
         }
 
         /// <summary>
@@ -188,7 +187,7 @@ namespace ERPConnectServices
         /// <filterpriority>1</filterpriority>
         public virtual void Add(string name, int length, ERPType type)
         {
-            Items.Add(new ERPTableColumn(name, length, type));
+            this.Add(new ERPTableColumn(name, length, type));
         }
         #endregion Public Methods
     }
