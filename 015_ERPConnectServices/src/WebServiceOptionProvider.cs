@@ -97,7 +97,7 @@ namespace ERPConnectServices
             }
             catch
             {
-                // ignored
+                throw;
             }
             finally
             {
