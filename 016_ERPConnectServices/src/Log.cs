@@ -26,7 +26,7 @@ namespace ERPConnectServices
 
         ~Log()
         {
-            Dispose();
+            Dispose(false);
         }
 
         #endregion Destructors
@@ -38,9 +38,14 @@ namespace ERPConnectServices
         /// </summary>
         public void Dispose()
         {
+            Dispose(true);
+        }
+
+        private void Dispose(bool disposing)
+        {
             if (!_disposed)
             {
-                if (this._streamWriter != null)
+                if (disposing && this._streamWriter != null)
                 {
                     this._streamWriter.Close();
                     this._streamWriter = null;
