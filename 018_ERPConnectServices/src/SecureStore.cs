@@ -197,7 +197,7 @@ namespace ERPConnectServices
             else if (currentUserLogin.Contains(":")) //user with local/role claim encoded
             {
                 // A login containing ':' is taken to be an encoded claim and is decoded directly.
-                resultList.Add(SPClaimProviderManager.Local.DecodeClaim(currentUserLogin));
+                resultList.Add(SPClaimProviderManager.Local.DecodeClaim(currentUser.LoginName));
             }
             else
             {
@@ -310,7 +310,16 @@ namespace ERPConnectServices
                     if (iCredential != null)
                     {
                         // Copies the secure value into a managed string.
-                        string value = Marshal.PtrToStringUni(Marshal.SecureStringToBSTR(iCredential.Credential));
+                        IntPtr bstr = Marshal.SecureStringToBSTR(iCredential.Credential);
+                        string value;
+                        try
+                        {
+                            value = Marshal.PtrToStringUni(bstr);
+                        }
+                        finally
+                        {
+                            Marshal.ZeroFreeBSTR(bstr);
+                        }
                         if (iCredential.CredentialType == SecureStoreCredentialType.UserName)
                         {
                             username = value;
