@@ -73,9 +73,12 @@ namespace WebServiceDesigner.Activities
             {
                 // The box and the dependency property both start from the model's flag, so a model
                 // saved as inactive is drawn inactive from the start. This runs after base
-                // construction, so the activity box is expected to exist even when the base was
-                // told not to add one.
-                this.ActivityBox.IsActivated = this.IsActivated = (this.Model as ActivityInfo).IsActivated;
+                // construction; the activity box is absent when the base was told not to add one.
+                this.IsActivated = (this.Model as ActivityInfo).IsActivated;
+                if (this.ActivityBox != null)
+                {
+                    this.ActivityBox.IsActivated = this.IsActivated;
+                }
             }
         }
 
