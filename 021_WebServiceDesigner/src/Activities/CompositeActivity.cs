@@ -109,6 +109,10 @@ namespace WebServiceDesigner.Activities
                 // new connection point follows it, so nothing can be added after it.
                 if (activity is StopActivity)
                 {
+                    // The stop activity is placed at the last connection point, so the slot
+                    // computed below matches its position at the end.
+                    index = this.Children.Count - 1;
+
                     // Below the drawing surface a termination point closes the chain; at the top
                     // level it is left out.
                     if (Parent is DrawingSurface)
@@ -229,14 +233,14 @@ namespace WebServiceDesigner.Activities
         public void DeleteActivity(Activity activity)
         {
             // Removing at the same index twice drops the activity and the point after it; a stop
-            // activity also takes its separator with it. A termination point that followed it
-            // stays.
+            // activity also takes its separator with it, and below the drawing surface the
+            // termination point it added.
             var index = this.Children.IndexOf(activity);
             if (index > -1)
             {
                 this.Children.RemoveAt(index);
                 this.Children.RemoveAt(index);
-                if (activity is StopActivity)
+                if (activity is StopActivity && !(Parent is DrawingSurface))
                 {
                     this.Children.RemoveAt(index);
                 }
