@@ -248,9 +248,11 @@ namespace WebServiceDesigner.Activities {
                 else {
                     SwitchBranchActivity ba = new SwitchBranchActivity(mb);
                     Path p = CreateBranchPath();
-                    Children.Add(p);
-                    Children.Add(ba);
-                    AddLogicalChild(ba);
+                    if (!IsCollapsed) {
+                        Children.Add(p);
+                        Children.Add(ba);
+                        AddLogicalChild(ba);
+                    }
                     _branches.Add(new SwitchBranch { ID = mb.ID, Path = p, Activity = ba });
                 }
             }
