@@ -73,9 +73,9 @@ namespace WebServiceDesigner
         {
             this.Execute(() =>
             {
-                // Uses the grid's current selection, not the row whose button was clicked, so the
-                // row must be selected first.
-                var target = TargetPropertiesGrid.SelectedItem as AssignmentTargetPropertyInfo;
+                // The "..." button sits inside a row, so its data context is the property of the
+                // clicked row, whichever row is currently selected.
+                var target = ((FrameworkElement)sender).DataContext as AssignmentTargetPropertyInfo;
 
                 // Properties without a data type cannot be given a typed expression, so the dialog
                 // is not opened.
