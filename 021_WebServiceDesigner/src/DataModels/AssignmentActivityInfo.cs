@@ -112,8 +112,8 @@ namespace WebServiceDesigner.DataModels
             // present to be turned into one property assignment.
             if (oldTargetProperty != null && oldExpression != null)
             {
-                TargetProperties.Clear();
-                TargetProperties.Add(new AssignmentTargetPropertyInfo() { Name = oldTargetProperty, Expression = oldExpression });
+                assignmentBinding.TargetProperties.Clear();
+                assignmentBinding.TargetProperties.Add(new AssignmentTargetPropertyInfo() { Name = oldTargetProperty, Expression = oldExpression });
             }
             else
             {
