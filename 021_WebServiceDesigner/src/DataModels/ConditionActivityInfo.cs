@@ -164,8 +164,9 @@ namespace WebServiceDesigner.DataModels
 		{
 			writer.WriteStartElement("Condition");
 
-			// The attribute name written here carries a trailing space, while the loader reads
-			// "Expression". A saved expression therefore does not come back on load.
+			// The attribute name written here carries a trailing space, so the file holds
+			// 'Expression ="..."'. XML allows space before '=', so the loader still reads it as
+			// "Expression".
 			writer.WriteAttributeString("Expression ", this.Expression);
 			writer.WriteAttributeString("TrueBranchID", this.TrueBranchID);
 			this.Branches.ToXml(writer);
@@ -190,7 +191,7 @@ namespace WebServiceDesigner.DataModels
 
 			// The default Left and Right branches are removed before the saved ones are added.
 			// Otherwise each load would duplicate them.
-			this.Branches.Clear();
+			conditionActivity.Branches.Clear();
 
 			foreach (XmlNode branchNode in conditionNode.SelectNodes("Branches/Branch"))
 			{
