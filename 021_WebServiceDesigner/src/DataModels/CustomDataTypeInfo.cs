@@ -232,11 +232,18 @@ namespace WebServiceDesigner.DataModels
 
                         sourceCode.AppendLine();
 
-                        // With no GetAll operation the generated class gets no GetAllInternal,
-                        // which the GetAll method above calls.
+                        // With no GetAll operation the generated class gets a GetAllInternal stub
+                        // that throws NotImplementedException, since the GetAll method above calls it.
                         if (resourceType.GetAllOperation != null)
                         {
                             resourceType.GetAllOperation.GenerateSourceCodes(sourceCode);
+                        }
+                        else
+                        {
+                            using (sourceCode.AppendLineWithIndent("protected virtual IList<{0}> GetAllInternal()", Name).AppendBracketOpen())
+                            {
+                                sourceCode.AppendLineWithIndent("throw new NotImplementedException();");
+                            }
                         }
 
                         sourceCode.AppendLine();
