@@ -84,8 +84,8 @@ namespace WebServiceDesigner.DataModels
 
 			obj.Expression = doWhileNode.GetXmlAttributeValue("Expression");
 			// Existing branches are cleared before loading so that the XML replaces them rather
-			// than adding to them. This clears this object's branches while it fills obj.
-			this.Branches.Clear();
+			// than adding to them. This clears obj's branches before it fills them.
+			obj.Branches.Clear();
 			foreach (XmlNode branchNode in doWhileNode.SelectNodes("Branches/Branch"))
 				obj.Branches.Add(BranchInfo.CreateFromXml(branchNode));
 		}
