@@ -92,7 +92,7 @@ namespace WebServiceDesigner.DataModels
 			obj.ItemVariable = forEachNode.GetXmlAttributeValue("ItemVariable");
 			// The branches are reset before reading, so that loading replaces the branch set
 			// created by the constructor.
-			this.Branches.Clear();
+			obj.Branches.Clear();
 			foreach (XmlNode branchNode in forEachNode.SelectNodes("Branches/Branch"))
 				obj.Branches.Add(BranchInfo.CreateFromXml(branchNode));
 		}
