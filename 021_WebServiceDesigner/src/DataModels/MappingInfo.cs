@@ -180,9 +180,9 @@ namespace WebServiceDesigner.DataModels
 		/// </summary>
 		public override void SetUnchanged()
 		{
-			// Only the setters are reset here, not the rows, so row changes still count after a
-			// load.
+			// The setters and the rows are reset here together with this object's flag.
 			this.Setters.SetUnchanged();
+			this.Rows.SetUnchanged();
 			HasChangesInternal = false;
 		}
 
@@ -233,9 +233,9 @@ namespace WebServiceDesigner.DataModels
 			writer.WriteStartElement("Mapping");
 
 			writer.WriteAttributeString("Direction", Direction.ToString());
-			// Name and DataType must not be null here, because calling ToString on them throws.
-			writer.WriteAttributeString("Name", Name.ToString());
-			writer.WriteAttributeString("DataType", DataType.ToString());
+			// Name and DataType may be null; they are then written as empty attributes.
+			writer.WriteAttributeString("Name", Name);
+			writer.WriteAttributeString("DataType", DataType);
 			writer.WriteAttributeString("Value", Value);
 
 			if (this.Setters != null && this.Setters.Count > 0)
