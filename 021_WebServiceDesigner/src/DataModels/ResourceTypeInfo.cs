@@ -199,7 +199,7 @@ namespace WebServiceDesigner.DataModels
         /// </summary>
         public override object Clone()
         {
-            return new ResourceTypeInfo
+            ResourceTypeInfo clone = new ResourceTypeInfo
             {
                 CustomDataTypeName = this.CustomDataTypeName,
                 DataServiceKeyName = this.DataServiceKeyName,
@@ -207,9 +207,15 @@ namespace WebServiceDesigner.DataModels
                 GetAllOperation = this.GetAllOperation.Clone() as WebServiceOperationInfo,
                 CreateOperation = this.CreateOperation.Clone() as WebServiceOperationInfo,
                 UpdateOperation = this.UpdateOperation.Clone() as WebServiceOperationInfo,
-                DeleteOperation = this.DeleteOperation.Clone() as WebServiceOperationInfo,
-                HasChangesInternal = this.HasChangesInternal
+                DeleteOperation = this.DeleteOperation.Clone() as WebServiceOperationInfo
             };
+
+            foreach (PropertyInfo property in this.Properties)
+                clone.Properties.Add(property.Clone() as PropertyInfo);
+
+            clone.HasChangesInternal = this.HasChangesInternal;
+
+            return clone;
         }
         #endregion  // Clonable Members
 
