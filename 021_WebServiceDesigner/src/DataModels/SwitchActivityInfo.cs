@@ -95,10 +95,12 @@ namespace WebServiceDesigner.DataModels
             // still match after the sequential renumbering; for example, cases "4" and "7" become
             // "1" and "2" together with their branches.
             int id = 1;
-            foreach (SwitchCaseInfo switchCase in SwitchCases)
+            var pairs = SwitchCases.Select(c => new { Case = c, Branch = Branches[c.ID] }).ToList();
+            foreach (var pair in pairs)
             {
-                var branch = Branches[switchCase.ID];
-                if (branch != null) branch.ID = switchCase.ID = (id++).ToString();
+                string newId = (id++).ToString();
+                pair.Case.ID = newId;
+                if (pair.Branch != null) pair.Branch.ID = newId;
             }
             Branches.ToXml(writer);
             SwitchCases.ToXml(writer);
