@@ -44,8 +44,9 @@ namespace WebServiceDesigner.DataModels
 		{
 			get
 			{
-				// The signature is computed once and cached; nothing shown here resets the cached
-				// value, so later parameter or name changes do not change it.
+				// The signature is recomputed on every read, so later parameter or name changes
+				// are reflected.
+				_signature = null;
 				if (_signature == null)
 				{
 					// A package already placed in the context wins; the application's current
