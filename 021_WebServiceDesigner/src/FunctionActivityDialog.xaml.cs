@@ -349,7 +349,7 @@ namespace WebServiceDesigner
                             if (mappingItem.Mapping != null)
                                 mappingItem.Mapping = null;
                         }
-                        else if (mappingItem.Mapping == null)
+                        else
                             mappingItem.Mapping = mapping;
                     }
                 }
