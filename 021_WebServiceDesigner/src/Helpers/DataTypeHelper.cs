@@ -103,9 +103,9 @@ namespace WebServiceDesigner.Helpers
                 // FLTP, Fixed length: 8 bytes (64 bits), floating point.
                 // Initial value in ABAP is 0.
                 case "F":
-                    // Here F maps to Single, while GetDataTypeFromRFCTYPE maps TYPE_FLOAT to
-                    // Double, so the two paths give different names for the same field.
-                    return "Single";
+                    // F maps to Double, the same as GetDataTypeFromRFCTYPE does for
+                    // TYPE_FLOAT.
+                    return "Double";
 
 
                 // STRING, variable length (minimum 4 bytes), character string.
