@@ -328,8 +328,9 @@ namespace WebServiceDesigner.Helpers
             var mono_csharp_context = new Mono.CSharp.CompilerContext(mono_csharp_settings, mono_csharp_printer);
             var evaluator = new Mono.CSharp.Evaluator(mono_csharp_context);
 
-            // GenerateSourceCode rewrites the Text of the passed items as a side effect.
-            var sourceCode = GenerateSourceCode(items, objects);
+            // GenerateSourceCode rewrites the Text of the passed items, so it gets copies and the
+            // caller's items keep their text.
+            var sourceCode = GenerateSourceCode(items.Select(i => new ExpressionItem { Name = i.Name, TypeName = i.TypeName, Text = i.Text }).ToList(), objects);
 
             // These references serve the "using System.Data" line of the generated source (the
             // DataTable extensions live in that namespace too).
