@@ -406,9 +406,9 @@ namespace WebServiceDesigner.Helpers
                         {
                             defaultValue = defaultValue.Substring(1);
                         }
-                        // Only double quotes are escaped; the value is otherwise inserted verbatim
+                        // Only backslashes and double quotes are escaped; the value is otherwise inserted verbatim
                         // into a C# string literal.
-                        result = $"\"{defaultValue.Replace("\"", "\\\"")}\"";
+                        result = $"\"{defaultValue.Replace("\\", "\\\\").Replace("\"", "\\\"")}\"";
                     }
                 }
                 else
