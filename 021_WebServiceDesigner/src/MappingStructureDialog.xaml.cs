@@ -43,10 +43,9 @@ namespace WebServiceDesigner
                 // null instead of requiring it, and the null checks below rely on that.
                 FunctionActivityInfo functionActivity = ObjectContext.Get<FunctionActivityInfo>(false);
                 TableActivityInfo tableActivity = ObjectContext.Get<TableActivityInfo>(false);
-                // The "..." button sits inside a row, so the clicked row is expected to be the
-                // selected binding. If no row is selected, tag is null and building the dialog
-                // fails.
-                MappingBindingInfo tag = MappingsGrid.SelectedItem as MappingBindingInfo;
+                // The "..." button sits inside a row, so its data context is the binding of the
+                // clicked row, whichever row is currently selected.
+                MappingBindingInfo tag = ((FrameworkElement)sender).DataContext as MappingBindingInfo;
                 MappingItemCollection items = null;
                 MappingItemCollection properties = null;
                 MappingItemCollection functionParameters = functionActivity == null ? null : MappingItemHelper.GetItemCollectionForFunction(functionActivity);
