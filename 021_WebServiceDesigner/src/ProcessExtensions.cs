@@ -6,7 +6,7 @@ namespace WebServiceDesigner
 	internal static class ProcessExtensions
 	{
 		/// <summary>
-		/// The task completes when Exited fires. It never faults or cancels.
+		/// The task completes when the process exits. It never faults or cancels.
 		/// </summary>
 		public static Task WaitForExitAsync(this Process process)
 		{
@@ -14,8 +14,10 @@ namespace WebServiceDesigner
 
 			var tcs = new TaskCompletionSource<object>();
 			// Exited is raised only when EnableRaisingEvents is true.
+			process.Exited += (sender, args) => tcs.TrySetResult(null);
 			process.EnableRaisingEvents = true;
-			process.Exited += (sender, args) => tcs.SetResult(null);
+			if (process.HasExited)
+				tcs.TrySetResult(null);
 
 			return tcs.Task;
 		}
