@@ -139,7 +139,7 @@ namespace WebServiceDesigner.ViewModels
                 {
                     // Taken from the catalog item's package; types missing there are skipped.
                     var customDataType = package.WebService.CustomDataTypes[type.Name];
-                    if (customDataType != null)
+                    if (customDataType != null && RequiredCustomDataTypes[type.Name] == null)
                     {
                         RequiredCustomDataTypes.Add(customDataType);
                         // Changes the open package, so call after Validate has rejected name
