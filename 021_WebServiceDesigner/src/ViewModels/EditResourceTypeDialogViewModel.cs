@@ -88,11 +88,10 @@ namespace WebServiceDesigner.ViewModels
             {
                 var customDataType = ObjectContext.Get<WebServiceInfo>().CustomDataTypes.
                     FirstOrDefault(t => t.Name == ResourceType.CustomDataTypeName);
-                // The list is cleared and refilled in place rather than replaced, so the property
-                // setter raises no change notification for it.
-                DataServiceKeys.Clear();
+                // The list is replaced rather than refilled in place, so the property setter
+                // raises a change notification for it.
                 // Only properties of base data types can serve as the key.
-                DataServiceKeys.AddRange(customDataType.PropertyDescriptors.
+                DataServiceKeys = new List<string>(customDataType.PropertyDescriptors.
                     Where(p => p.DataType.IsBaseDataType()).
                     Select(p => p.Name));
 
