@@ -69,7 +69,7 @@ namespace WebServiceDesigner.ViewModels
         public ExportToVisualStudioDialogViewModel(PackageInfo package)
         {
             _package = package;
-            _solutionName = ConvertHelper.ConvertNameToValidIdentifier(package.Name);
+            _solutionName = package != null ? ConvertHelper.ConvertNameToValidIdentifier(package.Name) : null;
             // Falls back to the drive root when C:\Temp does not exist, so the dialog always opens
             // with a directory that existed at construction time.
             _solutionDirectory = System.IO.Directory.Exists(@"C:\Temp") ? @"C:\Temp" : @"C:\";
