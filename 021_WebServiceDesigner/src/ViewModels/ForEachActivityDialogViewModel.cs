@@ -136,10 +136,9 @@ namespace WebServiceDesigner.ViewModels
                 DataType colletionDataType = DataTypeHelper.GetDataType(dataType);
 
                 // Set variables
-                Variables.Clear();
-                // Clear and AddRange mutate the same list instance, so the Variables setter is not
-                // called and no change notification is raised for it here.
-                Variables.AddRange(operation.Variables.Where(v => v.DataType == colletionDataType.Name).Select(v => v.Name));
+                // A new list instance is assigned through the Variables setter, so a change
+                // notification is raised for it here.
+                Variables = new List<string>(operation.Variables.Where(v => v.DataType == colletionDataType.Name).Select(v => v.Name));
 
                 // Update if the variables combobox is enabled
                 IsVariablesComboBoxEnabled = Variables.Count > 0;
