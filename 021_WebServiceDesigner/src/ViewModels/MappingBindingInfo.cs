@@ -13,6 +13,7 @@ namespace WebServiceDesigner.ViewModels
     {
         #region Private fields
         private string _value;
+        private MappingItem _selectedSource;
         #endregion Private fields
 
         #region Properties
@@ -59,6 +60,7 @@ namespace WebServiceDesigner.ViewModels
             {
                 // SelectedSource is derived from Value and Sources on every read.
                 SetProperty(value, ref _value, "Value");
+                SetProperty(SelectedSource, ref _selectedSource, "SelectedSource");
             }
         }
         /// <summary>
