@@ -257,7 +257,9 @@ namespace WebServiceDesigner.ViewModels
                 // Picking a source also clears rows and setters, since a source replaces any fixed
                 // values. Setting Value raises "Value" again, but that branch only re-selects the
                 // same source.
-                Update(SelectedSource != null ? SelectedSource.Value : null);
+                // A source cleared because the typed expression no longer matches keeps that expression.
+                if (SelectedSource != null || (Sources != null && Sources.Any(s => s.Value == Mapping.Value)))
+                    Update(SelectedSource != null ? SelectedSource.Value : null);
 
                 // update mapping expression box
                 UpdateMappingExpressionBox();
