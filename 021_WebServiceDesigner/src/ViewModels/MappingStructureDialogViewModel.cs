@@ -149,7 +149,7 @@ namespace WebServiceDesigner.ViewModels
             TableActivityInfo table = ObjectContext.Get<TableActivityInfo>(false);
             FunctionActivityInfo function = ObjectContext.Get<FunctionActivityInfo>(false);
             int mapCount = 0;
-            MappingItemCollection sources = null;
+            MappingItemCollection sources = new MappingItemCollection();
 
             if (table != null)
             {
@@ -180,8 +180,8 @@ namespace WebServiceDesigner.ViewModels
 
                 // A setter is auto-mapped only when a source has exactly the same name and a type
                 // that can map to the setter's type; the first such source wins. If neither a
-                // table nor a function is in the context, sources stays null and this lookup
-                // throws.
+                // table nor a function is in the context, sources stays empty and nothing is
+                // mapped.
                 MappingItem source = sources.FirstOrDefault(i => i.Name == setter.Name && DataTypeHelper.CanMapTo(i.DataType, setter.DataType));
                 if (source != null)
                 {
