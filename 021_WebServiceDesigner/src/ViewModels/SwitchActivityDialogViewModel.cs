@@ -280,10 +280,15 @@ namespace WebServiceDesigner.ViewModels
                 }
             }
 
-            // This loop runs over all bound cases, including blank ones, so a blank case still
-            // gets a branch added after the removal step.
+            // This loop runs over the bound cases with expressions only, so a blank case gets no
+            // branch after the removal step.
             foreach (var item in SwitchCases)
             {
+                if (item.Expression.IsNullOrWhiteSpace())
+                {
+                    continue;
+                }
+
                 var branch = Switch.Branches[item.ID];
                 if (branch != null)
                 {
