@@ -138,9 +138,9 @@ namespace WebServiceDesigner
                 query.Append("&");
               }
 
-              // Either ':' or '=' separates name from value, and only the first two parts are
-              // used, so "a: b:c" sends a=b and drops ":c".
-              var parts = line.Split(':', '=');
+              // Either ':' or '=' separates name from value, and only the first separator splits,
+              // so "a: b:c" sends a with the value "b:c".
+              var parts = line.Split(new[] { ':', '=' }, 2);
               if (parts.Length > 0)
               {
                 // A line without a separator still yields "name=" with an empty value.
