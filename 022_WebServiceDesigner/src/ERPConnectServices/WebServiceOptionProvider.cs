@@ -118,12 +118,13 @@ namespace ERPConnectServices
             try
             {
                 web.AllowUnsafeUpdates = true;
-                // Exceptions from farm.Update are swallowed, so a failed save is not reported to
+                // Exceptions from farm.Update are passed on, so a failed save is reported to
                 // the caller.
                 farm.Update();
             }
             catch
             {
+                throw;
             }
             finally
             {
