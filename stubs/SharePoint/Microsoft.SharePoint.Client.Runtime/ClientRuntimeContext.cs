@@ -1,5 +1,6 @@
 // Stand-in for the SharePoint client object model runtime (Microsoft.SharePoint.Client.Runtime.dll):
-// a context collects loads and changes and carries them out on ExecuteQuery, in the order given.
+// a context collects loads and changes and carries them out on ExecuteQuery, in the order given; a load
+// reads all of an object's values (and of each object of a collection), whatever properties it names.
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
@@ -62,6 +63,28 @@ namespace Microsoft.SharePoint.Client
 
         /// <summary>Copies the server's current values into this object.</summary>
         protected internal abstract void Retrieve();
+    }
+
+    /// <summary>A collection of client objects of one type.</summary>
+    public abstract class ClientObjectCollection<T> : ClientObject where T : ClientObject
+    {
+        protected ClientObjectCollection(ClientRuntimeContext context)
+            : base(context)
+        {
+        }
+    }
+
+    public static class ClientObjectQueryableExtension
+    {
+        /// <summary>Names the properties to load of each object of the collection; returns the collection.</summary>
+        public static ClientObjectCollection<T> Include<T>(this ClientObjectCollection<T> clientObjects, params Expression<Func<T, object>>[] retrievals) where T : ClientObject
+        {
+            if (clientObjects == null)
+            {
+                throw new ArgumentNullException("clientObjects");
+            }
+            return clientObjects;
+        }
     }
 
     /// <summary>An error the server reports for a request of the batch.</summary>
