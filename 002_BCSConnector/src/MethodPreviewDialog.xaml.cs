@@ -318,9 +318,9 @@ namespace BCSConnector
 
 				if (!string.IsNullOrWhiteSpace(_methodInfo.TableWhereClause))
 				{
-					// The stored where clause is appended as is, joined with AND to the filter
-					// terms.
-					whereValues.Add(_methodInfo.TableWhereClause);
+					// The stored where clause is appended in parentheses, joined with AND to the
+					// filter terms, so an OR inside it cannot widen the filters.
+					whereValues.Add("( " + _methodInfo.TableWhereClause + " )");
 				}
 
 				var wc = string.Join(" AND ", whereValues.ToArray());
