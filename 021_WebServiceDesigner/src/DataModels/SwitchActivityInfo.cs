@@ -115,13 +115,13 @@ namespace WebServiceDesigner.DataModels
             switchBinding.Variable = XmlHelper.GetXmlAttributeValue(switchNode, "Variable");
 
             // Existing entries are cleared first, so reloading does not append duplicates.
-            Branches.Clear();
+            switchBinding.Branches.Clear();
             foreach (XmlNode branchNode in switchNode.SelectNodes("Branches/Branch"))
             {
                 switchBinding.Branches.Add(BranchInfo.CreateFromXml(branchNode));
             }
 
-            SwitchCases.Clear();
+            switchBinding.SwitchCases.Clear();
             foreach (XmlNode switchCaseNode in switchNode.SelectNodes("SwitchCases/SwitchCase"))
             {
                 switchBinding.SwitchCases.Add(SwitchCaseInfo.CreateFromXml(switchCaseNode));
