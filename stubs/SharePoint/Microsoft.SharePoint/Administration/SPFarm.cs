@@ -79,6 +79,14 @@ namespace Microsoft.SharePoint.Administration
         }
 
         /// <summary>
+        /// The alternate access mappings of the farm's web applications (see SPAlternateUrl.cs).
+        /// </summary>
+        public SPAlternateUrlCollectionManager AlternateUrlCollections
+        {
+            get { return new SPAlternateUrlCollectionManager(); }
+        }
+
+        /// <summary>
         /// The farm object of this id, or null.
         /// </summary>
         public SPPersistedObject GetObject(Guid id)
