@@ -143,7 +143,7 @@ namespace BCSConnector.Tests
             table.Properties["TableWhereClause"] = "CURRCODE <> 'EUR'";
             Assert.Equal(new[] { "AA", "AF" }, Model.Codes(Run("ExecuteStaticFinderMethodForTable", table, MethodInstanceType.Finder, "*Air*", 2, null)));
             Assert.Equal("SCARR", _service.Table);
-            Assert.Equal("CARRNAME LIKE '%Air%' AND CURRCODE <> 'EUR'", _service.Query.WhereClause);
+            Assert.Equal("CARRNAME LIKE '%Air%' AND ( CURRCODE <> 'EUR' )", _service.Query.WhereClause);
             Assert.Equal(new[] { "CARRID", "CARRNAME", "CURRCODE" }, _service.Query.Fields.ToArray());
             Assert.Equal("Z_XTRACT_IS_TABLE", _service.Query.CustomFunction);
 

@@ -74,6 +74,9 @@ namespace BCSConnector.Tests
             Assert.Equal(new[] { "AA" }, Model.Codes(Model.Run(_connector, "ExecuteStaticFinderMethodForTable", method, MethodInstanceType.Finder, "*Air*", "A", 1, null)));
             // A quote in a value is doubled, so it stays inside the literal.
             Assert.Empty(Model.Codes(Model.Run(_connector, "ExecuteStaticFinderMethodForTable", method, MethodInstanceType.Finder, "O'Hare*", "A", 0, null)));
+            // An OR in the model's clause stays inside it: Lufthansa's name has no "Air".
+            method.Properties["TableWhereClause"] = "CURRCODE = 'SGD' OR CARRID = 'LH'";
+            Assert.Equal(new[] { "SQ" }, Model.Codes(Model.Run(_connector, "ExecuteStaticFinderMethodForTable", method, MethodInstanceType.Finder, "*Air*", "A", 0, null)));
         }
 
         [Fact]
