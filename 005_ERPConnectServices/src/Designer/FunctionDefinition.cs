@@ -2671,7 +2671,7 @@ namespace ERPConnectServices.Designer
             {
                 string methodName = string.IsNullOrEmpty(this.MethodName) ? this.Name : this.MethodName;
 
-                if (resultType != "void" && !code1Argument.Contains(resultName))  // Result is not an output parameter
+                if (resultType != "void" && !code1Argument.Contains(resultMode == "IMPORT" && !string.IsNullOrEmpty(((ImportDefinition)resultObject).Variable) ? ((ImportDefinition)resultObject).Variable : resultName))  // Result is not an output parameter
                 {
                     string variable = string.Empty;
 
@@ -2729,7 +2729,7 @@ namespace ERPConnectServices.Designer
                 }
 
                 // The success args are built inline with all code4 values joined by ", ". With no
-                // outputs this emits "(e2, )".
+                // outputs this emits "(e2)".
                 sbc.Append("\t\t\t\t\te1.Function.ExecuteAsync(\r\n"
                 ).Append("\t\t\t\t\t\tSub(s2, e2)\r\n\r\n"
                 ).Append("\t\t\t\t\t\t\tIf e2.Error IsNot Nothing OrElse e2.Cancelled Then\r\n"
@@ -2737,8 +2737,9 @@ namespace ERPConnectServices.Designer
                     methodName
                 ).Append("\t\t\t\t\t\t\t\tReturn\r\n"
                 ).Append("\t\t\t\t\t\t\tEnd If\r\n\r\n"
-                ).AppendFormat("\t\t\t\t\t\t\tDim args As {0}CompletedEventArgs = New {0}CompletedEventArgs(e2, {1})\r\n",
+                ).AppendFormat("\t\t\t\t\t\t\tDim args As {0}CompletedEventArgs = New {0}CompletedEventArgs(e2{1}{2})\r\n",
                     methodName,
+                    code4.Count > 0 ? ", " : string.Empty,
                     string.Join(", ", code4.ToArray())
                 ).AppendFormat("\t\t\t\t\t\t\tRaiseEvent {0}Completed(Me, args)\r\n\r\n",
                     methodName
@@ -3136,7 +3137,7 @@ namespace ERPConnectServices.Designer
 
                     propertyName = string.IsNullOrEmpty(field.Property) ? field.Name : field.Property;
 
-                    sbc.AppendFormat("\t\t\t\t_{0} = New {1}()\r\n",
+                    sbc.AppendFormat(Convert.ToBoolean(field.Skip) ? "\t\t\t\tDim _{0} As New {1}()\r\n" : "\t\t\t\t_{0} = New {1}()\r\n",
                         propertyName,
                         dataType
                     );
@@ -3152,9 +3153,7 @@ namespace ERPConnectServices.Designer
                         n.ToString()
                     );
 
-                    // This references propertyName without the leading underscore, unlike the ITAB
-                    // branch and the C# version.
-                    sbc.AppendFormat("\t\t\t\tc.NestedColumns = {0}.Struct.Columns\r\n",
+                    sbc.AppendFormat("\t\t\t\tc.NestedColumns = _{0}.Struct.Columns\r\n",
                         propertyName
                     );
 
@@ -3167,7 +3166,7 @@ namespace ERPConnectServices.Designer
 
                     propertyName = string.IsNullOrEmpty(field.Property) ? field.Name : field.Property;
 
-                    sbc.AppendFormat("\t\t\t\t_{0} = New {1}()\r\n",
+                    sbc.AppendFormat(Convert.ToBoolean(field.Skip) ? "\t\t\t\tDim _{0} As New {1}()\r\n" : "\t\t\t\t_{0} = New {1}()\r\n",
                         propertyName,
                         tableName
                     );
