@@ -67,6 +67,7 @@ namespace ERPConnectServices.Tests
             ERPConnectServiceApplication orders = ServiceHelper.GetServiceApplication("Orders");
             Assert.Equal("Second Pool", orders.ApplicationPool.Name);
             Assert.Equal("No licenses available.", Refusal("Set-ERPConnectServiceApplication", "Orders", "-Client", "001"));
+            Assert.Equal("No licenses available.", Refusal("Set-ERPConnectServiceApplication", "Orders", "-ConnectionType", "a", "-Host", "localhost", "-SystemNumber", "00"));
             Assert.Empty(Run("Set-ERPConnectServiceApplication", "Nope", "-Name", "X"));
 
             Run("Remove-ERPConnectServiceApplication", orders.Id.ToString());
@@ -119,7 +120,7 @@ namespace ERPConnectServices.Tests
             Assert.Contains("USER=\"ECSUSER\"", connectionString);
             Assert.Contains("USER=\"...\"", (string)Run("Get-ERPConnectServiceApplicationConnectionString", ApplicationName).Single());
 
-            Assert.Equal(new object[] { connectionString, "Ok." }, Run("Test-ERPConnectServiceConnection", ApplicationName, "-UserName", "ECSUSER", "-Password", "Welcome1"));
+            Assert.Equal(new object[] { connectionString.Replace("PASSWD=\"Welcome1\"", "PASSWD=\"*****\""), "Ok." }, Run("Test-ERPConnectServiceConnection", ApplicationName, "-UserName", "ECSUSER", "-Password", "Welcome1"));
             Assert.StartsWith("ERROR: ", (string)Run("Test-ERPConnectServiceConnection", ApplicationName, "-UserName", "ECSUSER", "-Password", "wrong")[1]);
         }
     }

@@ -1,14 +1,16 @@
 using System.Linq;
 using System.Text;
 using ERPConnectServices.WebHost;
+using Microsoft.SharePoint;
 using Xunit;
 
 namespace ERPConnectServices.Tests
 {
     /// <summary>
     /// The CORS module as the web application's web.config registers it (CONFIG\webconfig.erpconnectservices.xml):
-    /// a browser's cross-origin call to a _vti_bin endpoint gets the Access-Control headers and its
-    /// preflight (OPTIONS) gets 200; a call without Origin, and a page that is no endpoint, get none.
+    /// a browser's cross-origin call to a _vti_bin endpoint from a site of the farm (its alternate access
+    /// mappings) gets the Access-Control headers and its preflight (OPTIONS) gets 200; a call from
+    /// another origin or without Origin, and a page that is no endpoint, get none.
     /// </summary>
     public class CorsModuleTests : AdminPageFixture
     {
@@ -25,6 +27,7 @@ namespace ERPConnectServices.Tests
         [Fact]
         public void EndpointRequestsWithAnOriginGetTheCorsHeaders()
         {
+            new SPSite("http://portal").WebApplication.Update();
             Response preflight = Send("OPTIONS", Endpoint, new byte[0], "Origin", "http://portal", "Access-Control-Request-Method", "POST");
             Assert.Equal(200, preflight.Status);
             Assert.Equal("http://portal", Header(preflight, "Access-Control-Allow-Origin"));
@@ -36,6 +39,8 @@ namespace ERPConnectServices.Tests
             Response call = Send("POST", Endpoint, body, "Origin", "http://portal", "Content-Type", "application/json");
             Assert.Equal("http://portal", Header(call, "Access-Control-Allow-Origin"));
 
+            call = Send("POST", Endpoint, body, "Origin", "http://elsewhere", "Content-Type", "application/json");
+            Assert.DoesNotContain(call.Headers, header => header.StartsWith("Access-Control-"));
             call = Send("POST", Endpoint, body, "Content-Type", "application/json");
             Assert.DoesNotContain(call.Headers, header => header.StartsWith("Access-Control-"));
             Response page = Send("GET", Pages + "ServerList.aspx", new byte[0], "Origin", "http://portal");

@@ -1,5 +1,8 @@
 using System;
 using System.ServiceModel;
+using System.Text;
+using System.Text.RegularExpressions;
+using ERPConnectServices.WebHost;
 using Microsoft.SharePoint.Administration;
 using Xunit;
 
@@ -97,14 +100,22 @@ namespace ERPConnectServices.Tests
             Assert.Contains("Set as default", list.Text);
             Assert.Contains("Action is not valid or not available.", Get(objects + "?Action=Nope").Text);
             Assert.Contains("Type is not valid.", Get(objects + "?Action=Delete&Type=XX&ID=" + Application.Id).Text);
-            Get(objects + "?Action=Default&Type=AP&ID=" + second.Id);
+            // An action link acts only with the token that the page gave this browser in its cookie.
+            Response listed = Send("GET", objects, new byte[0]);
+            string token = Regex.Match(Encoding.UTF8.GetString(listed.Body), "Token=(\\w+)").Groups[1].Value;
+            Assert.Contains("ERPConnectActionToken=" + token, string.Join(" ", listed.Headers));
+            Func<string, WebPage> act = query => new WebPage(objects, 200, Encoding.UTF8.GetString(
+                Send("GET", objects + "?" + query + "&Token=" + token, new byte[0], "Cookie", "ERPConnectActionToken=" + token).Body));
+            Assert.Contains("Action is not valid or not available.", Get(objects + "?Action=Default&Type=AP&ID=" + second.Id + "&Token=" + token).Text);
+            Assert.Equal("ECS", ServiceHelper.GetDefaultServiceApplicationProxy().Name);
+            act("Action=Default&Type=AP&ID=" + second.Id);
             Assert.Equal("Second", ServiceHelper.GetDefaultServiceApplicationProxy().Name);
 
             ERPConnectServiceInstance instance = ERPConnectService.Local.Instances.GetValue<ERPConnectServiceInstance>();
-            Assert.Contains("Service application cannot be deleted.", Get(objects + "?Action=Delete&Type=ES&ID=" + ERPConnectService.Local.Id).Text);
-            Get(objects + "?Action=Delete&Type=SA&ID=" + Application.Id);
-            Get(objects + "?Action=Delete&Type=SI&ID=" + instance.Id);
-            Get(objects + "?Action=Delete&Type=ES&ID=" + ERPConnectService.Local.Id);
+            Assert.Contains("Service application cannot be deleted.", act("Action=Delete&Type=ES&ID=" + ERPConnectService.Local.Id).Text);
+            act("Action=Delete&Type=SA&ID=" + Application.Id);
+            act("Action=Delete&Type=SI&ID=" + instance.Id);
+            act("Action=Delete&Type=ES&ID=" + ERPConnectService.Local.Id);
             Assert.Null(ERPConnectService.Local);
             list = Get(objects);
             Assert.DoesNotContain("disabled", list.Html);
