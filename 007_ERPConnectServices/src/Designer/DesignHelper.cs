@@ -130,7 +130,7 @@ namespace ERPConnectServices.Designer
 
                 case "P": return "Decimal"; // gepackte Zahl P
 
-                case "F": return "Float"; // Floatingpoint-Zahl
+                case "F": return "Double"; // Floatingpoint-Zahl
                 case "g": return "String"; // variable Zeichenkette (mit Limitation auf 132 char)
                 case "y": return "String"; // eventuell suggeriert die Var. länge nur bei xstring
                 case "u": return "String"; // XStruktur
@@ -271,10 +271,11 @@ namespace ERPConnectServices.Designer
 
         /// <summary>
         /// Produces a source-code literal: DECIMAL gives Convert.ToDecimal("1.5"), anything else
-        /// gives "1.5" in quotes. The value is inserted unescaped.
+        /// gives "1.5" in quotes. Backslashes and double quotes in the value are escaped.
         /// </summary>
         public static string ConvertValueIntoDataTypeCSharp(string dataType, string value)
         {
+            value = value?.Replace("\\", "\\\\").Replace("\"", "\\\"");
             switch (dataType.ToUpper())
             {
                 case "DECIMAL":
