@@ -51,9 +51,8 @@ namespace ERPConnectServices.Designer
     /// </summary>
     public void UpdateObjectNames(List<string> objectNames)
     {
-      // Calling this before GetUsedObjectNames creates the cache, and that cache is then returned
-      // without being filled from the definitions.
-      if( this._objectNames == null ) this._objectNames = new List<string>();
+      // Calling this before GetUsedObjectNames first fills the cache from the definitions.
+      if( this._objectNames == null ) this.GetUsedObjectNames();
 
       string upName;
       foreach( string name in objectNames ) {
@@ -64,7 +63,7 @@ namespace ERPConnectServices.Designer
 
     public void UpdateABAPStructureNames(List<string> structureNames)
     {
-      if( this._abapStructureNames == null ) this._abapStructureNames = new Dictionary<string, int>();
+      if( this._abapStructureNames == null ) this.GetUsedABAPStructureNames();
 
       string upName;
       foreach( string name in structureNames ) {
