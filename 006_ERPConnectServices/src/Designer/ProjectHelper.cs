@@ -526,14 +526,13 @@ namespace ERPConnectServices.Designer
                     Project project = projectItem.ContainingProject;
                     VSProject vsProject = (VSProject)project.Object;
 
-                    // Items are removed while the reference collection is being enumerated, and
-                    // the outer catch swallows any failure that results.
-                    foreach (VSLangProj.Reference item in vsProject.References)
+                    // A copy of the reference collection is enumerated, so removing an item does
+                    // not disturb the loop, and a removed item's Name is not read again.
+                    foreach (VSLangProj.Reference item in vsProject.References.Cast<VSLangProj.Reference>().ToList())
                     {
                         if (item.Name == "ERPConnectServices.Client" && targetPlatform != "ERPConnect Services SharePoint")
                             item.Remove();
-
-                        if (item.Name == "ERPConnectServices.ClientCore" && targetPlatform != "ERPConnect Services Core")
+                        else if (item.Name == "ERPConnectServices.ClientCore" && targetPlatform != "ERPConnect Services Core")
                             item.Remove();
                     }
                 }
