@@ -1796,16 +1796,16 @@ namespace ERPConnectServices.Designer
                     // Event handler
 
 					codeBuilder.AppendFormat("\r\n\t\t{0} Event {1}Completed As EventHandler(Of {1}CompletedEventArgs)\r\n\r\n"
-						, this.AccessModifier.ToLower(), messageContainer);
+						, DesignHelper.GetAccessModifierVisualBasic(this.AccessModifier.ToLower()), messageContainer);
 
 					DesignHelper.WriteXmlCommentForVisualBasic(codeBuilder, this.Description, "\t\t");
 
-					codeBuilder.AppendFormat("\t\t{0} Sub {1}Async({2})\r\n\r\n", this.AccessModifier.ToLower(), messageContainer, String.Join(", ", paramList.ToArray()))
+					codeBuilder.AppendFormat("\t\t{0} Sub {1}Async({2})\r\n\r\n", DesignHelper.GetAccessModifierVisualBasic(this.AccessModifier.ToLower()), messageContainer, String.Join(", ", paramList.ToArray()))
 						.Append("\t\t\tEnsureClient()\r\n\r\n")
 						.AppendFormat("\t\t\tClient.CreateFunctionAsync(\"{0}\",\r\n", this.Name)
 						.Append("\t\t\t\tSub(s1, e1)\r\n\r\n")
 						.Append("\t\t\t\t\tIf e1.Error IsNot Nothing OrElse e1.Cancelled Then\r\n")
-						.AppendFormat("\t\t\t\t\t\tRaiseEvent {0}Completed(Me, New {0}CompletedEventArgs(e1))\r\n", Name)
+						.AppendFormat("\t\t\t\t\t\tRaiseEvent {0}Completed(Me, New {0}CompletedEventArgs(e1))\r\n", messageContainer)
 						.Append("\t\t\t\t\t\tReturn\r\n")
 						.Append("\t\t\t\t\tEnd If\r\n\r\n");
                 }
@@ -1917,7 +1917,7 @@ namespace ERPConnectServices.Designer
                     // Eventually add result values
                     if(returnType != "void")
                     {
-                        if(!structures.Contains(resultValue))
+                        if(!structures.Contains(resultMode == "IMPORT" && !String.IsNullOrEmpty(((ImportDefinition)resultObject).Variable) ? ((ImportDefinition)resultObject).Variable : resultValue))
                         {
                             string param = string.Empty;
 
@@ -1966,16 +1966,18 @@ namespace ERPConnectServices.Designer
                         }
                     }
 
+                    String messageContainer = String.IsNullOrEmpty(this.MethodName)? this.Name : this.MethodName;
+
                     codeBuilder.Append(
 						"\t\t\t\t\te1.Function.ExecuteAsync(\r\n"
 						+ "\t\t\t\t\t\tSub(s2, e2)\r\n\r\n"
 						+ "\t\t\t\t\t\t\tIf e2.Error IsNot Nothing OrElse e2.Cancelled Then\r\n"
-						+ "\t\t\t\t\t\t\t\tRaiseEvent " + Name + "Completed(Me, New " + Name + "CompletedEventArgs(e1))\r\n"
+						+ "\t\t\t\t\t\t\t\tRaiseEvent " + messageContainer + "Completed(Me, New " + messageContainer + "CompletedEventArgs(e1))\r\n"
 						+ "\t\t\t\t\t\t\t\tReturn\r\n"
 						+ "\t\t\t\t\t\t\tEnd If\r\n\r\n"
 
-						+ "\t\t\t\t\t\t\tDim args As " + Name + "CompletedEventArgs = New " + Name + "CompletedEventArgs(e2" + (resultValues.Count > 0 ? ", " + String.Join(", ", resultValues.ToArray()) : String.Empty) + ")\r\n"
-						+ "\t\t\t\t\t\t\tRaiseEvent " + Name + "Completed(Me, args)\r\n\r\n"
+						+ "\t\t\t\t\t\t\tDim args As " + messageContainer + "CompletedEventArgs = New " + messageContainer + "CompletedEventArgs(e2" + (resultValues.Count > 0 ? ", " + String.Join(", ", resultValues.ToArray()) : String.Empty) + ")\r\n"
+						+ "\t\t\t\t\t\t\tRaiseEvent " + messageContainer + "Completed(Me, args)\r\n\r\n"
 
 						+ "\t\t\t\t\t\tEnd Sub)\r\n");
                 }
