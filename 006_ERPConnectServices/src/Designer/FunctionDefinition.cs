@@ -872,7 +872,7 @@ namespace ERPConnectServices.Designer
 			{
 				// The return value is added to the event args only if it is not already there as a
 				// passed import, changing or table, to avoid a duplicate property.
-				if(returnType != "void" && !silverlightAsyncCallbackObjects.Contains(outputObjectVariable))
+				if(returnType != "void" && !silverlightAsyncCallbackObjects.Contains(outputObjectType == "IMPORT" && !string.IsNullOrEmpty(((ImportDefinition)outputObject).Variable) ? ((ImportDefinition)outputObject).Variable : outputObjectVariable))
 				{
 					string name = string.Empty;
 
@@ -926,7 +926,7 @@ namespace ERPConnectServices.Designer
 					Append("\t\t\t\t\t}\r\n\r\n").
 					AppendFormat("\t\t\t\t\tif({0}Completed != null)\r\n", methodName).
 					Append("\t\t\t\t\t{\r\n").
-					AppendFormat("\t\t\t\t\t\t{0}CompletedEventArgs args = new {0}CompletedEventArgs(e2,\r\n", methodName).
+					AppendFormat("\t\t\t\t\t\t{0}CompletedEventArgs args = new {0}CompletedEventArgs(e2{1}\r\n", methodName, silverlightCompletedEventArgsReturnValues.Count > 0 ? "," : string.Empty).
 					AppendFormat("\t\t\t\t\t\t\t{0}\r\n", string.Join(",\r\n\t\t\t\t\t\t\t", silverlightCompletedEventArgsReturnValues.ToArray())).
 					Append("\t\t\t\t\t\t);\r\n\r\n").
 					AppendFormat("\t\t\t\t\t\t{0}Completed(this, args);\r\n", methodName).
@@ -2048,11 +2048,11 @@ namespace ERPConnectServices.Designer
 			{
 				string methodName = string.IsNullOrEmpty(this.MethodName) ? this.Name : this.MethodName;
 
-				sbc.AppendFormat("\r\n\t\t{0} Event {1}Completed As EventHandler(Of {1}CompletedEventArgs)\r\n\r\n", this.AccessModifier.ToLower(), methodName);
+				sbc.AppendFormat("\r\n\t\t{0} Event {1}Completed As EventHandler(Of {1}CompletedEventArgs)\r\n\r\n", DesignHelper.GetAccessModifierVisualBasic(this.AccessModifier.ToLower()), methodName);
 
 				DesignHelper.WriteXmlCommentForVisualBasic(sbc, this.Description, "\t\t");
 
-				sbc.AppendFormat("\t\t{0} Sub {1}Async({2})\r\n\r\n", this.AccessModifier.ToLower(), methodName, string.Join(", ", parameters.ToArray())).
+				sbc.AppendFormat("\t\t{0} Sub {1}Async({2})\r\n\r\n", DesignHelper.GetAccessModifierVisualBasic(this.AccessModifier.ToLower()), methodName, string.Join(", ", parameters.ToArray())).
 					Append("\t\t\tEnsureClient()\r\n\r\n").
 					AppendFormat("\t\t\tClient.CreateFunctionAsync(\"{0}\",\r\n", this.Name).
 					Append("\t\t\t\tSub(s1, e1)\r\n\r\n").
@@ -2178,7 +2178,7 @@ namespace ERPConnectServices.Designer
 			}
 			else
 			{
-				if(returnType != "void" && !silverlightAsyncCallbackObjects.Contains(outputObjectVariable))
+				if(returnType != "void" && !silverlightAsyncCallbackObjects.Contains(outputObjectType == "IMPORT" && !string.IsNullOrEmpty(((ImportDefinition)outputObject).Variable) ? ((ImportDefinition)outputObject).Variable : outputObjectVariable))
 				{
 					string name = string.Empty;
 
@@ -2228,7 +2228,7 @@ namespace ERPConnectServices.Designer
 					AppendFormat("\t\t\t\t\t\t\t\tRaiseEvent {0}Completed(Me, New {0}CompletedEventArgs(e1))\r\n", methodName).
 					Append("\t\t\t\t\t\t\t\tReturn\r\n").
 					Append("\t\t\t\t\t\t\tEnd If\r\n\r\n").
-					AppendFormat("\t\t\t\t\t\t\tDim args As {0}CompletedEventArgs = New {0}CompletedEventArgs(e2, {1})\r\n", methodName, string.Join(", ", silverlightCompletedEventArgsReturnValues.ToArray())).
+					AppendFormat("\t\t\t\t\t\t\tDim args As {0}CompletedEventArgs = New {0}CompletedEventArgs(e2{1})\r\n", methodName, silverlightCompletedEventArgsReturnValues.Count > 0 ? ", " + string.Join(", ", silverlightCompletedEventArgsReturnValues.ToArray()) : string.Empty).
 					AppendFormat("\t\t\t\t\t\t\tRaiseEvent {0}Completed(Me, args)\r\n\r\n", methodName).
 					Append("\t\t\t\t\t\tEnd Sub)\r\n");
 			}
