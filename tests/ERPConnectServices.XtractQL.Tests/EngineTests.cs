@@ -127,10 +127,12 @@ namespace ERPConnectServices.XtractQL.Tests
         [InlineData("SELECT * FROM QUERY 'G|FLIGHTS'", "Name of SELECT-QUERY 'G|FLIGHTS' is not defined correctly.")]
         [InlineData("EXECUTE FUNCTION 'BAPI_AIRLINE_GETLIST' EXPORTS AIRLINE_ID = 'LH'", "Export parameter 'AIRLINE_ID' for EXECUTE command 'BAPI_AIRLINE_GETLIST' is not defined correctly or does not exist for the function.")]
         [InlineData("EXECUTE FUNCTION 'BAPI_AIRLINE_GETLIST' TABLES AIRLINE_LIST = @NOTABLE", "Could not assign scalar variable to structural parameter 'AIRLINE_LIST' for EXECUTE command 'BAPI_AIRLINE_GETLIST'.")]
-        public void Execute_ReportsStatementErrors(string query, string message)
+        public void Execute_ReportsStatementErrorsAndClosesItsConnection(string query, string message)
         {
-            XQLException error = Assert.Throws<XQLException>(() => Run(query));
+            R3Connection connection = new R3Connection(ConnectionString);
+            XQLException error = Assert.Throws<XQLException>(() => new XQL(connection, new XQLData()).Execute(query));
             Assert.Equal(message, error.Message);
+            Assert.False(connection.Ping());
         }
 
         [Fact]
