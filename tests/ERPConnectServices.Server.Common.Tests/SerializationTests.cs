@@ -161,5 +161,22 @@ namespace ERPConnectServices.Server.Common.Tests
             Assert.Null(function.Tables["MARA"].Rows[0]["NONE"]);
             Assert.Throws<ArgumentOutOfRangeException>(() => function.Tables["MARA"].Rows[0]["NONE"] = 1);
         }
+
+        [Fact]
+        public void ParameterSetByNameReplacesTheParameterAndAddedColumnsAreReported()
+        {
+            var function = new ERPFunction("F");
+            function.Exports.Add("MATNR", ERPType.CHAR, 18);
+            var parameter = new ERPParameter("MATNR", ERPType.CHAR, 18, 0, "M-01");
+            function.Exports["MATNR"] = parameter;
+            Assert.Same(parameter, function.Exports["MATNR"]);
+
+            var columns = new ERPTableColumnCollection();
+            int added = 0;
+            columns.CollectionChanged += (sender, e) => added += e.NewItems.Count;
+            columns.Add("MATNR", 18, ERPType.CHAR);
+            columns.Add("MENGE", 4, 0, ERPType.INT);
+            Assert.Equal(2, added);
+        }
     }
 }
