@@ -80,6 +80,22 @@ namespace BCSConnector.Tests
         }
 
         [Fact]
+        public void NumericDefaultValuesReadTheSameUnderAnyServerCulture()
+        {
+            var price = new Parameter { Name = "PRICE", Direction = DirectionType.In, RootTypeDescriptor = new TypeDescriptor { Name = "PRICE", TypeName = "System.String" } };
+            price.Properties["DefaultValue"] = "422.94";
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(422.94m, BCSConnector.Objects.Parameter.CreateFrom(price).GetValueOrDefault(null, "System.Decimal"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            }
+        }
+
+        [Fact]
         public void FinderOnTableRefusesLongWildcardsAndPassesOnSapWhereClauseErrors()
         {
             Method method = Model.Method("Table", "SCARR", Model.AirlineFields).In("CARRNAME", filter: FilterType.Wildcard).Return();
