@@ -378,9 +378,9 @@ namespace WebServiceDesigner
                     this.ActionViewTabControl.SelectedItem = selectedItem;
                 };
 
-                // The checks use the tab being left. Leaving Standard (index 0) pushes the grid
-                // edits into the mapping list. Leaving Advanced (index 1) must validate first,
-                // then rebuild the parameter grids from the mappings.
+                // SelectedIndex already names the tab being entered. Entering Standard (index 0)
+                // rebuilds the parameter grids from the mappings. Entering Advanced (index 1) must
+                // validate the grid edits first, then push them into the mapping list.
                 if (this.ActionViewTabControl.SelectedIndex == 0)
                     this.ViewModel.UpdateParameterMappings();
                 else if (this.ActionViewTabControl.SelectedIndex == 1)
