@@ -12,7 +12,7 @@ using Xunit;
 namespace ERPConnectServices.Tests
 {
     /// <summary>
-    /// Page jobs 3 to 5: the licence pages (no key is made: a pasted text that is no key is refused),
+    /// The licence pages (no key is made: a pasted text that is no key is refused),
     /// the web service pages over a package deployed to the farm, and the landing page.
     /// </summary>
     public class LicenceAndWebServicePageTests : AdminPageFixture

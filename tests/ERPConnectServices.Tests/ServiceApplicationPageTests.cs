@@ -9,7 +9,7 @@ using Xunit;
 namespace ERPConnectServices.Tests
 {
     /// <summary>
-    /// Page jobs 1 and 2: the service application dialog, the manage, test and objects pages, the
+    /// The service application dialog, the manage, test and objects pages, the
     /// server list, the version history and the test client, requested as a browser does.
     /// </summary>
     public class ServiceApplicationPageTests : AdminPageFixture
