@@ -191,12 +191,12 @@ namespace ERPConnectServices.Features.Feature
                     RegistryKey baseKey = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, server.Address);
                     if (baseKey != null)
                     {
-                        RegistryKey oserverInstall = baseKey.OpenSubKey(EventLogApplicationRegistryKeyPath, true);
-                        if (oserverInstall != null && oserverInstall.OpenSubKey(LoggingService.AreaName) != null)
+                        RegistryKey eventLogApplicationKey = baseKey.OpenSubKey(EventLogApplicationRegistryKeyPath, true);
+                        if (eventLogApplicationKey != null && eventLogApplicationKey.OpenSubKey(LoggingService.AreaName) != null)
                         {
                             // DeleteSubKey removes only a key without subkeys, and it throws if
                             // the area key has any.
-                            oserverInstall.DeleteSubKey(LoggingService.AreaName);
+                            eventLogApplicationKey.DeleteSubKey(LoggingService.AreaName);
                         }
                     }
                 }
