@@ -141,13 +141,13 @@ namespace ERPConnectServices
                         bool hasUsername = false;
                         bool hasPassword = false;
                         // Null fields, left by a failed read, are treated as an empty list.
-                        foreach (TargetApplicationField tmpField in fields ?? new List<TargetApplicationField>())
+                        foreach (TargetApplicationField field in fields ?? new List<TargetApplicationField>())
                         {
-                            if (tmpField.CredentialType == SecureStoreCredentialType.UserName)
+                            if (field.CredentialType == SecureStoreCredentialType.UserName)
                             {
                                 hasUsername = true;
                             }
-                            else if (tmpField.CredentialType == SecureStoreCredentialType.Password)
+                            else if (field.CredentialType == SecureStoreCredentialType.Password)
                             {
                                 hasPassword = true;
                             }
@@ -183,11 +183,11 @@ namespace ERPConnectServices
             {
                 // The farm property holds a semicolon separated list, e.g. "a;;b" gives two
                 // claims, for "a" and "b"; a missing property gives an empty list.
-                object tmp = SPFarm.Local.Properties["SystemAccountName"];
+                object systemAccountNames = SPFarm.Local.Properties["SystemAccountName"];
                 List<string> systemAccountsList = new List<string> { };
-                if (tmp != null)
+                if (systemAccountNames != null)
                 {
-                    systemAccountsList.AddRange(tmp.ToString().Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
+                    systemAccountsList.AddRange(systemAccountNames.ToString().Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
                     foreach (string systemAccount in systemAccountsList)
                     {
                         resultList.Add(SPClaimProviderManager.CreateUserClaim(systemAccount, SPOriginalIssuerType.Windows));
