@@ -99,10 +99,10 @@ namespace BCSConnector
                 "Checking SAP connection...",
                 () =>
                 {
-                    var cnctn = new R3Connection(connectionString);
-                    cnctn.Open();
-                    isUnicode = cnctn.IsUnicode;
-                    cnctn.Close();
+                    var connection = new R3Connection(connectionString);
+                    connection.Open();
+                    isUnicode = connection.IsUnicode;
+                    connection.Close();
                 },
                 ProgressDialogSettings.WithLabelOnly);
             if (pdr.OperationFailed)
@@ -137,9 +137,9 @@ namespace BCSConnector
                 "Checking SAP connection...",
                 () =>
                 {
-                    var cnctn = new R3Connection(connectionString);
-                    cnctn.Open();
-                    cnctn.Close();
+                    var connection = new R3Connection(connectionString);
+                    connection.Open();
+                    connection.Close();
                 },
                 ProgressDialogSettings.WithLabelOnly);
             if (pdr.OperationFailed)
