@@ -57,8 +57,8 @@ namespace BCSConnector
 
         private void OnPasswordBoxChanged(object sender, RoutedEventArgs e)
         {
-            PasswordBox pwdBx = sender as PasswordBox;
-            ViewModel.SharePointConnection.Password = pwdBx.Password;
+            PasswordBox passwordBox = sender as PasswordBox;
+            ViewModel.SharePointConnection.Password = passwordBox.Password;
         }
 
         private void OnTestConnectionCommandExecuted(object sender, EventArgs e)
