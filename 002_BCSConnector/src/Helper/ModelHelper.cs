@@ -157,7 +157,7 @@ namespace BCSConnector.Helper
                 {
                     if (!string.IsNullOrEmpty(xmlModelBackup))
                     {
-                        string[] importErros = null;
+                        string[] importErrors = null;
 
                         if (isCancelled)
                         {
@@ -166,14 +166,14 @@ namespace BCSConnector.Helper
 
                         // Uses the same package contents as the export, so model, properties,
                         // localized names and permissions all come back.
-                        modelReloaded = catalog.ImportPackage(xmlModelBackup, out importErros, Microsoft.SharePoint.BusinessData.Administration.Client.Parser.PackageContents.Model | Microsoft.SharePoint.BusinessData.Administration.Client.Parser.PackageContents.Properties | Microsoft.SharePoint.BusinessData.Administration.Client.Parser.PackageContents.LocalizedNames | Microsoft.SharePoint.BusinessData.Administration.Client.Parser.PackageContents.Permissions);
+                        modelReloaded = catalog.ImportPackage(xmlModelBackup, out importErrors, Microsoft.SharePoint.BusinessData.Administration.Client.Parser.PackageContents.Model | Microsoft.SharePoint.BusinessData.Administration.Client.Parser.PackageContents.Properties | Microsoft.SharePoint.BusinessData.Administration.Client.Parser.PackageContents.LocalizedNames | Microsoft.SharePoint.BusinessData.Administration.Client.Parser.PackageContents.Permissions);
                         // Any import error counts as a failed restore; the backup XML and errors
                         // go with the exception so the model is not lost.
-                        if (importErros != null && importErros.Length > 0)
+                        if (importErrors != null && importErrors.Length > 0)
                         {
                             modelReloaded = null;
                             StringBuilder errorMessage = new StringBuilder();
-                            foreach (string error in importErros)
+                            foreach (string error in importErrors)
                             {
                                 errorMessage.AppendLine(error);
                             }
