@@ -150,7 +150,7 @@ namespace ERPConnectServices
                 ClientCredentials.UserName.Password = password;
 
                 // For domain credentials, split provided userName into Domain and UserName
-                string[] userNameParts = loginName.ToString().Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] userNameParts = loginName.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
 
                 ClientCredentials.Windows.AllowedImpersonationLevel = System.Security.Principal.TokenImpersonationLevel.Impersonation;
 
