@@ -262,8 +262,8 @@ namespace ERPConnectServices.AdminUI
                     return;
                 }
 
-                (erpService as ERPConnectService).Unprovision();
-                (erpService as ERPConnectService).Delete();
+                erpService.Unprovision();
+                erpService.Delete();
             }
             catch (Exception exc)
             {
