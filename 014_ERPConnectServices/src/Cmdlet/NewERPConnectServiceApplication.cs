@@ -130,8 +130,8 @@ namespace ERPConnectServices.Cmdlet
                 // keep the instance
                 this.DataObject = aServiceApp;
 
-                // Settings are written only after the application exists. They are persisted by
-                // the single Update call further down.
+                // Settings are written only after the application exists; UpdateSetting persists
+                // each one as it is written.
                 if (this.Client != null)
                 {
                     this.DataObject.UpdateSetting(ERPConnectServiceSettings.SAPClient.Key, this.Client);

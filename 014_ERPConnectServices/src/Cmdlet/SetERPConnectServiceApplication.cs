@@ -195,7 +195,8 @@ namespace ERPConnectServices.Cmdlet
                     DataObject.DeleteSettingInternal(ERPConnectServiceSettings.SAPSystemNumber.Key);
                 }
 
-                // All setting changes are persisted together by this single Update call.
+                // UpdateSetting has persisted each setting it wrote; this Update persists the name,
+                // the pool and the removed settings.
                 DataObject.Update(true);
             }
         }
