@@ -825,39 +825,39 @@ namespace ERPConnectServices.Designer
 
 				if(projectType == ProjectType.Silverlight)
 				{
-                    // Despite its name, this variable is simply the output target: it holds the
-                    // shared outside-the-class builder or this method's own builder.
-                    StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+                    // The helper classes go to the shared outside-the-class builder or to this
+                    // method's own builder.
+                    StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
                     String messageContainer = String.IsNullOrEmpty(this.MethodName)? this.Name : this.MethodName;
 
 					// Class CompletedEventArgs
-					codeBuilderForXmlComment.AppendFormat("\r\n\t\t{0} partial class {1}CompletedEventArgs : BaseAsyncCompletedEventArgs\r\n", accessModifier, messageContainer);
-					codeBuilderForXmlComment.Append("\t\t{\r\n");
+					classBuilder.AppendFormat("\r\n\t\t{0} partial class {1}CompletedEventArgs : BaseAsyncCompletedEventArgs\r\n", accessModifier, messageContainer);
+					classBuilder.Append("\t\t{\r\n");
 
-					codeBuilderForXmlComment.AppendFormat("\t\t\t{0}\r\n", String.Join("\r\n\t\t\t", structureProperties.ToArray()));
+					classBuilder.AppendFormat("\t\t\t{0}\r\n", String.Join("\r\n\t\t\t", structureProperties.ToArray()));
 
-					codeBuilderForXmlComment.AppendFormat("\r\n\t\t\tinternal {0}CompletedEventArgs(CreateFunctionCompletedEventArgs e)\r\n", messageContainer);
-					codeBuilderForXmlComment.Append("\t\t\t\t: base(e.Results, e.Error, e.Cancelled)\r\n");
-					codeBuilderForXmlComment.Append("\t\t\t{\r\n");
-					codeBuilderForXmlComment.Append("\t\t\t}\r\n");
+					classBuilder.AppendFormat("\r\n\t\t\tinternal {0}CompletedEventArgs(CreateFunctionCompletedEventArgs e)\r\n", messageContainer);
+					classBuilder.Append("\t\t\t\t: base(e.Results, e.Error, e.Cancelled)\r\n");
+					classBuilder.Append("\t\t\t{\r\n");
+					classBuilder.Append("\t\t\t}\r\n");
 
-					codeBuilderForXmlComment.AppendFormat("\r\n\t\t\tinternal {0}CompletedEventArgs(ExecuteFunctionCompletedEventArgs e)\r\n", messageContainer);
-					codeBuilderForXmlComment.Append("\t\t\t\t: base(e.Results, e.Error, e.Cancelled)\r\n");
-					codeBuilderForXmlComment.Append("\t\t\t{\r\n");
-					codeBuilderForXmlComment.Append("\t\t\t}\r\n");
+					classBuilder.AppendFormat("\r\n\t\t\tinternal {0}CompletedEventArgs(ExecuteFunctionCompletedEventArgs e)\r\n", messageContainer);
+					classBuilder.Append("\t\t\t\t: base(e.Results, e.Error, e.Cancelled)\r\n");
+					classBuilder.Append("\t\t\t{\r\n");
+					classBuilder.Append("\t\t\t}\r\n");
 
                     // The full constructor is emitted only when at least one value is carried.
                     // With none, callers use the ExecuteFunctionCompletedEventArgs-only overload.
                     if(constructorParameters.Count > 0)
 					{
-						codeBuilderForXmlComment.AppendFormat("\r\n\t\t\tinternal {0}CompletedEventArgs(ExecuteFunctionCompletedEventArgs e, {1})\r\n", messageContainer, String.Join(", ", constructorParameters.ToArray()));
-						codeBuilderForXmlComment.Append("\t\t\t\t: base(e.Results, e.Error, e.Cancelled)\r\n");
-						codeBuilderForXmlComment.Append("\t\t\t{\r\n");
-						codeBuilderForXmlComment.AppendFormat("\t\t\t\t{0}\r\n", String.Join("\r\n\t\t\t\t", constructorParameterAssignments.ToArray()));
-						codeBuilderForXmlComment.Append("\t\t\t}\r\n");
+						classBuilder.AppendFormat("\r\n\t\t\tinternal {0}CompletedEventArgs(ExecuteFunctionCompletedEventArgs e, {1})\r\n", messageContainer, String.Join(", ", constructorParameters.ToArray()));
+						classBuilder.Append("\t\t\t\t: base(e.Results, e.Error, e.Cancelled)\r\n");
+						classBuilder.Append("\t\t\t{\r\n");
+						classBuilder.AppendFormat("\t\t\t\t{0}\r\n", String.Join("\r\n\t\t\t\t", constructorParameterAssignments.ToArray()));
+						classBuilder.Append("\t\t\t}\r\n");
 					}
 
-					codeBuilderForXmlComment.Append("\t\t}\r\n");
+					classBuilder.Append("\t\t}\r\n");
 				}
 
 				// The return type's class is generated first, and the Passed-import loop below
@@ -874,9 +874,9 @@ namespace ERPConnectServices.Designer
 						// an ABAP structure from being written twice.
 						if(DesignHelper.CanGenerateClass(returnType, reuseClasses, "S|" + importDefinition.ABAPStructureName, generatedObjectMap))
 						{
-						    StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-							WriteStructureCSharp(codeBuilderForXmlComment, returnType, importDefinition.StructureFields, accessModifier, importDefinition.FixedLength, importDefinition.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-							this.WriteStructureAndTableRecursive(projectType, true, codeBuilderForXmlComment, importDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+						    StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+							WriteStructureCSharp(classBuilder, returnType, importDefinition.StructureFields, accessModifier, importDefinition.FixedLength, importDefinition.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+							this.WriteStructureAndTableRecursive(projectType, true, classBuilder, importDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 						}
 					}
                     else if(importDefinition.DataType == "ITAB")
@@ -886,9 +886,9 @@ namespace ERPConnectServices.Designer
 							string structureName = String.IsNullOrEmpty(importDefinition.StructureName) ? importDefinition.Name + "Structure" : importDefinition.StructureName;
 							structureName = DesignHelper.GetReuseClass(structureName, reuseClasses, "S|" + importDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 							string structureCollection = structureName + "Collection";
-						    StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-							WriteTableCSharp(projectType, codeBuilderForXmlComment, importDefinition.Name, tableName, structureName, structureCollection, importDefinition.StructureFields, importDefinition.FixedLength, importDefinition.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-							this.WriteStructureAndTableRecursive(projectType, true, codeBuilderForXmlComment, importDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+						    StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+							WriteTableCSharp(projectType, classBuilder, importDefinition.Name, tableName, structureName, structureCollection, importDefinition.StructureFields, importDefinition.FixedLength, importDefinition.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+							this.WriteStructureAndTableRecursive(projectType, true, classBuilder, importDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 						}
 				}
 
@@ -903,9 +903,9 @@ namespace ERPConnectServices.Designer
 
 							if(returnType != structureName && DesignHelper.CanGenerateClass(structureName, reuseClasses, "S|" + i.ABAPStructureName, generatedObjectMap))
 							{
-								StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-								WriteStructureCSharp(codeBuilderForXmlComment, structureName, i.StructureFields, accessModifier, i.FixedLength, i.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-								this.WriteStructureAndTableRecursive(projectType, true, codeBuilderForXmlComment, i.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+								WriteStructureCSharp(classBuilder, structureName, i.StructureFields, accessModifier, i.FixedLength, i.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								this.WriteStructureAndTableRecursive(projectType, true, classBuilder, i.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 							}
 						}
 						else if(i.DataType == "ITAB")
@@ -920,9 +920,9 @@ namespace ERPConnectServices.Designer
 								// generatedObjectMap alone.
 								structureName = DesignHelper.GetReuseClass(structureName, reuseClasses, "S|" + i.ABAPStructureName, generatedObjectMap);
 								String structureCollection = structureName + "Collection";
-							    StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-								WriteTableCSharp(projectType, codeBuilderForXmlComment, i.Name, tableName, structureName, structureCollection, i.StructureFields, i.FixedLength, i.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-								this.WriteStructureAndTableRecursive(projectType, true, codeBuilderForXmlComment, i.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+							    StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+								WriteTableCSharp(projectType, classBuilder, i.Name, tableName, structureName, structureCollection, i.StructureFields, i.FixedLength, i.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								this.WriteStructureAndTableRecursive(projectType, true, classBuilder, i.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 							}
 						}
 					}
@@ -937,9 +937,9 @@ namespace ERPConnectServices.Designer
 							structureName = DesignHelper.GetReuseClass(structureName, reuseClasses, "S|" + e.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 							if(DesignHelper.CanGenerateClass(structureName, reuseClasses, "S|" + e.ABAPStructureName, generatedObjectMap))
 							{
-								StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-								WriteStructureCSharp(codeBuilderForXmlComment, structureName, e.StructureFields, accessModifier, e.FixedLength, e.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-								this.WriteStructureAndTableRecursive(projectType, true, codeBuilderForXmlComment, e.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+								WriteStructureCSharp(classBuilder, structureName, e.StructureFields, accessModifier, e.FixedLength, e.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								this.WriteStructureAndTableRecursive(projectType, true, classBuilder, e.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 							}
 						}
 						else if(e.DataType == "ITAB")
@@ -952,9 +952,9 @@ namespace ERPConnectServices.Designer
 								String structureName = String.IsNullOrEmpty(e.StructureName) ? e.Name + "Structure" : e.StructureName;
 								structureName = DesignHelper.GetReuseClass(structureName, reuseClasses, "S|" + e.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 								String structureCollection = structureName + "Collection";
-							    StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-								WriteTableCSharp(projectType, codeBuilderForXmlComment, e.Name, tableName, structureName, structureCollection, e.StructureFields, e.FixedLength, e.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-								this.WriteStructureAndTableRecursive(projectType, true, codeBuilderForXmlComment, e.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+							    StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+								WriteTableCSharp(projectType, classBuilder, e.Name, tableName, structureName, structureCollection, e.StructureFields, e.FixedLength, e.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								this.WriteStructureAndTableRecursive(projectType, true, classBuilder, e.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 							}
 						}
 					}
@@ -969,9 +969,9 @@ namespace ERPConnectServices.Designer
 							structureName = DesignHelper.GetReuseClass(structureName, reuseClasses, "S|" + c.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 							if(DesignHelper.CanGenerateClass(structureName, reuseClasses, "S|" + c.ABAPStructureName, generatedObjectMap))
 							{
-								StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-								WriteStructureCSharp(codeBuilderForXmlComment, structureName, c.StructureFields, accessModifier, c.FixedLength, c.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-								this.WriteStructureAndTableRecursive(projectType, true, codeBuilderForXmlComment, c.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+								WriteStructureCSharp(classBuilder, structureName, c.StructureFields, accessModifier, c.FixedLength, c.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								this.WriteStructureAndTableRecursive(projectType, true, classBuilder, c.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 							}
 						}
 						else if(c.DataType == "ITAB")
@@ -984,9 +984,9 @@ namespace ERPConnectServices.Designer
 								string structureName = String.IsNullOrEmpty(c.StructureName) ? c.Name + "Structure" : c.StructureName;
 								structureName = DesignHelper.GetReuseClass(structureName, reuseClasses, "S|" + c.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 								string structureCollection = structureName + "Collection";
-							    StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-								WriteTableCSharp(projectType, codeBuilderForXmlComment, c.Name, tableName, structureName, structureCollection, c.StructureFields, c.FixedLength, c.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-								this.WriteStructureAndTableRecursive(projectType, true, codeBuilderForXmlComment, c.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+							    StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+								WriteTableCSharp(projectType, classBuilder, c.Name, tableName, structureName, structureCollection, c.StructureFields, c.FixedLength, c.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								this.WriteStructureAndTableRecursive(projectType, true, classBuilder, c.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 							}
 						}
 					}
@@ -1003,8 +1003,8 @@ namespace ERPConnectServices.Designer
 							String structureName = String.IsNullOrEmpty(t.StructureName) ? t.Name + "Structure" : t.StructureName;
 							structureName = DesignHelper.GetReuseClass(structureName, reuseClasses, "S|" + t.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 							String structureCollection = structureName + "Collection";
-						    StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-							WriteTableCSharp(projectType, codeBuilderForXmlComment, t.Name, tableName, structureName, structureCollection, t.StructureFields, t.FixedLength, t.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+						    StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+							WriteTableCSharp(projectType, classBuilder, t.Name, tableName, structureName, structureCollection, t.StructureFields, t.FixedLength, t.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 						}
 					}
 
@@ -1997,32 +1997,32 @@ namespace ERPConnectServices.Designer
 
 				if(projectType == ProjectType.Silverlight)
 				{
-                    StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+                    StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
                     String messageContainer = String.IsNullOrEmpty(this.MethodName)? this.Name : this.MethodName;
 
 					// Class CompletedEventArgs
-					codeBuilderForXmlComment.AppendFormat("\r\n\t\tPartial {0} Class {1}CompletedEventArgs\r\n", accessModifier, messageContainer)
+					classBuilder.AppendFormat("\r\n\t\tPartial {0} Class {1}CompletedEventArgs\r\n", accessModifier, messageContainer)
 						.AppendFormat("\t\t\tInherits BaseAsyncCompletedEventArgs\r\n\r\n", accessModifier, messageContainer);
 
-					codeBuilderForXmlComment.AppendFormat("\t\t\t{0}\r\n", String.Join("\r\n\t\t\t", structureProperties.ToArray()));
+					classBuilder.AppendFormat("\t\t\t{0}\r\n", String.Join("\r\n\t\t\t", structureProperties.ToArray()));
 
-					codeBuilderForXmlComment.Append("\r\n\t\t\tFriend Sub New(ByVal e As CreateFunctionCompletedEventArgs)\r\n");
-					codeBuilderForXmlComment.Append("\t\t\t\tMyBase.New(e.Results, e.Error, e.Cancelled)\r\n");
-					codeBuilderForXmlComment.Append("\t\t\tEnd Sub\r\n");
+					classBuilder.Append("\r\n\t\t\tFriend Sub New(ByVal e As CreateFunctionCompletedEventArgs)\r\n");
+					classBuilder.Append("\t\t\t\tMyBase.New(e.Results, e.Error, e.Cancelled)\r\n");
+					classBuilder.Append("\t\t\tEnd Sub\r\n");
 					
-					codeBuilderForXmlComment.Append("\r\n\t\t\tFriend Sub New(ByVal e As ExecuteFunctionCompletedEventArgs)\r\n");
-					codeBuilderForXmlComment.Append("\t\t\t\tMyBase.New(e.Results, e.Error, e.Cancelled)\r\n");
-					codeBuilderForXmlComment.Append("\t\t\tEnd Sub\r\n");
+					classBuilder.Append("\r\n\t\t\tFriend Sub New(ByVal e As ExecuteFunctionCompletedEventArgs)\r\n");
+					classBuilder.Append("\t\t\t\tMyBase.New(e.Results, e.Error, e.Cancelled)\r\n");
+					classBuilder.Append("\t\t\tEnd Sub\r\n");
 
                     if(constructorParameters.Count > 0)
 					{
-						codeBuilderForXmlComment.AppendFormat("\r\n\t\t\tFriend Sub New(ByVal e As ExecuteFunctionCompletedEventArgs, {1})\r\n", messageContainer, String.Join(", ", constructorParameters.ToArray()));
-						codeBuilderForXmlComment.Append("\t\t\t\tMyBase.New(e.Results, e.Error, e.Cancelled)\r\n");
-						codeBuilderForXmlComment.AppendFormat("\t\t\t\t{0}\r\n", String.Join("\r\n\t\t\t\t", constructorParameterAssignments.ToArray()));
-						codeBuilderForXmlComment.Append("\t\t\tEnd Sub\r\n");
+						classBuilder.AppendFormat("\r\n\t\t\tFriend Sub New(ByVal e As ExecuteFunctionCompletedEventArgs, {1})\r\n", messageContainer, String.Join(", ", constructorParameters.ToArray()));
+						classBuilder.Append("\t\t\t\tMyBase.New(e.Results, e.Error, e.Cancelled)\r\n");
+						classBuilder.AppendFormat("\t\t\t\t{0}\r\n", String.Join("\r\n\t\t\t\t", constructorParameterAssignments.ToArray()));
+						classBuilder.Append("\t\t\tEnd Sub\r\n");
 					}
 
-					codeBuilderForXmlComment.Append("\t\tEnd Class\r\n");
+					classBuilder.Append("\t\tEnd Class\r\n");
 				}
 
 				if(resultObject != null && resultObject is ImportDefinition)
@@ -2033,9 +2033,9 @@ namespace ERPConnectServices.Designer
 					{
 						if(DesignHelper.CanGenerateClass(returnType, reuseClasses, "S|" + importDefinition.ABAPStructureName, generatedObjectMap))
 						{
-						    StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-							WriteStructureVisualBasic(codeBuilderForXmlComment, returnType, importDefinition.StructureFields, accessModifier, importDefinition.FixedLength, importDefinition.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-							this.WriteStructureAndTableRecursive(projectType, false, codeBuilderForXmlComment, importDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+						    StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+							WriteStructureVisualBasic(classBuilder, returnType, importDefinition.StructureFields, accessModifier, importDefinition.FixedLength, importDefinition.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+							this.WriteStructureAndTableRecursive(projectType, false, classBuilder, importDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 						}
 					}
                     else if(importDefinition.DataType == "ITAB")
@@ -2045,9 +2045,9 @@ namespace ERPConnectServices.Designer
 							string structureName = String.IsNullOrEmpty(importDefinition.StructureName) ? importDefinition.Name + "Structure" : importDefinition.StructureName;
 							structureName = DesignHelper.GetReuseClass(structureName, reuseClasses, "S|" + importDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 							string structureCollection = structureName + "Collection";
-						    StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-							WriteTableVisualBasic(projectType, codeBuilderForXmlComment, importDefinition.Name, tableName, structureName, structureCollection, importDefinition.StructureFields, importDefinition.FixedLength, importDefinition.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-							this.WriteStructureAndTableRecursive(projectType, false, codeBuilderForXmlComment, importDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+						    StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+							WriteTableVisualBasic(projectType, classBuilder, importDefinition.Name, tableName, structureName, structureCollection, importDefinition.StructureFields, importDefinition.FixedLength, importDefinition.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+							this.WriteStructureAndTableRecursive(projectType, false, classBuilder, importDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 						}
 				}
 
@@ -2062,9 +2062,9 @@ namespace ERPConnectServices.Designer
 
 							if(returnType != structureName && DesignHelper.CanGenerateClass(structureName, reuseClasses, "S|" + i.ABAPStructureName, generatedObjectMap))
 							{
-								StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-								WriteStructureVisualBasic(codeBuilderForXmlComment, structureName, i.StructureFields, accessModifier, i.FixedLength, i.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-								this.WriteStructureAndTableRecursive(projectType, false, codeBuilderForXmlComment, i.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+								WriteStructureVisualBasic(classBuilder, structureName, i.StructureFields, accessModifier, i.FixedLength, i.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								this.WriteStructureAndTableRecursive(projectType, false, classBuilder, i.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 							}
 						}
 						else if(i.DataType == "ITAB")
@@ -2076,9 +2076,9 @@ namespace ERPConnectServices.Designer
 								String structureName = String.IsNullOrEmpty(i.StructureName) ? i.Name + "Structure" : i.StructureName;
 								structureName = DesignHelper.GetReuseClass(structureName, reuseClasses, "S|" + i.ABAPStructureName, generatedObjectMap);
 								String structureCollection = structureName + "Collection";
-							    StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-								WriteTableVisualBasic(projectType, codeBuilderForXmlComment, i.Name, tableName, structureName, structureCollection, i.StructureFields, i.FixedLength, i.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-								this.WriteStructureAndTableRecursive(projectType, false, codeBuilderForXmlComment, i.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+							    StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+								WriteTableVisualBasic(projectType, classBuilder, i.Name, tableName, structureName, structureCollection, i.StructureFields, i.FixedLength, i.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								this.WriteStructureAndTableRecursive(projectType, false, classBuilder, i.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 							}
 						}
 					}
@@ -2093,9 +2093,9 @@ namespace ERPConnectServices.Designer
 							structureName = DesignHelper.GetReuseClass(structureName, reuseClasses, "S|" + e.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 							if(DesignHelper.CanGenerateClass(structureName, reuseClasses, "S|" + e.ABAPStructureName, generatedObjectMap))
 							{
-								StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-								WriteStructureVisualBasic(codeBuilderForXmlComment, structureName, e.StructureFields, accessModifier, e.FixedLength, e.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-								this.WriteStructureAndTableRecursive(projectType, false, codeBuilderForXmlComment, e.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+								WriteStructureVisualBasic(classBuilder, structureName, e.StructureFields, accessModifier, e.FixedLength, e.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								this.WriteStructureAndTableRecursive(projectType, false, classBuilder, e.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 							}
 						}
 						else if(e.DataType == "ITAB")
@@ -2107,9 +2107,9 @@ namespace ERPConnectServices.Designer
 								String structureName = String.IsNullOrEmpty(e.StructureName) ? e.Name + "Structure" : e.StructureName;
 								structureName = DesignHelper.GetReuseClass(structureName, reuseClasses, "S|" + e.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 								String structureCollection = structureName + "Collection";
-							    StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-								WriteTableVisualBasic(projectType, codeBuilderForXmlComment, e.Name, tableName, structureName, structureCollection, e.StructureFields, e.FixedLength, e.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-								this.WriteStructureAndTableRecursive(projectType, false, codeBuilderForXmlComment, e.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+							    StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+								WriteTableVisualBasic(projectType, classBuilder, e.Name, tableName, structureName, structureCollection, e.StructureFields, e.FixedLength, e.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								this.WriteStructureAndTableRecursive(projectType, false, classBuilder, e.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 							}
 						}
 					}
@@ -2124,9 +2124,9 @@ namespace ERPConnectServices.Designer
 							structureName = DesignHelper.GetReuseClass(structureName, reuseClasses, "S|" + c.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 							if(DesignHelper.CanGenerateClass(structureName, reuseClasses, "S|" + c.ABAPStructureName, generatedObjectMap))
 							{
-								StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-								WriteStructureVisualBasic(codeBuilderForXmlComment, structureName, c.StructureFields, accessModifier, c.FixedLength, c.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-								this.WriteStructureAndTableRecursive(projectType, false, codeBuilderForXmlComment, c.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+								WriteStructureVisualBasic(classBuilder, structureName, c.StructureFields, accessModifier, c.FixedLength, c.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								this.WriteStructureAndTableRecursive(projectType, false, classBuilder, c.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 							}
 						}
 						else if(c.DataType == "ITAB")
@@ -2138,9 +2138,9 @@ namespace ERPConnectServices.Designer
 								string structureName = String.IsNullOrEmpty(c.StructureName) ? c.Name + "Structure" : c.StructureName;
 								structureName = DesignHelper.GetReuseClass(structureName, reuseClasses, "S|" + c.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 								string structureCollection = structureName + "Collection";
-							    StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-								WriteTableVisualBasic(projectType, codeBuilderForXmlComment, c.Name, tableName, structureName, structureCollection, c.StructureFields, c.FixedLength, c.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-								this.WriteStructureAndTableRecursive(projectType, false, codeBuilderForXmlComment, c.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+							    StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+								WriteTableVisualBasic(projectType, classBuilder, c.Name, tableName, structureName, structureCollection, c.StructureFields, c.FixedLength, c.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+								this.WriteStructureAndTableRecursive(projectType, false, classBuilder, c.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 							}
 						}
 					}
@@ -2157,8 +2157,8 @@ namespace ERPConnectServices.Designer
 							String structureName = String.IsNullOrEmpty(t.StructureName) ? t.Name + "Structure" : t.StructureName;
 							structureName = DesignHelper.GetReuseClass(structureName, reuseClasses, "S|" + t.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 							String structureCollection = structureName + "Collection";
-						    StringBuilder codeBuilderForXmlComment = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
-							WriteTableVisualBasic(projectType, codeBuilderForXmlComment, t.Name, tableName, structureName, structureCollection, t.StructureFields, t.FixedLength, t.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+						    StringBuilder classBuilder = createObjectsOutsideOfContextClass ? outsideOfContextClassCode : codeBuilder;
+							WriteTableVisualBasic(projectType, classBuilder, t.Name, tableName, structureName, structureCollection, t.StructureFields, t.FixedLength, t.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
 						}
 					}
 
