@@ -68,8 +68,8 @@ namespace ERPConnectServices.Designer
     {
       if( string.IsNullOrEmpty(connectionString) ) return string.Empty;
 
-      bool ccc = false;
-      var sbcs = new System.Text.StringBuilder();
+      bool converted = false;
+      var sapConnectionString = new System.Text.StringBuilder();
       foreach( string v in (connectionString ?? string.Empty).Split(",;".ToCharArray()) ) {
         string[] kv = v.Split("=".ToCharArray());
         // A pair whose value holds a further '=' splits into more than two parts and is ignored.
@@ -78,35 +78,35 @@ namespace ERPConnectServices.Designer
           string s = kv[1].Trim("'\"".ToCharArray());
           switch( k ) {
           case "CLIENT":
-            ccc = true;
-            this.AddValueToConnectionString(sbcs, "CLIENT", s);
+            converted = true;
+            this.AddValueToConnectionString(sapConnectionString, "CLIENT", s);
             break;
           case "LANGUAGE":
-            ccc = true;
-            this.AddValueToConnectionString(sbcs, "LANG", s);
+            converted = true;
+            this.AddValueToConnectionString(sapConnectionString, "LANG", s);
             break;
           case "USERNAME":
-            ccc = true;
-            this.AddValueToConnectionString(sbcs, "USER", s);
+            converted = true;
+            this.AddValueToConnectionString(sapConnectionString, "USER", s);
             break;
           case "PASSWORD":
-            ccc = true;
-            this.AddValueToConnectionString(sbcs, "PASSWD", s);
+            converted = true;
+            this.AddValueToConnectionString(sapConnectionString, "PASSWD", s);
             break;
           case "HOST":
-            ccc = true;
-            this.AddValueToConnectionString(sbcs, "ASHOST", s);
+            converted = true;
+            this.AddValueToConnectionString(sapConnectionString, "ASHOST", s);
             break;
           case "SYSTEM":
           case "SYSTEMNUMBER":
-            ccc = true;
-            this.AddValueToConnectionString(sbcs, "SYSNR", s);
+            converted = true;
+            this.AddValueToConnectionString(sapConnectionString, "SYSNR", s);
             break;
           }
         }
       }
 
-      return ccc ? sbcs.ToString() : connectionString;
+      return converted ? sapConnectionString.ToString() : connectionString;
     }
 
     /// <summary>
