@@ -182,23 +182,9 @@ namespace WebServiceDesigner
         {
             this.Execute(() =>
             {
-                // The Tag set on each grid's "..." button in XAML picks the grid. These strings
-                // must match those Tags exactly, or no grid is found and the click does nothing.
-                string targetType = (sender as Button).Tag as string;
-                MappingBindingInfo mappingItem = null;
-
-                if (targetType == "Export")
-                    mappingItem = this.ExportMappingsGrid.SelectedItem as MappingBindingInfo;
-                else if (targetType == "Import")
-                    mappingItem = this.ImportMappingsGrid.SelectedItem as MappingBindingInfo;
-                else if (targetType == "Changing")
-                    mappingItem = this.ChangingMappingsGrid.SelectedItem as MappingBindingInfo;
-                else if (targetType == "ChangingOutput")
-                    mappingItem = this.ChangingOutputMappingsGrid.SelectedItem as MappingBindingInfo;
-                else if (targetType == "Table")
-                    mappingItem = this.TableMappingsGrid.SelectedItem as MappingBindingInfo;
-                else if (targetType == "TableOutput")
-                    mappingItem = this.TableOutputMappingsGrid.SelectedItem as MappingBindingInfo;
+                // The "..." button sits inside a row, so its data context is the binding of the
+                // clicked row, whichever row of its grid is currently selected.
+                MappingBindingInfo mappingItem = (sender as Button).DataContext as MappingBindingInfo;
 
                 if (mappingItem == null)
                     return;
