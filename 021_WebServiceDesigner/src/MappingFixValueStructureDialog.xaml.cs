@@ -29,9 +29,9 @@ namespace WebServiceDesigner
 		{
 			this.Execute(() =>
 			{
-				// Assumes a selected row; with nothing selected, mapping is null and the dialog is
-				// never opened.
-				MappingSetterInfo mapping = MappingsGrid.SelectedItem as MappingSetterInfo;
+				// The "..." button sits inside a row, so its data context is the setter of the
+				// clicked row, whichever row is currently selected.
+				MappingSetterInfo mapping = ((FrameworkElement)sender).DataContext as MappingSetterInfo;
 				MappingItemCollection inputDataItems = MappingItemHelper.GetItemCollectionForFields(ViewModel.Fields, true);
 				// Function items come from the FunctionActivityInfo held in ObjectContext, not
 				// from this dialog's arguments.
