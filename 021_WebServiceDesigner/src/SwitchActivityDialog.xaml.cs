@@ -90,7 +90,9 @@ namespace WebServiceDesigner
                     // for the data type to match the checked variable.
                     if (operation.Variables[selectedVariable] != null)
                     {
-                        var selectedSwitchCase = SwitchCasesGrid.SelectedItem as SwitchCaseBindingInfo;
+                        // The "..." button sits inside a row, so its data context is the case of the
+                        // clicked row, whichever row is currently selected.
+                        var selectedSwitchCase = ((FrameworkElement)sender).DataContext as SwitchCaseBindingInfo;
                         var dataType = operation.Variables[selectedVariable].DataType;
                         // The expression dialog needs both a selected case and a typed variable;
                         // otherwise the click does nothing.
