@@ -88,10 +88,9 @@ namespace WebServiceDesigner.ViewModels
                 // An unknown collection name leaves dataType empty before lookup.
                 DataType collectionItemDataType = DataTypeHelper.GetDataType(dataType);
 
-                Variables.Clear();
-                // Only variables whose type name equals the resolved type's name are offered; the
-                // list is refilled in place, so no change notification is raised for it.
-                Variables.AddRange(definition.Variables.
+                // Only variables whose type name equals the resolved type's name are offered; a
+                // new list is assigned through the setter, so a change notification is raised.
+                Variables = new List<string>(definition.Variables.
                     Where(v => v.DataType == collectionItemDataType.Name).
                     Select(v => v.Name));
 
