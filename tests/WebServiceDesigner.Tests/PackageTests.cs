@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Xml;
 using WebServiceDesigner.Core;
 using WebServiceDesigner.DataModels;
 using WebServiceDesigner.Helpers;
@@ -91,6 +93,54 @@ namespace WebServiceDesigner.Tests
                 Assert.False(ExpressionHelper.Validate("total", "${Variable:missing} + 1", "Int32", objects, out error));
                 Assert.Contains("${Variable:missing}", error);
             }
+        }
+
+        [Fact]
+        public void SavedSwitchesAndMappingsLoadAsTheyWere()
+        {
+            // Cases in another order than their branches stay paired with them.
+            var switchActivity = new SwitchActivityInfo { Variable = "total" };
+            foreach (var id in new[] { "1", "2", "3" })
+                switchActivity.Branches.Add(new BranchInfo { ID = id, Label = "Branch " + id });
+            foreach (var id in new[] { "3", "1", "2" })
+                switchActivity.SwitchCases.Add(new SwitchCaseInfo { ID = id, Expression = id });
+            var loaded = ActivityInfo.CreateFromXml<SwitchActivityInfo>(SaveAndLoad(switchActivity.ToXml));
+            foreach (SwitchCaseInfo switchCase in loaded.SwitchCases)
+                Assert.Equal("Branch " + switchCase.Expression, loaded.Branches[switchCase.ID].Label);
+
+            // A table mapping with rows loads unchanged; a new mapping, still without a name, saves.
+            var mapping = new MappingInfo(MappingDirections.Output) { Name = "ORDERS", DataType = "Table" };
+            var row = new MappingRowInfo();
+            row.Setters.Add(new MappingSetterInfo { Name = "ID", DataType = "String", Value = "1" });
+            mapping.Rows.Add(row);
+            Assert.False(MappingInfo.CreateFromXml(SaveAndLoad(mapping.ToXml)).HasChanges);
+            Assert.Equal("Output", SaveAndLoad(new MappingInfo(MappingDirections.Output).ToXml).Attributes["Direction"].Value);
+        }
+
+        [Fact]
+        public void GeneratedCodeKeepsBackslashesAndFloatsAsDouble()
+        {
+            var package = TestData.LoadOrders();
+            using (ObjectContext.BeginScope())
+            {
+                ObjectContext.Set(package);
+                Assert.Equal("\"C:\\\\Orders\"", SourceCodeHelper.GetDefaultValue("String".GetDataType(), @"C:\Orders"));
+            }
+            Assert.Equal("Double", DataTypeHelper.GetDataTypeFromABAPType("F"));
+
+            package.Description = @"Orders of C:\Orders";
+            string service = package.GenerateSourceCodes(false)[@"ISAPI\Orders.svc"];
+            Assert.Contains(@"Description = ""Orders of C:\\Orders""", service);
+        }
+
+        static XmlNode SaveAndLoad(Action<XmlTextWriter> save)
+        {
+            var text = new StringWriter();
+            using (var writer = new XmlTextWriter(text))
+                save(writer);
+            var document = new XmlDocument();
+            document.LoadXml(text.ToString());
+            return document.DocumentElement;
         }
     }
 }
