@@ -249,7 +249,7 @@ namespace WebServiceDesigner.DataModels
 			string returnTypeName = string.Empty;
 
 			var requestContract = GetRequestDataType();
-			var responsContract = GetResponseDataType();
+			var responseContract = GetResponseDataType();
 			var signature = GetSignatureForECSCore(out returnTypeName);
 			// For a REST API the method header is written here; other API types emit only the
 			// Execute body.
@@ -371,10 +371,10 @@ namespace WebServiceDesigner.DataModels
 			{
 				// With out parameters the return type is the Response class, so every value is
 				// copied into it by its upper-cased name.
-				if (responsContract != null)
+				if (responseContract != null)
 				{
 					serviceCode.AppendLine();
-					serviceCode.AppendLineWithIndent("{0} response = new {0}();", responsContract.Name);
+					serviceCode.AppendLineWithIndent("{0} response = new {0}();", responseContract.Name);
 					serviceCode.AppendLineWithIndent("response.{0} = {1};", returnParameter.Name.UppercaseFirst(), returnParameter.Name);
 					foreach (var parameterInfo in outParameters)
 					{
