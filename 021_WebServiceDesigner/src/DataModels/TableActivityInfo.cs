@@ -189,8 +189,8 @@ namespace WebServiceDesigner.DataModels
 			// first, so loading into an object that already has items gives duplicates.
 			foreach (XmlNode fieldNode in tableNode.SelectNodes("Fields/Field"))
 				obj.Fields.Add(FieldInfo.CreateFromXml(fieldNode));
-			foreach (XmlNode wherClauseParameterNode in tableNode.SelectNodes("WhereClauseParameters/WhereClauseParameter"))
-				obj.WhereClauseParameters.Add(TableWhereClauseParameterInfo.CreateFromXml(wherClauseParameterNode));
+			foreach (XmlNode whereClauseParameterNode in tableNode.SelectNodes("WhereClauseParameters/WhereClauseParameter"))
+				obj.WhereClauseParameters.Add(TableWhereClauseParameterInfo.CreateFromXml(whereClauseParameterNode));
 			foreach (XmlNode mappingNode in tableNode.SelectNodes("Mappings/Mapping"))
 				obj.Mappings.Add(MappingInfo.CreateFromXml(mappingNode));
 		}
