@@ -173,20 +173,20 @@ namespace WebServiceDesigner.ViewModels
                     }
                     else
                     {
-                        IEnumerable<MappingItem> v = null;
+                        IEnumerable<MappingItem> items = null;
                         if (ObjectType == MappingObjectTypes.Table)
-                            v = MappingItemHelper.GetItemCollectionForParametersAndVariablesAndTableParameters(ObjectContext.Get<TableActivityInfo>());
+                            items = MappingItemHelper.GetItemCollectionForParametersAndVariablesAndTableParameters(ObjectContext.Get<TableActivityInfo>());
                         else
-                            v = MappingItemHelper.GetItemCollectionForParametersAndVariablesAndFunctionParameters(ObjectContext.Get<FunctionActivityInfo>());
+                            items = MappingItemHelper.GetItemCollectionForParametersAndVariablesAndFunctionParameters(ObjectContext.Get<FunctionActivityInfo>());
 
                         // validate expression
-                        string message1 = string.Empty;
+                        string expressionMessage = string.Empty;
                         // The expression is checked against the operation parameters, the
                         // variables and the activity's parameters, which are the names it may
                         // reference.
-                        if (!ExpressionHelper.Validate(SelectedTarget.Name, Mapping.Value, SelectedTarget.DataType, v, out message1))
+                        if (!ExpressionHelper.Validate(SelectedTarget.Name, Mapping.Value, SelectedTarget.DataType, items, out expressionMessage))
                         {
-                            message = message1;
+                            message = expressionMessage;
                         }
                     }
                 }
