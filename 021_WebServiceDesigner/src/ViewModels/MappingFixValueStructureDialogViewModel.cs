@@ -80,10 +80,10 @@ namespace WebServiceDesigner.ViewModels
             FunctionActivityInfo function = Core.ObjectContext.Get<FunctionActivityInfo>();
             // Fields of the structure are made available as mapping items so one setter's
             // expression may refer to another field.
-            MappingItemCollection itemCollection1 = MappingItemHelper.GetItemCollectionForFields(Fields, true);
+            MappingItemCollection fieldItems = MappingItemHelper.GetItemCollectionForFields(Fields, true);
             // Union removes duplicates using MappingItem equality, so an item present in both
             // sources is offered once.
-            IEnumerable<MappingItem> itemCollection2 = MappingItemHelper.GetItemCollectionForParametersAndVariablesAndFunctionParameters(function).Union(itemCollection1);
+            IEnumerable<MappingItem> availableItems = MappingItemHelper.GetItemCollectionForParametersAndVariablesAndFunctionParameters(function).Union(fieldItems);
 
             // Validate setter values
             foreach (MappingSetterInfo setter in Setters)
@@ -105,7 +105,7 @@ namespace WebServiceDesigner.ViewModels
             // The helper is not called when no setter has a value, leaving the message null.
             if (expressionItems.Count > 0)
             {
-                if (!ExpressionHelper.Validate(expressionItems, itemCollection2, out resultMessage))
+                if (!ExpressionHelper.Validate(expressionItems, availableItems, out resultMessage))
                     message = "There is at least one error within the defined expression values:\n\n{0}".ReplaceWith(resultMessage);
             }
 
