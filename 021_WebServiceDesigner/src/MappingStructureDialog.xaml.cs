@@ -45,7 +45,7 @@ namespace WebServiceDesigner
                 TableActivityInfo tableActivity = ObjectContext.Get<TableActivityInfo>(false);
                 // The "..." button sits inside a row, so its data context is the binding of the
                 // clicked row, whichever row is currently selected.
-                MappingBindingInfo tag = ((FrameworkElement)sender).DataContext as MappingBindingInfo;
+                MappingBindingInfo setter = ((FrameworkElement)sender).DataContext as MappingBindingInfo;
                 MappingItemCollection items = null;
                 MappingItemCollection properties = null;
                 MappingItemCollection functionParameters = functionActivity == null ? null : MappingItemHelper.GetItemCollectionForFunction(functionActivity);
@@ -84,12 +84,12 @@ namespace WebServiceDesigner
                     loopVariables = MappingItemHelper.GetItemCollectionForLoop();
                 }
 
-                var dialog = new MappingExpressionDialog(tag.Name, tag.DataType, tag.Value, items, properties, functionParameters, tableParameters, loopVariables) { Owner = this };
+                var dialog = new MappingExpressionDialog(setter.Name, setter.DataType, setter.Value, items, properties, functionParameters, tableParameters, loopVariables) { Owner = this };
                 if (dialog.ShowDialog() == true)
                 {
                     // The expression is written back only on OK, so cancelling leaves the binding
                     // unchanged.
-                    tag.Value = dialog.ViewModel.Expression;
+                    setter.Value = dialog.ViewModel.Expression;
                 }
             });
         }
