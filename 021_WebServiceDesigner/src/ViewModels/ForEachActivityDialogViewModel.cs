@@ -133,12 +133,12 @@ namespace WebServiceDesigner.ViewModels
                     dataType = operation.Parameters[collection].DataType;
 
                 // Get the corresponding data type
-                DataType colletionDataType = DataTypeHelper.GetDataType(dataType);
+                DataType collectionDataType = DataTypeHelper.GetDataType(dataType);
 
                 // Set variables
                 // A new list instance is assigned through the Variables setter, so a change
                 // notification is raised for it here.
-                Variables = new List<string>(operation.Variables.Where(v => v.DataType == colletionDataType.Name).Select(v => v.Name));
+                Variables = new List<string>(operation.Variables.Where(v => v.DataType == collectionDataType.Name).Select(v => v.Name));
 
                 // Update if the variables combobox is enabled
                 IsVariablesComboBoxEnabled = Variables.Count > 0;
