@@ -23,7 +23,7 @@ namespace ERPConnectServices
 		JsonWriter _writer;
 		JsonSerializer _serializer;
 
-		// contract resolver to return correct (not mixed up) property names, see REST-267
+		// contract resolver to return correct (not mixed up) property names
 		Newtonsoft.Json.Serialization.DefaultContractResolver _contractResolver;
 
 		// READING
