@@ -24,7 +24,7 @@ namespace ERPConnectServices
 			var settings_Json = new JsonSerializerSettings()
 			{
 				Formatting = settings.Formatting,
-				// use mixed casing, see REST-268
+				// use mixed casing
 				ContractResolver = new ERPJsonContractResolver()
 			};
 			// load all converters which are children of ERPJsonConverter<T> and add them to settings.Converters
@@ -41,12 +41,12 @@ namespace ERPConnectServices
 			// load all internal custom converters of type CustomCreationConverter
 
 			var customCreationConverterType = typeof(CustomCreationConverter<>);
-			var ccc = ERPJsonKnownTypes.GetJsonConverterTypes(customCreationConverterType);
+			var customCreationConverters = ERPJsonKnownTypes.GetJsonConverterTypes(customCreationConverterType);
 
-			foreach (var cc in ccc)
+			foreach (var customCreationConverter in customCreationConverters)
 			{
 				// Open generic types cannot be instantiated, so they are skipped.
-				if (!cc.ContainsGenericParameters) settings_Json.Converters.Add((JsonConverter)Activator.CreateInstance(cc));
+				if (!customCreationConverter.ContainsGenericParameters) settings_Json.Converters.Add((JsonConverter)Activator.CreateInstance(customCreationConverter));
 			}
 
 			return settings_Json;
