@@ -558,12 +558,12 @@ namespace ERPConnectServices
                 {
                     connectionError = string.Format("Could not retrieve connection data: {0}", ex.Message);
                 }
-                string coonectionString = null;
+                string connectionString = null;
                 if (sapConnection != null)
                 {
-                    coonectionString = ERPConnect.Obfuscation.ObfuscateMore(sapConnection.ConnectionString);
+                    connectionString = ERPConnect.Obfuscation.ObfuscateMore(sapConnection.ConnectionString);
                 }
-                return new ERPServiceApplicationInfo(Name, coonectionString, ssoType, connectionError);
+                return new ERPServiceApplicationInfo(Name, connectionString, ssoType, connectionError);
             });
         }
 
