@@ -135,13 +135,12 @@ namespace ERPConnectServices.NintexWorkflowActions.Common.Features
             string typeNamespace = string.Empty;
             string typeName = string.Empty;
             Utility.ExtractNamespaceAndClassName(activityReference.ActivityType, out typeNamespace, out typeName);
-            var webConfigModifictions = parent.WebConfigModifications;
-            var webConfigModifictionsWithIndex = webConfigModifictions;
-            foreach (SPWebConfigModification webConfigModifiction in webConfigModifictionsWithIndex)
+            var webConfigModifications = parent.WebConfigModifications;
+            foreach (SPWebConfigModification webConfigModification in webConfigModifications)
             {
-               if (webConfigModifiction.Owner == "Nintex Workflow" && IsAuthorizedTypeMatch(webConfigModifiction.Value, activityReference.ActivityAssembly, typeName, typeNamespace))
+               if (webConfigModification.Owner == "Nintex Workflow" && IsAuthorizedTypeMatch(webConfigModification.Value, activityReference.ActivityAssembly, typeName, typeNamespace))
                {
-                  webConfigModifictions.Remove(webConfigModifiction);
+                  webConfigModifications.Remove(webConfigModification);
                   parent.Farm.Services.GetValue<SPWebService>().ApplyWebConfigModifications();
                   // otherwise you get collection changed exception 
                   break;
