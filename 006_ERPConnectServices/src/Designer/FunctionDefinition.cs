@@ -1374,7 +1374,7 @@ namespace ERPConnectServices.Designer
 
 					// The nested wrapper is created before its column so NestedColumns can take
 					// its column layout.
-					sbc.AppendFormat("\t\t\t\t_{0} = new {1}();\r\n", propertyName, structTypeName);
+					sbc.AppendFormat("\t\t\t\t{2}_{0} = new {1}();\r\n", propertyName, structTypeName, Convert.ToBoolean(sfd.Skip) ? structTypeName + " " : string.Empty);
 					sbc.AppendFormat("\t\t\t\tc = new ERPTableColumn(\"{0}\", {1}, {2}, ERPType.{3});\r\n", sfd.Name, sfd.Length, sfd.Decimals, sfd.RFCType.ToUpper());
 					sbc.AppendFormat("\t\t\t\tc.Offset = {0};\r\n", offset.ToString());
 					sbc.AppendFormat("\t\t\t\tc.NestedColumns = _{0}.Structure.Columns;\r\n", propertyName);
@@ -1387,7 +1387,7 @@ namespace ERPConnectServices.Designer
 
 					string propertyName = string.IsNullOrEmpty(sfd.Property) ? sfd.Name : sfd.Property;
 
-					sbc.AppendFormat("\t\t\t\t_{0} = new {1}();\r\n", propertyName, tableTypeName);
+					sbc.AppendFormat("\t\t\t\t{2}_{0} = new {1}();\r\n", propertyName, tableTypeName, Convert.ToBoolean(sfd.Skip) ? tableTypeName + " " : string.Empty);
 					// Table columns are built with length only; decimals and the RFC type do not
 					// apply.
 					sbc.AppendFormat("\t\t\t\tc = new ERPTableColumn(\"{0}\", {1}, ERPType.ITAB);\r\n", sfd.Name, sfd.Length);
@@ -2585,10 +2585,10 @@ namespace ERPConnectServices.Designer
 
 					string propertyName = string.IsNullOrEmpty(sfd.Property) ? sfd.Name : sfd.Property;
 
-					sbc.AppendFormat("\t\t\t\t_{0} = New {1}()\r\n", propertyName, structTypeName);
+					sbc.AppendFormat(Convert.ToBoolean(sfd.Skip) ? "\t\t\t\tDim _{0} As New {1}()\r\n" : "\t\t\t\t_{0} = New {1}()\r\n", propertyName, structTypeName);
 					sbc.AppendFormat("\t\t\t\tc = New ERPTableColumn(\"{0}\", {1}, {2}, ERPType.{3})\r\n", sfd.Name, sfd.Length, sfd.Decimals, sfd.RFCType.ToUpper());
 					sbc.AppendFormat("\t\t\t\tc.Offset = {0}\r\n", offset.ToString());
-					sbc.AppendFormat("\t\t\t\tc.NestedColumns = {0}.Struct.Columns\r\n", propertyName);
+					sbc.AppendFormat("\t\t\t\tc.NestedColumns = _{0}.Struct.Columns\r\n", propertyName);
 					sbc.Append("\t\t\t\tcollection.Add(c)\r\n");
 				}
 				else if(sfd.DataType == "ITAB")
@@ -2598,7 +2598,7 @@ namespace ERPConnectServices.Designer
 
 					string propertyName = string.IsNullOrEmpty(sfd.Property) ? sfd.Name : sfd.Property;
 
-					sbc.AppendFormat("\t\t\t\t_{0} = New {1}()\r\n", propertyName, tableTypeName);
+					sbc.AppendFormat(Convert.ToBoolean(sfd.Skip) ? "\t\t\t\tDim _{0} As New {1}()\r\n" : "\t\t\t\t_{0} = New {1}()\r\n", propertyName, tableTypeName);
 					sbc.AppendFormat("\t\t\t\tc = New ERPTableColumn(\"{0}\", {1}, ERPType.ITAB)\r\n", sfd.Name, sfd.Length);
 					sbc.AppendFormat("\t\t\t\tc.Offset = {0}\r\n", offset.ToString());
 					sbc.AppendFormat("\t\t\t\tc.NestedColumns = _{0}.Table.Columns\r\n", propertyName);
