@@ -1171,8 +1171,8 @@ namespace ERPConnectServices.Designer
 					structureName2 = DesignHelper.GetReuseClass(structureName2, reuseClasses, "S|" + f.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 					string property = String.IsNullOrEmpty(f.Property) ? f.Name : f.Property;
 
-					sbc.AppendFormat("\t\t\t\t_{0} = new {1}();\r\n",
-													 property, structureName2);
+					sbc.AppendFormat("\t\t\t\t{2}_{0} = new {1}();\r\n",
+													 property, structureName2, Convert.ToBoolean(f.Skip) ? structureName2 + " " : String.Empty);
 					// Length, Decimals and the upper-cased RFCType are inserted as raw text into
 					// the generated constructor call. They must therefore already be valid C#
 					// literals and a member name of ERPType.
@@ -1191,8 +1191,8 @@ namespace ERPConnectServices.Designer
 					typeName = DesignHelper.GetReuseClass(typeName, reuseClasses, "T|" + f.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 					string property = String.IsNullOrEmpty(f.Property) ? f.Name : f.Property;
 
-					sbc.AppendFormat("\t\t\t\t_{0} = new {1}();\r\n",
-													 property, typeName);
+					sbc.AppendFormat("\t\t\t\t{2}_{0} = new {1}();\r\n",
+													 property, typeName, Convert.ToBoolean(f.Skip) ? typeName + " " : String.Empty);
 					sbc.AppendFormat("\t\t\t\tc = new ERPTableColumn(\"{0}\", {1}, ERPType.ITAB);\r\n",
 													 f.Name, f.Length);
 					sbc.AppendFormat("\t\t\t\tc.Offset = {0};\r\n", offset.ToString());
@@ -2266,15 +2266,14 @@ namespace ERPConnectServices.Designer
 
 					string property = String.IsNullOrEmpty(f.Property) ? f.Name : f.Property;
 
-					sbc.AppendFormat("\t\t\t\t_{0} = New {1}()\r\n",
+					sbc.AppendFormat(Convert.ToBoolean(f.Skip) ? "\t\t\t\tDim _{0} As New {1}()\r\n" : "\t\t\t\t_{0} = New {1}()\r\n",
 													 property, structureName2);
 					sbc.AppendFormat("\t\t\t\tc = New ERPTableColumn(\"{0}\", {1}, {2}, ERPType.{3})\r\n",
 													 f.Name, f.Length, f.Decimals, f.RFCType.ToUpper());
 					sbc.AppendFormat("\t\t\t\tc.Offset = {0}\r\n", offset.ToString());
-					// Inside the constructor, NestedColumns is read from the child wrapper; the
-					// same-named Visual Basic property is reachable here because the class members
-					// share the constructor's scope.
-					sbc.AppendFormat("\t\t\t\tc.NestedColumns = {0}.Struct.Columns\r\n",
+					// Inside the constructor, NestedColumns is read from the child wrapper just
+					// created, which for a skipped field is a local of the constructor.
+					sbc.AppendFormat("\t\t\t\tc.NestedColumns = _{0}.Struct.Columns\r\n",
 													 property);
 					sbc.Append("\t\t\t\tcollection.Add(c)\r\n");
 				}
@@ -2284,7 +2283,7 @@ namespace ERPConnectServices.Designer
 					typeName = DesignHelper.GetReuseClass(typeName, reuseClasses, "T|" + f.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 					String property = String.IsNullOrEmpty(f.Property) ? f.Name : f.Property;
 
-					sbc.AppendFormat("\t\t\t\t_{0} = New {1}()\r\n",
+					sbc.AppendFormat(Convert.ToBoolean(f.Skip) ? "\t\t\t\tDim _{0} As New {1}()\r\n" : "\t\t\t\t_{0} = New {1}()\r\n",
 													 property, typeName);
 					sbc.AppendFormat("\t\t\t\tc = New ERPTableColumn(\"{0}\", {1}, ERPType.ITAB)\r\n",
 													 f.Name, f.Length);
