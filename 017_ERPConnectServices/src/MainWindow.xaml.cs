@@ -562,17 +562,17 @@ namespace ERPConnectServices
                             {
                                 if (applicationProxy is ERPConnectServiceApplicationProxy)
                                 {
-                                    var ssots = new ERPConnectServiceClient(applicationProxy as ERPConnectServiceApplicationProxy);
+                                    var client = new ERPConnectServiceClient(applicationProxy as ERPConnectServiceApplicationProxy);
                                     // For SNC the partner name is shown, or n/a when the setting
                                     // is null; otherwise the Secure Store application ID is shown,
                                     // which may itself be null.
-                                    if (ssots.GetSetting(ERPConnectServiceSettings.SSOType.Key) == "SNC")
+                                    if (client.GetSetting(ERPConnectServiceSettings.SSOType.Key) == "SNC")
                                     {
-                                        ssoIdentifier = string.Format("SNC (Partner Name: {0})", ssots.GetSetting(ERPConnectServiceSettings.SNCPartnerName.Key) ?? "n/a");
+                                        ssoIdentifier = string.Format("SNC (Partner Name: {0})", client.GetSetting(ERPConnectServiceSettings.SNCPartnerName.Key) ?? "n/a");
                                     }
                                     else
                                     {
-                                        ssoIdentifier = ssots.GetSetting(ERPConnectServiceSettings.SecureStoreApplicationID.Key);
+                                        ssoIdentifier = client.GetSetting(ERPConnectServiceSettings.SecureStoreApplicationID.Key);
                                     }
                                 }
                             }
@@ -611,28 +611,28 @@ namespace ERPConnectServices
                     // installation.
                     if (server.Role != SPServerRole.Invalid)
                     {
-                        ServerInfo oi = new ServerInfo();
-                        oi.ID = server.Id;
-                        oi.Name = server.Name;
-                        oi.Type = server.Role.ToString();
-                        oi.Status = server.Status.ToString();
+                        ServerInfo serverInfo = new ServerInfo();
+                        serverInfo.ID = server.Id;
+                        serverInfo.Name = server.Name;
+                        serverInfo.Type = server.Role.ToString();
+                        serverInfo.Status = server.Status.ToString();
                         try
                         {
                             // A missing default-named instance means the service is not installed;
                             // if the lookup throws, the status becomes Unknown and no Install
                             // action is offered.
-                            oi.Service = server.ServiceInstances.GetValue<ERPConnectServiceInstance>(ERPConnectServiceInstance.DefaultName) == null ? "Not installed" : "Installed";
+                            serverInfo.Service = server.ServiceInstances.GetValue<ERPConnectServiceInstance>(ERPConnectServiceInstance.DefaultName) == null ? "Not installed" : "Installed";
                         }
                         catch
                         {
-                            oi.Service = "Unknown";
+                            serverInfo.Service = "Unknown";
                         }
-                        if (oi.Service == "Not installed")
+                        if (serverInfo.Service == "Not installed")
                         {
-                            oi.Actions = ContextMenuItemInstall;
+                            serverInfo.Actions = ContextMenuItemInstall;
                         }
 
-                        list.Add(oi);
+                        list.Add(serverInfo);
                     }
                 }
             }
@@ -723,11 +723,11 @@ namespace ERPConnectServices
 
             // The settings are looked up by lower-case service file name, while the displayed name
             // keeps its original casing.
-            var svc1 = service.WcfServiceSettings["erpconnectservice.svc"];
-            list.Add(new WebServiceQuotaInfo { Name = "ERPConnectService.svc", MaxReceivedMessageSize = svc1.MaxReceivedMessageSize.ToString() });
+            var soapSettings = service.WcfServiceSettings["erpconnectservice.svc"];
+            list.Add(new WebServiceQuotaInfo { Name = "ERPConnectService.svc", MaxReceivedMessageSize = soapSettings.MaxReceivedMessageSize.ToString() });
 
-            var svc2 = service.WcfServiceSettings["erpconnectservicerest.svc"];
-            list.Add(new WebServiceQuotaInfo { Name = "ERPConnectServiceRest.svc", MaxReceivedMessageSize = svc2.MaxReceivedMessageSize.ToString() });
+            var restSettings = service.WcfServiceSettings["erpconnectservicerest.svc"];
+            list.Add(new WebServiceQuotaInfo { Name = "ERPConnectServiceRest.svc", MaxReceivedMessageSize = restSettings.MaxReceivedMessageSize.ToString() });
 
             return list;
         }
