@@ -51,7 +51,7 @@ namespace ERPConnectServices.Cmdlet
 
         public override ERPConnectServiceApplicationProxy Read()
         {
-            ERPConnectServiceApplicationProxy aAppX = null;
+            ERPConnectServiceApplicationProxy aAppProxy = null;
 
             if (this._id != Guid.Empty)
             {
@@ -61,7 +61,7 @@ namespace ERPConnectServices.Cmdlet
                 }
                 // The result is null if the id belongs to an object that is not an application
                 // proxy.
-                aAppX = SPFarm.Local.GetObject(this._id) as ERPConnectServiceApplicationProxy;
+                aAppProxy = SPFarm.Local.GetObject(this._id) as ERPConnectServiceApplicationProxy;
             }
             else if (this._name != null)
             {
@@ -69,17 +69,17 @@ namespace ERPConnectServices.Cmdlet
                 {
                     throw new InvalidOperationException(ServerMessages.NoFarmObjectAvailable);
                 }
-                ERPConnectServiceProxy aServiceX = ERPConnectServiceProxy.Local;
-                if (aServiceX == null)
+                ERPConnectServiceProxy aServiceProxy = ERPConnectServiceProxy.Local;
+                if (aServiceProxy == null)
                 {
                     throw new InvalidOperationException(ServerMessages.NoServiceProxyObjectAvailable);
                 }
                 // Names are searched only among the proxies of the local service proxy, not among
                 // the service applications.
-                aAppX = aServiceX.ApplicationProxies.GetValue<ERPConnectServiceApplicationProxy>(this._name);
+                aAppProxy = aServiceProxy.ApplicationProxies.GetValue<ERPConnectServiceApplicationProxy>(this._name);
             }
             // Returns null when nothing matched.
-            return aAppX;
+            return aAppProxy;
         }
     }
 }

@@ -57,14 +57,14 @@ namespace ERPConnectServices.Cmdlet
                 }
                 // Listing proxies needs the local service proxy, not the service, and throws when
                 // it is absent.
-                ERPConnectServiceProxy aServiceX = ERPConnectServiceProxy.Local;
-                if (aServiceX == null)
+                ERPConnectServiceProxy aServiceProxy = ERPConnectServiceProxy.Local;
+                if (aServiceProxy == null)
                 {
                     throw new InvalidOperationException(ServerMessages.NoServiceProxyObjectAvailable);
                 }
                 // Each entry is cast to ERPConnectServiceApplicationProxy, so a proxy of another
                 // type in this collection would throw InvalidCastException.
-                foreach (ERPConnectServiceApplicationProxy aProxy in aServiceX.ApplicationProxies)
+                foreach (ERPConnectServiceApplicationProxy aProxy in aServiceProxy.ApplicationProxies)
                 {
                     proxies.Add(aProxy);
                 }
