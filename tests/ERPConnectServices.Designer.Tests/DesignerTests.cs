@@ -166,6 +166,14 @@ namespace ERPConnectServices.Designer.Tests
 
             Assert.Equal("", new Connection("USER=A PASSWD=B LANG=EN CLIENT=800 MSHOST=ms").ToString(false));
         }
+
+        [Fact]
+        public void KeepsAPasswordThatHoldsAnEqualsSign()
+        {
+            var connection = new Connection("CLIENT=800 LANG=EN USER=ECSUSER PASSWD=Wel=come1 ASHOST=127.0.0.1 SYSNR=00");
+            Assert.Equal("Wel=come1", connection.Password);
+            Assert.Equal("00", connection.SystemNumber);
+        }
     }
 
     public class RegistrationTests
