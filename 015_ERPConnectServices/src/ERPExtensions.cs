@@ -60,7 +60,7 @@ namespace ERPConnectServices
                 {
                     // With an exact parse the digits come back unchanged as an int, so a valid
                     // input string and the result hold the same eight digits.
-                    return Convert.ToInt32(datetime.ToString("yyyyMMdd"));
+                    return Convert.ToInt32(datetime.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
                 }
             }
             catch { }
