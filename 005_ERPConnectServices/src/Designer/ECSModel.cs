@@ -16,7 +16,6 @@ namespace ERPConnectServices.Designer
 	[Microsoft.VisualStudio.Modeling.DomainObjectIdAttribute("8e133c9b-ef3b-4598-84d5-0acb881eeaed")]
 	[Microsoft.VisualStudio.Modeling.DomainModelOwnerAttribute(typeof(global::ERPConnectServices.Designer.ECSDomainModel))]
 	[Microsoft.VisualStudio.Modeling.Validation.ValidationState(Microsoft.VisualStudio.Modeling.Validation.ValidationState.Enabled)]
-	[Microsoft.VisualStudio.Modeling.Validation.ValidationState(Microsoft.VisualStudio.Modeling.Validation.ValidationState.Enabled)]
 	[global::System.CLSCompliant(true)]
 	public class ECSModel : ModelElement
 	{
