@@ -524,6 +524,9 @@ namespace ERPConnectServices.Designer
                     return;
                 }
 
+                // Stored before the grid is filled, as the grid's CellValueChanged handler reads it.
+                this.TableDefinition = td;
+
                 this.Table.Text = td.Name;
                 this.ClassName.Text = td.ClassName;
                 this.AccessModifier.Text = td.AccessModifier;
@@ -544,15 +547,16 @@ namespace ERPConnectServices.Designer
 
                 this.ClassName.SelectionStart = 0;
                 this.ClassName.Focus();
-
-                // This is assigned last, so it only changes after the fields are read and the grid
-                // is filled. On failure the previous definition stays.
-                this.TableDefinition = td;
             }
             catch (Exception ex)
             {
-                // On a read failure the dialog stays open with its previous state.
+                // On a read failure the dialog stays open with its previous state; without a
+                // previous definition there is nothing to configure, so it closes.
                 MessageBox.Show("The application could not read structure of the table.\n\n" + ex.Message, "ERPConnect Services", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                if (this.TableDefinition == null)
+                {
+                    Close();
+                }
             }
         }
 
