@@ -30,8 +30,13 @@ namespace ERPConnectServices.Designer
                     {
                         foreach (Capture capture in parameterGroup.Captures)
                         {
-                            // Add parameter name without leading parameter operator '@'.
-                            parameters.Add(new XtractQLParameter(capture.Value.Replace("@", string.Empty), string.Empty));
+                            // Add parameter name without leading parameter operator '@', once
+                            // for each name, so "@ab = @ab" yields one parameter named "ab".
+                            string name = capture.Value.Replace("@", string.Empty);
+                            if (!parameters.Exists(p => p.Name == name))
+                            {
+                                parameters.Add(new XtractQLParameter(name, string.Empty));
+                            }
                         }
                     }
                 }
@@ -56,8 +61,7 @@ namespace ERPConnectServices.Designer
                     string[] s = DesignHelper.Split("=", "#st;", v ?? string.Empty);
                     if (s.Length == 2)
                     {
-                        // With duplicate names, only the first parameter of that name receives the
-                        // value.
+                        // Names are unique, so the value goes to the one parameter of that name.
                         XtractQLParameter parameter = parameters.FirstOrDefault(x => x.Name == s[0]);
                         if (parameter != null)
                         {
