@@ -494,14 +494,15 @@ namespace ERPConnectServices.Designer
                     Project project = projectItem.ContainingProject;
                     VSLangProj.VSProject vsProject = (VSLangProj.VSProject)project.Object;
 
-                    foreach (VSLangProj.Reference reference in vsProject.References)
+                    // A copy of the references is looped over, so removing one does not disturb
+                    // the loop, and a removed reference's Name is not read again.
+                    foreach (VSLangProj.Reference reference in vsProject.References.Cast<VSLangProj.Reference>().ToList())
                     {
                         if (reference.Name == "ERPConnectServices.Client" && targetPlatform != TargetPlatforms.ERPConnectServicesSharePoint)
                         {
                             reference.Remove();
                         }
-
-                        if (reference.Name == "ERPConnectServices.ClientCore" && targetPlatform != TargetPlatforms.ERPConnectServicesCore)
+                        else if (reference.Name == "ERPConnectServices.ClientCore" && targetPlatform != TargetPlatforms.ERPConnectServicesCore)
                         {
                             reference.Remove();
                         }
