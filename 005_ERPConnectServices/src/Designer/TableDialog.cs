@@ -158,6 +158,9 @@ namespace ERPConnectServices.Designer
             {
                 // The stored XML is the source. Names are normalized again before being shown.
                 this.TableDefinition = TableDefinition.Create(this.InternalXML);
+                // Descriptions are stored encoded (ToXml encodes them again), so they are decoded
+                // here, as the XtractQL statement is in InternalXMLPropertyEditor.
+                this.TableDefinition.Description = DesignHelper.DecodeXml(this.TableDefinition.Description);
                 this.Table.Text = this.TableDefinition.Name;
                 this.ClassName.Text = DesignHelper.ConvertNameToValidIdentifier(this.TableDefinition.ClassName);
                 this.AccessModifier.Text = this.TableDefinition.AccessModifier;
@@ -173,7 +176,7 @@ namespace ERPConnectServices.Designer
                     this.FieldGrid[1, rowIndex].Value = fd.Name;
                     this.FieldGrid[2, rowIndex].Value = fd.MemberName;
                     this.FieldGrid[3, rowIndex].Value = fd.DataType;
-                    this.FieldGrid[4,rowIndex].Value = fd.Description;
+                    this.FieldGrid[4,rowIndex].Value = DesignHelper.DecodeXml(fd.Description);
                 }
                 this.FieldGrid.ResumeLayout();
 
