@@ -1,6 +1,8 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using ERPConnectServices.Utilities;
 using Xunit;
 
@@ -47,6 +49,21 @@ namespace ERPConnectServices.Server.Common.Tests
             Assert.Throws<InvalidCastException>(() => ECSUtility.ConvertValue("2024", typeof(DateTime)));
             Assert.Throws<ArgumentOutOfRangeException>(() => ECSUtility.ConvertValue("1", typeof(Guid)));
             Assert.Throws<ArgumentNullException>(() => ECSUtility.ConvertValue("1", null));
+        }
+
+        [Fact]
+        public void SapDateKeepsItsDigitsUnderANonGregorianCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                Assert.Equal(20240105, "20240105".ToSAPDate());
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
