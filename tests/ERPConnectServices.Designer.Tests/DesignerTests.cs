@@ -151,6 +151,25 @@ namespace ERPConnectServices.Designer.Tests
             Assert.Contains("[ERPColumn(\"CARRID\")]", all);
             Assert.DoesNotContain("PRICE", all);
         }
+
+        [Fact]
+        public void SkippedNestedStructureAndTableFieldsKeepTheirColumnsAndCompile()
+        {
+            FunctionDefinition function = FunctionDefinition.Create(
+                "<function name=\"Z_ORDER\" methodName=\"GetOrder\" accessModifier=\"Public\"><imports><import name=\"ORDER\" dataType=\"STRUCTURE\" returned=\"True\" passed=\"False\" structureName=\"Order\" abapStructureName=\"ZORDER\"><fields>" +
+                "<field name=\"ID\" property=\"Id\" rfcType=\"CHAR\" length=\"3\" />" +
+                "<field name=\"ADDR\" skip=\"True\" dataType=\"STRUCTURE\" rfcType=\"STRUCTURE\" length=\"10\" offset=\"3\" structureName=\"Address\" abapStructureName=\"ZADDR\"><fields><field name=\"CITY\" rfcType=\"CHAR\" length=\"10\" /></fields></field>" +
+                "<field name=\"LINES\" skip=\"True\" dataType=\"ITAB\" rfcType=\"ITAB\" length=\"8\" offset=\"13\" structureName=\"Line\" abapStructureName=\"ZLINE\"><fields><field name=\"TXT\" rfcType=\"CHAR\" length=\"5\" /></fields></field>" +
+                "</fields></import></imports><exports /><changings /><tables /></function>");
+            var outside = new StringBuilder();
+            string inside = function.ToCSharp(ProjectType.Client, true, NoOthers, new Dictionary<string, string>(), true, ref outside);
+            Assert.Contains("c.NestedColumns = _ADDR.Structure.Columns;", outside.ToString());
+
+            string source = "using System; using System.ComponentModel; using System.Collections; using System.Collections.Generic; using System.Data; using ERPConnectServices;\nnamespace N {\npublic partial class Context : ERPDataContext {\n public Context() : base(\"http://127.0.0.1/\") {}\n" + inside + "}\n" + outside + "}";
+            var parameters = new CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Data.dll", "System.Xml.dll", "System.Runtime.Serialization.dll", "System.ServiceModel.dll", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ERPConnectServices.Client.dll") });
+            CompilerResults results = CodeDomProvider.CreateProvider("C#").CompileAssemblyFromSource(parameters, source);
+            Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<CompilerError>().Select(e => e.ToString())) + "\n" + source);
+        }
     }
 
     public class ConnectionTests
