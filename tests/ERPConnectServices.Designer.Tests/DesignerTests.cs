@@ -153,6 +153,14 @@ namespace ERPConnectServices.Designer.Tests
         }
 
         [Fact]
+        public void XtractQLParameterUsedTwiceInTheStatementIsOneMethodParameter()
+        {
+            var xql = XtractQLDefinition.Create("<xtractQL name=\"Q\" methodName=\"GetConnections\" accessModifier=\"Public\" statement=\"SELECT * FROM SPFLI WHERE CITYFROM = @city OR CITYTO = @city\" />");
+            string query = Generate(sb => xql.ToCSharp(ProjectType.Client, true, NoOthers, new Dictionary<string, string>(), true, ref sb), out _);
+            Assert.Contains("GetConnections(string city)", query);
+        }
+
+        [Fact]
         public void SkippedNestedStructureAndTableFieldsKeepTheirColumnsAndCompile()
         {
             FunctionDefinition function = FunctionDefinition.Create(
