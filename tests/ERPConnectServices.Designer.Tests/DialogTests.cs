@@ -210,6 +210,26 @@ namespace ERPConnectServices.Designer.Tests
         }
 
         [Fact]
+        public void TableDialogKeepsTheDescriptionsOfAStoredDefinitionThatIsConfirmedAgain()
+        {
+            ECSModel model = LoadModel();
+            Table element = Add(model, s => new Table(s), t => model.Tables.Add(t));
+            var definition = new TableDefinition("SCARR", "Carrier", "Public", "", "Airlines & their codes");
+            definition.Fields.Add(new TableFieldDefinition("CARRID", "CARRID", "String", "True", "Code <ID>"));
+            string stored = definition.ToXml();
+            using (Transaction transaction = model.Store.TransactionManager.BeginTransaction("Stored"))
+            {
+                element.InternalXML = stored;
+                transaction.Commit();
+            }
+
+            string xml = (string)Edit(element, "InternalXML", new Autopilot().On<TableDialog>(d => Click(d, "Ok")));
+
+            TableDefinition saved = TableDefinition.Create(xml);
+            Assert.Equal(new[] { "Airlines &amp; their codes", "Code &lt;ID&gt;" }, new[] { saved.Description, saved.Fields[0].Description });
+        }
+
+        [Fact]
         public void XtractQLParameterDialogStoresValuesAndAnEmptiedValueCell()
         {
             ECSModel model = LoadModel();
