@@ -24,7 +24,7 @@ namespace ERPConnectServices
         }
         public static void Install(string installDir, string[] assemblyNames)
         {
-            GACHelper.Install(installDir, assemblyNames, (Action<string, string>)null);
+            GACHelper.Install(installDir, assemblyNames, null);
         }
         /// <summary>
         /// Stops at the first assembly that is missing or fails, with OperationCanceledException.
@@ -35,13 +35,13 @@ namespace ERPConnectServices
         {
             foreach (string assemblyName in assemblyNames)
             {
-                string arg;
-                if (!IOHelper.ExistsFile(installDir, assemblyName, out arg))
-                    throw new OperationCanceledException(string.Format("Assembly '{0}' not found", (object)assemblyName));
+                string path;
+                if (!IOHelper.ExistsFile(installDir, assemblyName, out path))
+                    throw new OperationCanceledException(string.Format("Assembly '{0}' not found", assemblyName));
                 if (!GACHelper.Install(installDir, assemblyName))
-                    throw new OperationCanceledException(string.Format("Assembly '{0}' could not be installed into GAC", (object)assemblyName));
+                    throw new OperationCanceledException(string.Format("Assembly '{0}' could not be installed into GAC", assemblyName));
                 if (action != null)
-                    action(assemblyName, arg);
+                    action(assemblyName, path);
             }
         }
         public static bool Uninstall(string installDir, string assemblyName)
