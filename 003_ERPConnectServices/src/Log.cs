@@ -9,7 +9,7 @@ namespace ERPConnectServices
         private bool _disposed;
         public Log(TextWriter textWriter)
         {
-            _streamWriter = (StreamWriter)null;
+            _streamWriter = null;
             _textWriter = textWriter;
             _disposed = false;
         }
@@ -27,7 +27,7 @@ namespace ERPConnectServices
                 if (_streamWriter != null)
                 {
                     _streamWriter.Close();
-                    _streamWriter = (StreamWriter)null;
+                    _streamWriter = null;
                 }
                 _disposed = true;
             }
@@ -44,18 +44,18 @@ namespace ERPConnectServices
         {
             if (Directory.Exists(path))
             {
-                string path1 = Path.Combine(path, "Setup.log");
-                _streamWriter = File.Exists(path1) ? File.AppendText(path1) : File.CreateText(path1);
+                string logFile = Path.Combine(path, "Setup.log");
+                _streamWriter = File.Exists(logFile) ? File.AppendText(logFile) : File.CreateText(logFile);
             }
             else
-                _streamWriter = (StreamWriter)null;
+                _streamWriter = null;
             _disposed = false;
         }
         public void WriteLine(string message)
         {
             // File lines get a local-time stamp prefix, while console lines are written bare.
             if (_streamWriter != null)
-                _streamWriter.WriteLine(string.Format("[{0}] {1}", (object)DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), (object)message));
+                _streamWriter.WriteLine(string.Format("[{0}] {1}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), message));
             if (_textWriter != null)
                 _textWriter.WriteLine(message);
         }
