@@ -15,18 +15,18 @@ namespace ERPConnectServices.Setup
             _log = new Log(Console.Out);
             try
             {
-                bool flag = false;
+                bool install = false;
                 if (args == null || args.Length != 4)
                 {
                     Program.WriteError("No or invalid number of arguments are passed");
                     return 1;
                 }
-                string upper1 = (args[0] ?? string.Empty).ToUpper();
+                string command = (args[0] ?? string.Empty).ToUpper();
                 string type;
-                switch (upper1)
+                switch (command)
                 {
                     case "INSTALL":
-                        flag = true;
+                        install = true;
                         break;
                     case "UNINSTALL":
                         break;
@@ -40,8 +40,8 @@ namespace ERPConnectServices.Setup
                     Program.WriteError("Passed installation base directory is not valid");
                     return 1;
                 }
-                string upper3 = (args[3] ?? string.Empty).ToUpper();
-                if (upper3 == "BCSCONNECTORDESIGNER")
+                string typeArgument = (args[3] ?? string.Empty).ToUpper();
+                if (typeArgument == "BCSCONNECTORDESIGNER")
                     type = Program.Types.BCSConnectorDesigner;
                 else
                 {
@@ -51,20 +51,20 @@ namespace ERPConnectServices.Setup
                 // For type "BCD" the marker is "SetupBCD.ts" in the base directory. Its absence
                 // ends uninstall with 0 before the installation directory is checked, so a deleted
                 // directory does not fail.
-                if (!flag && !File.Exists(Path.Combine(baseDir, string.Format("Setup{0}.ts", (object)type))))
+                if (!install && !File.Exists(Path.Combine(baseDir, string.Format("Setup{0}.ts", type))))
                 {
                     Program.WriteInfo(type, "Component already uninstalled");
                     return 0;
                 }
                 // An absolute args[2] replaces baseDir, as Path.Combine keeps the second rooted
                 // path.
-                string path2 = Path.Combine(baseDir, args[2]);
-                if (!Directory.Exists(path2))
+                string installDir = Path.Combine(baseDir, args[2]);
+                if (!Directory.Exists(installDir))
                 {
                     Program.WriteError("Passed installation directory is not valid");
                     return 1;
                 }
-                if (!(upper3 == "BCSCONNECTORDESIGNER"))
+                if (!(typeArgument == "BCSCONNECTORDESIGNER"))
                 {
                     Program.WriteError("Passed installation type is not valid");
                     return 1;
@@ -72,12 +72,12 @@ namespace ERPConnectServices.Setup
                 // File logging starts only after every argument is valid, so earlier errors reach
                 // the console only.
                 _log.AddFileLog(baseDir);
-                if (upper3 == "BCSCONNECTORDESIGNER")
+                if (typeArgument == "BCSCONNECTORDESIGNER")
                 {
-                    if (flag)
-                        BCSConnectorDesignerInstaller.Install(path2);
+                    if (install)
+                        BCSConnectorDesignerInstaller.Install(installDir);
                     else
-                        BCSConnectorDesignerInstaller.Uninstall(path2);
+                        BCSConnectorDesignerInstaller.Uninstall(installDir);
                 }
                 return 0;
             }
@@ -97,7 +97,7 @@ namespace ERPConnectServices.Setup
         public static void WriteInfo(string type, string format, params object[] args)
         {
             // A null type is shown as "Setup".
-            Program.WriteLogEntry(string.Format("{0}: {1}", (object)(type ?? "Setup"), (object)string.Format(format, args)));
+            Program.WriteLogEntry(string.Format("{0}: {1}", type ?? "Setup", string.Format(format, args)));
         }
         public static void WriteError(string format, params object[] args)
         {
