@@ -12,7 +12,7 @@ namespace ERPConnectServices.Setup
                 "ERPConnect45.dll",
                 "BCSConnector.Runtime.dll"
             });
-            Program.WriteInfo(Program.Types.BCSConnectorDesigner, "Component assemblies installed into GAC", new object[0]);
+            Program.WriteInfo(Program.Types.BCSConnectorDesigner, "Component assemblies installed into GAC");
         }
         /// <summary>
         /// Removal is best effort, so the info line is written even if an assembly stayed in the
@@ -23,7 +23,7 @@ namespace ERPConnectServices.Setup
             GACHelper.Uninstall(installDir, new string[] {
                 "BCSConnector.Runtime.dll"
             });
-            Program.WriteInfo(Program.Types.BCSConnectorDesigner, "Component assemblies uninstalled", new object[0]);
+            Program.WriteInfo(Program.Types.BCSConnectorDesigner, "Component assemblies uninstalled");
         }
     }
 }
