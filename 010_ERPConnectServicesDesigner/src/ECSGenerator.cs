@@ -90,7 +90,7 @@ namespace ERPConnectServices.Designer
         {
             if (_site == null)
             {
-                throw new COMException("ObjectNotSited", unchecked((int)0x80004005));
+                throw new COMException("ObjectNotSited", Microsoft.VisualStudio.VSConstants.E_FAIL);
             }
             var pUnkSite = Marshal.GetIUnknownForObject(_site);
             var pUnkInterface = IntPtr.Zero;
@@ -369,8 +369,8 @@ namespace ERPConnectServices.Designer
             //// Generate code for functions
             writer.WriteLine();
 
-            var readClasses = new Dictionary<string, string>();
-            var contructorsXml = new Dictionary<string, string>();
+            var generatedObjectMap = new Dictionary<string, string>();
+            var metadataCache = new Dictionary<string, string>();
             var classesToAdd = new StringBuilder();
 
             foreach (Function function in model.Functions)
@@ -380,23 +380,21 @@ namespace ERPConnectServices.Designer
                 {
                     var functionDefinition = FunctionDefinition.Create(function.InternalXML);
 
-                    if (model.CreateMetadataCache && !contructorsXml.ContainsKey(functionDefinition.Name) &&
+                    if (model.CreateMetadataCache && !metadataCache.ContainsKey(functionDefinition.Name) &&
                         !string.IsNullOrEmpty(functionDefinition.ERPFunctionXml))
                     {
-                        contructorsXml.Add(functionDefinition.Name, functionDefinition.ERPFunctionXml);
+                        metadataCache.Add(functionDefinition.Name, functionDefinition.ERPFunctionXml);
                     }
 
-                    var functionElement =
-                                    functionDefinition;
                     var definitions = DesignHelper.GetDefinitions(model.Store, function.Id);
 
                     writer.WriteLine();
                     writer.Write(
-                        functionElement.ToCSharp(
+                        functionDefinition.ToCSharp(
                         projectType,
                         model.ReuseClasses, 
                         definitions,
-                        readClasses, 
+                        generatedObjectMap, 
                         model.CreateObjectsOutsideOfContextClass, 
                         ref classesToAdd));
                 }
@@ -410,8 +408,6 @@ namespace ERPConnectServices.Designer
                 {
                     var tableDefinition = TableDefinition.Create(table.InternalXML);
 
-                    var tableElement =
-                        tableDefinition;
                     var definitions = DesignHelper.GetDefinitions(model.Store, table.Id);
                     if (classesToAdd.Length > 0)
                     {
@@ -420,11 +416,11 @@ namespace ERPConnectServices.Designer
 
                     writer.WriteLine();
                     writer.Write(
-                        tableElement.ToCSharp(
+                        tableDefinition.ToCSharp(
                         projectType,
                         model.ReuseClasses,
                         definitions, 
-                        readClasses, 
+                        generatedObjectMap, 
                         model.CreateObjectsOutsideOfContextClass, 
                         ref classesToAdd));
                 }
@@ -448,7 +444,7 @@ namespace ERPConnectServices.Designer
                         projectType,
                         model.ReuseClasses,
                         definitions,
-                        readClasses,
+                        generatedObjectMap,
                         model.CreateObjectsOutsideOfContextClass,
                         ref classesToAdd));
                 }
@@ -462,10 +458,10 @@ namespace ERPConnectServices.Designer
                     writer.WriteLine("\t\tprotected override void InitializeMetadataCacheInternal()");
                     writer.WriteLine("\t\t{");
 
-                    foreach (var constructor in contructorsXml)
+                    foreach (var cacheEntry in metadataCache)
                     {
-                        var erpFunction = DesignHelper.DecodeXml(constructor.Value).Replace("\"", "\"\"");
-                        writer.WriteLine("\t\t\tAddToMetadataCache(@\"{0}\", @\"{1}\");", constructor.Key, erpFunction);
+                        var erpFunctionXml = DesignHelper.DecodeXml(cacheEntry.Value).Replace("\"", "\"\"");
+                        writer.WriteLine("\t\t\tAddToMetadataCache(@\"{0}\", @\"{1}\");", cacheEntry.Key, erpFunctionXml);
                     }
                     writer.WriteLine("\t\t}");
                 }
@@ -598,8 +594,8 @@ namespace ERPConnectServices.Designer
             }
 
             //// Generate code for functions
-            var readClasses = new Dictionary<string, string>();
-            var constructorsXml = new Dictionary<string, string>();
+            var generatedObjectMap = new Dictionary<string, string>();
+            var metadataCache = new Dictionary<string, string>();
             var classesToAdd = new StringBuilder();
 
             foreach (Function function in model.Functions)
@@ -610,10 +606,10 @@ namespace ERPConnectServices.Designer
                     var functionDefinition =
                         FunctionDefinition.Create(function.InternalXML);
 
-                    if (model.CreateMetadataCache && !constructorsXml.ContainsKey(functionDefinition.Name) &&
+                    if (model.CreateMetadataCache && !metadataCache.ContainsKey(functionDefinition.Name) &&
                         !string.IsNullOrEmpty(functionDefinition.ERPFunctionXml))
                     {
-                        constructorsXml.Add(functionDefinition.Name, functionDefinition.ERPFunctionXml);
+                        metadataCache.Add(functionDefinition.Name, functionDefinition.ERPFunctionXml);
                     }
 
                     var definitions = DesignHelper.GetDefinitions(model.Store, function.Id);
@@ -624,7 +620,7 @@ namespace ERPConnectServices.Designer
                         projectType,
                         model.ReuseClasses,
                         definitions, 
-                        readClasses, 
+                        generatedObjectMap, 
                         model.CreateObjectsOutsideOfContextClass, 
                         ref classesToAdd));
                 }
@@ -651,7 +647,7 @@ namespace ERPConnectServices.Designer
                         projectType,
                         model.ReuseClasses, 
                         definitions,
-                        readClasses, 
+                        generatedObjectMap, 
                         model.CreateObjectsOutsideOfContextClass, 
                         ref classesToAdd));
                 }
@@ -676,7 +672,7 @@ namespace ERPConnectServices.Designer
                         projectType,
                         model.ReuseClasses,
                         definitions,
-                        readClasses,
+                        generatedObjectMap,
                         model.CreateObjectsOutsideOfContextClass,
                         ref classesToAdd));
                 }
@@ -688,10 +684,10 @@ namespace ERPConnectServices.Designer
                 writer.WriteLine("\t\tProtected Overrides Sub InitializeMetadataCacheInternal()");
                 writer.WriteLine();
 
-                foreach (var constructor in constructorsXml)
+                foreach (var cacheEntry in metadataCache)
                 {
-                    var erpFunction = DesignHelper.DecodeXml(constructor.Value).Replace("\"", "\"\"");
-                    writer.WriteLine("\t\t\tAddToMetadataCache(\"{0}\", \"{1}\")", constructor.Key, erpFunction);
+                    var erpFunctionXml = DesignHelper.DecodeXml(cacheEntry.Value).Replace("\"", "\"\"");
+                    writer.WriteLine("\t\t\tAddToMetadataCache(\"{0}\", \"{1}\")", cacheEntry.Key, erpFunctionXml);
                 }
 
                 writer.WriteLine();
