@@ -95,13 +95,13 @@ namespace ERPConnectServices.Designer
 				#region Register Generator for C#
 
 				Key keyGeneratorsCSharp = context.CreateKey("Generators\\" + CSharpGeneratorsGuid);
-				Key keyA2CS = keyGeneratorsCSharp.CreateSubkey("ECSGenerator");
-				keyA2CS.SetValue(string.Empty, "ECS Generator");
-				keyA2CS.SetValue("CLSID", _generatorClsid);
+				Key keyECSGeneratorCSharp = keyGeneratorsCSharp.CreateSubkey("ECSGenerator");
+				keyECSGeneratorCSharp.SetValue(string.Empty, "ECS Generator");
+				keyECSGeneratorCSharp.SetValue("CLSID", _generatorClsid);
 				// A value of 1 tells the project system that this generator produces design-time
 				// source.
-				keyA2CS.SetValue("GeneratesDesignTimeSource", 1);
-				keyA2CS.Close();
+				keyECSGeneratorCSharp.SetValue("GeneratesDesignTimeSource", 1);
+				keyECSGeneratorCSharp.Close();
 				keyGeneratorsCSharp.Close();
 
 				#endregion
@@ -109,11 +109,11 @@ namespace ERPConnectServices.Designer
 				#region Register Generator for VB.NET
 
 				Key keyGeneratorsVB = context.CreateKey("Generators\\" + VisualBasicGeneratorsGuid);
-				Key keyA2VB = keyGeneratorsVB.CreateSubkey("ECSGenerator");
-				keyA2VB.SetValue(string.Empty, "ECS Generator");
-				keyA2VB.SetValue("CLSID", _generatorClsid);
-				keyA2VB.SetValue("GeneratesDesignTimeSource", 1);
-				keyA2VB.Close();
+				Key keyECSGeneratorVB = keyGeneratorsVB.CreateSubkey("ECSGenerator");
+				keyECSGeneratorVB.SetValue(string.Empty, "ECS Generator");
+				keyECSGeneratorVB.SetValue("CLSID", _generatorClsid);
+				keyECSGeneratorVB.SetValue("GeneratesDesignTimeSource", 1);
+				keyECSGeneratorVB.Close();
 				keyGeneratorsVB.Close();
 
 				#endregion
