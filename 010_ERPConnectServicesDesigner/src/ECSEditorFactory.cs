@@ -23,7 +23,7 @@ namespace ERPConnectServices.Designer
     /// Controls creation of the document/code/designer views for .ecs files.
     /// </summary>
     [SuppressMessage("Microsoft.Design", "CA1001:TypesThatOwnDisposableFieldsShouldBeDisposable")]
-    [Guid("5f78635a-e997-4118-bbb6-13a5249a40fb")]
+    [Guid(Constants.ECSEditorFactoryId)]
     internal class ECSEditorFactory : ECSEditorFactoryBase, IVsEditorFactoryNotify, IVsEditorFactory
     {
         #region IVsEditorFactoryNotify Members

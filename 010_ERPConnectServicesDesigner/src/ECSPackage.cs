@@ -26,7 +26,7 @@ namespace ERPConnectServices.Designer
 	    Orientation=ToolWindowOrientation.Right,
 		Window = EnvDTE.Constants.vsWindowKindSolutionExplorer,
 		MultiInstances = false)]
-    [ProvideToolWindowVisibility(typeof(ECSExplorerToolWindow),"5f78635a-e997-4118-bbb6-13a5249a40fb")]
+    [ProvideToolWindowVisibility(typeof(ECSExplorerToolWindow),Constants.ECSEditorFactoryId)]
 	//
 	// Registers an editor factory for ECS files
 	//     factory Type, resource ID for extension, Trust Extensions
@@ -101,8 +101,8 @@ namespace ERPConnectServices.Designer
 	[ProvideMenuResource("1000.ctmenu", 1)]
 	[ProvideToolboxItems(1)]
 	[ProvideDirectiveProcessor(typeof(ECSDirectiveProcessor), "ECSDirectiveProcessor", "A directive processor that provides access to ECS files")]
-	[Guid("07ffc3cb-9dfd-4123-b00b-1db29b5b0d6f")]
-	[ECSGeneratorRegistration(typeof(ECSGenerator), "07ffc3cb-9dfd-4123-b00b-1db29b5b0d6f", "{74449F6A-A596-408B-BB2E-16055205A858}", "{5f78635a-e997-4118-bbb6-13a5249a40fb}")]
+	[Guid(Constants.ECSPackageId)]
+	[ECSGeneratorRegistration(typeof(ECSGenerator), Constants.ECSPackageId, "{74449F6A-A596-408B-BB2E-16055205A858}", "{5f78635a-e997-4118-bbb6-13a5249a40fb}")]
 	internal sealed class ECSPackage : ECSPackageBase
 	{
 	}
