@@ -123,6 +123,8 @@ namespace ERPConnectServices.Designer
       else
       {
         this.FunctionDefinition = FunctionDefinition.Create(this.InternalXML);
+        // The description is stored encoded (ToXml encodes it again), so it is decoded here.
+        this.FunctionDefinition.Description = DesignHelper.DecodeXml(this.FunctionDefinition.Description);
 
         Function.Text = FunctionDefinition.Name;
         // A stored method name is converted again, so an invalid name saved earlier is shown in
