@@ -256,17 +256,17 @@ namespace ERPConnectServices.Designer
         /// </summary>
         protected override IList<Type> GetDomainModels()
         {
-            List<Type> extendingDomainModels = new List<Type>();
+            List<Type> domainModels = new List<Type>();
             // The root domain model is always first in the list; extension models follow it.
-            extendingDomainModels.Add(typeof(ECSDomainModel));
+            domainModels.Add(typeof(ECSDomainModel));
            
             IEnumerable<Type> extendingDomainModelTypes = this.GetExtensionDomainModels();
             // Null or empty extension results leave the list with only the root domain model.
             if (extendingDomainModelTypes != null && extendingDomainModelTypes.Count() > 0)
             {
-                extendingDomainModels.AddRange(extendingDomainModelTypes);
+                domainModels.AddRange(extendingDomainModelTypes);
             }
-            return extendingDomainModels;
+            return domainModels;
         }
 
         /// <summary>
