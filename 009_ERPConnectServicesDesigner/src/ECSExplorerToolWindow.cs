@@ -13,7 +13,7 @@ using Microsoft.VisualStudio.Modeling.Shell;
 namespace ERPConnectServices.Designer
 {
     // Resource guids
-    [Guid("15d749e1-b975-4125-b0f7-57ee9975a417")]
+    [Guid(Constants.ECSModelExplorerToolWindowId)]
     internal class ECSExplorerToolWindow : ECSExplorerToolWindowBase
     {
         #region Constructors

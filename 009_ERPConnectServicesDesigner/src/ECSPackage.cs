@@ -15,7 +15,7 @@ namespace ERPConnectServices.Designer
     /// </summary>
     [Guid(Constants.ECSPackageId)]
     [ECSGeneratorRegistrationAttribute(typeof(ECSGenerator),
-       "011a09de-5ed0-422d-b866-6a576b3e1235",
+       Constants.ECSPackageId,
        "{B90E63DC-E184-471B-A555-C87C614CC343}",
        "{5f78635a-e997-4118-bbb6-13a5249a40fb}")]
     [ProvideDirectiveProcessor(typeof(ECSDirectiveProcessor), "ECSDirectiveProcessor", "A directive processor that provides access to ECS files")]

@@ -23,7 +23,7 @@ namespace ERPConnectServices.Designer
     [ProvideRelatedFile(".ecs", ".diagram", ProjectSystem = "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}", FileOptions = RelatedFileType.FileName)]
     [ProvideRelatedFile(".ecs", ".diagram", ProjectSystem = "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}", FileOptions = RelatedFileType.FileName)]
     [ProvideToolWindow(typeof(ECSExplorerToolWindow), Style = VsDockStyle.Tabbed, Window = "{3AE79031-E1BC-11D0-8F78-00A0C9110057}", MultiInstances = false, Orientation = ToolWindowOrientation.Right)]
-    [ProvideToolWindowVisibility(typeof(ECSExplorerToolWindow), "5f78635a-e997-4118-bbb6-13a5249a40fb")]
+    [ProvideToolWindowVisibility(typeof(ECSExplorerToolWindow), Constants.ECSEditorFactoryId)]
     [RegisterAsDslToolsEditor]
     
     [System.Runtime.InteropServices.ComVisible(true)]
