@@ -9,7 +9,7 @@ namespace ERPConnectServices.Designer
     /// </summary>
     internal static class Constants
     {
-        #region MyRegion
+        #region Product
 
         public const string DesignerFileExtension = "ecs";
         public const string ProductName = "ERPConnectServices";

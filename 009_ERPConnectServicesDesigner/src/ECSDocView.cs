@@ -14,7 +14,7 @@ namespace ERPConnectServices.Designer
     [System.ComponentModel.ToolboxItemFilterAttribute("ECS.1.0", System.ComponentModel.ToolboxItemFilterType.Require)]
     internal class ECSDocView : ECSDocViewBase
     {
-        #region Private memeber
+        #region Private members
 
         /// <summary>
         /// The WindowsFormsView.
