@@ -460,14 +460,14 @@ namespace ERPConnectServices.Designer.Setup
                 throw new Exception(string.Format("Visual Studio version '{0}' unknown", version.ToString()));
             }
 
-            bool is64BitOperationSystem = false;
+            bool is64BitOperatingSystem = false;
             // GetValue returns null when the key is missing and "" when only the value is missing.
             // Both count as not found, and the 32-bit registry view is tried next.
-            object value = Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\VisualStudio\\" + VSNumber, "InstallDir", "");
-            if (value == null || value.Equals(""))
+            object installDir = Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\VisualStudio\\" + VSNumber, "InstallDir", "");
+            if (installDir == null || installDir.Equals(""))
             {
-                value = Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Wow6432Node\\Microsoft\\VisualStudio\\" + VSNumber, "InstallDir", "");
-                if (value == null || value.Equals(""))
+                installDir = Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Wow6432Node\\Microsoft\\VisualStudio\\" + VSNumber, "InstallDir", "");
+                if (installDir == null || installDir.Equals(""))
                 {
                     WriteMessage("Visual Studio {0} installation not found", VSName);
                     return false;
@@ -476,12 +476,12 @@ namespace ERPConnectServices.Designer.Setup
                 {
                     // Set only when the value came from Wow6432Node. It drives nothing but the log
                     // line at the end.
-                    is64BitOperationSystem = true;
+                    is64BitOperatingSystem = true;
                 }
             }
             // An InstallDir ending in "...\IDE" becomes "...\IDE\". VSIXInstaller.exe is started
             // from this folder.
-            VSInstallPath = AddSlash(value.ToString());
+            VSInstallPath = AddSlash(installDir.ToString());
             WriteMessage("VSInstallDir = " + VSInstallPath);
 
             ExtensionBasePath = VSInstallPath + "Extensions\\Wellano Software GmbH\\ERPConnect Services Designer\\";
@@ -491,21 +491,21 @@ namespace ERPConnectServices.Designer.Setup
 
 
             // ProductDir is the Visual Studio root and is looked up the same way as InstallDir.
-            object value2 = Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\VisualStudio\\" + VSNumber + "\\Setup\\VS", "ProductDir", "");
-            if (value2 == null || value2.Equals(""))
+            object productDir = Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\VisualStudio\\" + VSNumber + "\\Setup\\VS", "ProductDir", "");
+            if (productDir == null || productDir.Equals(""))
             {
-                value2 = Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Wow6432Node\\Microsoft\\VisualStudio\\" + VSNumber + "\\Setup\\VS", "ProductDir", "");
-                if (value2 == null || value2.Equals(""))
+                productDir = Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Wow6432Node\\Microsoft\\VisualStudio\\" + VSNumber + "\\Setup\\VS", "ProductDir", "");
+                if (productDir == null || productDir.Equals(""))
                 {
                     WriteMessage("Visual Studio {0} installation not found", VSName);
                     return false;
                 }
                 else
                 {
-                    is64BitOperationSystem = true;
+                    is64BitOperatingSystem = true;
                 }
             }
-            VSRootPath = AddSlash(value2.ToString());
+            VSRootPath = AddSlash(productDir.ToString());
             WriteMessage("VSRootDir = " + VSRootPath);
 
             // No trailing backslash here, so the callers wrap this path in AddSlash before
@@ -513,7 +513,7 @@ namespace ERPConnectServices.Designer.Setup
             VSXmlSchemaPath = VSRootPath + "XML\\Schemas";
 
 
-            if (is64BitOperationSystem)
+            if (is64BitOperatingSystem)
             {
                 WriteMessage("64-Bit operating system detected");
             }
