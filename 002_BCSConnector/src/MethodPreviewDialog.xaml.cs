@@ -332,6 +332,8 @@ namespace BCSConnector
 					// Open the connection
 					var rcpR3 = new R3Connection(sapConnection.ToR3ConnectionString());
 					rcpR3.Open();
+					try
+					{
 
 					// Create read table function
 					var rfc = new ReadTable(rcpR3);
@@ -367,11 +369,14 @@ namespace BCSConnector
 					
 					dt = rfc.Result;
 
-					// Now close it
-					rcpR3.Close();
-
 					// Prepare the table
 					dt = PrepareTable(dt, limit, null);
+					}
+					finally
+					{
+						// Now close it
+						rcpR3.Close();
+					}
 				}, ProgressDialogSettings.WithLabelOnly);
 
 				if (progressDialogResult.OperationFailed)
@@ -416,6 +421,8 @@ namespace BCSConnector
 					// Open the connection
 					var rcpR3 = new R3Connection(sapConnection.ToR3ConnectionString());
 					rcpR3.Open();
+					try
+					{
 
 					// Create function call
 					var rfc = rcpR3.CreateFunction(method.ObjectName);
@@ -487,11 +494,14 @@ namespace BCSConnector
 					// Convert the result
 					dt = rfc.Tables[method.ReturnParameter.Name].ToADOTable();
 
-					// Now close it
-					rcpR3.Close();
-
 					// Prepare the table
 					dt = PrepareTable(dt, limit, filterExpression.IsEmpty ? null : filterExpression.Value);
+					}
+					finally
+					{
+						// Now close it
+						rcpR3.Close();
+					}
 				}, ProgressDialogSettings.WithLabelOnly);
 
 				if (progressDialogResult.OperationFailed)

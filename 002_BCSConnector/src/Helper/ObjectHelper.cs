@@ -261,7 +261,10 @@ namespace BCSConnector.Helper
 				// Get remaining exports and check for input parameter.
 				R3Connection con = new R3Connection(connectionString);
 				con.Open();
-				RFCFunction fc = con.CreateFunction(functionName);
+				RFCFunction fc;
+				try
+				{
+				fc = con.CreateFunction(functionName);
 				foreach (RFCParameter r in fc.Exports)
 				{
 					if (TypeHelper.IsExportTypeValid(r))
@@ -274,9 +277,13 @@ namespace BCSConnector.Helper
 							});
 					}
 				}
-				// The connection is closed before the imports and tables are read below, so those
-				// reads work only on the function metadata already loaded.
-				con.Close();
+				}
+				finally
+				{
+					// The connection is closed before the imports and tables are read below, so those
+					// reads work only on the function metadata already loaded.
+					con.Close();
+				}
 
 				// Check input parameter count.
 				if (mi.InputParameters.Count == 0)
@@ -527,13 +534,16 @@ namespace BCSConnector.Helper
 					break;
 			}
 			
+			// Get correct structure name.
+			string structureName = ei.ObjectType == ObjectTypes.Table ? ei.ObjectName : ei.StructureName;
+
 			// Get remaining exports and check for input parameter.
 			R3Connection con = new R3Connection(connectionString);
 			con.Open();
-			RFCFunction fc = con.CreateFunction(mi.ObjectName);
-
-			// Get correct structure name.
-			string structureName = ei.ObjectType == ObjectTypes.Table ? ei.ObjectName : ei.StructureName;
+			RFCFunction fc;
+			try
+			{
+			fc = con.CreateFunction(mi.ObjectName);
 			
 			foreach (RFCParameter r in fc.Exports)
 			{
@@ -568,8 +578,12 @@ namespace BCSConnector.Helper
 				}
 			}
 			
-			// Close connection handle.
-			con.Close();
+			}
+			finally
+			{
+				// Close connection handle.
+				con.Close();
+			}
 
 			// Check input parameter count.
 			if (mi.InputParameters.Count == 0)

@@ -31,9 +31,12 @@ namespace BCSConnector.Helper
 			// Open connection.
 			R3Connection con = new R3Connection(sapConnection.ToR3ConnectionString());
 			con.Open();
+			ReadTable rt;
+			try
+			{
 
 			// Start search.
-			ReadTable rt = new ReadTable(con);
+			rt = new ReadTable(con);
 			// DD02V lists dictionary tables with language-dependent texts, which is why the query
 			// also filters on DDLANGUAGE.
 			rt.TableName = "DD02V";
@@ -48,9 +51,12 @@ namespace BCSConnector.Helper
 				con.Language
 			);
 			rt.Run();
-			
-			// Close connection.
-			con.Close();
+			}
+			finally
+			{
+				// Close connection.
+				con.Close();
+			}
 
 			// Change column names.
 			rt.Result.Columns[0].ColumnName = "Name";
@@ -72,16 +78,22 @@ namespace BCSConnector.Helper
 			// Open connection.
 			R3Connection con = new R3Connection(sapConnection.ToR3ConnectionString());
 			con.Open();
+			RFCFunction fc;
+			try
+			{
 
 			// Start search.
-			RFCFunction fc = con.CreateFunction("RFC_FUNCTION_SEARCH");
+			fc = con.CreateFunction("RFC_FUNCTION_SEARCH");
 			// RFC_FUNCTION_SEARCH uses asterisk wildcards, so percent signs are turned back into
 			// asterisks. For example "BAPI%" becomes "BAPI*".
 			fc.Exports["FUNCNAME"].ParamValue = (searchText ?? string.Empty).Replace("%", "*");
 			fc.Execute();
-			
-			// Close connection.
-			con.Close();
+			}
+			finally
+			{
+				// Close connection.
+				con.Close();
+			}
 
 			// Create result table.
 			DataTable dt = new DataTable();
@@ -125,6 +137,8 @@ namespace BCSConnector.Helper
 			// Open connection.
 			R3Connection con = new R3Connection(sapConnection.ToR3ConnectionString());
 			con.Open();
+			try
+			{
 			RFCFunction fc = con.CreateFunction(functionName);
 
 			List<FunctionParameter> tempReturn = new List<FunctionParameter>();
@@ -176,8 +190,12 @@ namespace BCSConnector.Helper
 				}
 			}
 
-			con.Close();
 			return tempReturn;
+			}
+			finally
+			{
+				con.Close();
+			}
 		}
 
 		/// <summary>
