@@ -84,6 +84,7 @@ namespace BCSConnector.Tests
         {
             var price = new Parameter { Name = "PRICE", Direction = DirectionType.In, RootTypeDescriptor = new TypeDescriptor { Name = "PRICE", TypeName = "System.String" } };
             price.Properties["DefaultValue"] = "422.94";
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             try
             {
@@ -91,7 +92,7 @@ namespace BCSConnector.Tests
             }
             finally
             {
-                Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+                Thread.CurrentThread.CurrentCulture = culture;
             }
         }
 
