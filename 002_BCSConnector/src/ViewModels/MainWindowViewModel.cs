@@ -177,15 +177,15 @@ namespace BCSConnector.ViewModels
         {
             get
             {
-                string s = SharePointConnection.StatusText;
-                string s2 = SAPConnection.StatusText;
+                string sharePointStatus = SharePointConnection.StatusText;
+                string sapStatus = SAPConnection.StatusText;
 
-                if (s.Length > 50)
-                    s = s.Substring(0, 47) + "...";
-                if (s2.Length > 50)
-                    s2 = s2.Substring(0, 47) + "...";
+                if (sharePointStatus.Length > 50)
+                    sharePointStatus = sharePointStatus.Substring(0, 47) + "...";
+                if (sapStatus.Length > 50)
+                    sapStatus = sapStatus.Substring(0, 47) + "...";
 
-                return string.Format("{0} | {1}", s, s2);
+                return string.Format("{0} | {1}", sharePointStatus, sapStatus);
             }
         }
         /// <summary>
