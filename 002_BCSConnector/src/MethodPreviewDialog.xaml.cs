@@ -232,9 +232,9 @@ namespace BCSConnector
 
 			if (errors.Count > 0)
 			{
-				var temp = new MessagesDialog(errors);
-				temp.Owner = this;
-				temp.ShowDialog();
+				var messagesDialog = new MessagesDialog(errors);
+				messagesDialog.Owner = this;
+				messagesDialog.ShowDialog();
 				return false;
 			}
 
