@@ -666,14 +666,14 @@ namespace ERPConnectServices.Designer
 			}
 			if (!serializationContext.Result.Failed)
 			{
-				bool var = xtractQLInstance.NoCodeGeneration;
-				string value2 = SerializationUtilities.GetString(serializationContext, var);  
+				bool propValue = xtractQLInstance.NoCodeGeneration;
+				value = SerializationUtilities.GetString(serializationContext, propValue);  
 				// The flag is written when the context asks for defaults, or whenever its string
 				// form is non-empty.
 				if (!serializationContext.Result.Failed && 
-					 (serializationContext.WriteOptionalPropertiesWithDefaultValue || string.CompareOrdinal(value2, string.Empty) != 0))
+					 (serializationContext.WriteOptionalPropertiesWithDefaultValue || string.CompareOrdinal(value, string.Empty) != 0))
 				{
-					ECSSerializationHelper.Instance.WriteAttributeString(serializationContext, element, writer, "noCodeGeneration", value2);
+					ECSSerializationHelper.Instance.WriteAttributeString(serializationContext, element, writer, "noCodeGeneration", value);
 				}
 			}
 		}
