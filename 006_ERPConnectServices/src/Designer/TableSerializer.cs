@@ -493,7 +493,7 @@ namespace ERPConnectServices.Designer
 			// Write Name
 			if (!serializationContext.Result.Failed) 
 			{
-				attributeValue = (string)instance.Name;
+				attributeValue = instance.Name;
 				if (!serializationContext.Result.Failed) 
 				{
 					ECSSerializationHelper.Instance.WriteAttributeString(serializationContext, element, writer, "name", attributeValue); 
@@ -502,7 +502,7 @@ namespace ERPConnectServices.Designer
 			// Write InternalXML
 			if (!serializationContext.Result.Failed) 
 			{
-				attributeValue = (string)instance.InternalXML;
+				attributeValue = instance.InternalXML;
 				if (!serializationContext.Result.Failed) 
 				{
 					// An empty or null InternalXML writes no attribute, and Read then leaves the
@@ -515,7 +515,7 @@ namespace ERPConnectServices.Designer
 			// Write NoCodeGeneration
 			if (!serializationContext.Result.Failed) 
 			{
-				bool rawValue = (bool)instance.NoCodeGeneration;
+				bool rawValue = instance.NoCodeGeneration;
 				attributeValue = SerializationUtilities.GetString<bool>(serializationContext, rawValue);
 				if (!serializationContext.Result.Failed) 
 				{
@@ -529,7 +529,7 @@ namespace ERPConnectServices.Designer
 			// Write UseMultibyteExtraction
 			if (!serializationContext.Result.Failed) 
 			{
-				bool rawValue = (bool)instance.UseMultibyteExtraction;
+				bool rawValue = instance.UseMultibyteExtraction;
 				attributeValue = SerializationUtilities.GetString<bool>(serializationContext, rawValue);
 				if (!serializationContext.Result.Failed) 
 				{
