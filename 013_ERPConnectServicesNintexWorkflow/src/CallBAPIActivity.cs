@@ -368,20 +368,20 @@ namespace ERPConnectServices.NintexWorkflowActions
                                     {
                                         if (structure.Columns[parameterArray[1]].Type == ERPType.BCD)
                                         {
-                                            decimal test;
+                                            decimal decimalValue;
                                             // The value is tried in the current culture first,
                                             // then in German format. For example, under en-US
                                             // "1.234,56" fails because a comma after the decimal
                                             // point is invalid, and de-DE then reads it as
                                             // 1234.56. If both attempts fail, the parameter is
                                             // left unset and no error is raised.
-                                            if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CurrentCulture, out test))
+                                            if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CurrentCulture, out decimalValue))
                                             {
-                                                structure[parameterArray[1]] = test;
+                                                structure[parameterArray[1]] = decimalValue;
                                             }
-                                            else if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CreateSpecificCulture("de-DE"), out test))
+                                            else if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CreateSpecificCulture("de-DE"), out decimalValue))
                                             {
-                                                structure[parameterArray[1]] = test;
+                                                structure[parameterArray[1]] = decimalValue;
                                             }
                                         }
                                         else
@@ -397,14 +397,14 @@ namespace ERPConnectServices.NintexWorkflowActions
                         {
                             if (rfcfunc.Exports[parameter].Type == ERPType.BCD)
                             {
-                                decimal test;
-                                if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CurrentCulture, out test))
+                                decimal decimalValue;
+                                if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CurrentCulture, out decimalValue))
                                 {
-                                    rfcfunc.Exports[parameter].ParamValue = test;
+                                    rfcfunc.Exports[parameter].ParamValue = decimalValue;
                                 }
-                                else if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CreateSpecificCulture("de-DE"), out test))
+                                else if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CreateSpecificCulture("de-DE"), out decimalValue))
                                 {
-                                    rfcfunc.Exports[parameter].ParamValue = test;
+                                    rfcfunc.Exports[parameter].ParamValue = decimalValue;
                                 }
                             }
                             else
@@ -440,14 +440,14 @@ namespace ERPConnectServices.NintexWorkflowActions
                                     {
                                         if (structure.Columns[parameterArray[1]].Type == ERPType.BCD)
                                         {
-                                            decimal test;
-                                            if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CurrentCulture, out test))
+                                            decimal decimalValue;
+                                            if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CurrentCulture, out decimalValue))
                                             {
-                                                structure[parameterArray[1]] = test;
+                                                structure[parameterArray[1]] = decimalValue;
                                             }
-                                            else if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CreateSpecificCulture("de-DE"), out test))
+                                            else if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CreateSpecificCulture("de-DE"), out decimalValue))
                                             {
-                                                structure[parameterArray[1]] = test;
+                                                structure[parameterArray[1]] = decimalValue;
                                             }
                                         }
                                         else
@@ -462,14 +462,14 @@ namespace ERPConnectServices.NintexWorkflowActions
                         {
                             if (rfcfunc.Changings[parameter].Type == ERPType.BCD)
                             {
-                                decimal test;
-                                if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CurrentCulture, out test))
+                                decimal decimalValue;
+                                if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CurrentCulture, out decimalValue))
                                 {
-                                    rfcfunc.Changings[parameter].ParamValue = test;
+                                    rfcfunc.Changings[parameter].ParamValue = decimalValue;
                                 }
-                                else if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CreateSpecificCulture("de-DE"), out test))
+                                else if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CreateSpecificCulture("de-DE"), out decimalValue))
                                 {
-                                    rfcfunc.Changings[parameter].ParamValue = test;
+                                    rfcfunc.Changings[parameter].ParamValue = decimalValue;
                                 }
                             }
                             else
@@ -671,57 +671,57 @@ namespace ERPConnectServices.NintexWorkflowActions
                     if (splitVar.Length == 2)
                     {
                         string direction = splitVar[0];
-                        string table = splitVar[1];
+                        string parameter = splitVar[1];
 
                         // Only text variables are accepted. Any other type fails the action, even
                         // if the parameter does not exist.
                         if (valueStorageItem.VariableType != "Text")
                         {
-                            throw new InvalidOperationException(String.Format("Workflow variable '{0}' must be a text type for parameter '{1}'.", table, valueStorageItem.VariableName));
+                            throw new InvalidOperationException(String.Format("Workflow variable '{0}' must be a text type for parameter '{1}'.", parameter, valueStorageItem.VariableName));
                         }
 
-                        if (table.Contains("."))
+                        if (parameter.Contains("."))
                         {
-                            string[] splitStruc = table.Split(".".ToCharArray());
-                            table = splitStruc[0];
+                            string[] splitStruc = parameter.Split(".".ToCharArray());
+                            parameter = splitStruc[0];
                             structureItem = splitStruc[1];
                         }
 
                         if (direction.Equals("output"))
                         {
-                            if (rfcfunc.Imports[table] != null)
+                            if (rfcfunc.Imports[parameter] != null)
                             {
                                 // A structure parameter is mapped only through one of its fields.
                                 // A bare structure name without a field maps nothing.
-                                if (rfcfunc.Imports[table].IsStructure() && !structureItem.Equals(""))
+                                if (rfcfunc.Imports[parameter].IsStructure() && !structureItem.Equals(""))
                                 {
-                                    ERPStructure structure = rfcfunc.Imports[table].ToStructure();
+                                    ERPStructure structure = rfcfunc.Imports[parameter].ToStructure();
                                     if (structure[structureItem] != null)
                                     {
                                         MultiOutput.Add(valueStorageItem.VariableName, structure[structureItem]);
                                     }
                                 }
-                                else if (!rfcfunc.Imports[table].IsStructure())
+                                else if (!rfcfunc.Imports[parameter].IsStructure())
                                 {
-                                    MultiOutput.Add(valueStorageItem.VariableName, rfcfunc.Imports[table].ParamValue);
+                                    MultiOutput.Add(valueStorageItem.VariableName, rfcfunc.Imports[parameter].ParamValue);
                                 }
                             }
                         }
                         else if (direction.Equals("changings"))
                         {
-                            if (rfcfunc.Changings[table] != null)
+                            if (rfcfunc.Changings[parameter] != null)
                             {
-                                if (rfcfunc.Changings[table].IsStructure() && !structureItem.Equals(""))
+                                if (rfcfunc.Changings[parameter].IsStructure() && !structureItem.Equals(""))
                                 {
-                                    ERPStructure structure = rfcfunc.Changings[table].ToStructure();
+                                    ERPStructure structure = rfcfunc.Changings[parameter].ToStructure();
                                     if (structure[structureItem] != null)
                                     {
                                         MultiOutput.Add(valueStorageItem.VariableName, structure[structureItem]);
                                     }
                                 }
-                                else if (!rfcfunc.Changings[table].IsStructure())
+                                else if (!rfcfunc.Changings[parameter].IsStructure())
                                 {
-                                    MultiOutput.Add(valueStorageItem.VariableName, rfcfunc.Changings[table].ParamValue);
+                                    MultiOutput.Add(valueStorageItem.VariableName, rfcfunc.Changings[parameter].ParamValue);
                                 }
                             }
                         }
