@@ -71,7 +71,7 @@ namespace ERPConnectServices.NintexWorkflowActions.Common
             LoggingService.WriteTrace(TraceSeverity.Verbose, "Nintex Worflow - Current Windows identity:");
             IdentityHelper.LogWindowsIdentity(WindowsIdentity.GetCurrent());
 
-            string initiatorWFUser = ((SPPrincipal)nwWorkflowContext.WorkflowInitiator).LoginName;
+            string initiatorWFUser = nwWorkflowContext.WorkflowInitiator.LoginName;
 
             LoggingService.WriteTrace(TraceSeverity.Verbose, "WorkflowInitiator.LoginName {0}", initiatorWFUser);
 
