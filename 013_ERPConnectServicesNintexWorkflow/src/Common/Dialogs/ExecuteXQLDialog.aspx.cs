@@ -15,7 +15,7 @@ namespace ERPConnectServices.NintexWorkflowActions.Common.Dialogs
 
       protected void Page_Load(object sender, EventArgs e)
       {
-         //--- Popluate the dropdown list with servicesa pplications (that start with ERPConnect
+         //--- Populate the dropdown list with the ERPConnect service applications
          ECSUIHelper.PopulateListWithServiceApplications(AppNameList);
       }
    }

@@ -22,7 +22,7 @@ namespace ERPConnectServices.NintexWorkflowActions.Common.Dialogs
       {
          if (!IsPostBack)
          {
-            //--- Popluate the dropdown list with servicesa pplications (that start with ERPConnect
+            //--- Populate the dropdown list with the ERPConnect service applications
             ECSUIHelper.PopulateListWithServiceApplications(AppNameList);
          }
       }
@@ -44,16 +44,16 @@ namespace ERPConnectServices.NintexWorkflowActions.Common.Dialogs
                ERPFunction functionFields = client.CreateFunction("DDIF_FIELDINFO_GET");
                functionFields.Exports["TABNAME"].ParamValue = TableNameProperty.Value;
                functionFields.Execute();
-               foreach (ERPStructure s in functionFields.Tables["DFIES_TAB"])
+               foreach (ERPStructure field in functionFields.Tables["DFIES_TAB"])
                {
-                  Signature += s["FIELDNAME"]?.ToString() + "=X;";
+                  Signature += field["FIELDNAME"]?.ToString() + "=X;";
                }
                Signature = "loadedSignature = '" + Signature + "';";
             }
          }
-         catch (Exception e2)
+         catch (Exception ex)
          {
-            Label l = new Label { Text = e2.Message };
+            Label l = new Label { Text = ex.Message };
             ErrorPlaceholder.Controls.Add(l);
          }
          // close wait dialog

@@ -29,7 +29,7 @@ namespace ERPConnectServices.NintexWorkflowActions.Common.Dialogs.CallBAPI
          ListId = Request.QueryString["ListId"];
          if (!IsPostBack)
          {
-            //--- Popluate the dropdown list with servicesa (that start with ERPConnect
+            //--- Populate the dropdown list with the ERPConnect service applications
             ECSUIHelper.PopulateListWithServiceApplications(AppNameList);
          }
       }
@@ -48,32 +48,32 @@ namespace ERPConnectServices.NintexWorkflowActions.Common.Dialogs.CallBAPI
             {
                ERPFunction function = client.CreateFunction(FunctionNameProperty.Value);
                // for signature...
-               foreach (ERPParameter s in function.Exports)
+               foreach (ERPParameter parameter in function.Exports)
                {
-                  if (s.IsStructure())
+                  if (parameter.IsStructure())
                   {
-                     foreach (ERPTableColumn c in s.ToStructure().Columns)
+                     foreach (ERPTableColumn c in parameter.ToStructure().Columns)
                      {
-                        Signature += "exports." + s.Name + "." + c.Name + ";";
+                        Signature += "exports." + parameter.Name + "." + c.Name + ";";
                      }
                   }
-                  else if (!s.IsTable())
+                  else if (!parameter.IsTable())
                   {
-                     Signature += "exports." + s.Name + ";";
+                     Signature += "exports." + parameter.Name + ";";
                   }
                }
-               foreach (ERPParameter s in function.Changings)
+               foreach (ERPParameter parameter in function.Changings)
                {
-                  if (s.IsStructure())
+                  if (parameter.IsStructure())
                   {
-                     foreach (ERPTableColumn c in s.ToStructure().Columns)
+                     foreach (ERPTableColumn c in parameter.ToStructure().Columns)
                      {
-                        Signature += "changings." + s.Name + "." + c.Name + ";";
+                        Signature += "changings." + parameter.Name + "." + c.Name + ";";
                      }
                   }
-                  else if (!s.IsTable())
+                  else if (!parameter.IsTable())
                   {
-                     Signature += "changings." + s.Name + ";";
+                     Signature += "changings." + parameter.Name + ";";
                   }
                }
                foreach (ERPTable t in function.Tables)
@@ -83,26 +83,26 @@ namespace ERPConnectServices.NintexWorkflowActions.Common.Dialogs.CallBAPI
                      Signature += "tables." + t.Name + "." + c.Name + ";";
                   }
                }
-               foreach (ERPParameter s in function.Imports)
+               foreach (ERPParameter parameter in function.Imports)
                {
-                  if (s.IsStructure())
+                  if (parameter.IsStructure())
                   {
-                     foreach (ERPTableColumn c in s.ToStructure().Columns)
+                     foreach (ERPTableColumn c in parameter.ToStructure().Columns)
                      {
-                        Signature += "imports." + s.Name + "." + c.Name + ";";
+                        Signature += "imports." + parameter.Name + "." + c.Name + ";";
                      }
                   }
-                  else if (!s.IsTable())
+                  else if (!parameter.IsTable())
                   {
-                     Signature += "imports." + s.Name + ";";
+                     Signature += "imports." + parameter.Name + ";";
                   }
                }
                Signature = "loadedSignature = '" + Signature + "';";
             }
          }
-         catch (Exception e2)
+         catch (Exception ex)
          {
-            Label l = new Label { Text = e2.Message };
+            Label l = new Label { Text = ex.Message };
             ErrorPlaceholder.Controls.Add(l);
          }
          // close wait dialog
