@@ -61,13 +61,13 @@ namespace ERPConnectServices.NintexWorkflowActions.Common.Dialogs
             // this usually shows up to 20 results, no matter if we don't use wildcards
             // but not if random letters are entered..
             // --IMPORTANT-- sap requires function names to be uppercase or else NOT_FOUND...
-            string funcclass = NameInput.Text.ToUpperInvariant();
+            string functionName = NameInput.Text.ToUpperInvariant();
             try
             {
                using (ERPConnectServiceClient client = ERPConnectClientHelper.GetERPConnectServiceClient(_appProxy))
                {
                   ERPFunction function = client.CreateFunction("RFC_FUNCTION_SEARCH");
-                  function.Exports["FUNCNAME"].ParamValue = funcclass;
+                  function.Exports["FUNCNAME"].ParamValue = functionName;
                   string curLanguage = client.GetSettingSAPLanguage();
                   function.Exports["LANGUAGE"].ParamValue = curLanguage;
                   function.Execute();
@@ -90,7 +90,7 @@ namespace ERPConnectServices.NintexWorkflowActions.Common.Dialogs
             }
          } else if (_mode.Equals("table"))
          {
-            string tableClass = NameInput.Text.Replace("*","%").ToUpperInvariant().Replace("'", "''");
+            string tableName = NameInput.Text.Replace("*","%").ToUpperInvariant().Replace("'", "''");
             string tableDescr = DescriptionInput.Text.Replace("*","%").Replace("'", "''");
             try
             {
@@ -101,7 +101,7 @@ namespace ERPConnectServices.NintexWorkflowActions.Common.Dialogs
                   querySettings.RowCount = 200;  // limit amount of results due to performance
                   querySettings.Fields.Add("TABNAME");
                   querySettings.Fields.Add("DDTEXT");
-                  querySettings.WhereClause="TABNAME LIKE '" + tableClass + "'";
+                  querySettings.WhereClause="TABNAME LIKE '" + tableName + "'";
                   if (tableDescr.Length > 0)
                   {
                      querySettings.WhereClause=querySettings.WhereClause + " AND DDTEXT LIKE '" + tableDescr + "'";
