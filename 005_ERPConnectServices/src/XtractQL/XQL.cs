@@ -522,10 +522,10 @@ namespace ERPConnectServices.XtractQL {
         /// <summary>
         /// This is a helping method for preparing a variable that has the selection type 'Single'.
         /// </summary>
-        /// <param name="var">BW variable object</param>
+        /// <param name="variable">BW variable object</param>
         /// <param name="ranges">Ranges array.</param>
         /// <returns>True is variable is set correctly.</returns>
-        private bool PrepareForSelectionTypeSingle(ERPConnect.BW.BWVariable var, System.Collections.ArrayList ranges) {
+        private bool PrepareForSelectionTypeSingle(ERPConnect.BW.BWVariable variable, System.Collections.ArrayList ranges) {
             // A Single variable takes exactly one range with a comparison option; BT and MP are
             // rejected.
             if ((ranges.Count == 1)) {
@@ -535,10 +535,10 @@ namespace ERPConnectServices.XtractQL {
                             || ((range.Option == Range.Options.GE) 
                             || ((range.Option == Range.Options.GT) 
                             || ((range.Option == Range.Options.LE) || (range.Option == Range.Options.LT))))))) {
-                    var.SingleRange.Sign = this.ToSign(range.Sign);
-                    var.SingleRange.Option = this.ToRangeOption(range.Option);
-                    var.SingleRange.LowValue = range.LowValue;
-                    var.SingleRange.HighValue = range.HighValue;
+                    variable.SingleRange.Sign = this.ToSign(range.Sign);
+                    variable.SingleRange.Option = this.ToRangeOption(range.Option);
+                    variable.SingleRange.LowValue = range.LowValue;
+                    variable.SingleRange.HighValue = range.HighValue;
                     return true;
                 }
             }
@@ -548,17 +548,17 @@ namespace ERPConnectServices.XtractQL {
         /// <summary>
         /// This is a helping method for preparing a variable that has the selection type 'Interval'.
         /// </summary>
-        /// <param name="var">BW variable object</param>
+        /// <param name="variable">BW variable object</param>
         /// <param name="ranges">Ranges array.</param>
         /// <returns>True is variable is set correctly.</returns>
-        private bool PrepareForSelectionTypeInterval(ERPConnect.BW.BWVariable var, System.Collections.ArrayList ranges) {
+        private bool PrepareForSelectionTypeInterval(ERPConnect.BW.BWVariable variable, System.Collections.ArrayList ranges) {
             // Interval takes exactly one range and puts no limit on its option.
             if ((ranges.Count == 1)) {
                 Range range = ((Range)(ranges[0]));
-                var.SingleRange.Sign = this.ToSign(range.Sign);
-                var.SingleRange.Option = this.ToRangeOption(range.Option);
-                var.SingleRange.LowValue = range.LowValue;
-                var.SingleRange.HighValue = range.HighValue;
+                variable.SingleRange.Sign = this.ToSign(range.Sign);
+                variable.SingleRange.Option = this.ToRangeOption(range.Option);
+                variable.SingleRange.LowValue = range.LowValue;
+                variable.SingleRange.HighValue = range.HighValue;
                 return true;
             }
             return false;
@@ -567,13 +567,13 @@ namespace ERPConnectServices.XtractQL {
         /// <summary>
         /// This is a helping method for preparing a variable that has the selection type 'Complex'.
         /// </summary>
-        /// <param name="var">BW variable object</param>
+        /// <param name="variable">BW variable object</param>
         /// <param name="ranges">Ranges array.</param>
         /// <returns>True is variable is set correctly.</returns>
-        private bool PrepareForSelectionTypeComplex(ERPConnect.BW.BWVariable var, System.Collections.ArrayList ranges) {
+        private bool PrepareForSelectionTypeComplex(ERPConnect.BW.BWVariable variable, System.Collections.ArrayList ranges) {
             // Complex takes any number of ranges, and none at all is also allowed.
             foreach (Range range in ranges) {
-                var.ComplexRanges.Add(new ERPConnect.Queries.Range(this.ToSign(range.Sign), this.ToRangeOption(range.Option), range.LowValue, range.HighValue));
+                variable.ComplexRanges.Add(new ERPConnect.Queries.Range(this.ToSign(range.Sign), this.ToRangeOption(range.Option), range.LowValue, range.HighValue));
             }
             return true;
         }
