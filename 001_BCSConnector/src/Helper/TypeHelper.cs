@@ -249,10 +249,10 @@ namespace BCSConnector.Helper
         /// <param name="value">The value.</param>
         /// <param name="abapType">Type of the abap.</param>
         /// <param name="name">The name.</param>
-        /// <param name="descritpion">The descritpion.</param>
+        /// <param name="description">The description.</param>
         /// <param name="isUnicode">if set to <c>true</c> [is unicode].</param>
         /// <param name="message">Validation message.</param>
-        public static bool ValidateValueForABAPTypeCompatibility(string value, Core.ABAPType abapType, string name, string descritpion, bool isUnicode, out string message, out object valueConverted)
+        public static bool ValidateValueForABAPTypeCompatibility(string value, Core.ABAPType abapType, string name, string description, bool isUnicode, out string message, out object valueConverted)
         {
             message = null;
             valueConverted = value;
@@ -262,10 +262,10 @@ namespace BCSConnector.Helper
                 switch (abapType.Type)
                 {
                     case ERPConnect.RFCTYPE.CHAR:
-                        int maximimCharacters = calculateLength();
-                        if (value.Length > maximimCharacters)
+                        int maximumCharacters = calculateLength();
+                        if (value.Length > maximumCharacters)
                         {
-                            message = String.Format("Value is too long for {0} '{1}'. Maximum characters allowed: {2}.", descritpion, name, maximimCharacters);
+                            message = String.Format("Value is too long for {0} '{1}'. Maximum characters allowed: {2}.", description, name, maximumCharacters);
                             return false;
                         }
                         break;
@@ -275,7 +275,7 @@ namespace BCSConnector.Helper
                         int valueInt;
                         if (!Int32.TryParse(value, out valueInt))
                         {
-                            message = String.Format("Value cannot be converted into underlying ABAP type '{0}' for {1} '{2}'. The value must be an integer value.", abapType.ToString(), descritpion, name);
+                            message = String.Format("Value cannot be converted into underlying ABAP type '{0}' for {1} '{2}'. The value must be an integer value.", abapType.ToString(), description, name);
                             return false;
                         }
                         valueConverted = valueInt.ToString();
@@ -284,7 +284,7 @@ namespace BCSConnector.Helper
                         double valueDouble = 0d;
                         if (!Double.TryParse(value, out valueDouble))
                         {
-                            message = String.Format("Value cannot be converted into underlying ABAP type 'RFCTYPE.FLOAT' for {0} '{1}'. The value must be a double value.", descritpion, name);
+                            message = String.Format("Value cannot be converted into underlying ABAP type 'RFCTYPE.FLOAT' for {0} '{1}'. The value must be a double value.", description, name);
                             return false;
                         }
                         valueConverted = valueDouble.ToString();
@@ -294,7 +294,7 @@ namespace BCSConnector.Helper
                         {
                             if(!Char.IsDigit(c))
                             {
-                                message = String.Format("Value can only contain digit characters for {0} '{1}'.", descritpion, name);
+                                message = String.Format("Value can only contain digit characters for {0} '{1}'.", description, name);
                                 return false;
                             }
                         }
@@ -303,7 +303,7 @@ namespace BCSConnector.Helper
                         decimal valueDecimal;
                         if (!Decimal.TryParse(value, out valueDecimal))
                         {
-                            message = String.Format("Value cannot be converted into underlying ABAP type 'RFCTYPE.BCD' for {0} '{1}'. The value must be a decimal value.", descritpion, name);
+                            message = String.Format("Value cannot be converted into underlying ABAP type 'RFCTYPE.BCD' for {0} '{1}'. The value must be a decimal value.", description, name);
                             return false;
                         }
                         valueConverted = valueDecimal.ToString();
@@ -311,14 +311,14 @@ namespace BCSConnector.Helper
                     case ERPConnect.RFCTYPE.DATE:
                         if (!DateTimeHelper.TryParseDateAndConvertTo(value, out valueConverted))
                         {
-                            message = String.Format("Value cannot be converted into underlying ABAP type 'RFCTYPE.DATE' for {0} '{1}'. The value must be a formatted date value (YYYYMMDD).", descritpion, name);
+                            message = String.Format("Value cannot be converted into underlying ABAP type 'RFCTYPE.DATE' for {0} '{1}'. The value must be a formatted date value (YYYYMMDD).", description, name);
                             return false;
                         }
                         break;
                     case ERPConnect.RFCTYPE.TIME:
                         if(!DateTimeHelper.TryParseTimeAndConvertTo(value, out valueConverted))
                         {
-                            message = String.Format("Value cannot be converted into underlying ABAP type 'RFCTYPE.TIME' for {0} '{1}'. The value must be a formatted time value (HHMMSS).", descritpion, name);
+                            message = String.Format("Value cannot be converted into underlying ABAP type 'RFCTYPE.TIME' for {0} '{1}'. The value must be a formatted time value (HHMMSS).", description, name);
                             return false;
                         }
                         break;

@@ -304,12 +304,12 @@ namespace BCSConnector.Helper
         /// <param name="value"><see cref="string"/> value to validate</param>
         /// <param name="abapType"><see cref="ABAPType"/> of the source</param>
         /// <param name="name"><see cref="string"/> name of the type field</param>
-        /// <param name="descritpion"><see cref="string"/> type description for the type field</param>
+        /// <param name="description"><see cref="string"/> type description for the type field</param>
         /// <param name="isUnicode">Indicates whether unicode is on or not</param>
         /// <param name="message"><see cref="string"/> contains an optional error message if the value cannot be converted.</param>
         /// <param name="valueConverted">Contains a converted value.</param>
         /// <returns>True if the value is compatible to ABAP Type otherwise false.</returns>
-        public static bool ValidateValueForABAPTypeCompatibility(string value, ABAPType abapType, string name, string descritpion, bool isUnicode, out string message, out object valueConverted)
+        public static bool ValidateValueForABAPTypeCompatibility(string value, ABAPType abapType, string name, string description, bool isUnicode, out string message, out object valueConverted)
         {
             message = null;
             valueConverted = value;
@@ -326,7 +326,7 @@ namespace BCSConnector.Helper
 
                             if (value.Length > length)
                             {
-                                message = string.Format("Value is too long for {0} '{1}'. Maximum characters allowed: {2}.", descritpion, name, length);
+                                message = string.Format("Value is too long for {0} '{1}'. Maximum characters allowed: {2}.", description, name, length);
 
                                 return false;
                             }
@@ -342,7 +342,7 @@ namespace BCSConnector.Helper
 
                             if (!int.TryParse(value, out intValue))
                             {
-                                message = string.Format("Value cannot be converted into underlying ABAP type '{0}' for {1} '{2}'. The value must be an integer value.", abapType.ToString(), descritpion, name);
+                                message = string.Format("Value cannot be converted into underlying ABAP type '{0}' for {1} '{2}'. The value must be an integer value.", abapType.ToString(), description, name);
                                 return false;
                             }
 
@@ -356,7 +356,7 @@ namespace BCSConnector.Helper
 
                             if (!double.TryParse(value, out doubleValue))
                             {
-                                message = string.Format("Value cannot be converted into underlying ABAP type 'RFCTYPE.FLOAT' for {0} '{1}'. The value must be a double value.", descritpion, name);
+                                message = string.Format("Value cannot be converted into underlying ABAP type 'RFCTYPE.FLOAT' for {0} '{1}'. The value must be a double value.", description, name);
                                 return false;
                             }
 
@@ -372,7 +372,7 @@ namespace BCSConnector.Helper
                             {
                                 if (!char.IsDigit(chars[charIndex]))
                                 {
-                                    message = string.Format("Value can only contain digit characters for {0} '{1}'.", descritpion, name);
+                                    message = string.Format("Value can only contain digit characters for {0} '{1}'.", description, name);
                                     return false;
                                 }
                             }
@@ -385,7 +385,7 @@ namespace BCSConnector.Helper
 
                             if (!decimal.TryParse(value, out decimalValue))
                             {
-                                message = string.Format("Value cannot be converted into underlying ABAP type 'RFCTYPE.BCD' for {0} '{1}'. The value must be a decimal value.", descritpion, name);
+                                message = string.Format("Value cannot be converted into underlying ABAP type 'RFCTYPE.BCD' for {0} '{1}'. The value must be a decimal value.", description, name);
                                 return false;
                             }
 
@@ -397,7 +397,7 @@ namespace BCSConnector.Helper
                         {
                             if (!DateTimeHelper.TryParseDateAndConvertTo(value, out valueConverted))
                             {
-                                message = string.Format("Value cannot be converted into underlying ABAP type 'RFCTYPE.DATE' for {0} '{1}'. The value must be a formatted date value (YYYYMMDD).", descritpion, name);
+                                message = string.Format("Value cannot be converted into underlying ABAP type 'RFCTYPE.DATE' for {0} '{1}'. The value must be a formatted date value (YYYYMMDD).", description, name);
                                 return false;
                             }
                         }
@@ -407,7 +407,7 @@ namespace BCSConnector.Helper
                         {
                             if (!DateTimeHelper.TryParseTimeAndConvertTo(value, out valueConverted))
                             {
-                                message = string.Format("Value cannot be converted into underlying ABAP type 'RFCTYPE.TIME' for {0} '{1}'. The value must be a formatted time value (HHMMSS).", descritpion, name);
+                                message = string.Format("Value cannot be converted into underlying ABAP type 'RFCTYPE.TIME' for {0} '{1}'. The value must be a formatted time value (HHMMSS).", description, name);
                                 return false;
                             }
                         }
