@@ -313,12 +313,12 @@ namespace ERPConnectServices.Designer
         {
             string accessModifier = DesignHelper.GetAccessModifierForClassesCSharp(this.AccessModifier, createObjectsOutsideOfContextClass);
             List<string> arguments = new List<string>();
-            List<string> code1 = new List<string>();
-            List<string> code2 = new List<string>();
-            List<string> code3 = new List<string>();
-            List<string> code4 = new List<string>();
-            List<string> code5 = new List<string>();
-            List<string> code1Argument = new List<string>();
+            List<string> importAssignments = new List<string>();
+            List<string> exportAssignments = new List<string>();
+            List<string> changingAssignments = new List<string>();
+            List<string> constructorValues = new List<string>();
+            List<string> propertyAssignments = new List<string>();
+            List<string> eventArgsVariables = new List<string>();
             List<string> properties = new List<string>();
             List<string> constructorArguments = new List<string>();
 
@@ -383,8 +383,8 @@ namespace ERPConnectServices.Designer
 
 
             // Non-Silverlight: each passed import becomes an out parameter, assigned after Execute
-            // from code1. Silverlight: it becomes a property, constructor argument and e2
-            // expression on the CompletedEventArgs class instead of a method argument.
+            // by importAssignments. Silverlight: it becomes a property, constructor argument and
+            // e2 expression on the CompletedEventArgs class instead of a method argument.
             foreach (ImportDefinition importDefinition in this.Imports)
             {
                 if (Convert.ToBoolean(importDefinition.Passed))
@@ -421,7 +421,7 @@ namespace ERPConnectServices.Designer
 
                         if (importDefinition.DataType == "STRUCTURE")
                         {
-                            code1.Add(string.Format("{0} = new {1}((ERPStructure)function.Imports[\"{2}\"].ParamValue);",
+                            importAssignments.Add(string.Format("{0} = new {1}((ERPStructure)function.Imports[\"{2}\"].ParamValue);",
                                 variable,
                                 dataType,
                                 importDefinition.Name
@@ -429,7 +429,7 @@ namespace ERPConnectServices.Designer
                         }
                         else if (importDefinition.DataType == "ITAB")
                         {
-                            code1.Add(string.Format("{0} = new {1}((ERPTable)function.Imports[\"{2}\"].ParamValue);",
+                            importAssignments.Add(string.Format("{0} = new {1}((ERPTable)function.Imports[\"{2}\"].ParamValue);",
                                 variable,
                                 dataType,
                                 importDefinition.Name
@@ -437,7 +437,7 @@ namespace ERPConnectServices.Designer
                         }
                         else
                         {
-                            code1.Add(string.Format("{0} = ({1})function.Imports[\"{2}\"].ParamValue;",
+                            importAssignments.Add(string.Format("{0} = ({1})function.Imports[\"{2}\"].ParamValue;",
                                 variable,
                                 dataType,
                                 importDefinition.Name
@@ -446,9 +446,9 @@ namespace ERPConnectServices.Designer
                     }
                     else
                     {
-                        // code1Argument records which variables are already carried by the event
-                        // args. Later this prevents the returned value from being added twice.
-                        code1Argument.Add(variable);
+                        // eventArgsVariables records which variables are already carried by the
+                        // event args. Later this prevents the returned value from being added twice.
+                        eventArgsVariables.Add(variable);
 
                         properties.Add(string.Format("public {0} {1} {{ get; protected set; }}",
                             dataType,
@@ -460,27 +460,27 @@ namespace ERPConnectServices.Designer
                             variable)
                         );
 
-                        code5.Add(string.Format("this.{0} = {0};",
+                        propertyAssignments.Add(string.Format("this.{0} = {0};",
                             variable)
                         );
 
                         if (importDefinition.DataType == "STRUCTURE")
                         {
-                            code4.Add(string.Format("new {0}((ERPStructure)e2.Function.Imports[\"{1}\"].ParamValue)",
+                            constructorValues.Add(string.Format("new {0}((ERPStructure)e2.Function.Imports[\"{1}\"].ParamValue)",
                                 dataType,
                                 importDefinition.Name
                             ));
                         }
                         else if (importDefinition.DataType == "ITAB")
                         {
-                            code4.Add(string.Format("new {0}((ERPTable)e2.Function.Imports[\"{1}\"].ParamValue)",
+                            constructorValues.Add(string.Format("new {0}((ERPTable)e2.Function.Imports[\"{1}\"].ParamValue)",
                                 dataType,
                                 importDefinition.Name
                             ));
                         }
                         else
                         {
-                            code4.Add(string.Format("({0})e2.Function.Imports[\"{1}\"].ParamValue",
+                            constructorValues.Add(string.Format("({0})e2.Function.Imports[\"{1}\"].ParamValue",
                                 dataType,
                                 importDefinition.Name
                             ));
@@ -525,7 +525,7 @@ namespace ERPConnectServices.Designer
                     {
                         if (exportDefinition.DataType == "STRUCTURE")
                         {
-                            code2.Add(string.Format("function.Exports[\"{0}\"].ParamValue = {1}.Structure",
+                            exportAssignments.Add(string.Format("function.Exports[\"{0}\"].ParamValue = {1}.Structure",
                                 exportDefinition.Name,
                                 variable
                             ));
@@ -535,18 +535,18 @@ namespace ERPConnectServices.Designer
                             // The wrapper table is renamed to the parameter name before being
                             // handed over, so the same wrapper class can serve differently named
                             // parameters.
-                            code2.Add(string.Format("{0}.Table.Name = \"{1}\"",
+                            exportAssignments.Add(string.Format("{0}.Table.Name = \"{1}\"",
                                 variable,
                                 exportDefinition.Name
                             ));
-                            code2.Add(string.Format("function.Exports[\"{0}\"].ParamValue = {1}.Table",
+                            exportAssignments.Add(string.Format("function.Exports[\"{0}\"].ParamValue = {1}.Table",
                                 exportDefinition.Name,
                                 variable
                             ));
                         }
                         else
                         {
-                            code2.Add(string.Format("function.Exports[\"{0}\"].ParamValue = {1}",
+                            exportAssignments.Add(string.Format("function.Exports[\"{0}\"].ParamValue = {1}",
                                 exportDefinition.Name,
                                 variable
                             ));
@@ -558,25 +558,25 @@ namespace ERPConnectServices.Designer
                         // lambda, which sits one level deeper than the synchronous body.
                         if (exportDefinition.DataType == "STRUCTURE")
                         {
-                            code2.Add(string.Format("\te1.Function.Exports[\"{0}\"].ParamValue = {1}.Structure",
+                            exportAssignments.Add(string.Format("\te1.Function.Exports[\"{0}\"].ParamValue = {1}.Structure",
                                 exportDefinition.Name,
                                 variable
                             ));
                         }
                         else if (exportDefinition.DataType == "ITAB")
                         {
-                            code2.Add(string.Format("\t{0}.Table.Name = \"{1}\"",
+                            exportAssignments.Add(string.Format("\t{0}.Table.Name = \"{1}\"",
                                 variable,
                                 exportDefinition.Name
                             ));
-                            code2.Add(string.Format("\te1.Function.Exports[\"{0}\"].ParamValue = {1}.Table",
+                            exportAssignments.Add(string.Format("\te1.Function.Exports[\"{0}\"].ParamValue = {1}.Table",
                                 exportDefinition.Name,
                                 variable
                             ));
                         }
                         else
                         {
-                            code2.Add(string.Format("\te1.Function.Exports[\"{0}\"].ParamValue = {1}",
+                            exportAssignments.Add(string.Format("\te1.Function.Exports[\"{0}\"].ParamValue = {1}",
                                 exportDefinition.Name,
                                 variable
                             ));
@@ -588,14 +588,14 @@ namespace ERPConnectServices.Designer
                 {
                     if (projectType != ProjectType.Silverlight)
                     {
-                        code2.Add(string.Format("function.Exports[\"{0}\"].ParamValue = \"{1}\"",
+                        exportAssignments.Add(string.Format("function.Exports[\"{0}\"].ParamValue = \"{1}\"",
                             exportDefinition.Name,
                             exportDefinition.Value
                         ));
                     }
                     else
                     {
-                        code2.Add(string.Format("\te1.Function.Exports[\"{0}\"].ParamValue = \"{1}\"",
+                        exportAssignments.Add(string.Format("\te1.Function.Exports[\"{0}\"].ParamValue = \"{1}\"",
                             exportDefinition.Name,
                             exportDefinition.Value
                         ));
@@ -639,25 +639,25 @@ namespace ERPConnectServices.Designer
 
                         if (changingDefinition.DataType == "STRUCTURE")
                         {
-                            code3.Add(string.Format("function.Changings[\"{0}\"].ParamValue = {1}.Structure",
+                            changingAssignments.Add(string.Format("function.Changings[\"{0}\"].ParamValue = {1}.Structure",
                                 changingDefinition.Name,
                                 variable
                             ));
                         }
                         else if (changingDefinition.DataType == "ITAB")
                         {
-                            code3.Add(string.Format("{0}.Table.Name = \"{1}\"",
+                            changingAssignments.Add(string.Format("{0}.Table.Name = \"{1}\"",
                                 variable,
                                 changingDefinition.Name
                             ));
-                            code3.Add(string.Format("function.Changings[\"{0}\"].ParamValue = {1}.Table",
+                            changingAssignments.Add(string.Format("function.Changings[\"{0}\"].ParamValue = {1}.Table",
                                 changingDefinition.Name,
                                 variable
                             ));
                         }
                         else
                         {
-                            code3.Add(string.Format("function.Changings[\"{0}\"].ParamValue = {1}",
+                            changingAssignments.Add(string.Format("function.Changings[\"{0}\"].ParamValue = {1}",
                                 changingDefinition.Name,
                                 variable
                             ));
@@ -665,7 +665,7 @@ namespace ERPConnectServices.Designer
                     }
                     else
                     {
-                        code1Argument.Add(variable);
+                        eventArgsVariables.Add(variable);
 
                         properties.Add(string.Format("public {0} {1} {{ get; protected set; }}",
                             dataType,
@@ -677,43 +677,43 @@ namespace ERPConnectServices.Designer
                             variable)
                         );
 
-                        code5.Add(string.Format("this.{0} = {0};",
+                        propertyAssignments.Add(string.Format("this.{0} = {0};",
                             variable)
                         );
 
                         if (changingDefinition.DataType == "STRUCTURE")
                         {
-                            code3.Add(string.Format("\te1.Function.Changings[\"{0}\"].ParamValue = {1}.Structure",
+                            changingAssignments.Add(string.Format("\te1.Function.Changings[\"{0}\"].ParamValue = {1}.Structure",
                                 changingDefinition.Name,
                                 variable
                             ));
-                            code4.Add(string.Format("new {0}((ERPStructure)e2.Function.Changings[\"{1}\"].ParamValue)",
+                            constructorValues.Add(string.Format("new {0}((ERPStructure)e2.Function.Changings[\"{1}\"].ParamValue)",
                                 dataType,
                                 changingDefinition.Name
                             ));
                         }
                         else if (changingDefinition.DataType == "ITAB")
                         {
-                            code3.Add(string.Format("\t{0}.Table.Name = \"{1}\"",
+                            changingAssignments.Add(string.Format("\t{0}.Table.Name = \"{1}\"",
                                 variable,
                                 changingDefinition.Name
                             ));
-                            code3.Add(string.Format("\te1.Function.Changings[\"{0}\"].ParamValue = {1}.Table",
+                            changingAssignments.Add(string.Format("\te1.Function.Changings[\"{0}\"].ParamValue = {1}.Table",
                                 changingDefinition.Name,
                                 variable
                             ));
-                            code4.Add(string.Format("new {0}((ERPTable)e2.Function.Changings[\"{1}\"].ParamValue)",
+                            constructorValues.Add(string.Format("new {0}((ERPTable)e2.Function.Changings[\"{1}\"].ParamValue)",
                                 dataType,
                                 changingDefinition.Name
                             ));
                         }
                         else
                         {
-                            code3.Add(string.Format("\te1.Function.Changings[\"{0}\"].ParamValue = {1}",
+                            changingAssignments.Add(string.Format("\te1.Function.Changings[\"{0}\"].ParamValue = {1}",
                                 changingDefinition.Name,
                                 variable
                             ));
-                            code4.Add(string.Format("({0})e2.Function.Changings[\"{1}\"].ParamValue",
+                            constructorValues.Add(string.Format("({0})e2.Function.Changings[\"{1}\"].ParamValue",
                                 dataType,
                                 changingDefinition.Name
                             ));
@@ -809,14 +809,14 @@ namespace ERPConnectServices.Designer
 
             // Each collected statement is joined with ";" plus a newline, and the last one gets
             // its own ";". The list entries therefore must not end in a semicolon.
-            if (code2.Count > 0)     // Exports (and empty static export values)
+            if (exportAssignments.Count > 0)     // Exports (and empty static export values)
                 sbc.AppendFormat("\t\t\t{0};\r\n\r\n",
-                    string.Join(";\r\n\t\t\t", code2.ToArray())
+                    string.Join(";\r\n\t\t\t", exportAssignments.ToArray())
                 );
 
-            if (code3.Count > 0)     // Changings
+            if (changingAssignments.Count > 0)     // Changings
                 sbc.AppendFormat("\t\t\t{0};\r\n\r\n",
-                    string.Join(";\r\n\t\t\t", code3.ToArray())
+                    string.Join(";\r\n\t\t\t", changingAssignments.ToArray())
                 );
 
             // Tables
@@ -854,10 +854,10 @@ namespace ERPConnectServices.Designer
                             tableVariable
                         );
 
-                        // The table variable is added to code1Argument here, after the
+                        // The table variable is added to eventArgsVariables here, after the
                         // return-value section has been built. A Returned table can therefore
                         // still get its own property if its name differs.
-                        code1Argument.Add(tableVariable);
+                        eventArgsVariables.Add(tableVariable);
 
                         properties.Add(string.Format("public {0} {1} {{ get; protected set; }}",
                             tableName,
@@ -869,10 +869,10 @@ namespace ERPConnectServices.Designer
                             tableVariable)
                         );
 
-                        code5.Add(string.Format("this.{0} = {0};",
+                        propertyAssignments.Add(string.Format("this.{0} = {0};",
                             tableVariable));
 
-                        code4.Add(string.Format("new {0}((ERPTable)e2.Function.Tables[\"{1}\"])",
+                        constructorValues.Add(string.Format("new {0}((ERPTable)e2.Function.Tables[\"{1}\"])",
                             tableName,
                             table.Name
                         ));
@@ -886,9 +886,9 @@ namespace ERPConnectServices.Designer
             {
                 sbc.Append("\t\t\tfunction.Execute();\r\n");
 
-                if (code1.Count > 0)     // Imports
+                if (importAssignments.Count > 0)     // Imports
                     sbc.AppendFormat("\r\n\t\t\t{0};\r\n",
-                        string.Join(";\r\n\t\t\t", code1.ToArray())
+                        string.Join(";\r\n\t\t\t", importAssignments.ToArray())
                     );
 
                 // Changings
@@ -990,7 +990,7 @@ namespace ERPConnectServices.Designer
 
                 // If the result is already exposed as an output property, adding it again would
                 // give the args class a duplicate property and constructor parameter.
-                if (resultType != "void" && !code1Argument.Contains(resultMode == "IMPORT" && !string.IsNullOrEmpty(((ImportDefinition)resultObject).Variable) ? ((ImportDefinition)resultObject).Variable : resultName))  // Result is not an output parameter
+                if (resultType != "void" && !eventArgsVariables.Contains(resultMode == "IMPORT" && !string.IsNullOrEmpty(((ImportDefinition)resultObject).Variable) ? ((ImportDefinition)resultObject).Variable : resultName))  // Result is not an output parameter
                 {
                     string variable = string.Empty;
 
@@ -1001,21 +1001,21 @@ namespace ERPConnectServices.Designer
 
                         if (importDefinition.DataType == "STRUCTURE")
                         {
-                            code4.Add(string.Format("new {0}((ERPStructure)e2.Function.Imports[\"{1}\"].ParamValue)",
+                            constructorValues.Add(string.Format("new {0}((ERPStructure)e2.Function.Imports[\"{1}\"].ParamValue)",
                                 resultType,
                                 importDefinition.Name
                             ));
                         }
                         else if (importDefinition.DataType == "ITAB")
                         {
-                            code4.Add(string.Format("new {0}((ERPTable)e2.Function.Imports[\"{1}\"].ParamValue)",
+                            constructorValues.Add(string.Format("new {0}((ERPTable)e2.Function.Imports[\"{1}\"].ParamValue)",
                                 resultType,
                                 importDefinition.Name
                             ));
                         }
                         else
                         {
-                            code4.Add(string.Format("({0})e2.Function.Imports[\"{1}\"].ParamValue",
+                            constructorValues.Add(string.Format("({0})e2.Function.Imports[\"{1}\"].ParamValue",
                                 resultType,
                                 importDefinition.Name
                             ));
@@ -1028,7 +1028,7 @@ namespace ERPConnectServices.Designer
                         // the lower-cased type name used as resultName at the top.
                         variable = string.IsNullOrEmpty(table.Variable) ? table.Name : table.Variable;
 
-                        code4.Add(string.Format("new {0}((ERPTable)e2.Function.Tables[\"{1}\"])",
+                        constructorValues.Add(string.Format("new {0}((ERPTable)e2.Function.Tables[\"{1}\"])",
                             resultType,
                             table.Name
                         ));
@@ -1044,14 +1044,14 @@ namespace ERPConnectServices.Designer
                         variable
                     ));
 
-                    code5.Add(string.Format("this.{0} = {0};",
+                    propertyAssignments.Add(string.Format("this.{0} = {0};",
                         variable
                     ));
                 }
 
                 // Inner ExecuteAsync callback. Errors raise Completed with only e2. On success,
-                // code4 supplies the constructor values in the same order as constructorArguments,
-                // which is what keeps the two lists aligned.
+                // constructorValues supplies the constructor values in the same order as
+                // constructorArguments, which is what keeps the two lists aligned.
                 sbc.Append("\t\t\t\te1.Function.ExecuteAsync((s2, e2) => {\r\n\r\n"
                 ).Append("\t\t\t\t\tif(e2.Error != null || e2.Cancelled)\r\n"
                 ).Append("\t\t\t\t\t{\r\n"
@@ -1066,9 +1066,9 @@ namespace ERPConnectServices.Designer
                 ).Append("\t\t\t\t\t{\r\n"
                 ).AppendFormat("\t\t\t\t\t\t{0}CompletedEventArgs args = new {0}CompletedEventArgs(e2{1}\r\n",
                     methodName,
-                    code4.Count > 0 ? "," : string.Empty
+                    constructorValues.Count > 0 ? "," : string.Empty
                 ).AppendFormat("\t\t\t\t\t\t\t{0}\r\n",
-                    string.Join(",\r\n\t\t\t\t\t\t\t", code4.ToArray())
+                    string.Join(",\r\n\t\t\t\t\t\t\t", constructorValues.ToArray())
                 ).Append("\t\t\t\t\t\t);\r\n\r\n"
                 ).AppendFormat("\t\t\t\t\t\t{0}Completed(this, args);\r\n",
                     methodName
@@ -1095,50 +1095,50 @@ namespace ERPConnectServices.Designer
             // the success path calls the (e2) form.
             if (projectType == ProjectType.Silverlight)
             {
-                StringBuilder sbc1 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                StringBuilder eventArgsClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
                 string methodName = string.IsNullOrEmpty(this.MethodName) ? this.Name : this.MethodName;
 
-                sbc1.AppendFormat("\r\n\t\t{0} partial class {1}CompletedEventArgs : BaseAsyncCompletedEventArgs\r\n",
+                eventArgsClassCode.AppendFormat("\r\n\t\t{0} partial class {1}CompletedEventArgs : BaseAsyncCompletedEventArgs\r\n",
                     accessModifier,
                     methodName
                 );
 
-                sbc1.Append("\t\t{\r\n");
+                eventArgsClassCode.Append("\t\t{\r\n");
 
-                sbc1.AppendFormat("\t\t\t{0}\r\n",
+                eventArgsClassCode.AppendFormat("\t\t\t{0}\r\n",
                     string.Join("\r\n\t\t\t", properties.ToArray())
                 );
 
-                sbc1.AppendFormat("\r\n\t\t\tinternal {0}CompletedEventArgs(CreateFunctionCompletedEventArgs e)\r\n",
+                eventArgsClassCode.AppendFormat("\r\n\t\t\tinternal {0}CompletedEventArgs(CreateFunctionCompletedEventArgs e)\r\n",
                     methodName
                 );
-                sbc1.Append("\t\t\t\t: base(e.Results, e.Error, e.Cancelled)\r\n");
-                sbc1.Append("\t\t\t{\r\n"
+                eventArgsClassCode.Append("\t\t\t\t: base(e.Results, e.Error, e.Cancelled)\r\n");
+                eventArgsClassCode.Append("\t\t\t{\r\n"
                 ).Append("\t\t\t}\r\n");
 
-                sbc1.AppendFormat("\r\n\t\t\tinternal {0}CompletedEventArgs(ExecuteFunctionCompletedEventArgs e)\r\n",
+                eventArgsClassCode.AppendFormat("\r\n\t\t\tinternal {0}CompletedEventArgs(ExecuteFunctionCompletedEventArgs e)\r\n",
                     methodName
                 );
-                sbc1.Append("\t\t\t\t: base(e.Results, e.Error, e.Cancelled)\r\n");
-                sbc1.Append("\t\t\t{\r\n"
+                eventArgsClassCode.Append("\t\t\t\t: base(e.Results, e.Error, e.Cancelled)\r\n");
+                eventArgsClassCode.Append("\t\t\t{\r\n"
                 ).Append("\t\t\t}\r\n");
 
                 if (constructorArguments.Count > 0)
                 {
-                    sbc1.AppendFormat("\r\n\t\t\tinternal {0}CompletedEventArgs(ExecuteFunctionCompletedEventArgs e, {1})\r\n",
+                    eventArgsClassCode.AppendFormat("\r\n\t\t\tinternal {0}CompletedEventArgs(ExecuteFunctionCompletedEventArgs e, {1})\r\n",
                         methodName,
                         string.Join(", ", constructorArguments.ToArray())
                     );
 
-                    sbc1.Append("\t\t\t\t: base(e.Results, e.Error, e.Cancelled)\r\n");
-                    sbc1.Append("\t\t\t{\r\n");
-                    sbc1.AppendFormat("\t\t\t\t{0}\r\n", string.Join("\r\n\t\t\t\t", code5.ToArray()));
+                    eventArgsClassCode.Append("\t\t\t\t: base(e.Results, e.Error, e.Cancelled)\r\n");
+                    eventArgsClassCode.Append("\t\t\t{\r\n");
+                    eventArgsClassCode.AppendFormat("\t\t\t\t{0}\r\n", string.Join("\r\n\t\t\t\t", propertyAssignments.ToArray()));
 
-                    sbc1.Append("\t\t\t}\r\n");
+                    eventArgsClassCode.Append("\t\t\t}\r\n");
                 }
 
-                sbc1.Append("\t\t}\r\n");
+                eventArgsClassCode.Append("\t\t}\r\n");
             }
 
             #endregion Create & add CompletedEventArgs class for silverlight projects
@@ -1146,40 +1146,40 @@ namespace ERPConnectServices.Designer
 
             #region Generate the C# structure/table class for the parameters
 
-            StringBuilder sbc2;
-            string dataType2;
+            StringBuilder parameterClassCode;
+            string structureType;
 
             // The returned import's classes are written first. The passed-import loop below skips
             // the same type through the resultType check, so it is not written twice.
             if (resultObject != null && resultObject is ImportDefinition)
             {
-                ImportDefinition importDefinition2 = (ImportDefinition)resultObject;
+                ImportDefinition resultImport = (ImportDefinition)resultObject;
 
-                if (importDefinition2.DataType == "STRUCTURE")
+                if (resultImport.DataType == "STRUCTURE")
                 {
-                    if (DesignHelper.CanGenerateClass(resultType, reuseClasses, "S|" + importDefinition2.ABAPStructureName, generatedObjectMap))
+                    if (DesignHelper.CanGenerateClass(resultType, reuseClasses, "S|" + resultImport.ABAPStructureName, generatedObjectMap))
                     {
-                        sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                        parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                        WriteStructureCSharp(sbc2, resultType, importDefinition2.StructureFields, accessModifier, importDefinition2.FixedLength, importDefinition2.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-                        WriteStructureAndTableRecursive(projectType, true, sbc2, importDefinition2.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                        WriteStructureCSharp(parameterClassCode, resultType, resultImport.StructureFields, accessModifier, resultImport.FixedLength, resultImport.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                        WriteStructureAndTableRecursive(projectType, true, parameterClassCode, resultImport.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                     }
                 }
-                else if (importDefinition2.DataType == "ITAB")
+                else if (resultImport.DataType == "ITAB")
                 {
-                    if (DesignHelper.CanGenerateClass(resultType, reuseClasses, "T|" + importDefinition2.ABAPStructureName, generatedObjectMap))
+                    if (DesignHelper.CanGenerateClass(resultType, reuseClasses, "T|" + resultImport.ABAPStructureName, generatedObjectMap))
                     {
                         string tableName = resultType;
 
-                        dataType2 = string.IsNullOrEmpty(importDefinition2.StructureName) ? importDefinition2.Name + "Structure" : importDefinition2.StructureName;
-                        dataType2 = DesignHelper.GetReuseClass(dataType2, reuseClasses, "S|" + importDefinition2.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
+                        structureType = string.IsNullOrEmpty(resultImport.StructureName) ? resultImport.Name + "Structure" : resultImport.StructureName;
+                        structureType = DesignHelper.GetReuseClass(structureType, reuseClasses, "S|" + resultImport.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 
-                        string structureCollection = dataType2 + "Collection";
+                        string structureCollection = structureType + "Collection";
 
-                        sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                        parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                        WriteTableCSharp(projectType, sbc2, importDefinition2.Name, tableName, dataType2, structureCollection, importDefinition2.StructureFields, importDefinition2.FixedLength, importDefinition2.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-                        WriteStructureAndTableRecursive(projectType, true, sbc2, importDefinition2.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                        WriteTableCSharp(projectType, parameterClassCode, resultImport.Name, tableName, structureType, structureCollection, resultImport.StructureFields, resultImport.FixedLength, resultImport.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                        WriteStructureAndTableRecursive(projectType, true, parameterClassCode, resultImport.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                     }
                 }
             }
@@ -1190,15 +1190,15 @@ namespace ERPConnectServices.Designer
                 {
                     if (importDefinition.DataType == "STRUCTURE")
                     {
-                        dataType2 = string.IsNullOrEmpty(importDefinition.StructureName) ? importDefinition.Name + "Structure" : importDefinition.StructureName;
-                        dataType2 = DesignHelper.GetReuseClass(dataType2, reuseClasses, "S|" + importDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
+                        structureType = string.IsNullOrEmpty(importDefinition.StructureName) ? importDefinition.Name + "Structure" : importDefinition.StructureName;
+                        structureType = DesignHelper.GetReuseClass(structureType, reuseClasses, "S|" + importDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 
-                        if (resultType != dataType2 && DesignHelper.CanGenerateClass(dataType2, reuseClasses, "S|" + importDefinition.ABAPStructureName, generatedObjectMap))
+                        if (resultType != structureType && DesignHelper.CanGenerateClass(structureType, reuseClasses, "S|" + importDefinition.ABAPStructureName, generatedObjectMap))
                         {
-                            sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                            parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                            WriteStructureCSharp(sbc2, dataType2, importDefinition.StructureFields, accessModifier, importDefinition.FixedLength, importDefinition.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-                            WriteStructureAndTableRecursive(projectType, true, sbc2, importDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureCSharp(parameterClassCode, structureType, importDefinition.StructureFields, accessModifier, importDefinition.FixedLength, importDefinition.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureAndTableRecursive(projectType, true, parameterClassCode, importDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                         }
                     }
                     else if (importDefinition.DataType == "ITAB")
@@ -1208,17 +1208,17 @@ namespace ERPConnectServices.Designer
 
                         if (resultType != tableName && DesignHelper.CanGenerateClass(tableName, reuseClasses, "T|" + importDefinition.ABAPStructureName, generatedObjectMap))
                         {
-                            dataType2 = string.IsNullOrEmpty(importDefinition.StructureName) ? importDefinition.Name + "Structure" : importDefinition.StructureName;
+                            structureType = string.IsNullOrEmpty(importDefinition.StructureName) ? importDefinition.Name + "Structure" : importDefinition.StructureName;
                             // This overload omits temporaryUsedObjectMap, unlike the other
                             // structure lookups for tables.
-                            dataType2 = DesignHelper.GetReuseClass(dataType2, reuseClasses, "S|" + importDefinition.ABAPStructureName, generatedObjectMap);
+                            structureType = DesignHelper.GetReuseClass(structureType, reuseClasses, "S|" + importDefinition.ABAPStructureName, generatedObjectMap);
 
-                            string structureCollection = dataType2 + "Collection";
+                            string structureCollection = structureType + "Collection";
 
-                            sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                            parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                            WriteTableCSharp(projectType, sbc2, importDefinition.Name, tableName, dataType2, structureCollection, importDefinition.StructureFields, importDefinition.FixedLength, importDefinition.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-                            WriteStructureAndTableRecursive(projectType, true, sbc2, importDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteTableCSharp(projectType, parameterClassCode, importDefinition.Name, tableName, structureType, structureCollection, importDefinition.StructureFields, importDefinition.FixedLength, importDefinition.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureAndTableRecursive(projectType, true, parameterClassCode, importDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                         }
                     }
                 }
@@ -1230,15 +1230,15 @@ namespace ERPConnectServices.Designer
                 {
                     if (exportDefinition.DataType == "STRUCTURE")
                     {
-                        dataType2 = string.IsNullOrEmpty(exportDefinition.StructureName) ? exportDefinition.Name + "Structure" : exportDefinition.StructureName;
-                        dataType2 = DesignHelper.GetReuseClass(dataType2, reuseClasses, "S|" + exportDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
+                        structureType = string.IsNullOrEmpty(exportDefinition.StructureName) ? exportDefinition.Name + "Structure" : exportDefinition.StructureName;
+                        structureType = DesignHelper.GetReuseClass(structureType, reuseClasses, "S|" + exportDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 
-                        if (DesignHelper.CanGenerateClass(dataType2, reuseClasses, "S|" + exportDefinition.ABAPStructureName, generatedObjectMap))
+                        if (DesignHelper.CanGenerateClass(structureType, reuseClasses, "S|" + exportDefinition.ABAPStructureName, generatedObjectMap))
                         {
-                            sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                            parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                            WriteStructureCSharp(sbc2, dataType2, exportDefinition.StructureFields, accessModifier, exportDefinition.FixedLength, exportDefinition.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-                            WriteStructureAndTableRecursive(projectType, true, sbc2, exportDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureCSharp(parameterClassCode, structureType, exportDefinition.StructureFields, accessModifier, exportDefinition.FixedLength, exportDefinition.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureAndTableRecursive(projectType, true, parameterClassCode, exportDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                         }
                     }
                     else if (exportDefinition.DataType == "ITAB")
@@ -1248,15 +1248,15 @@ namespace ERPConnectServices.Designer
 
                         if (DesignHelper.CanGenerateClass(tableName, reuseClasses, "T|" + exportDefinition.ABAPStructureName, generatedObjectMap))
                         {
-                            dataType2 = string.IsNullOrEmpty(exportDefinition.StructureName) ? exportDefinition.Name + "Structure" : exportDefinition.StructureName;
-                            dataType2 = DesignHelper.GetReuseClass(dataType2, reuseClasses, "S|" + exportDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
+                            structureType = string.IsNullOrEmpty(exportDefinition.StructureName) ? exportDefinition.Name + "Structure" : exportDefinition.StructureName;
+                            structureType = DesignHelper.GetReuseClass(structureType, reuseClasses, "S|" + exportDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 
-                            string structureCollection = dataType2 + "Collection";
+                            string structureCollection = structureType + "Collection";
 
-                            sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                            parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                            WriteTableCSharp(projectType, sbc2, exportDefinition.Name, tableName, dataType2, structureCollection, exportDefinition.StructureFields, exportDefinition.FixedLength, exportDefinition.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-                            WriteStructureAndTableRecursive(projectType, true, sbc2, exportDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteTableCSharp(projectType, parameterClassCode, exportDefinition.Name, tableName, structureType, structureCollection, exportDefinition.StructureFields, exportDefinition.FixedLength, exportDefinition.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureAndTableRecursive(projectType, true, parameterClassCode, exportDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                         }
                     }
                 }
@@ -1268,15 +1268,15 @@ namespace ERPConnectServices.Designer
                 {
                     if (changingDefinition.DataType == "STRUCTURE")
                     {
-                        dataType2 = string.IsNullOrEmpty(changingDefinition.StructureName) ? changingDefinition.Name + "Structure" : changingDefinition.StructureName;
-                        dataType2 = DesignHelper.GetReuseClass(dataType2, reuseClasses, "S|" + changingDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
+                        structureType = string.IsNullOrEmpty(changingDefinition.StructureName) ? changingDefinition.Name + "Structure" : changingDefinition.StructureName;
+                        structureType = DesignHelper.GetReuseClass(structureType, reuseClasses, "S|" + changingDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 
-                        if (DesignHelper.CanGenerateClass(dataType2, reuseClasses, "S|" + changingDefinition.ABAPStructureName, generatedObjectMap))
+                        if (DesignHelper.CanGenerateClass(structureType, reuseClasses, "S|" + changingDefinition.ABAPStructureName, generatedObjectMap))
                         {
-                            sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                            parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                            WriteStructureCSharp(sbc2, dataType2, changingDefinition.StructureFields, accessModifier, changingDefinition.FixedLength, changingDefinition.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-                            WriteStructureAndTableRecursive(projectType, true, sbc2, changingDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureCSharp(parameterClassCode, structureType, changingDefinition.StructureFields, accessModifier, changingDefinition.FixedLength, changingDefinition.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureAndTableRecursive(projectType, true, parameterClassCode, changingDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                         }
                     }
                     else if (changingDefinition.DataType == "ITAB")
@@ -1286,15 +1286,15 @@ namespace ERPConnectServices.Designer
 
                         if (DesignHelper.CanGenerateClass(tableName, reuseClasses, "T|" + changingDefinition.ABAPStructureName, generatedObjectMap))
                         {
-                            dataType2 = string.IsNullOrEmpty(changingDefinition.StructureName) ? changingDefinition.Name + "Structure" : changingDefinition.StructureName;
-                            dataType2 = DesignHelper.GetReuseClass(dataType2, reuseClasses, "S|" + changingDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
+                            structureType = string.IsNullOrEmpty(changingDefinition.StructureName) ? changingDefinition.Name + "Structure" : changingDefinition.StructureName;
+                            structureType = DesignHelper.GetReuseClass(structureType, reuseClasses, "S|" + changingDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 
-                            string structureCollection = dataType2 + "Collection";
+                            string structureCollection = structureType + "Collection";
 
-                            sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                            parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                            WriteTableCSharp(projectType, sbc2, changingDefinition.Name, tableName, dataType2, structureCollection, changingDefinition.StructureFields, changingDefinition.FixedLength, changingDefinition.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-                            WriteStructureAndTableRecursive(projectType, true, sbc2, changingDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteTableCSharp(projectType, parameterClassCode, changingDefinition.Name, tableName, structureType, structureCollection, changingDefinition.StructureFields, changingDefinition.FixedLength, changingDefinition.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureAndTableRecursive(projectType, true, parameterClassCode, changingDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                         }
                     }
                 }
@@ -1316,9 +1316,9 @@ namespace ERPConnectServices.Designer
 
                         string structureCollection = structureName + "Collection";
 
-                        sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                        parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                        WriteTableCSharp(projectType, sbc2, table.Name, tableName, structureName, structureCollection, table.StructureFields, table.FixedLength, table.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                        WriteTableCSharp(projectType, parameterClassCode, table.Name, tableName, structureName, structureCollection, table.StructureFields, table.FixedLength, table.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                     }
                 }
             }
@@ -2022,12 +2022,12 @@ namespace ERPConnectServices.Designer
         {
             string accessModifier = DesignHelper.GetAccessModifierForClassesVisualBasic(this.AccessModifier, createObjectsOutsideOfContextClass);
             List<string> arguments = new List<string>();
-            List<string> code1 = new List<string>();
-            List<string> code2 = new List<string>();
-            List<string> code3 = new List<string>();
-            List<string> code4 = new List<string>();
-            List<string> code5 = new List<string>();
-            List<string> code1Argument = new List<string>();
+            List<string> importAssignments = new List<string>();
+            List<string> exportAssignments = new List<string>();
+            List<string> changingAssignments = new List<string>();
+            List<string> constructorValues = new List<string>();
+            List<string> propertyAssignments = new List<string>();
+            List<string> eventArgsVariables = new List<string>();
             List<string> properties = new List<string>();
             List<string> constructorArguments = new List<string>();
 
@@ -2116,7 +2116,7 @@ namespace ERPConnectServices.Designer
 
                         if (importDefinition.DataType == "STRUCTURE")
                         {
-                            code1.Add(string.Format("{0} = New {1}(DirectCast(func.Imports(\"{2}\").ParamValue, ERPStructure))",
+                            importAssignments.Add(string.Format("{0} = New {1}(DirectCast(func.Imports(\"{2}\").ParamValue, ERPStructure))",
                                 variable,
                                 dataType,
                                 importDefinition.Name
@@ -2124,7 +2124,7 @@ namespace ERPConnectServices.Designer
                         }
                         else if (importDefinition.DataType == "ITAB")
                         {
-                            code1.Add(string.Format("{0} = New {1}(DirectCast(func.Imports(\"{2}\").ParamValue, ERPTable))",
+                            importAssignments.Add(string.Format("{0} = New {1}(DirectCast(func.Imports(\"{2}\").ParamValue, ERPTable))",
                                 variable,
                                 dataType,
                                 importDefinition.Name
@@ -2132,7 +2132,7 @@ namespace ERPConnectServices.Designer
                         }
                         else
                         {
-                            code1.Add(string.Format("{0} = DirectCast(func.Imports(\"{1}\").ParamValue, {2})",
+                            importAssignments.Add(string.Format("{0} = DirectCast(func.Imports(\"{1}\").ParamValue, {2})",
                                 variable,
                                 importDefinition.Name,
                                 dataType
@@ -2143,7 +2143,7 @@ namespace ERPConnectServices.Designer
                     {
                         // The import property uses "Property X()", while the changing, table and
                         // result properties below use "Property X", without parentheses.
-                        code1Argument.Add(variable);
+                        eventArgsVariables.Add(variable);
 
                         properties.Add(string.Format("Public Property {0}() As {1}",
                             variable,
@@ -2155,27 +2155,27 @@ namespace ERPConnectServices.Designer
                             dataType)
                         );
 
-                        code5.Add(string.Format("Me.{0} = {0}",
+                        propertyAssignments.Add(string.Format("Me.{0} = {0}",
                             variable)
                         );
 
                         if (importDefinition.DataType == "STRUCTURE")
                         {
-                            code4.Add(string.Format("New {0}(DirectCast(e2.Function.Imports(\"{1}\").ParamValue, ERPStructure))",
+                            constructorValues.Add(string.Format("New {0}(DirectCast(e2.Function.Imports(\"{1}\").ParamValue, ERPStructure))",
                                 dataType,
                                 importDefinition.Name
                             ));
                         }
                         else if (importDefinition.DataType == "ITAB")
                         {
-                            code4.Add(string.Format("New {0}(DirectCast(e2.Function.Imports(\"{1}\").ParamValue, ERPTable))",
+                            constructorValues.Add(string.Format("New {0}(DirectCast(e2.Function.Imports(\"{1}\").ParamValue, ERPTable))",
                                 dataType,
                                 importDefinition.Name
                             ));
                         }
                         else
                         {
-                            code4.Add(string.Format("DirectCast(e2.Function.Imports(\"{0}\").ParamValue, {1})",
+                            constructorValues.Add(string.Format("DirectCast(e2.Function.Imports(\"{0}\").ParamValue, {1})",
                                 importDefinition.Name,
                                 dataType
                             ));
@@ -2217,25 +2217,25 @@ namespace ERPConnectServices.Designer
                     {
                         if (exportDefinition.DataType == "STRUCTURE")
                         {
-                            code2.Add(string.Format("func.Exports(\"{0}\").ParamValue = {1}.Struct",
+                            exportAssignments.Add(string.Format("func.Exports(\"{0}\").ParamValue = {1}.Struct",
                                 exportDefinition.Name,
                                 variable
                             ));
                         }
                         else if (exportDefinition.DataType == "ITAB")
                         {
-                            code2.Add(string.Format("{0}.Table.Name = \"{1}\"",
+                            exportAssignments.Add(string.Format("{0}.Table.Name = \"{1}\"",
                                 variable,
                                 exportDefinition.Name
                             ));
-                            code2.Add(string.Format("func.Exports(\"{0}\").ParamValue = {1}.Table",
+                            exportAssignments.Add(string.Format("func.Exports(\"{0}\").ParamValue = {1}.Table",
                                 exportDefinition.Name,
                                 variable
                             ));
                         }
                         else
                         {
-                            code2.Add(string.Format("func.Exports(\"{0}\").ParamValue = {1}",
+                            exportAssignments.Add(string.Format("func.Exports(\"{0}\").ParamValue = {1}",
                                 exportDefinition.Name,
                                 variable
                             ));
@@ -2245,25 +2245,25 @@ namespace ERPConnectServices.Designer
                     {
                         if (exportDefinition.DataType == "STRUCTURE")
                         {
-                            code2.Add(string.Format("\t\te1.Function.Exports(\"{0}\").ParamValue = {1}.Struct",
+                            exportAssignments.Add(string.Format("\t\te1.Function.Exports(\"{0}\").ParamValue = {1}.Struct",
                                 exportDefinition.Name,
                                 variable
                             ));
                         }
                         else if (exportDefinition.DataType == "ITAB")
                         {
-                            code2.Add(string.Format("\t\t{0}.Table.Name = \"{1}\"",
+                            exportAssignments.Add(string.Format("\t\t{0}.Table.Name = \"{1}\"",
                                 variable,
                                 exportDefinition.Name
                             ));
-                            code2.Add(string.Format("\t\te1.Function.Exports(\"{0}\").ParamValue = {1}.Table",
+                            exportAssignments.Add(string.Format("\t\te1.Function.Exports(\"{0}\").ParamValue = {1}.Table",
                                 exportDefinition.Name,
                                 variable
                             ));
                         }
                         else
                         {
-                            code2.Add(string.Format("\t\te1.Function.Exports(\"{0}\").ParamValue = {1}",
+                            exportAssignments.Add(string.Format("\t\te1.Function.Exports(\"{0}\").ParamValue = {1}",
                                 exportDefinition.Name,
                                 variable
                             ));
@@ -2275,14 +2275,14 @@ namespace ERPConnectServices.Designer
                 {
                     if (projectType != ProjectType.Silverlight)
                     {
-                        code2.Add(string.Format("func.Exports(\"{0}\").ParamValue = \"{1}\"",
+                        exportAssignments.Add(string.Format("func.Exports(\"{0}\").ParamValue = \"{1}\"",
                             exportDefinition.Name,
                             exportDefinition.Value
                         ));
                     }
                     else
                     {
-                        code2.Add(string.Format("\t\te1.Function.Exports(\"{0}\").ParamValue = \"{1}\"",
+                        exportAssignments.Add(string.Format("\t\te1.Function.Exports(\"{0}\").ParamValue = \"{1}\"",
                             exportDefinition.Name,
                             exportDefinition.Value
                         ));
@@ -2323,25 +2323,25 @@ namespace ERPConnectServices.Designer
 
                         if (changingDefinition.DataType == "STRUCTURE")
                         {
-                            code3.Add(string.Format("func.Changings(\"{0}\").ParamValue = {1}.Struct",
+                            changingAssignments.Add(string.Format("func.Changings(\"{0}\").ParamValue = {1}.Struct",
                                 changingDefinition.Name,
                                 variable
                             ));
                         }
                         else if (changingDefinition.DataType == "ITAB")
                         {
-                            code3.Add(string.Format("{0}.Table.Name = \"{1}\"",
+                            changingAssignments.Add(string.Format("{0}.Table.Name = \"{1}\"",
                                 variable,
                                 changingDefinition.Name
                             ));
-                            code3.Add(string.Format("func.Changings(\"{0}\").ParamValue = {1}.Table",
+                            changingAssignments.Add(string.Format("func.Changings(\"{0}\").ParamValue = {1}.Table",
                                 changingDefinition.Name,
                                 variable
                             ));
                         }
                         else
                         {
-                            code3.Add(string.Format("func.Changings(\"{0}\").ParamValue = {1}",
+                            changingAssignments.Add(string.Format("func.Changings(\"{0}\").ParamValue = {1}",
                                 changingDefinition.Name,
                                 variable
                             ));
@@ -2349,7 +2349,7 @@ namespace ERPConnectServices.Designer
                     }
                     else
                     {
-                        code1Argument.Add(variable);
+                        eventArgsVariables.Add(variable);
 
                         properties.Add(string.Format("Public Property {0} As {1}",
                             variable,
@@ -2361,43 +2361,43 @@ namespace ERPConnectServices.Designer
                             dataType)
                         );
 
-                        code5.Add(string.Format("Me.{0} = {0}",
+                        propertyAssignments.Add(string.Format("Me.{0} = {0}",
                             variable)
                         );
 
                         if (changingDefinition.DataType == "STRUCTURE")
                         {
-                            code3.Add(string.Format("\t\te1.Function.Changings(\"{0}\").ParamValue = {1}.Struct",
+                            changingAssignments.Add(string.Format("\t\te1.Function.Changings(\"{0}\").ParamValue = {1}.Struct",
                                 changingDefinition.Name,
                                 variable
                             ));
-                            code4.Add(string.Format("New {0}(DirectCast(e2.Function.Changings(\"{1}\").ParamValue, ERPStructure))",
+                            constructorValues.Add(string.Format("New {0}(DirectCast(e2.Function.Changings(\"{1}\").ParamValue, ERPStructure))",
                                 dataType,
                                 changingDefinition.Name
                             ));
                         }
                         else if (changingDefinition.DataType == "ITAB")
                         {
-                            code3.Add(string.Format("\t\t{0}.Table.Name = \"{1}\"",
+                            changingAssignments.Add(string.Format("\t\t{0}.Table.Name = \"{1}\"",
                                 variable,
                                 changingDefinition.Name
                             ));
-                            code3.Add(string.Format("\t\te1.Function.Changings(\"{0}\").ParamValue = {1}.Table",
+                            changingAssignments.Add(string.Format("\t\te1.Function.Changings(\"{0}\").ParamValue = {1}.Table",
                                 changingDefinition.Name,
                                 variable
                             ));
-                            code4.Add(string.Format("New {0}(DirectCast(e2.Function.Changings(\"{1}\").ParamValue, ERPTable))",
+                            constructorValues.Add(string.Format("New {0}(DirectCast(e2.Function.Changings(\"{1}\").ParamValue, ERPTable))",
                                 dataType,
                                 changingDefinition.Name
                             ));
                         }
                         else
                         {
-                            code3.Add(string.Format("\t\te1.Function.Changings(\"{0}\").ParamValue = {1}",
+                            changingAssignments.Add(string.Format("\t\te1.Function.Changings(\"{0}\").ParamValue = {1}",
                                 changingDefinition.Name,
                                 variable
                             ));
-                            code4.Add(string.Format("DirectCast(e2.Function.Changings(\"{0}\").ParamValue, {1})",
+                            constructorValues.Add(string.Format("DirectCast(e2.Function.Changings(\"{0}\").ParamValue, {1})",
                                 changingDefinition.Name,
                                 dataType
                             ));
@@ -2499,14 +2499,14 @@ namespace ERPConnectServices.Designer
             }
 
 
-            if (code2.Count > 0)     // Exports (and empty static export values)
+            if (exportAssignments.Count > 0)     // Exports (and empty static export values)
                 sbc.AppendFormat("\t\t\t{0}\r\n\r\n",
-                    string.Join("\r\n\t\t\t", code2.ToArray())
+                    string.Join("\r\n\t\t\t", exportAssignments.ToArray())
                 );
 
-            if (code3.Count > 0)     // Changings
+            if (changingAssignments.Count > 0)     // Changings
                 sbc.AppendFormat("\t\t\t{0}\r\n\r\n",
-                    string.Join("\r\n\t\t\t", code3.ToArray())
+                    string.Join("\r\n\t\t\t", changingAssignments.ToArray())
                 );
 
             // Tables
@@ -2544,7 +2544,7 @@ namespace ERPConnectServices.Designer
                             tableVariable
                         );
 
-                        code1Argument.Add(tableVariable);
+                        eventArgsVariables.Add(tableVariable);
 
                         properties.Add(string.Format("Public Property {0} As {1}",
                             tableVariable,
@@ -2556,10 +2556,10 @@ namespace ERPConnectServices.Designer
                             tableName)
                         );
 
-                        code5.Add(string.Format("Me.{0} = {0}",
+                        propertyAssignments.Add(string.Format("Me.{0} = {0}",
                             tableVariable));
 
-                        code4.Add(string.Format("New {0}(e2.Function.Tables(\"{1}\"))",
+                        constructorValues.Add(string.Format("New {0}(e2.Function.Tables(\"{1}\"))",
                             tableName,
                             table.Name
                         ));
@@ -2571,9 +2571,9 @@ namespace ERPConnectServices.Designer
             {
                 sbc.Append("\t\t\tfunc.Execute()\r\n");
 
-                if (code1.Count > 0)     // Imports
+                if (importAssignments.Count > 0)     // Imports
                     sbc.AppendFormat("\r\n\t\t\t{0}\r\n",
-                        string.Join("\r\n\t\t\t", code1.ToArray())
+                        string.Join("\r\n\t\t\t", importAssignments.ToArray())
                     );
 
                 // Changings
@@ -2671,7 +2671,7 @@ namespace ERPConnectServices.Designer
             {
                 string methodName = string.IsNullOrEmpty(this.MethodName) ? this.Name : this.MethodName;
 
-                if (resultType != "void" && !code1Argument.Contains(resultMode == "IMPORT" && !string.IsNullOrEmpty(((ImportDefinition)resultObject).Variable) ? ((ImportDefinition)resultObject).Variable : resultName))  // Result is not an output parameter
+                if (resultType != "void" && !eventArgsVariables.Contains(resultMode == "IMPORT" && !string.IsNullOrEmpty(((ImportDefinition)resultObject).Variable) ? ((ImportDefinition)resultObject).Variable : resultName))  // Result is not an output parameter
                 {
                     string variable = string.Empty;
 
@@ -2682,21 +2682,21 @@ namespace ERPConnectServices.Designer
 
                         if (importDefinition.DataType == "STRUCTURE")
                         {
-                            code4.Add(string.Format("New {0}(DirectCast(e2.Function.Imports(\"{1}\").ParamValue, ERPStructure))",
+                            constructorValues.Add(string.Format("New {0}(DirectCast(e2.Function.Imports(\"{1}\").ParamValue, ERPStructure))",
                                 resultType,
                                 importDefinition.Name
                             ));
                         }
                         else if (importDefinition.DataType == "ITAB")
                         {
-                            code4.Add(string.Format("New {0}(DirectCast(e2.Function.Imports(\"{1}\").ParamValue, ERPTable))",
+                            constructorValues.Add(string.Format("New {0}(DirectCast(e2.Function.Imports(\"{1}\").ParamValue, ERPTable))",
                                 resultType,
                                 importDefinition.Name
                             ));
                         }
                         else
                         {
-                            code4.Add(string.Format("DirectCast(e2.Function.Imports(\"{0}\").ParamValue, {1})",
+                            constructorValues.Add(string.Format("DirectCast(e2.Function.Imports(\"{0}\").ParamValue, {1})",
                                 importDefinition.Name,
                                 resultType
                             ));
@@ -2707,7 +2707,7 @@ namespace ERPConnectServices.Designer
                         FTableDefinition table = (FTableDefinition)resultObject;
                         variable = string.IsNullOrEmpty(table.Variable) ? table.Name : table.Variable;
 
-                        code4.Add(string.Format("New {0}(e2.Function.Tables(\"{1}\"))",
+                        constructorValues.Add(string.Format("New {0}(e2.Function.Tables(\"{1}\"))",
                             resultType,
                             table.Name
                         ));
@@ -2723,13 +2723,13 @@ namespace ERPConnectServices.Designer
                         resultType
                     ));
 
-                    code5.Add(string.Format("Me.{0} = {0}",
+                    propertyAssignments.Add(string.Format("Me.{0} = {0}",
                         variable
                     ));
                 }
 
-                // The success args are built inline with all code4 values joined by ", ". With no
-                // outputs this emits "(e2)".
+                // The success args are built inline with all constructorValues joined by ", ". With
+                // no outputs this emits "(e2)".
                 sbc.Append("\t\t\t\t\te1.Function.ExecuteAsync(\r\n"
                 ).Append("\t\t\t\t\t\tSub(s2, e2)\r\n\r\n"
                 ).Append("\t\t\t\t\t\t\tIf e2.Error IsNot Nothing OrElse e2.Cancelled Then\r\n"
@@ -2739,8 +2739,8 @@ namespace ERPConnectServices.Designer
                 ).Append("\t\t\t\t\t\t\tEnd If\r\n\r\n"
                 ).AppendFormat("\t\t\t\t\t\t\tDim args As {0}CompletedEventArgs = New {0}CompletedEventArgs(e2{1}{2})\r\n",
                     methodName,
-                    code4.Count > 0 ? ", " : string.Empty,
-                    string.Join(", ", code4.ToArray())
+                    constructorValues.Count > 0 ? ", " : string.Empty,
+                    string.Join(", ", constructorValues.ToArray())
                 ).AppendFormat("\t\t\t\t\t\t\tRaiseEvent {0}Completed(Me, args)\r\n\r\n",
                     methodName
                 ).Append("\t\t\t\t\t\tEnd Sub)\r\n"
@@ -2770,11 +2770,11 @@ namespace ERPConnectServices.Designer
 
             if (projectType == ProjectType.Silverlight)
             {
-                StringBuilder sbc1 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                StringBuilder eventArgsClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
                 string methodName = string.IsNullOrEmpty(this.MethodName) ? this.Name : this.MethodName;
 
-                sbc1.AppendFormat("\r\n\t\tPartial {0} Class {1}CompletedEventArgs\r\n",
+                eventArgsClassCode.AppendFormat("\r\n\t\tPartial {0} Class {1}CompletedEventArgs\r\n",
                     accessModifier,
                     methodName
                 ).AppendFormat("\t\t\tInherits BaseAsyncCompletedEventArgs\r\n\r\n",
@@ -2782,34 +2782,34 @@ namespace ERPConnectServices.Designer
                     methodName
                 );
 
-                sbc1.AppendFormat("\t\t\t{0}\r\n",
+                eventArgsClassCode.AppendFormat("\t\t\t{0}\r\n",
                     string.Join("\r\n\t\t\t", properties.ToArray())
                 );
 
-                sbc1.Append("\r\n\t\t\tFriend Sub New(ByVal e As CreateFunctionCompletedEventArgs)\r\n");
-                sbc1.Append("\t\t\t\tMyBase.New(e.Results, e.Error, e.Cancelled)\r\n");
-                sbc1.Append("\t\t\tEnd Sub\r\n");
+                eventArgsClassCode.Append("\r\n\t\t\tFriend Sub New(ByVal e As CreateFunctionCompletedEventArgs)\r\n");
+                eventArgsClassCode.Append("\t\t\t\tMyBase.New(e.Results, e.Error, e.Cancelled)\r\n");
+                eventArgsClassCode.Append("\t\t\tEnd Sub\r\n");
 
-                sbc1.Append("\r\n\t\t\tFriend Sub New(ByVal e As ExecuteFunctionCompletedEventArgs)\r\n");
-                sbc1.Append("\t\t\t\tMyBase.New(e.Results, e.Error, e.Cancelled)\r\n");
-                sbc1.Append("\t\t\tEnd Sub\r\n");
+                eventArgsClassCode.Append("\r\n\t\t\tFriend Sub New(ByVal e As ExecuteFunctionCompletedEventArgs)\r\n");
+                eventArgsClassCode.Append("\t\t\t\tMyBase.New(e.Results, e.Error, e.Cancelled)\r\n");
+                eventArgsClassCode.Append("\t\t\tEnd Sub\r\n");
 
                 if (constructorArguments.Count > 0)
                 {
                     // Placeholder {0} is unused here and methodName is passed only to keep the
                     // argument list. The constructor is always named Sub New.
-                    sbc1.AppendFormat("\r\n\t\t\tFriend Sub New(ByVal e As ExecuteFunctionCompletedEventArgs, {1})\r\n",
+                    eventArgsClassCode.AppendFormat("\r\n\t\t\tFriend Sub New(ByVal e As ExecuteFunctionCompletedEventArgs, {1})\r\n",
                         methodName,
                         string.Join(", ", constructorArguments.ToArray())
                     );
 
-                    sbc1.Append("\t\t\t\tMyBase.New(e.Results, e.Error, e.Cancelled)\r\n");
-                    sbc1.AppendFormat("\t\t\t\t{0}\r\n", string.Join("\r\n\t\t\t\t", code5.ToArray()));
+                    eventArgsClassCode.Append("\t\t\t\tMyBase.New(e.Results, e.Error, e.Cancelled)\r\n");
+                    eventArgsClassCode.AppendFormat("\t\t\t\t{0}\r\n", string.Join("\r\n\t\t\t\t", propertyAssignments.ToArray()));
 
-                    sbc1.Append("\t\t\tEnd Sub\r\n");
+                    eventArgsClassCode.Append("\t\t\tEnd Sub\r\n");
                 }
 
-                sbc1.Append("\t\tEnd Class\r\n");
+                eventArgsClassCode.Append("\t\tEnd Class\r\n");
             }
 
             #endregion Create & add CompletedEventArgs class for silverlight projects
@@ -2817,38 +2817,38 @@ namespace ERPConnectServices.Designer
 
             #region Generate the VB structure/table class for the parameters
 
-            StringBuilder sbc2;
-            string dataType2;
+            StringBuilder parameterClassCode;
+            string structureType;
 
             if (resultObject != null && resultObject is ImportDefinition)
             {
-                ImportDefinition importDefinition2 = (ImportDefinition)resultObject;
+                ImportDefinition resultImport = (ImportDefinition)resultObject;
 
-                if (importDefinition2.DataType == "STRUCTURE")
+                if (resultImport.DataType == "STRUCTURE")
                 {
-                    if (DesignHelper.CanGenerateClass(resultType, reuseClasses, "S|" + importDefinition2.ABAPStructureName, generatedObjectMap))
+                    if (DesignHelper.CanGenerateClass(resultType, reuseClasses, "S|" + resultImport.ABAPStructureName, generatedObjectMap))
                     {
-                        sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                        parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                        WriteStructureVisualBasic(sbc2, resultType, importDefinition2.StructureFields, accessModifier, importDefinition2.FixedLength, importDefinition2.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-                        WriteStructureAndTableRecursive(projectType, false, sbc2, importDefinition2.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                        WriteStructureVisualBasic(parameterClassCode, resultType, resultImport.StructureFields, accessModifier, resultImport.FixedLength, resultImport.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                        WriteStructureAndTableRecursive(projectType, false, parameterClassCode, resultImport.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                     }
                 }
-                else if (importDefinition2.DataType == "ITAB")
+                else if (resultImport.DataType == "ITAB")
                 {
-                    if (DesignHelper.CanGenerateClass(resultType, reuseClasses, "T|" + importDefinition2.ABAPStructureName, generatedObjectMap))
+                    if (DesignHelper.CanGenerateClass(resultType, reuseClasses, "T|" + resultImport.ABAPStructureName, generatedObjectMap))
                     {
                         string tableName = resultType;
 
-                        dataType2 = string.IsNullOrEmpty(importDefinition2.StructureName) ? importDefinition2.Name + "Structure" : importDefinition2.StructureName;
-                        dataType2 = DesignHelper.GetReuseClass(dataType2, reuseClasses, "S|" + importDefinition2.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
+                        structureType = string.IsNullOrEmpty(resultImport.StructureName) ? resultImport.Name + "Structure" : resultImport.StructureName;
+                        structureType = DesignHelper.GetReuseClass(structureType, reuseClasses, "S|" + resultImport.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 
-                        string structureCollection = dataType2 + "Collection";
+                        string structureCollection = structureType + "Collection";
 
-                        sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                        parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                        WriteTableVisualBasic(projectType, sbc2, importDefinition2.Name, tableName, dataType2, structureCollection, importDefinition2.StructureFields, importDefinition2.FixedLength, importDefinition2.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-                        WriteStructureAndTableRecursive(projectType, false, sbc2, importDefinition2.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                        WriteTableVisualBasic(projectType, parameterClassCode, resultImport.Name, tableName, structureType, structureCollection, resultImport.StructureFields, resultImport.FixedLength, resultImport.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                        WriteStructureAndTableRecursive(projectType, false, parameterClassCode, resultImport.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                     }
                 }
             }
@@ -2859,15 +2859,15 @@ namespace ERPConnectServices.Designer
                 {
                     if (importDefinition.DataType == "STRUCTURE")
                     {
-                        dataType2 = string.IsNullOrEmpty(importDefinition.StructureName) ? importDefinition.Name + "Structure" : importDefinition.StructureName;
-                        dataType2 = DesignHelper.GetReuseClass(dataType2, reuseClasses, "S|" + importDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
+                        structureType = string.IsNullOrEmpty(importDefinition.StructureName) ? importDefinition.Name + "Structure" : importDefinition.StructureName;
+                        structureType = DesignHelper.GetReuseClass(structureType, reuseClasses, "S|" + importDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 
-                        if (resultType != dataType2 && DesignHelper.CanGenerateClass(dataType2, reuseClasses, "S|" + importDefinition.ABAPStructureName, generatedObjectMap))
+                        if (resultType != structureType && DesignHelper.CanGenerateClass(structureType, reuseClasses, "S|" + importDefinition.ABAPStructureName, generatedObjectMap))
                         {
-                            sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                            parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                            WriteStructureVisualBasic(sbc2, dataType2, importDefinition.StructureFields, accessModifier, importDefinition.FixedLength, importDefinition.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-                            WriteStructureAndTableRecursive(projectType, false, sbc2, importDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureVisualBasic(parameterClassCode, structureType, importDefinition.StructureFields, accessModifier, importDefinition.FixedLength, importDefinition.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureAndTableRecursive(projectType, false, parameterClassCode, importDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                         }
                     }
                     else if (importDefinition.DataType == "ITAB")
@@ -2877,15 +2877,15 @@ namespace ERPConnectServices.Designer
 
                         if (resultType != tableName && DesignHelper.CanGenerateClass(tableName, reuseClasses, "T|" + importDefinition.ABAPStructureName, generatedObjectMap))
                         {
-                            dataType2 = string.IsNullOrEmpty(importDefinition.StructureName) ? importDefinition.Name + "Structure" : importDefinition.StructureName;
-                            dataType2 = DesignHelper.GetReuseClass(dataType2, reuseClasses, "S|" + importDefinition.ABAPStructureName, generatedObjectMap);
+                            structureType = string.IsNullOrEmpty(importDefinition.StructureName) ? importDefinition.Name + "Structure" : importDefinition.StructureName;
+                            structureType = DesignHelper.GetReuseClass(structureType, reuseClasses, "S|" + importDefinition.ABAPStructureName, generatedObjectMap);
 
-                            string structureCollection = dataType2 + "Collection";
+                            string structureCollection = structureType + "Collection";
 
-                            sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                            parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                            WriteTableVisualBasic(projectType, sbc2, importDefinition.Name, tableName, dataType2, structureCollection, importDefinition.StructureFields, importDefinition.FixedLength, importDefinition.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-                            WriteStructureAndTableRecursive(projectType, false, sbc2, importDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteTableVisualBasic(projectType, parameterClassCode, importDefinition.Name, tableName, structureType, structureCollection, importDefinition.StructureFields, importDefinition.FixedLength, importDefinition.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureAndTableRecursive(projectType, false, parameterClassCode, importDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                         }
                     }
                 }
@@ -2897,15 +2897,15 @@ namespace ERPConnectServices.Designer
                 {
                     if (exportDefinition.DataType == "STRUCTURE")
                     {
-                        dataType2 = string.IsNullOrEmpty(exportDefinition.StructureName) ? exportDefinition.Name + "Structure" : exportDefinition.StructureName;
-                        dataType2 = DesignHelper.GetReuseClass(dataType2, reuseClasses, "S|" + exportDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
+                        structureType = string.IsNullOrEmpty(exportDefinition.StructureName) ? exportDefinition.Name + "Structure" : exportDefinition.StructureName;
+                        structureType = DesignHelper.GetReuseClass(structureType, reuseClasses, "S|" + exportDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 
-                        if (DesignHelper.CanGenerateClass(dataType2, reuseClasses, "S|" + exportDefinition.ABAPStructureName, generatedObjectMap))
+                        if (DesignHelper.CanGenerateClass(structureType, reuseClasses, "S|" + exportDefinition.ABAPStructureName, generatedObjectMap))
                         {
-                            sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                            parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                            WriteStructureVisualBasic(sbc2, dataType2, exportDefinition.StructureFields, accessModifier, exportDefinition.FixedLength, exportDefinition.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-                            WriteStructureAndTableRecursive(projectType, false, sbc2, exportDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureVisualBasic(parameterClassCode, structureType, exportDefinition.StructureFields, accessModifier, exportDefinition.FixedLength, exportDefinition.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureAndTableRecursive(projectType, false, parameterClassCode, exportDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                         }
                     }
                     else if (exportDefinition.DataType == "ITAB")
@@ -2915,15 +2915,15 @@ namespace ERPConnectServices.Designer
 
                         if (DesignHelper.CanGenerateClass(tableName, reuseClasses, "T|" + exportDefinition.ABAPStructureName, generatedObjectMap))
                         {
-                            dataType2 = string.IsNullOrEmpty(exportDefinition.StructureName) ? exportDefinition.Name + "Structure" : exportDefinition.StructureName;
-                            dataType2 = DesignHelper.GetReuseClass(dataType2, reuseClasses, "S|" + exportDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
+                            structureType = string.IsNullOrEmpty(exportDefinition.StructureName) ? exportDefinition.Name + "Structure" : exportDefinition.StructureName;
+                            structureType = DesignHelper.GetReuseClass(structureType, reuseClasses, "S|" + exportDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 
-                            string structureCollection = dataType2 + "Collection";
+                            string structureCollection = structureType + "Collection";
 
-                            sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                            parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                            WriteTableVisualBasic(projectType, sbc2, exportDefinition.Name, tableName, dataType2, structureCollection, exportDefinition.StructureFields, exportDefinition.FixedLength, exportDefinition.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-                            WriteStructureAndTableRecursive(projectType, false, sbc2, exportDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteTableVisualBasic(projectType, parameterClassCode, exportDefinition.Name, tableName, structureType, structureCollection, exportDefinition.StructureFields, exportDefinition.FixedLength, exportDefinition.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureAndTableRecursive(projectType, false, parameterClassCode, exportDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                         }
                     }
                 }
@@ -2935,15 +2935,15 @@ namespace ERPConnectServices.Designer
                 {
                     if (changingDefinition.DataType == "STRUCTURE")
                     {
-                        dataType2 = string.IsNullOrEmpty(changingDefinition.StructureName) ? changingDefinition.Name + "Structure" : changingDefinition.StructureName;
-                        dataType2 = DesignHelper.GetReuseClass(dataType2, reuseClasses, "S|" + changingDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
+                        structureType = string.IsNullOrEmpty(changingDefinition.StructureName) ? changingDefinition.Name + "Structure" : changingDefinition.StructureName;
+                        structureType = DesignHelper.GetReuseClass(structureType, reuseClasses, "S|" + changingDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 
-                        if (DesignHelper.CanGenerateClass(dataType2, reuseClasses, "S|" + changingDefinition.ABAPStructureName, generatedObjectMap))
+                        if (DesignHelper.CanGenerateClass(structureType, reuseClasses, "S|" + changingDefinition.ABAPStructureName, generatedObjectMap))
                         {
-                            sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                            parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                            WriteStructureVisualBasic(sbc2, dataType2, changingDefinition.StructureFields, accessModifier, changingDefinition.FixedLength, changingDefinition.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-                            WriteStructureAndTableRecursive(projectType, false, sbc2, changingDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureVisualBasic(parameterClassCode, structureType, changingDefinition.StructureFields, accessModifier, changingDefinition.FixedLength, changingDefinition.ABAPStructureName, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureAndTableRecursive(projectType, false, parameterClassCode, changingDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                         }
                     }
                     else if (changingDefinition.DataType == "ITAB")
@@ -2953,15 +2953,15 @@ namespace ERPConnectServices.Designer
 
                         if (DesignHelper.CanGenerateClass(tableName, reuseClasses, "T|" + changingDefinition.ABAPStructureName, generatedObjectMap))
                         {
-                            dataType2 = string.IsNullOrEmpty(changingDefinition.StructureName) ? changingDefinition.Name + "Structure" : changingDefinition.StructureName;
-                            dataType2 = DesignHelper.GetReuseClass(dataType2, reuseClasses, "S|" + changingDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
+                            structureType = string.IsNullOrEmpty(changingDefinition.StructureName) ? changingDefinition.Name + "Structure" : changingDefinition.StructureName;
+                            structureType = DesignHelper.GetReuseClass(structureType, reuseClasses, "S|" + changingDefinition.ABAPStructureName, generatedObjectMap, temporaryUsedObjectMap);
 
-                            string structureCollection = dataType2 + "Collection";
+                            string structureCollection = structureType + "Collection";
 
-                            sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                            parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                            WriteTableVisualBasic(projectType, sbc2, changingDefinition.Name, tableName, dataType2, structureCollection, changingDefinition.StructureFields, changingDefinition.FixedLength, changingDefinition.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
-                            WriteStructureAndTableRecursive(projectType, false, sbc2, changingDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteTableVisualBasic(projectType, parameterClassCode, changingDefinition.Name, tableName, structureType, structureCollection, changingDefinition.StructureFields, changingDefinition.FixedLength, changingDefinition.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                            WriteStructureAndTableRecursive(projectType, false, parameterClassCode, changingDefinition.StructureFields, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                         }
                     }
                 }
@@ -2981,9 +2981,9 @@ namespace ERPConnectServices.Designer
 
                         string structureCollection = structureName + "Collection";
 
-                        sbc2 = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
+                        parameterClassCode = (createObjectsOutsideOfContextClass) ? outsideOfContextClassCode : sbc;
 
-                        WriteTableVisualBasic(projectType, sbc2, table.Name, tableName, structureName, structureCollection, table.StructureFields, table.FixedLength, table.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
+                        WriteTableVisualBasic(projectType, parameterClassCode, table.Name, tableName, structureName, structureCollection, table.StructureFields, table.FixedLength, table.ABAPStructureName, accessModifier, reuseClasses, generatedObjectMap, temporaryUsedObjectMap);
                     }
                 }
             }
