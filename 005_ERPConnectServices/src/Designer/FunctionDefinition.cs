@@ -1521,14 +1521,14 @@ namespace ERPConnectServices.Designer
 
             sbc.Append("\t\t\t\tERPTableColumn c = null;\r\n");
 
-            int n;
+            int offset;
 
             foreach (StructureFieldDefinition field in structureFields)
             {
                 // A missing, non-numeric or negative offset is written as 0. For example, "" gives
                 // 0, "-4" gives 0, and "12" stays 12.
-                if (!Int32.TryParse(field.Offset, out n) || n < 0)
-                    n = 0;
+                if (!Int32.TryParse(field.Offset, out offset) || offset < 0)
+                    offset = 0;
 
                 if (field.DataType == "STRUCTURE")
                 {
@@ -1554,7 +1554,7 @@ namespace ERPConnectServices.Designer
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.Offset = {0};\r\n",
-                        n.ToString()
+                        offset.ToString()
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.NestedColumns = _{0}.Structure.Columns;\r\n",
@@ -1584,7 +1584,7 @@ namespace ERPConnectServices.Designer
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.Offset = {0};\r\n",
-                        n.ToString()
+                        offset.ToString()
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.NestedColumns = _{0}.Table.Columns;\r\n",
@@ -1603,7 +1603,7 @@ namespace ERPConnectServices.Designer
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.Offset = {0};\r\n",
-                        n.ToString()
+                        offset.ToString()
                     );
 
                     sbc.Append("\t\t\t\tcollection.Add(c);\r\n");
@@ -1725,12 +1725,12 @@ namespace ERPConnectServices.Designer
 
             sbc.Append("\t\t\t\tERPTableColumn c = null;\r\n");
 
-            int n;
+            int offset;
 
             foreach (StructureFieldDefinition field in structureFields)
             {
-                if (!Int32.TryParse(field.Offset, out n) || n < 0)
-                    n = 0;
+                if (!Int32.TryParse(field.Offset, out offset) || offset < 0)
+                    offset = 0;
 
                 if (field.DataType == "STRUCTURE")
                 {
@@ -1745,7 +1745,7 @@ namespace ERPConnectServices.Designer
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.Offset = {0};\r\n",
-                        n.ToString()
+                        offset.ToString()
                     );
 
                     // Nested column layouts are taken from a throwaway instance of the nested
@@ -1768,7 +1768,7 @@ namespace ERPConnectServices.Designer
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.Offset = {0};\r\n",
-                        n.ToString()
+                        offset.ToString()
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.NestedColumns = new {0}().Table.Columns;\r\n",
@@ -1787,7 +1787,7 @@ namespace ERPConnectServices.Designer
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.Offset = {0};\r\n",
-                        n.ToString()
+                        offset.ToString()
                     );
 
                     sbc.Append("\t\t\t\t_table.Columns.Add(c);\r\n");
@@ -3123,12 +3123,12 @@ namespace ERPConnectServices.Designer
 
             sbc.Append("\t\t\t\tDim c As ERPTableColumn = Nothing\r\n");
 
-            int n;
+            int offset;
 
             foreach (StructureFieldDefinition field in structureFields)
             {
-                if (!Int32.TryParse(field.Offset, out n) || n < 0)
-                    n = 0;
+                if (!Int32.TryParse(field.Offset, out offset) || offset < 0)
+                    offset = 0;
 
                 if (field.DataType == "STRUCTURE")
                 {
@@ -3150,7 +3150,7 @@ namespace ERPConnectServices.Designer
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.Offset = {0}\r\n",
-                        n.ToString()
+                        offset.ToString()
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.NestedColumns = _{0}.Struct.Columns\r\n",
@@ -3177,7 +3177,7 @@ namespace ERPConnectServices.Designer
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.Offset = {0}\r\n",
-                        n.ToString()
+                        offset.ToString()
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.NestedColumns = _{0}.Table.Columns\r\n",
@@ -3196,7 +3196,7 @@ namespace ERPConnectServices.Designer
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.Offset = {0}\r\n",
-                        n.ToString()
+                        offset.ToString()
                     );
 
                     sbc.Append("\t\t\t\tcollection.Add(c)\r\n");
@@ -3316,12 +3316,12 @@ namespace ERPConnectServices.Designer
             );
             sbc.Append("\t\t\t\tDim c As ERPTableColumn = Nothing\r\n");
 
-            int n;
+            int offset;
 
             foreach (StructureFieldDefinition field in structureFields)
             {
-                if (!Int32.TryParse(field.Offset, out n) || n < 0)
-                    n = 0;
+                if (!Int32.TryParse(field.Offset, out offset) || offset < 0)
+                    offset = 0;
 
                 if (field.DataType == "STRUCTURE")
                 {
@@ -3336,7 +3336,7 @@ namespace ERPConnectServices.Designer
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.Offset = {0}\r\n",
-                        n.ToString()
+                        offset.ToString()
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.NestedColumns = New {0}().Struct.Columns\r\n",
@@ -3358,7 +3358,7 @@ namespace ERPConnectServices.Designer
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.Offset = {0}\r\n",
-                        n.ToString()
+                        offset.ToString()
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.NestedColumns = new {0}().Table.Columns\r\n",
@@ -3377,7 +3377,7 @@ namespace ERPConnectServices.Designer
                     );
 
                     sbc.AppendFormat("\t\t\t\tc.Offset = {0}\r\n",
-                        n.ToString()
+                        offset.ToString()
                     );
 
                     sbc.Append("\t\t\t\t_table.Columns.Add(c)\r\n");
