@@ -368,9 +368,9 @@ namespace ERPConnectServices
         private SAPConnection GetSAPConnectionForSNCUsage()
         {
             LoggingService.WriteTrace(TraceSeverity.Verbose, "Executing GetSAPConnectionForSNCUsage in ERPConnectServiceApplication");
-            var SAPConnectionType = GetSettingInternal(ERPConnectServiceSettings.SAPConnectionType.Key);
+            var sapConnectionType = GetSettingInternal(ERPConnectServiceSettings.SAPConnectionType.Key);
 
-            if (SAPConnectionType == "A")
+            if (sapConnectionType == "A")
             {
                 var sncPartnerName = GetSettingInternal(ERPConnectServiceSettings.SNCPartnerName.Key) ?? string.Empty;
                 var sapHost = GetSettingInternal(ERPConnectServiceSettings.SAPHost.Key) ?? String.Empty;
@@ -388,7 +388,7 @@ namespace ERPConnectServices
 
                 return new SAPConnection(sapHost, sapSystemNumber, sncSettings, sapLanguage, sapClient);
             }
-            else if (SAPConnectionType == "M")
+            else if (sapConnectionType == "M")
             {
                 var sncPartnerName = GetSettingInternal(ERPConnectServiceSettings.SNCPartnerName.Key) ?? string.Empty;
                 var sapMessageServer = GetSettingInternal(ERPConnectServiceSettings.SAPMessageServer.Key) ?? string.Empty;
@@ -684,7 +684,7 @@ namespace ERPConnectServices
                 sapConnection.Check();
                 XQL xql = (parameters == null || parameters.Count == 0)
                     ? new XQL(sapConnection)
-                    : new XQL(sapConnection, new XQLData(parameters.ToDictionary(s => s.Name, e => e.Value)));
+                    : new XQL(sapConnection, new XQLData(parameters.ToDictionary(parameter => parameter.Name, parameter => parameter.Value)));
                 xql.Execute(query, false);
                 
                 DataTable dataTable = null;
@@ -711,7 +711,7 @@ namespace ERPConnectServices
                 sapConnection.Check();
                 XQL xql = (parameters == null || parameters.Count == 0)
                     ? new XQL(sapConnection)
-                    : new XQL(sapConnection, new XQLData(parameters.ToDictionary(s => s.Name, e => e.Value)));
+                    : new XQL(sapConnection, new XQLData(parameters.ToDictionary(parameter => parameter.Name, parameter => parameter.Value)));
                 xql.Execute(query, false);
 
                 ERPXtractQLResultCollection results = new ERPXtractQLResultCollection();
@@ -895,7 +895,7 @@ namespace ERPConnectServices
                 logonName = IdentityHelper.GetUserName(name);
                 if (user.Equals(logonName, StringComparison.Ordinal))
                 {
-                    return (WindowsIdentity)windowsIdentity; // Logon as specified (key match)
+                    return windowsIdentity; // Logon as specified (key match)
                 }
             }
             catch
@@ -921,7 +921,7 @@ namespace ERPConnectServices
                     logonName = IdentityHelper.GetUserName(name);
                     if (user.Equals(logonName, StringComparison.Ordinal))
                     {
-                        return (WindowsIdentity)windowsIdentity; // Logon as specified (key match)
+                        return windowsIdentity; // Logon as specified (key match)
                     }
                 }
                 catch
