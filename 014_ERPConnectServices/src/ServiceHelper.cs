@@ -184,7 +184,7 @@ namespace ERPConnectServices
                     if (service.Status != SPObjectStatus.Online) { service.Provision(); if(log) { LoggingService.WriteTrace(Microsoft.SharePoint.Administration.TraceSeverity.Medium, "ERPConnect Service provisioned (current status: '{0}').", service.Status.ToString()); } }
 
                     //create instances on all servers, only the first one is provisioned
-                     bool provisionFlag = true;
+                     bool provision = true;
                      // Servers whose role is Invalid are skipped. Only the first server that
                      // qualifies gets a provisioned instance; the others get instances that are
                      // not provisioned. A failure on one server is ignored and does not stop the
@@ -195,12 +195,12 @@ namespace ERPConnectServices
                          {
                              try
                              {
-                                 CreateERPConnectServiceInstance(service, server, provisionFlag, log);
+                                 CreateERPConnectServiceInstance(service, server, provision, log);
                              }
                              catch { }
                              // This is cleared even when creation failed, so a failed first server
                              // still means no other server is provisioned.
-                             provisionFlag = false;
+                             provision = false;
                          }
                      }
 
@@ -250,11 +250,11 @@ namespace ERPConnectServices
                             service.Delete();
                         }
                     }
-                    catch (Exception ex1)
+                    catch (Exception rollbackException)
                     {
                         if (log)
                         {
-                            LoggingService.WriteTrace(Microsoft.SharePoint.Administration.TraceSeverity.Unexpected, "ERPConnect Service could not be rolled back completely. [ERROR: {0}]", ex1.ToString());
+                            LoggingService.WriteTrace(Microsoft.SharePoint.Administration.TraceSeverity.Unexpected, "ERPConnect Service could not be rolled back completely. [ERROR: {0}]", rollbackException.ToString());
                         }
                     }
 
@@ -369,11 +369,11 @@ namespace ERPConnectServices
                         LoggingService.WriteTrace(Microsoft.SharePoint.Administration.TraceSeverity.Unexpected, "ERPConnect Service instance on server '{0}' rolled back.", serverDisplayName);
                     }
                 }
-                catch (Exception ex1)
+                catch (Exception rollbackException)
                 {
                     if (log)
                     {
-                        LoggingService.WriteTrace(Microsoft.SharePoint.Administration.TraceSeverity.Unexpected, "ERPConnect Service instance on server '{0}' could not be rolled back completely. [ERROR: {1}]", serverDisplayName, ex1.Message);
+                        LoggingService.WriteTrace(Microsoft.SharePoint.Administration.TraceSeverity.Unexpected, "ERPConnect Service instance on server '{0}' could not be rolled back completely. [ERROR: {1}]", serverDisplayName, rollbackException.Message);
                     }
                 }
 
