@@ -139,15 +139,15 @@ namespace ERPConnectServices
 
                 ERPConnectServiceApplicationProxyContext context = new ERPConnectServiceApplicationProxyContext();
                 // A REST caller sends the ticket as an HTTP header, the remote client as a SOAP header.
-                int ticketHeader = OperationContext.Current.IncomingMessageHeaders.FindHeader("ECSSSOTicket", "http://www.wellano-software.com/ERPConnectServices");
-                string incomingRequestSSOTicket = context.SSOTicket = WebOperationContext.Current.IncomingRequest.Headers["ECSSSOTicket"]
-                    ?? (ticketHeader < 0 ? null : OperationContext.Current.IncomingMessageHeaders.GetHeader<string>(ticketHeader));
+                int ticketHeaderIndex = OperationContext.Current.IncomingMessageHeaders.FindHeader(HeaderConstants.ECSSSOTicket, "http://www.wellano-software.com/ERPConnectServices");
+                string incomingRequestSSOTicket = context.SSOTicket = WebOperationContext.Current.IncomingRequest.Headers[HeaderConstants.ECSSSOTicket]
+                    ?? (ticketHeaderIndex < 0 ? null : OperationContext.Current.IncomingMessageHeaders.GetHeader<string>(ticketHeaderIndex));
 
                 result = operation(proxy, context);
 
                 if (!String.IsNullOrEmpty(context.SSOTicket) && !StringComparer.InvariantCulture.Equals(incomingRequestSSOTicket, context.SSOTicket))
                 {
-                    WebOperationContext.Current.OutgoingResponse.Headers.Add("ECSSSOTicket", context.SSOTicket);
+                    WebOperationContext.Current.OutgoingResponse.Headers.Add(HeaderConstants.ECSSSOTicket, context.SSOTicket);
                 }
             }
             catch (ERPConnectServiceException exception)

@@ -66,7 +66,7 @@ namespace ERPConnectServices
 				{
 					// A ticket sent in the incoming message header takes precedence; a missing
 					// header or missing context is ignored here.
-					ssoTicket = OperationContext.Current.IncomingMessageHeaders.GetHeader<string>("ECSSSOTicket", "http://www.wellano-software.com/ERPConnectServices");
+					ssoTicket = OperationContext.Current.IncomingMessageHeaders.GetHeader<string>(HeaderConstants.ECSSSOTicket, "http://www.wellano-software.com/ERPConnectServices");
 				}
 				catch { }
 				// A ticket from the callback is added to the outgoing headers so the other side of
@@ -74,7 +74,7 @@ namespace ERPConnectServices
 				if (string.IsNullOrEmpty(ssoTicket) && this.SSOTicketAction != null)
 				{
 					ssoTicket = this.SSOTicketAction();
-					var header = new MessageHeader<string>(ssoTicket).GetUntypedHeader("ECSSSOTicket", "http://www.wellano-software.com/ERPConnectServices");
+					var header = new MessageHeader<string>(ssoTicket).GetUntypedHeader(HeaderConstants.ECSSSOTicket, "http://www.wellano-software.com/ERPConnectServices");
 					OperationContext.Current.OutgoingMessageHeaders.Add(header);
 				}
 				if (string.IsNullOrEmpty(ssoTicket))
