@@ -398,7 +398,7 @@ namespace ERPConnectServices.AdminUI
                         {
                             // NOP.
                         }
-                        catch (Exception e2)
+                        catch (Exception ex)
                         {
                             // Rollback runs in reverse order of creation: the proxy first, then
                             // the service application it refers to. Each is removed only if its
@@ -415,10 +415,10 @@ namespace ERPConnectServices.AdminUI
                                 serviceApplication.Delete();
                             }
 
-                            LoggingService.WriteTrace(TraceSeverity.Unexpected, e2.Message.ToString());
+                            LoggingService.WriteTrace(TraceSeverity.Unexpected, ex.Message);
                             // The message and stack trace are passed to the error page's format
                             // string.
-                            SPUtility.TransferToErrorPage(string.Format(ServerMessages.CreateServiceApplication_ErrorMessageFormat, e2.Message, e2.StackTrace));
+                            SPUtility.TransferToErrorPage(string.Format(ServerMessages.CreateServiceApplication_ErrorMessageFormat, ex.Message, ex.StackTrace));
                         }
                     }
                 }
@@ -440,10 +440,10 @@ namespace ERPConnectServices.AdminUI
                     {
                         // NOP.
                     }
-                    catch (Exception e2)
+                    catch (Exception ex)
                     {
-                        LoggingService.WriteTrace(TraceSeverity.Unexpected, e2.Message.ToString());
-                        SPUtility.TransferToErrorPage(string.Format(ServerMessages.CreateServiceApplication_ErrorMessageFormat, e2.Message, e2.StackTrace));
+                        LoggingService.WriteTrace(TraceSeverity.Unexpected, ex.Message);
+                        SPUtility.TransferToErrorPage(string.Format(ServerMessages.CreateServiceApplication_ErrorMessageFormat, ex.Message, ex.StackTrace));
                     }
                 }
             }
