@@ -18,7 +18,7 @@ namespace ERPConnectServices.AdminUI
                 {
                     // A value that is not a valid GUID throws a FormatException here rather than
                     // yielding Guid.Empty.
-                    return new Guid(Request.QueryString["ID"].ToString());
+                    return new Guid(Request.QueryString["ID"]);
                 }
                 return Guid.Empty;
             }
