@@ -58,9 +58,9 @@ namespace ERPConnectServices.Cmdlet
                 }
                 // OfType filters out other service types. With no match the list is empty, and no
                 // error is raised.
-                foreach (var anOption in SPFarm.Local.Services.OfType<ERPConnectService>())
+                foreach (var aService in SPFarm.Local.Services.OfType<ERPConnectService>())
                 {
-                    objects.Add(anOption);
+                    objects.Add(aService);
                 }
             }
             return objects;
