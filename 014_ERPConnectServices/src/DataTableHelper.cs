@@ -18,21 +18,21 @@ namespace ERPConnectServices
             // carry over.
             DataTable newTable = view.Table.Clone();
             DataColumnCollection columns = view.Table.Columns;
-            int[] orderedColumnIndizes = new int[columns.Count];
+            int[] orderedColumnIndexes = new int[columns.Count];
             for (int j = 0; j < columns.Count; j++)
             {
                 // IndexOf of a column in its own collection is just j, so values are copied in
                 // schema order.
-                orderedColumnIndizes[j] = columns.IndexOf(columns[j]);
+                orderedColumnIndexes[j] = columns.IndexOf(columns[j]);
             }
             foreach (DataRowView rowView in view)
             {
-                object[] objArray = new object[columns.Count];
-                for (int i = 0; i < orderedColumnIndizes.Length; i++)
+                object[] values = new object[columns.Count];
+                for (int i = 0; i < orderedColumnIndexes.Length; i++)
                 {
-                    objArray[i] = rowView[orderedColumnIndizes[i]];
+                    values[i] = rowView[orderedColumnIndexes[i]];
                 }
-                newTable.Rows.Add(objArray);
+                newTable.Rows.Add(values);
             }
             return newTable;
         }
