@@ -160,7 +160,7 @@ namespace ERPConnectServices
         /// </returns>
         public string RenderValueForLog()
         {
-            return String.Format(CultureInfo.InvariantCulture, "{0:0.00} ms", new object[] { this.Value });
+            return String.Format(CultureInfo.InvariantCulture, "{0:0.00} ms", this.Value);
         }
 
         /// <summary>
