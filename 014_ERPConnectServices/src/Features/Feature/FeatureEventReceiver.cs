@@ -153,7 +153,7 @@ namespace ERPConnectServices.Features.Feature
                                 RegistryKey areakey = eventLogApplicationKey.CreateSubKey(LoggingService.AreaName, RegistryKeyPermissionCheck.ReadWriteSubTree);
                                 // This path is fixed to the v2.0 Framework folder and to drive C:,
                                 // whatever the server's actual install.
-                                areakey.SetValue("EventMessageFile", @"C:\Windows\Microsoft.NET\Framework\v2.0.50727\EventLogServerMessages.dll", RegistryValueKind.String);
+                                areakey.SetValue("EventMessageFile", @"C:\Windows\Microsoft.NET\Framework\v2.0.50727\EventLogMessages.dll", RegistryValueKind.String);
                             }
                         }
                     }
