@@ -141,7 +141,7 @@ namespace BCSConnector.Helper
 			{
 			RFCFunction fc = con.CreateFunction(functionName);
 
-			List<FunctionParameter> tempReturn = new List<FunctionParameter>();
+			List<FunctionParameter> functionParameters = new List<FunctionParameter>();
 
 			// Get possible entities from function.
 			foreach (RFCParameter rp in fc.Imports)
@@ -163,7 +163,7 @@ namespace BCSConnector.Helper
 				{
 					// Type "I" marks a parameter taken from the imports, and "T" marks one taken
 					// from the table parameters.
-					tempReturn.Add(new FunctionParameter
+					functionParameters.Add(new FunctionParameter
 					{
 						Name = rp.Name,
 						Type = "I",
@@ -179,8 +179,8 @@ namespace BCSConnector.Helper
 				// Check for nested structures and non primitive types.
 				if (!HasNestedStructuresOrNonPrimitiveTypes(rt.Columns))
 				{
-					// Add to temporary return value.
-					tempReturn.Add(new FunctionParameter
+					// Add to the returned function parameters.
+					functionParameters.Add(new FunctionParameter
 					{
 						Name = rt.Name,
 						Type = "T",
@@ -190,7 +190,7 @@ namespace BCSConnector.Helper
 				}
 			}
 
-			return tempReturn;
+			return functionParameters;
 			}
 			finally
 			{
