@@ -88,7 +88,7 @@ namespace BCSConnector.Core
         }
 
         /// <summary>
-        /// Conenction type used to connect to SAP
+        /// Connection type used to connect to SAP
         /// </summary>
         public ConnectionTypes ConnectionType
         {
@@ -259,14 +259,14 @@ namespace BCSConnector.Core
 
         public string ToString(int maxLength)
         {
-            string ris = this.ToString();
+            string result = this.ToString();
             // A result longer than maxLength is cut to maxLength - 3 characters plus "...", so it
             // is exactly maxLength long. For example, maxLength 10 keeps 7 characters.
-            if (ris.Length > maxLength)
+            if (result.Length > maxLength)
             {
-                ris = ris.Substring(0, maxLength - 3) + "...";
+                result = result.Substring(0, maxLength - 3) + "...";
             }
-            return ris;
+            return result;
         }
         public string ToR3ConnectionString()
         {
@@ -314,26 +314,26 @@ namespace BCSConnector.Core
             string keyName)
         {
             // A null or empty value is written as "KEY=" with nothing after it.
-            string tmpValue = string.IsNullOrEmpty(value) ? string.Empty : value;
+            string innerValue = string.IsNullOrEmpty(value) ? string.Empty : value;
             if (sb.Length > 0)
             {
                 sb.Append(" ");
             }
             // Values with a space are quoted, e.g. Host "my host" becomes ASHOST="my host". Values
             // without a space are written as they are.
-            if (!tmpValue.Contains(" "))
+            if (!innerValue.Contains(" "))
             {
-                sb.AppendFormat("{0}={1}", keyName, tmpValue);
+                sb.AppendFormat("{0}={1}", keyName, innerValue);
             }
             else
             {
-                if (tmpValue.Contains("\""))
+                if (innerValue.Contains("\""))
                 {
                     // A double quote inside a quoted value would end it early, so each one is
                     // replaced with '*'.
-                    tmpValue = tmpValue.Replace("\"", "*");
+                    innerValue = innerValue.Replace("\"", "*");
                 }
-                sb.AppendFormat("{0}=\"{1}\"", keyName, tmpValue);
+                sb.AppendFormat("{0}=\"{1}\"", keyName, innerValue);
             }
         }
 
