@@ -69,10 +69,10 @@ namespace BCSConnector.Core
                 var securedCredentials = secureStore.GetCredentials();
                 // Store credentials go into a clone, so the caller's object keeps its own Username
                 // and Password.
-                var tmpSapConnection = sapConnection.Clone() as SAPConnection;
-                tmpSapConnection.Username = securedCredentials.UserName;
-                tmpSapConnection.Password = securedCredentials.Password;
-                connectionString = tmpSapConnection.ToR3ConnectionString();
+                var connectionWithStoreCredentials = sapConnection.Clone() as SAPConnection;
+                connectionWithStoreCredentials.Username = securedCredentials.UserName;
+                connectionWithStoreCredentials.Password = securedCredentials.Password;
+                connectionString = connectionWithStoreCredentials.ToR3ConnectionString();
             }
             // The key is built from the full string including the password, so different users on
             // the same system get separate entries.
