@@ -75,11 +75,11 @@ namespace BCSConnector.Core
             {
                 // Any read failure is rethrown with the application's credential management URL,
                 // so the user can be sent there to enter credentials.
-                var ssa = store.GetApplication(this._applicationID);
+                var targetApplication = store.GetApplication(this._applicationID);
                 throw new AuthenticationException(string.Format(
                     "No credentials not found for current user of the secure store application with ID '{0}'",
                     this._applicationID),
-                    exc, ssa.CredentialManagementUrl);
+                    exc, targetApplication.CredentialManagementUrl);
             }
             // A missing or empty username or password is refused, rather than letting SAP logon
             // fail later.
@@ -119,19 +119,19 @@ namespace BCSConnector.Core
             if (appIDs.Contains(this._applicationID))
             {
                 var fields = secureStore.GetUserApplicationFields(this._applicationID);
-                bool fUsername = false, fPassword = false;
+                bool hasUsername = false, hasPassword = false;
                 foreach (TargetApplicationField field in fields)
                 {
                     if (field.CredentialType == SecureStoreCredentialType.UserName)
                     {
-                        fUsername = true;
+                        hasUsername = true;
                     }
                     else if (field.CredentialType == SecureStoreCredentialType.Password)
                     {
-                        fPassword = true;
+                        hasPassword = true;
                     }
                 }
-                if (fUsername && fPassword)
+                if (hasUsername && hasPassword)
                 {
                     return;
                 }
