@@ -120,13 +120,13 @@ namespace BCSConnector
 			}
 			catch(TargetInvocationException tie)
 			{
-				Exception ie = tie;
+				Exception inner = tie;
 				// Walks to the innermost exception so the reported message is the root cause
 				// rather than the reflection wrapper's text; the outer exception is still passed
 				// on as the inner exception.
-				for(; ie.InnerException != null; ie = ie.InnerException);
+				for(; inner.InnerException != null; inner = inner.InnerException);
 
-				throw CreateRuntimeException(methodInstance, tie, ie.Message);
+				throw CreateRuntimeException(methodInstance, tie, inner.Message);
 			}
 			catch(ERPException erpe)
 			{
