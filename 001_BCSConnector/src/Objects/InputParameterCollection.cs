@@ -48,13 +48,13 @@ namespace BCSConnector.Objects
                 // value, mapping name); fewer throws IndexOutOfRangeException.
                 String[] inputParameter = text.Split('#');
                 // An empty ABAP type leaves ABAPType null.
-                String s = ConvertHelper.Decode(inputParameter[2]);
+                String abapType = ConvertHelper.Decode(inputParameter[2]);
 
                 Add(new InputParameter
                 {
                     Name = ConvertHelper.Decode(inputParameter[0]),
                     TypeName = ConvertHelper.Decode(inputParameter[1]),
-                    ABAPType = (String.IsNullOrEmpty(s) ? null : new ABAPType(s)),
+                    ABAPType = (String.IsNullOrEmpty(abapType) ? null : new ABAPType(abapType)),
                     Value = ConvertHelper.Decode(inputParameter[3]),
                     MappingName = ConvertHelper.Decode(inputParameter[4])
                 });
