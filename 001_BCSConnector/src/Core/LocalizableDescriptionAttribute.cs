@@ -20,15 +20,15 @@ namespace BCSConnector.Core
             {
                 if (!_isLocalized)
                 {
-                    var p = _resourcesType.InvokeMember("ResourceManager", System.Reflection.BindingFlags.GetProperty | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public, null, null, new object[0]) as ResourceManager;
-                    var c = _resourcesType.InvokeMember("Culture", System.Reflection.BindingFlags.GetProperty | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public, null, null, new object[0]) as CultureInfo;
+                    var resourceManager = _resourcesType.InvokeMember("ResourceManager", System.Reflection.BindingFlags.GetProperty | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public, null, null, new object[0]) as ResourceManager;
+                    var culture = _resourcesType.InvokeMember("Culture", System.Reflection.BindingFlags.GetProperty | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public, null, null, new object[0]) as CultureInfo;
                     _isLocalized = true;
-                    if (p != null)
+                    if (resourceManager != null)
                     {
-                        var v = p.GetString(DescriptionValue, c);
-                        if (!string.IsNullOrEmpty(v))
+                        var localizedDescription = resourceManager.GetString(DescriptionValue, culture);
+                        if (!string.IsNullOrEmpty(localizedDescription))
                         {
-                            DescriptionValue = v;
+                            DescriptionValue = localizedDescription;
                         }
                     }
                 }
