@@ -760,8 +760,8 @@ namespace ERPConnectServices.Designer
             string registryPath = @"SOFTWARE\" + keyName;
             try
             {
-                var key1 = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, RegistryView.Registry64);
-                using (var rk = key1.OpenSubKey(registryPath, false))
+                var view64 = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, RegistryView.Registry64);
+                using (var rk = view64.OpenSubKey(registryPath, false))
                 {
                     if (rk != null)
                     {
@@ -778,8 +778,8 @@ namespace ERPConnectServices.Designer
 
             try
             {
-                var key2 = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, RegistryView.Registry32);
-                using (var rk = key2.OpenSubKey(registryPath, false))
+                var view32 = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, RegistryView.Registry32);
+                using (var rk = view32.OpenSubKey(registryPath, false))
                 {
                     if (rk != null)
                     {
