@@ -754,9 +754,9 @@ namespace ERPConnectServices.Designer
             {
                 // The 64-bit registry view is tried first, then the 32-bit view. A value is used
                 // only when its directory exists.
-                var view32 = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
+                var view64 = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
 
-                using (var key = view32.OpenSubKey(subkey, false))
+                using (var key = view64.OpenSubKey(subkey, false))
                 {
                     if (key != null)
                     {
