@@ -570,16 +570,16 @@ namespace ERPConnectServices.XtractQL
 			{
 				if (select.WhereClauseVariables.Count > 0)
 				{
-					// Each "@key" in the WHERE text is replaced by the variable's value, with
+					// Each "@variable" in the WHERE text is replaced by the variable's value, with
 					// single quotes turned into double quotes so the value does not close the
 					// surrounding literal. The replacement is written back into select.WhereClause
 					// itself.
-					foreach (string key in select.WhereClauseVariables)
+					foreach (string variable in select.WhereClauseVariables)
 					{
-						if (!_data.ContainsKey(key))
-							Abort("Defined variable '{0}' not found in passed parameter collection for SELECT-TABLE '{1}'.", key, select.Name);
+						if (!_data.ContainsKey(variable))
+							Abort("Defined variable '{0}' not found in passed parameter collection for SELECT-TABLE '{1}'.", variable, select.Name);
 
-						select.WhereClause = select.WhereClause.Replace("@" + key, (_data[key] ?? String.Empty).ToString().Replace("'", "\""));
+						select.WhereClause = select.WhereClause.Replace("@" + variable, (_data[variable] ?? String.Empty).ToString().Replace("'", "\""));
 					}
 				}
 				readTable.WhereClause = select.WhereClause;
@@ -605,13 +605,13 @@ namespace ERPConnectServices.XtractQL
 			readTable.Run();
 
 			// output data table
-			string key0 = String.IsNullOrEmpty(select.Into) ? "RETVAL" : select.Into;
-			TransmitIntoOutput(key0, readTable.Result);
+			string key = String.IsNullOrEmpty(select.Into) ? "RETVAL" : select.Into;
+			TransmitIntoOutput(key, readTable.Result);
 			// Columns keep their SAP field names unless they appear in the field list, in which
 			// case they take the matching alias.
 			if (select.Fields.Count > 0)
 			{
-				DataTable result = (DataTable)_data[key0];
+				DataTable result = (DataTable)_data[key];
 				foreach (DataColumn column in result.Columns)
 				{
 					int i = select.Fields.IndexOf(column.ColumnName);
