@@ -466,10 +466,10 @@ namespace BCSConnector.Generator
             var projectUserPath = Path.Combine(ProjectFolder, Name + "." + ProjectTypeExtension + ".user");
 
             // replace variables
-            var projetUserText = ProjectUserFileTemplate
+            var projectUserText = ProjectUserFileTemplate
                                 .Replace(@"${SHAREPOINTSITEURL}", SharePointConnection.SiteURL);
 
-            CreateFile(projectUserPath, projetUserText);
+            CreateFile(projectUserPath, projectUserText);
 
             #endregion
 
@@ -594,7 +594,7 @@ namespace BCSConnector.Generator
             {
                 var entityMonikerName = string.Format("{0}{1}.{2}", classInfo.EntityInfo.Namespace ?? string.Empty, EntityNamespaceAppendix ?? string.Empty, classInfo.EntityInfo.Name);
 
-                entityShapeNoteBuilder.AppendFormat(@"    <entityShape Id=""{0}"" absoluteBounds=""{1}, 0, 2, 4"">", Guid.NewGuid().ToString(), (object)entityShapeTop).AppendLine();
+                entityShapeNoteBuilder.AppendFormat(@"    <entityShape Id=""{0}"" absoluteBounds=""{1}, 0, 2, 4"">", Guid.NewGuid().ToString(), entityShapeTop).AppendLine();
                 entityShapeNoteBuilder.AppendFormat(@"      <entityMoniker name=""{0}"" />", entityMonikerName).AppendLine();
                 entityShapeNoteBuilder.AppendLine(@"    </entityShape>");
 
