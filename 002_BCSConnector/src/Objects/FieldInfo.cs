@@ -189,7 +189,7 @@ namespace BCSConnector.Objects
                 Name = XmlHelper.GetXmlAttributeValue(node, "name"),
                 FieldName = XmlHelper.GetXmlAttributeValue(node, "fieldName"),
                 TypeName = XmlHelper.GetXmlAttributeValue(node, "typeName"),
-                FormatType = XmlHelper.GetXmlAttributeValue(node, "formatType", (string)null),
+                FormatType = XmlHelper.GetXmlAttributeValue(node, "formatType", null),
                 Length = XmlHelper.GetXmlAttributeValueAsInteger(node, "length", 0),
                 IsSelected = XmlHelper.GetXmlAttributeValueAsBoolean(node, "isSelected", false),
                 IsIdentifier = XmlHelper.GetXmlAttributeValueAsBoolean(node, "isIdentifier", false),

@@ -131,7 +131,7 @@ namespace BCSConnector.Objects
                 Type = XmlHelper.GetXmlAttributeValueAsEnum(node, "type", FilterTypes.Limit),
                 MappingName = XmlHelper.GetXmlAttributeValue(node, "mappingName"),
                 MappingType = XmlHelper.GetXmlAttributeValueAsEnum(node, "mappingType", MappingTypes.Field),
-                DefaultValue = XmlHelper.GetXmlAttributeValue(node, "defaultValue", (string)null),
+                DefaultValue = XmlHelper.GetXmlAttributeValue(node, "defaultValue", null),
                 ParameterName = XmlHelper.GetXmlAttributeValue(node, "parameterName")
             };
             foreach (XmlNode n in node.SelectNodes("localizedDisplayNames/localizedDisplayName"))

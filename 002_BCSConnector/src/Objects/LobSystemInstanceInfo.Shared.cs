@@ -179,7 +179,7 @@ namespace BCSConnector.Objects
 			info.Name = XmlHelper.GetXmlAttributeValue(node, "name");
 			info.UseECSRuntime = XmlHelper.GetXmlAttributeValueAsBoolean(node, "useECSRuntime", false);
 			// A missing attribute gives null instead of an empty string.
-			info.ECSServiceApplication = XmlHelper.GetXmlAttributeValue(node, "ecsServiceApplication", (string)null);
+			info.ECSServiceApplication = XmlHelper.GetXmlAttributeValue(node, "ecsServiceApplication", null);
 
 			// Read localized display names from node
 			foreach (XmlNode localizedDisplayNamesNode in node.SelectNodes("localizedDisplayNames/localizedDisplayName"))
