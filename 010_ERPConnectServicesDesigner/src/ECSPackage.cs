@@ -102,7 +102,7 @@ namespace ERPConnectServices.Designer
 	[ProvideToolboxItems(1)]
 	[ProvideDirectiveProcessor(typeof(ECSDirectiveProcessor), "ECSDirectiveProcessor", "A directive processor that provides access to ECS files")]
 	[Guid(Constants.ECSPackageId)]
-	[ECSGeneratorRegistration(typeof(ECSGenerator), Constants.ECSPackageId, "{74449F6A-A596-408B-BB2E-16055205A858}", "{5f78635a-e997-4118-bbb6-13a5249a40fb}")]
+	[ECSGeneratorRegistration(typeof(ECSGenerator), Constants.ECSPackageId, "{74449F6A-A596-408B-BB2E-16055205A858}", "{" + Constants.ECSEditorFactoryId + "}")]
 	internal sealed class ECSPackage : ECSPackageBase
 	{
 	}
