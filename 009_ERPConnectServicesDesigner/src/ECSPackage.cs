@@ -17,7 +17,7 @@ namespace ERPConnectServices.Designer
     [ECSGeneratorRegistrationAttribute(typeof(ECSGenerator),
        Constants.ECSPackageId,
        "{B90E63DC-E184-471B-A555-C87C614CC343}",
-       "{5f78635a-e997-4118-bbb6-13a5249a40fb}")]
+       "{" + Constants.ECSEditorFactoryId + "}")]
     [ProvideDirectiveProcessor(typeof(ECSDirectiveProcessor), "ECSDirectiveProcessor", "A directive processor that provides access to ECS files")]
     [ProvideMenuResource("1000.ctmenu", 1)]
     [ProvideToolboxItemsAttribute(1)]
