@@ -71,8 +71,8 @@ namespace ERPConnectServices.Designer
         /// <returns>True if the assembly is stored in the GAC.</returns>
         public static bool ExistsAssembly(string assemblyName)
         {
-            string temp;
-            return TryGetAssemblyPath(assemblyName, out temp);
+            string assemblyPath;
+            return TryGetAssemblyPath(assemblyName, out assemblyPath);
         }
     }
 }
