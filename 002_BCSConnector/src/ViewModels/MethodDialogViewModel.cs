@@ -118,11 +118,11 @@ namespace BCSConnector.ViewModels
         {
             message = null;
             
-            var miDest = MethodInfo;
+            var methodInfo = MethodInfo;
 
-            if (string.IsNullOrWhiteSpace(miDest.Name))
+            if (string.IsNullOrWhiteSpace(methodInfo.Name))
                 message = "Method name must be defined.";
-            else if (OriginalMethodName != miDest.Name && EntityInfo.Methods.Any(mi => mi.Name == miDest.Name))
+            else if (OriginalMethodName != methodInfo.Name && EntityInfo.Methods.Any(mi => mi.Name == methodInfo.Name))
                 message = "Method name already exists for current entity.";
             else
             {
@@ -144,7 +144,7 @@ namespace BCSConnector.ViewModels
                 if (sapConnection != null)
                     isValidated = sapConnection.Validate();
 
-                foreach (var ip in miDest.InputParameters)
+                foreach (var ip in methodInfo.InputParameters)
                 {
                     // <<ENTITY>> stands for the whole entity, not a field, so there is no field
                     // type to compare.
@@ -173,17 +173,17 @@ namespace BCSConnector.ViewModels
 
                 // Removes identifiers that some input parameter maps to. Anything left means an
                 // identifier is unmapped. The loop iterates over EntityInfo.Identifiers while
-                // removing from lls.
+                // removing from unmappedIdentifiers.
                 Action validateIdentifiers = () =>
                 {
-                    var lls = EntityInfo.Identifiers;
+                    var unmappedIdentifiers = EntityInfo.Identifiers;
                     foreach (var fi in EntityInfo.Identifiers)
                     {
-                        if (miDest.InputParameters.Any(i => i.MappingName == fi.FieldName))
-                            lls.Remove(fi);
+                        if (methodInfo.InputParameters.Any(i => i.MappingName == fi.FieldName))
+                            unmappedIdentifiers.Remove(fi);
                     }
 
-                    if (lls.Count > 0)
+                    if (unmappedIdentifiers.Count > 0)
                         mappingMessage = "Not all input parameters are mapped to the identifiers.";
 
                 };
@@ -192,17 +192,17 @@ namespace BCSConnector.ViewModels
                 // the whole record.
                 Action validateInputParameterForEntityItself = () =>
                 {
-                    if (! miDest.InputParameters.Any(i => i.TypeName == "Structure" && i.MappingName == "<<ENTITY>>"))
+                    if (! methodInfo.InputParameters.Any(i => i.TypeName == "Structure" && i.MappingName == "<<ENTITY>>"))
                         mappingMessage = "No input parameter mapped to the entity itself.";
 
                 };
 
                 if (message == null)
                 {
-                    switch (miDest.MethodType)
+                    switch (methodInfo.MethodType)
                     {
                         case MethodTypes.Finder:
-                            if (miDest.ReturnParameters.Count == 0 || miDest.ReturnParameter == null)
+                            if (methodInfo.ReturnParameters.Count == 0 || methodInfo.ReturnParameter == null)
                             {
                                 message = "No return parameter defined.";
                                 break;
@@ -213,12 +213,12 @@ namespace BCSConnector.ViewModels
                         case MethodTypes.SpecificFinder:
                             // There is no break here, so an input-parameter message can replace
                             // this one.
-                            if (miDest.ReturnParameters.Count == 0 || miDest.ReturnParameter == null)
+                            if (methodInfo.ReturnParameters.Count == 0 || methodInfo.ReturnParameter == null)
                             {
                                 message = "No return parameter defined.";
                             }
 
-                            if (miDest.InputParameters.Count == 0)
+                            if (methodInfo.InputParameters.Count == 0)
                             {
                                 message = "No input parameter defined.";
                                 break;
@@ -229,7 +229,7 @@ namespace BCSConnector.ViewModels
                             break;
 
                         case MethodTypes.Updater:
-                            if (miDest.InputParameters.Count == 0)
+                            if (methodInfo.InputParameters.Count == 0)
                             {
                                 message = "No input parameter defined.";
                                 break;
@@ -241,7 +241,7 @@ namespace BCSConnector.ViewModels
                             break;
 
                         case MethodTypes.Deleter:
-                            if (miDest.InputParameters.Count == 0)
+                            if (methodInfo.InputParameters.Count == 0)
                             {
                                 message = "No input parameter defined.";
                                 break;
@@ -252,7 +252,7 @@ namespace BCSConnector.ViewModels
                             break;
 
                          case MethodTypes.Creator:
-                            if (miDest.InputParameters.Count == 0)
+                            if (methodInfo.InputParameters.Count == 0)
                             {
                                 message = "No input parameter defined.";
                                 break;
