@@ -91,22 +91,22 @@ namespace BCSConnector.Helper
 		/// </summary>
 		public static RecentUsedObjectCollection ReadRecentUsedObjects()
 		{
-			string str = Settings.Default.RecentUsedObjects;
-			var re = new RecentUsedObjectCollection();
+			string serializedObjects = Settings.Default.RecentUsedObjects;
+			var recentUsedObjects = new RecentUsedObjectCollection();
 
-			if (!string.IsNullOrWhiteSpace(str))
+			if (!string.IsNullOrWhiteSpace(serializedObjects))
 			{
 				try
 				{
 					// Any malformed record, such as one with missing fields or an unknown object
 					// type, ends the read, but the entries already parsed are still returned.
-					foreach (string s in ConvertHelper.Split("|", "&ts;", str))
+					foreach (string serializedObject in ConvertHelper.Split("|", "&ts;", serializedObjects))
 					{
-						string[] ro = ConvertHelper.Split("#", "&hs;", s);
-						re.Add(new RecentUsedObject
+						string[] fields = ConvertHelper.Split("#", "&hs;", serializedObject);
+						recentUsedObjects.Add(new RecentUsedObject
 							{
-								Name = ro[0], Description = ro[1],
-								ObjectType = (Objects.ObjectTypes)Enum.Parse(typeof(Objects.ObjectTypes), ro[2])
+								Name = fields[0], Description = fields[1],
+								ObjectType = (Objects.ObjectTypes)Enum.Parse(typeof(Objects.ObjectTypes), fields[2])
 							}
 						);
 					}
@@ -117,7 +117,7 @@ namespace BCSConnector.Helper
 				}
 			}
 
-			return re;
+			return recentUsedObjects;
 		}
 	}
 }
