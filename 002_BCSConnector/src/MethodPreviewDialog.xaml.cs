@@ -323,20 +323,20 @@ namespace BCSConnector
 					whereValues.Add("( " + _methodInfo.TableWhereClause + " )");
 				}
 
-				var wc = string.Join(" AND ", whereValues.ToArray());
+				var whereClause = string.Join(" AND ", whereValues.ToArray());
 
 				DataTable dt = null;
 				var entity = _entityInfo;
 				var progressDialogResult = ProgressDialog.Execute(this, "Executing the entity operation preview...", () =>
 				{
 					// Open the connection
-					var rcpR3 = new R3Connection(sapConnection.ToR3ConnectionString());
-					rcpR3.Open();
+					var connection = new R3Connection(sapConnection.ToR3ConnectionString());
+					connection.Open();
 					try
 					{
 
 					// Create read table function
-					var rfc = new ReadTable(rcpR3);
+					var rfc = new ReadTable(connection);
 					rfc.TableName = entity.ObjectName;
 
 					// Fields are added only when some are deselected; with all selected none are
@@ -352,8 +352,8 @@ namespace BCSConnector
 						}
 					}
 
-					if (!string.IsNullOrEmpty(wc))
-						rfc.WhereClause = wc;
+					if (!string.IsNullOrEmpty(whereClause))
+						rfc.WhereClause = whereClause;
 
 					if (limit > 0)
 						rfc.RowCount = limit;
@@ -375,7 +375,7 @@ namespace BCSConnector
 					finally
 					{
 						// Now close it
-						rcpR3.Close();
+						connection.Close();
 					}
 				}, ProgressDialogSettings.WithLabelOnly);
 
@@ -419,13 +419,13 @@ namespace BCSConnector
 				var progressDialogResult = ProgressDialog.Execute(this, "Executing the entity operation preview...", () =>
 				{
 					// Open the connection
-					var rcpR3 = new R3Connection(sapConnection.ToR3ConnectionString());
-					rcpR3.Open();
+					var connection = new R3Connection(sapConnection.ToR3ConnectionString());
+					connection.Open();
 					try
 					{
 
 					// Create function call
-					var rfc = rcpR3.CreateFunction(method.ObjectName);
+					var rfc = connection.CreateFunction(method.ObjectName);
 
 					// Set the function input parameters
 					foreach (var ipi in method.InputParameters)
@@ -500,7 +500,7 @@ namespace BCSConnector
 					finally
 					{
 						// Now close it
-						rcpR3.Close();
+						connection.Close();
 					}
 				}, ProgressDialogSettings.WithLabelOnly);
 
