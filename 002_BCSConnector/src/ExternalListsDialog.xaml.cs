@@ -85,8 +85,8 @@ namespace BCSConnector
                     "Deleting external list",
                     () =>
                         {
-                            var cl = new SharePointClient(spc);
-                            cl.DeleteExternalList(externalList);
+                            var client = new SharePointClient(spc);
+                            client.DeleteExternalList(externalList);
                         },
                     ProgressDialogSettings.WithSubLabel);
 
