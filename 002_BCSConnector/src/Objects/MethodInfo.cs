@@ -823,9 +823,9 @@ namespace BCSConnector.Objects
 
                 // Filter types whose name starts with "Comparison" also get an "Operator" property
                 // holding that name, and their default value is converted to the field's type.
-                bool  opr = fdi.Type.ToString().StartsWith("Comparison");
+                bool  isComparison = fdi.Type.ToString().StartsWith("Comparison");
   
-                if (opr)
+                if (isComparison)
                 {
                     fd.AddPropertyValue("Operator", fdi.Type.ToString());
                 }
@@ -852,7 +852,7 @@ namespace BCSConnector.Objects
                         // becomes 500.
                         value = (int.TryParse(fdi.DefaultValue, out int v) ? v : 500);
                     }
-                    else if (opr)
+                    else if (isComparison)
                     {
                         ConvertFilterDefaultValueToTargetType(fdi, fi.Name, ref typeName, ref value);
                     }
@@ -872,7 +872,7 @@ namespace BCSConnector.Objects
                         typeName = typeof(int).ToString();
                         value = (int.TryParse(fdi.DefaultValue, out int v) ? v : 500);
                     }
-                    else if (opr)
+                    else if (isComparison)
                     {
                         ConvertFilterDefaultValueToTargetType(fdi, ip.Name, ref typeName, ref value);
                     }
