@@ -181,7 +181,7 @@ namespace ERPConnectServices
 
         private void OnObjectListViewItemContextMenuItemClick(object sender, RoutedEventArgs e)
         {
-            string ac;
+            string action;
             ObjectInfo oi;
             IEnumerable<ObjectInfo> objects;
 
@@ -191,14 +191,14 @@ namespace ERPConnectServices
                 oi = mi.Tag as ObjectInfo;
                 // The menu header text is the action key, so it must match the ContextMenuItem
                 // constants exactly or the switch falls through to default and only refreshes.
-                ac = mi.Header.ToString();
+                action = mi.Header.ToString();
 
                 objects = null;
                 var timeout = new Timeout(TimeSpan.FromSeconds(1.2));
 
                 var pdr = ProgressDialog.Execute(this, "Updating service data...", () =>
                 {
-                    switch (ac)
+                    switch (action)
                     {
                         case ContextMenuItemDelete:
                             DeleteObject(oi);
@@ -266,7 +266,7 @@ namespace ERPConnectServices
 
         private void OnServerListViewItemContextMenuItemClick(object sender, RoutedEventArgs e)
         {
-            string ac;
+            string action;
             ServerInfo si;
             IEnumerable<ServerInfo> objects;
 
@@ -276,14 +276,14 @@ namespace ERPConnectServices
                 si = mi.Tag as ServerInfo;
                 // Only the Install header triggers work; any other header just reloads the server
                 // list.
-                ac = mi.Header.ToString();
+                action = mi.Header.ToString();
 
                 objects = null;
                 var timeout = new Timeout(TimeSpan.FromSeconds(1.2));
 
                 var pdr = ProgressDialog.Execute(this, "Updating server data...", () =>
                 {
-                    if (ac == ContextMenuItemInstall)
+                    if (action == ContextMenuItemInstall)
                     {
                         InstallERPConnectServiceOnServer(si);
                     }
@@ -692,14 +692,14 @@ namespace ERPConnectServices
         {
             List<ResourceServiceInfo> list = new List<ResourceServiceInfo>();
 
-            var wa = SPAdministrationWebApplication.Local;
+            var centralAdministration = SPAdministrationWebApplication.Local;
 
             // Each IIS zone of the Central Administration web application has its own directory,
             // so the same file name can appear once per zone.
-            foreach (var zone in wa.IisSettings.Keys)
+            foreach (var zone in centralAdministration.IisSettings.Keys)
             {
                 // search for available resource files
-                var resourceFiles = Directory.GetFiles(Path.Combine(wa.IisSettings[zone].Path.ToString(), "App_GlobalResources"), string.Format("{0}.resx", "ERPConnectServices*"));
+                var resourceFiles = Directory.GetFiles(Path.Combine(centralAdministration.IisSettings[zone].Path.ToString(), "App_GlobalResources"), string.Format("{0}.resx", "ERPConnectServices*"));
 
                 foreach (var resourceFile in resourceFiles)
                 {
@@ -924,15 +924,15 @@ namespace ERPConnectServices
         {
             bool found = false;
             ERPConnectServiceApplicationProxy proxy = null;
-            foreach (SPServiceProxy sp in SPFarm.Local.ServiceProxies)
+            foreach (SPServiceProxy serviceProxy in SPFarm.Local.ServiceProxies)
             {
-                if (sp is ERPConnectServiceProxy || sp.Name.Contains("ERPConnect"))
+                if (serviceProxy is ERPConnectServiceProxy || serviceProxy.Name.Contains("ERPConnect"))
                 {
-                    foreach (SPServiceApplicationProxy app in sp.ApplicationProxies)
+                    foreach (SPServiceApplicationProxy applicationProxy in serviceProxy.ApplicationProxies)
                     {
-                        if (app.Id == id)
+                        if (applicationProxy.Id == id)
                         {
-                            proxy = app as ERPConnectServiceApplicationProxy;
+                            proxy = applicationProxy as ERPConnectServiceApplicationProxy;
                             found = true;
                             break;
                         }
@@ -948,7 +948,7 @@ namespace ERPConnectServices
             var group = SPServiceApplicationProxyGroup.Default;
             if (group == null)
             {
-                throw new InvalidOperationException(string.Format("Default SPServiceApplicationProxyGroup not found."));
+                throw new InvalidOperationException("Default SPServiceApplicationProxyGroup not found.");
             }
 
             // All ERP application proxies are removed from the default group first, so exactly one
