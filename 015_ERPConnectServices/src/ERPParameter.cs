@@ -143,8 +143,8 @@ namespace ERPConnectServices
                 // throws.
                 if (_type == ERPType.BYTE && value.GetType().ToString() != "System.Byte[]")
                 {
-                    int first;
-                    var convBytes = Converts.HexEncodingGetBytes(value.ToString(), out first);
+                    int discarded;
+                    var convBytes = Converts.HexEncodingGetBytes(value.ToString(), out discarded);
                     value = convBytes;
                     if (convBytes.Length != Length)
                     {

@@ -109,8 +109,8 @@ namespace ERPConnectServices
                 // column length.
                 if (_columns[index].Type == ERPType.BYTE && value.GetType().ToString() != "System.Byte[]")
                 {
-                    int first;
-                    value = Converts.HexEncodingGetBytes(value.ToString(), out first);
+                    int discarded;
+                    value = Converts.HexEncodingGetBytes(value.ToString(), out discarded);
                 }
 
                 // An exact type match is required here, so a value derived from ERPTable or
@@ -188,13 +188,13 @@ namespace ERPConnectServices
                         Add(string.Empty.PadRight(column.Length));
 
                     else if (column.Type == ERPType.NUM)
-                        Add(string.Empty.PadRight(column.Length, "0".ToCharArray()[0]));
+                        Add(string.Empty.PadRight(column.Length, '0'));
 
                     else if (column.Type == ERPType.DATE)
-                        Add(string.Empty.PadRight(8, "0".ToCharArray()[0]));
+                        Add(string.Empty.PadRight(8, '0'));
 
                     else if (column.Type == ERPType.TIME)
-                        Add(string.Empty.PadRight(6, "0".ToCharArray()[0]));
+                        Add(string.Empty.PadRight(6, '0'));
 
                     else if (column.Type == ERPType.INT || column.Type == ERPType.INT2)
                         Add(0);
