@@ -78,9 +78,9 @@ namespace ERPConnectServices
         /// <exception cref="ERPConnectServiceException">Column collection has zero rowLength.</exception>
         public virtual ERPParameter Add(string name, ERPTableColumnCollection columns)
         {
-            var obj = new ERPParameter(name, columns);
-            base.Add(obj);
-            return obj;
+            var parameter = new ERPParameter(name, columns);
+            base.Add(parameter);
+            return parameter;
         }
 
         /// <summary>
@@ -88,9 +88,9 @@ namespace ERPConnectServices
         /// </summary>
         public virtual ERPParameter Add(string name, ERPType type)
         {
-            var obj = new ERPParameter(name, type);
-            base.Add(obj);
-            return obj;
+            var parameter = new ERPParameter(name, type);
+            base.Add(parameter);
+            return parameter;
         }
 
         /// <summary>
@@ -98,9 +98,9 @@ namespace ERPConnectServices
         /// </summary>
         public virtual ERPParameter Add(string name, ERPType type, int length)
         {
-            var obj = new ERPParameter(name, type, length);
-            base.Add(obj);
-            return obj;
+            var parameter = new ERPParameter(name, type, length);
+            base.Add(parameter);
+            return parameter;
         }
 
         /// <summary>
@@ -108,9 +108,9 @@ namespace ERPConnectServices
         /// </summary>
         public virtual ERPParameter Add(string name, int length, int decimals, ERPType type)
         {
-            var obj = new ERPParameter(name, type, length, decimals);
-            base.Add(obj);
-            return obj;
+            var parameter = new ERPParameter(name, type, length, decimals);
+            base.Add(parameter);
+            return parameter;
         }
 
         /// <summary>
@@ -118,9 +118,9 @@ namespace ERPConnectServices
         /// </summary>
         public virtual ERPParameter Add(string name, int length, int decimals, ERPType type, object paramValue)
         {
-            var obj = new ERPParameter(name, type, length, decimals, paramValue);
-            base.Add(obj);
-            return obj;
+            var parameter = new ERPParameter(name, type, length, decimals, paramValue);
+            base.Add(parameter);
+            return parameter;
         }
     }
 }
