@@ -50,28 +50,28 @@ namespace ERPConnectServices
                 html.Append("</tr>");
             }
 
-            var variables = structure.ItemArray;
+            var values = structure.ItemArray;
             // An empty ItemArray yields no data row, so the table holds only the header.
-            if (variables.Length > 0)
+            if (values.Length > 0)
             {
                 html.Append("<tr>");
-                for (int i = 0; i < variables.Length; i++)
+                for (int i = 0; i < values.Length; i++)
                 {
                     // Nested tables and structures are inserted as complete HTML tables and are
                     // not encoded again. A nested structure without columns throws.
-                    if (variables[i] is ERPTable)
+                    if (values[i] is ERPTable)
                     {
-                        html.AppendFormat("<td align=\"center\" valign=\"top\">{0}</td>", ((ERPTable)variables[i]).ToHtml());
+                        html.AppendFormat("<td align=\"center\" valign=\"top\">{0}</td>", ((ERPTable)values[i]).ToHtml());
                     }
-                    else if (variables[i] is ERPStructure)
+                    else if (values[i] is ERPStructure)
                     {
-                        html.AppendFormat("<td align=\"center\" valign=\"top\">{0}</td>", ((ERPStructure)variables[i]).ToHtml());
+                        html.AppendFormat("<td align=\"center\" valign=\"top\">{0}</td>", ((ERPStructure)values[i]).ToHtml());
                     }
                     else
                     {
                         // Convert.ToString turns null into an empty string. Every scalar value is
                         // HTML-encoded.
-                        html.AppendFormat("<td align=\"center\" valign=\"top\">{0}</td>", WebUtility.HtmlEncode(Convert.ToString(variables[i])));
+                        html.AppendFormat("<td align=\"center\" valign=\"top\">{0}</td>", WebUtility.HtmlEncode(Convert.ToString(values[i])));
                     }
                 }
                 html.Append("</tr>");
