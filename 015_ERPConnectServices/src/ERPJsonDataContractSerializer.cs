@@ -40,7 +40,7 @@ namespace ERPConnectServices
 			_rootName = rootName;
 			_rootNamespace = rootNamespace;
 			_knownTypes = knownTypes;
-			_settings = ERPJsonSerializerConfiguration.CreateSettings((ERPJsonDataContractSerializerSettings) null);
+			_settings = ERPJsonSerializerConfiguration.CreateSettings(null);
 		}
 
 		public override bool IsStartObject(XmlDictionaryReader reader)

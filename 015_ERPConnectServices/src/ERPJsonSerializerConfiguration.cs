@@ -21,21 +21,21 @@ namespace ERPConnectServices
 		{
 			if (settings == null) settings = new ERPJsonDataContractSerializerSettings();
 
-			var settings_Json = new JsonSerializerSettings()
+			var jsonSettings = new JsonSerializerSettings()
 			{
 				Formatting = settings.Formatting,
 				// use mixed casing
 				ContractResolver = new ERPJsonContractResolver()
 			};
 			// load all converters which are children of ERPJsonConverter<T> and add them to settings.Converters
-			var jsonConverterInterfaceType = typeof(ERPJsonConverter<>);
+			var jsonConverterBaseType = typeof(ERPJsonConverter<>);
 
-			var jsonConverterInterfaces = ERPJsonKnownTypes.GetJsonConverterTypes(jsonConverterInterfaceType);
-			foreach (Type jsonConverterInterface in jsonConverterInterfaces)
+			var jsonConverterTypes = ERPJsonKnownTypes.GetJsonConverterTypes(jsonConverterBaseType);
+			foreach (Type jsonConverterType in jsonConverterTypes)
 			{
 				// Every matching converter type must have a public parameterless constructor, or
 				// Activator.CreateInstance throws here.
-				settings_Json.Converters.Add((JsonConverter)Activator.CreateInstance(jsonConverterInterface));
+				jsonSettings.Converters.Add((JsonConverter)Activator.CreateInstance(jsonConverterType));
 			}
 
 			// load all internal custom converters of type CustomCreationConverter
@@ -46,10 +46,10 @@ namespace ERPConnectServices
 			foreach (var customCreationConverter in customCreationConverters)
 			{
 				// Open generic types cannot be instantiated, so they are skipped.
-				if (!customCreationConverter.ContainsGenericParameters) settings_Json.Converters.Add((JsonConverter)Activator.CreateInstance(customCreationConverter));
+				if (!customCreationConverter.ContainsGenericParameters) jsonSettings.Converters.Add((JsonConverter)Activator.CreateInstance(customCreationConverter));
 			}
 
-			return settings_Json;
+			return jsonSettings;
 		}
 	}
 }
