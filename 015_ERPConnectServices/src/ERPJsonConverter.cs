@@ -690,7 +690,7 @@ namespace ERPConnectServices
 
 			var ret = builder.ToString();
 
-			if (char.IsDigit(ret.ToCharArray()[0])) return "_" + ret; else return ret;
+			if (char.IsDigit(ret[0])) return "_" + ret; else return ret;
 		}
 
 		#endregion

@@ -172,7 +172,7 @@ namespace ERPConnectServices
             }
             var result = sb.ToString();
             // A leading digit gets an underscore prefix, e.g. "1abc" becomes "_1abc".
-            return (char.IsDigit(result.ToCharArray()[0])) ? "_" + result : result;
+            return (char.IsDigit(result[0])) ? "_" + result : result;
         }
 
         public static string SubstringBetween(this string s, string prefix, string suffix)
