@@ -22,7 +22,7 @@ namespace ERPConnectServices
             {
                 int index = IndexOf(name);
 
-                // Parameter cannot be found.
+                // Result cannot be found.
                 if (index == -1)
                 {
                     // Unlike the other collections, a missing name raises
@@ -30,14 +30,14 @@ namespace ERPConnectServices
                     throw new ERPConnectServiceException(Messages.CouldnotfindElement_0, name);
                 }
 
-                return Items[index] as ERPXtractQLResult;
+                return Items[index];
             }
 
             set
             {
                 int index = IndexOf(name);
 
-                // Parameter cannot be found.
+                // Result cannot be found.
                 if (index == -1)
                 {
                     throw new ERPConnectServiceException(Messages.CouldnotfindElement_0, name);
@@ -94,9 +94,9 @@ namespace ERPConnectServices
         /// <returns>Newly created <see cref="ERPXtractQLResult"/> instance that was added to the collection.</returns>
         public virtual ERPXtractQLResult Add(string name, object value)
         {
-            ERPXtractQLResult unnamedParameter = new ERPXtractQLResult(name, value);
-            this.Add(unnamedParameter);
-            return unnamedParameter;
+            ERPXtractQLResult result = new ERPXtractQLResult(name, value);
+            this.Add(result);
+            return result;
         }
         #endregion Public Methods
     }
