@@ -85,15 +85,15 @@ namespace ERPConnectServices.Utilities
                 throw new ArgumentException("cannot be null or empty", "claimsName");
             }
 
-            var regex = Regex.Match(claimsName, @"^0#\.w\|([^\\]+)\\([^\\]+)$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
-            if (!regex.Success) 
+            var match = Regex.Match(claimsName, @"^0#\.w\|([^\\]+)\\([^\\]+)$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+            if (!match.Success) 
             {
                 // Other claim encodings and names with more than one backslash end up here instead
                 // of returning a partial name.
                 throw new ERPConnectServiceException("Failed to extract logon name");
             }
 
-            return regex.Groups[2].Value;
+            return match.Groups[2].Value;
         }
 
         /// <summary>
@@ -116,17 +116,17 @@ namespace ERPConnectServices.Utilities
                 throw new ArgumentException("no identity name supplied", "identityName");
             }
 
-            var indexOfSlackSlash = identityName.IndexOf('\\');
+            var indexOfBackslash = identityName.IndexOf('\\');
             // A separator at index 0 means an empty domain part and -1 means none at all; both are
             // rejected. IndexOf never returns Length, so only these two cases can fail here.
-            if ((0 >= indexOfSlackSlash) || (identityName.Length <= indexOfSlackSlash)) {
-                throw new ERPConnectServiceException("Windows identity name '{0}' seems to be invalid", new object[] { identityName });
+            if ((0 >= indexOfBackslash) || (identityName.Length <= indexOfBackslash)) {
+                throw new ERPConnectServiceException("Windows identity name '{0}' seems to be invalid", identityName);
             }
 
             // The pre-increment skips the separator itself, so "DOMAIN\jdoe" yields "jdoe". A
             // trailing separator gives an empty result, and any further backslashes stay in the
             // returned name.
-            var result = identityName.Substring(++indexOfSlackSlash);
+            var result = identityName.Substring(++indexOfBackslash);
             return result;
         }
 
