@@ -39,14 +39,14 @@ namespace ERPConnectServices
             {
                 // Undoes ToEncodedString in this order: Base64 to bytes, bytes to UTF-8 text,
                 // entity unescaping, then a split at "|".
-                var splittedOptions = Split(DecodeText(Encoding.UTF8.GetString(Convert.FromBase64String(optionsText))));
+                var fields = Split(DecodeText(Encoding.UTF8.GetString(Convert.FromBase64String(optionsText))));
                 // ToString always yields exactly one separator, because Join masks "|" inside the
                 // values, so a stored value splits into two fields. Empty input splits into none
                 // and fails here.
-                if (splittedOptions.Length != 2)
+                if (fields.Length != 2)
                     throw new InvalidOperationException("Web service option data string is not valid");
 
-                Update(splittedOptions[0], splittedOptions[1]);
+                Update(fields[0], fields[1]);
             }
             catch (Exception e)
             {
