@@ -113,7 +113,7 @@ namespace ERPConnectServices
             // messages use the same format as the metadata cache.
             foreach (var operation in this.Endpoint.Contract.Operations)
             {
-                var dataContractBehavior = operation.Behaviors.Find<System.ServiceModel.Description.DataContractSerializerOperationBehavior>() as System.ServiceModel.Description.DataContractSerializerOperationBehavior;
+                var dataContractBehavior = operation.Behaviors.Find<System.ServiceModel.Description.DataContractSerializerOperationBehavior>();
                 if (dataContractBehavior != null)
                 {
                     operation.Behaviors.Remove(dataContractBehavior);
