@@ -76,7 +76,7 @@ namespace ERPConnectServices.WebParts
                 }
                 else
                 {
-                    bool credentialsAvailable = false;
+                    bool credentialsMissing = false;
                     try
                     {
                         // A cached credential is reused; the update handler clears it so the next
@@ -101,9 +101,8 @@ namespace ERPConnectServices.WebParts
                         // SecureStore.
                         if (exception is SecureStoreServiceCredentialsNotFoundException || (exception is InvalidOperationException && exception.Message.Contains("SAP credentials are not valid")))
                         {
-                            // Despite the name, true here means no credentials were found, and the
-                            // button below then shows the add text.
-                            credentialsAvailable = true;
+                            // No credentials were found, so the button below shows the add text.
+                            credentialsMissing = true;
                             Controls.Add(new LiteralControl(string.Format("<p>{0}</p>", ResourceHelper.GetLocalizedString("SecureStoreWebPartCredentialNotAvailable"))));
                         }
                         else
@@ -153,7 +152,7 @@ namespace ERPConnectServices.WebParts
                     Controls.Add(new LiteralControl("<br>"));
                     Button updateButton = new Button();
                     updateButton.ID = ID + "_UpdateButton";
-                    updateButton.Text = credentialsAvailable ? ResourceHelper.GetLocalizedString("SecureStoreWebPartButtonAddText") : ResourceHelper.GetLocalizedString("SecureStoreWebPartButtonUpdateText");
+                    updateButton.Text = credentialsMissing ? ResourceHelper.GetLocalizedString("SecureStoreWebPartButtonAddText") : ResourceHelper.GetLocalizedString("SecureStoreWebPartButtonUpdateText");
                     updateButton.Click += OnUpdateButtonClick;
                     Controls.Add(updateButton);
                     // Messages are cleared after being shown, so each appears only for the
