@@ -305,12 +305,12 @@ namespace ERPConnectServices
             string password = string.Empty;
             using (data)
             {
-                foreach (ISecureStoreCredential iCredential in data)
+                foreach (ISecureStoreCredential credential in data)
                 {
-                    if (iCredential != null)
+                    if (credential != null)
                     {
                         // Copies the secure value into a managed string.
-                        IntPtr bstr = Marshal.SecureStringToBSTR(iCredential.Credential);
+                        IntPtr bstr = Marshal.SecureStringToBSTR(credential.Credential);
                         string value;
                         try
                         {
@@ -320,11 +320,11 @@ namespace ERPConnectServices
                         {
                             Marshal.ZeroFreeBSTR(bstr);
                         }
-                        if (iCredential.CredentialType == SecureStoreCredentialType.UserName)
+                        if (credential.CredentialType == SecureStoreCredentialType.UserName)
                         {
                             username = value;
                         }
-                        else if (iCredential.CredentialType == SecureStoreCredentialType.Password)
+                        else if (credential.CredentialType == SecureStoreCredentialType.Password)
                         {
                             password = value;
                         }
@@ -350,7 +350,7 @@ namespace ERPConnectServices
         {
             if (text == null)
             {
-                return (SecureString)null;
+                return null;
             }
 
             SecureString secureString = new SecureString();
