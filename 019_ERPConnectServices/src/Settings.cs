@@ -75,10 +75,10 @@ namespace ERPConnectServices
             // If any of the three settings is empty, loading stops and leaves an empty list.
             if (string.IsNullOrEmpty(Settings.Default.ParameterKeys) || string.IsNullOrEmpty(Settings.Default.ParameterTypes) || string.IsNullOrEmpty(Settings.Default.ParameterValues))
                 return;
-            char[] arg = "|".ToCharArray();
-            string[] keys = Settings.Default.ParameterKeys.Split(arg);
-            string[] types = Settings.Default.ParameterTypes.Split(arg);
-            string[] values = Settings.Default.ParameterValues.Split(arg);
+            char[] separator = "|".ToCharArray();
+            string[] keys = Settings.Default.ParameterKeys.Split(separator);
+            string[] types = Settings.Default.ParameterTypes.Split(separator);
+            string[] values = Settings.Default.ParameterValues.Split(separator);
             // Lists whose lengths do not match are dropped silently. A value containing "|" causes
             // such a mismatch, so it is lost on the next load.
             if (types.Length != keys.Length || values.Length != keys.Length)
@@ -92,19 +92,19 @@ namespace ERPConnectServices
             string[] parameterKeys = new string[List.Count];
             string[] parameterTypes = new string[List.Count];
             string[] parameterValues = new string[List.Count];
-            int num = 0;
+            int index = 0;
             // The three arrays share one counter, so index i refers to the same parameter in each
             // string.
             foreach (KeyValuePair<string, Parameter> parameter in List)
             {
-                parameterKeys[num] = parameter.Key;
-                parameterTypes[num] = parameter.Value.Type;
-                parameterValues[num++] = parameter.Value.Value;
+                parameterKeys[index] = parameter.Key;
+                parameterTypes[index] = parameter.Value.Type;
+                parameterValues[index++] = parameter.Value.Value;
             }
-            string sep = "|";
-            Settings.Default.ParameterKeys = string.Join(sep, parameterKeys);
-            Settings.Default.ParameterTypes = string.Join(sep, parameterTypes);
-            Settings.Default.ParameterValues = string.Join(sep, parameterValues);
+            string separator = "|";
+            Settings.Default.ParameterKeys = string.Join(separator, parameterKeys);
+            Settings.Default.ParameterTypes = string.Join(separator, parameterTypes);
+            Settings.Default.ParameterValues = string.Join(separator, parameterValues);
             Settings.Default.Save();
         }
 
