@@ -160,12 +160,12 @@ namespace ERPConnectServices
             if (values == null)
                 throw new ArgumentNullException("values");
 
-            foreach (var obj in values)
+            foreach (var value in values)
             {
                 // A non-XQLParameter element becomes null, and Add then throws on it. Elements
                 // added before that point stay in the list.
-                var p = obj as XQLParameter;
-                Add(p);
+                var parameter = value as XQLParameter;
+                Add(parameter);
             }
         }
 
