@@ -134,10 +134,10 @@ namespace ERPConnectServices
                     // A command takes part only if it writes into RETVAL. A SELECT or DESCRIBE
                     // without INTO counts as writing into RETVAL; any other INTO target moves the
                     // search on to the previous command.
-                    object obj = _parserResult.Commands[i];
-                    if (obj is Function)
+                    object parsedCommand = _parserResult.Commands[i];
+                    if (parsedCommand is Function)
                     {
-                        Function function = (Function)obj;
+                        Function function = (Function)parsedCommand;
 
                         //
                         // check table parameters to deterine wether function has RETVAL
@@ -162,11 +162,11 @@ namespace ERPConnectServices
                             }
                         }
                     }
-                    else if (obj is MDX)
+                    else if (parsedCommand is MDX)
                     {
                         // An MDX result gets its columns only when it runs, in Read. One written
                         // into another variable moves the search on.
-                        MDX mdx = (MDX)obj;
+                        MDX mdx = (MDX)parsedCommand;
                         if (!string.IsNullOrEmpty(mdx.Into) && !mdx.Into.Equals("RETVAL", StringComparison.OrdinalIgnoreCase))
                         {
                             continue;
@@ -174,9 +174,9 @@ namespace ERPConnectServices
 
                         break;
                     }
-                    else if (obj is Describe)
+                    else if (parsedCommand is Describe)
                     {
-                        Describe describe = (Describe)obj;
+                        Describe describe = (Describe)parsedCommand;
 
                         //
                         // check whether describe has RETVAL
@@ -194,7 +194,7 @@ namespace ERPConnectServices
                     }
                     else // Select
                     {
-                        Select select = (Select)obj;
+                        Select select = (Select)parsedCommand;
 
                         //
                         // check whether select has RETVAL
@@ -598,20 +598,20 @@ namespace ERPConnectServices
                     }
 
                     XQL xql = new XQL(_connection.Connection);
-                    XQLParameterCollection pc = (XQLParameterCollection)_command.Parameters;
-                    if (pc != null && pc.Count > 0)
+                    XQLParameterCollection parameters = _command.Parameters;
+                    if (parameters != null && parameters.Count > 0)
                     {
-                        foreach (XQLParameter p in pc)
+                        foreach (XQLParameter parameter in parameters)
                         {
                             // Names reach the engine without a leading '@', so "@X" and "X"
                             // address the same value.
-                            xql.Data.Add(p.ParameterName.StartsWith("@") ? p.ParameterName.Substring(1) : p.ParameterName, p.Value);
+                            xql.Data.Add(parameter.ParameterName.StartsWith("@") ? parameter.ParameterName.Substring(1) : parameter.ParameterName, parameter.Value);
                         }
                     }
 
                     xql.Execute(_parserResult, false);
 
-                    if (pc != null)
+                    if (parameters != null)
                     {
                         foreach (string key in xql.Data.AllKeys)
                         {
@@ -622,17 +622,17 @@ namespace ERPConnectServices
                             // how output values reach the caller.
                             if (key != "RETVAL" || _ignoreReturnValue)
                             {
-                                if (pc.Contains(key))
+                                if (parameters.Contains(key))
                                 {
-                                    pc[key].Value = xql.Data[key];
+                                    parameters[key].Value = xql.Data[key];
                                 }
-                                else if (pc.Contains("@" + key))
+                                else if (parameters.Contains("@" + key))
                                 {
-                                    pc["@" + key].Value = xql.Data[key];
+                                    parameters["@" + key].Value = xql.Data[key];
                                 }
                                 else
                                 {
-                                    pc.Add(new XQLParameter("@" + key, xql.Data[key]));
+                                    parameters.Add(new XQLParameter("@" + key, xql.Data[key]));
                                 }
                             }
                         }
