@@ -17,12 +17,12 @@ namespace BCSConnector.Helper
             {
                 // This assumes the mapped field exists; a missing field or type is not handled
                 // here.
-                Type t = TypeHelper.GetDotNetType(ei.Fields[fdi.MappingName].TypeName);
+                Type fieldType = TypeHelper.GetDotNetType(ei.Fields[fdi.MappingName].TypeName);
 
-                if (t.FullName == typeof(Int32).FullName)
+                if (fieldType.FullName == typeof(Int32).FullName)
                 {
-                    int i;
-                    if (!Int32.TryParse(fdi.DefaultValue, out i))
+                    int parsedValue;
+                    if (!Int32.TryParse(fdi.DefaultValue, out parsedValue))
                     {
                         // The codes are 0 for valid, 1 for an unsupported type, 2 for a mapping
                         // that is not a field, and 3, 4 and 5 for an unparsable Int32, Decimal or
@@ -30,23 +30,23 @@ namespace BCSConnector.Helper
                         return 3;
                     }
                 }
-                else if (t.FullName == typeof(Decimal).FullName)
+                else if (fieldType.FullName == typeof(Decimal).FullName)
                 {
-                    decimal i;
-                    if (!Decimal.TryParse(fdi.DefaultValue, out i))
+                    decimal parsedValue;
+                    if (!Decimal.TryParse(fdi.DefaultValue, out parsedValue))
                     {
                         return 4;
                     }
                 }
-                else if (t.FullName == typeof(Double).FullName)
+                else if (fieldType.FullName == typeof(Double).FullName)
                 {
-                    double i;
-                    if (!Double.TryParse(fdi.DefaultValue, out i))
+                    double parsedValue;
+                    if (!Double.TryParse(fdi.DefaultValue, out parsedValue))
                     {
                         return 5;
                     }
                 }
-                else if (t.FullName != typeof(String).FullName)
+                else if (fieldType.FullName != typeof(String).FullName)
                 {
                     return 1;
                 }
