@@ -34,7 +34,7 @@ namespace BCSConnector.Helper
         }
 
         /// <summary>
-        /// Retrieves the value of an <see cref="XmlAttribute"/> as <see cref="string"/> from an <cref name="XmlNode"/> by its name. If the attribute does not exist and madatory is <cref name="False"/>, the default value is returned
+        /// Retrieves the value of an <see cref="XmlAttribute"/> as <see cref="string"/> from an <cref name="XmlNode"/> by its name. If the attribute does not exist and mandatory is <cref name="False"/>, the default value is returned
         /// otherwise an <see cref="InvalidOperationException"/> exception is thrown.
         /// </summary>
         /// <param name="node">A <see cref="XmlNode"/> to retrieve the attribute from</param>
@@ -70,7 +70,7 @@ namespace BCSConnector.Helper
         }
 
         /// <summary>
-        /// Retrieves the value of an <see cref="XmlAttribute"/> as <see cref="uint"/> from an <cref name="XmlNode"/> by its name. If the attribute does not exist and madatory is <cref name="False"/>, the default value is returned
+        /// Retrieves the value of an <see cref="XmlAttribute"/> as <see cref="uint"/> from an <cref name="XmlNode"/> by its name. If the attribute does not exist and mandatory is <cref name="False"/>, the default value is returned
         /// otherwise an <see cref="InvalidOperationException"/> exception is thrown.
         /// </summary>
         /// <param name="node">A <see cref="XmlNode"/> to retrieve the attribute from</param>
@@ -110,7 +110,7 @@ namespace BCSConnector.Helper
         }
 
         /// <summary>
-        /// Retrieves the value of an <see cref="XmlAttribute"/> as <see cref="int"/> from an <cref name="XmlNode"/> by its name. If the attribute does not exist and madatory is <cref name="False"/>, the default value is returned
+        /// Retrieves the value of an <see cref="XmlAttribute"/> as <see cref="int"/> from an <cref name="XmlNode"/> by its name. If the attribute does not exist and mandatory is <cref name="False"/>, the default value is returned
         /// otherwise an <see cref="InvalidOperationException"/> exception is thrown.
         /// </summary>
         /// <param name="node">A <see cref="XmlNode"/> to retrieve the attribute from</param>
@@ -150,7 +150,7 @@ namespace BCSConnector.Helper
         }
 
         /// <summary>
-        /// Retrieves the value of an <see cref="XmlAttribute"/> as <see cref="bool"/> from an <cref name="XmlNode"/> by its name. If the attribute does not exist and madatory is <cref name="False"/>, the default value is returned
+        /// Retrieves the value of an <see cref="XmlAttribute"/> as <see cref="bool"/> from an <cref name="XmlNode"/> by its name. If the attribute does not exist and mandatory is <cref name="False"/>, the default value is returned
         /// otherwise an <see cref="InvalidOperationException"/> exception is thrown.
         /// </summary>
         /// <param name="node">A <see cref="XmlNode"/> to retrieve the attribute from</param>
@@ -192,7 +192,7 @@ namespace BCSConnector.Helper
         }
 
         /// <summary>
-        /// Retrieves the value of an <see cref="XmlAttribute"/> as <see cref="Enum"/> from an <cref name="XmlNode"/> by its name. If the attribute does not exist and madatory is <cref name="False"/>, the default value is returned
+        /// Retrieves the value of an <see cref="XmlAttribute"/> as <see cref="Enum"/> from an <cref name="XmlNode"/> by its name. If the attribute does not exist and mandatory is <cref name="False"/>, the default value is returned
         /// otherwise an <see cref="InvalidOperationException"/> exception is thrown.
         /// </summary>
         /// <typeparam name="TEnumType">An <see cref="Enum"/> type</typeparam>
@@ -211,14 +211,14 @@ namespace BCSConnector.Helper
                 return defaultValue;
             }
 
-            TEnumType b;
+            TEnumType value;
 
-            if (!Enum.TryParse(s, out b))
+            if (!Enum.TryParse(s, out value))
             {
                 throw new InvalidOperationException(string.Format("Attribute '{0}' is not valid for element '{1}'.", name, node.Name));
             }
 
-            return b;
+            return value;
         }
         #endregion
     }
