@@ -148,28 +148,28 @@ namespace BCSConnector.Helper
 				RFCFunction fc = con.CreateFunction(functionName);
 				// Exports of the function become the finder's inputs; exports whose type fails
 				// IsExportTypeValid are left out.
-				foreach (RFCParameter r in fc.Exports)
+				foreach (RFCParameter export in fc.Exports)
 				{
-					if (TypeHelper.IsExportTypeValid(r))
+					if (TypeHelper.IsExportTypeValid(export))
 					{
 						mi.InputParameters.Add(new InputParameterInfo
 							{
-								Name = r.Name,
-								TypeName = TypeHelper.GetDotNetTypeName(r.Type.ToString()),
-								ABAPType = new BCSConnector.Core.ABAPType(r.Type, r.Length, r.Decimals)
+								Name = export.Name,
+								TypeName = TypeHelper.GetDotNetTypeName(export.Type.ToString()),
+								ABAPType = new BCSConnector.Core.ABAPType(export.Type, export.Length, export.Decimals)
 							});
 					}
 				}
 
 				// Get tables and check for return value.
-				foreach (RFCTable t in fc.Tables)
+				foreach (RFCTable table in fc.Tables)
 				{
 					// Only one table is allowed as return value, because it has to be a named value.
-					if (t.Columns.ABAPStructureName == ei.StructureName)
+					if (table.Columns.ABAPStructureName == ei.StructureName)
 					{
 						// Every table whose structure matches the entity counts as a candidate
 						// return value, so more than one can be collected.
-						mi.ReturnParameters.Add(new ReturnParameterInfo { Name = t.Name });
+						mi.ReturnParameters.Add(new ReturnParameterInfo { Name = table.Name });
 					}
 				}
 
@@ -239,7 +239,7 @@ namespace BCSConnector.Helper
 				// is preselected.
 				mi.ReturnParameter = mi.ReturnParameters[0];
 
-				// Check eatch entity identifier for input parameter.
+				// Check each entity identifier for input parameter.
 				foreach (FieldInfo fi in ei.Identifiers)
 				{
 					// Each key field becomes one input, so a table with a two-field key needs two
@@ -265,15 +265,15 @@ namespace BCSConnector.Helper
 				try
 				{
 				fc = con.CreateFunction(functionName);
-				foreach (RFCParameter r in fc.Exports)
+				foreach (RFCParameter export in fc.Exports)
 				{
-					if (TypeHelper.IsExportTypeValid(r))
+					if (TypeHelper.IsExportTypeValid(export))
 					{
 						mi.InputParameters.Add(new InputParameterInfo
 							{
-								Name = r.Name,
-								TypeName = TypeHelper.GetDotNetTypeName(r.Type.ToString()),
-								ABAPType = new BCSConnector.Core.ABAPType(r.Type, r.Length, r.Decimals)
+								Name = export.Name,
+								TypeName = TypeHelper.GetDotNetTypeName(export.Type.ToString()),
+								ABAPType = new BCSConnector.Core.ABAPType(export.Type, export.Length, export.Decimals)
 							});
 					}
 				}
@@ -302,23 +302,23 @@ namespace BCSConnector.Helper
 				}
 
 				// Get imports and check for return value.
-				foreach (RFCParameter i in fc.Imports)
+				foreach (RFCParameter import in fc.Imports)
 				{
 					// Only one table is allowed as return value, because it has to be a named value.
-					if (i.IsStructure() && i.ToStructure().Columns.ABAPStructureName == ei.StructureName)
+					if (import.IsStructure() && import.ToStructure().Columns.ABAPStructureName == ei.StructureName)
 					{
 						// A structure import is marked with the type "Import" so it can be told
 						// apart from table return values, which carry no type.
-						mi.ReturnParameters.Add(new ReturnParameterInfo { Name = i.Name, Type = "Import" });
+						mi.ReturnParameters.Add(new ReturnParameterInfo { Name = import.Name, Type = "Import" });
 					}
 				}
 
 				// Get tables and check for return value.
-				foreach (RFCTable t in fc.Tables)
+				foreach (RFCTable table in fc.Tables)
 				{
-					if (t.Columns.ABAPStructureName == ei.StructureName)
+					if (table.Columns.ABAPStructureName == ei.StructureName)
 					{
-						mi.ReturnParameters.Add(new ReturnParameterInfo { Name = t.Name });
+						mi.ReturnParameters.Add(new ReturnParameterInfo { Name = table.Name });
 					}
 				}
 
@@ -545,18 +545,18 @@ namespace BCSConnector.Helper
 			{
 			fc = con.CreateFunction(mi.ObjectName);
 			
-			foreach (RFCParameter r in fc.Exports)
+			foreach (RFCParameter export in fc.Exports)
 			{
 				// Structures require a special handling.
-				if (r.IsStructure())
+				if (export.IsStructure())
 				{
 					// Check for proper structure name.
-					if (r.ToStructure().Columns.ABAPStructureName == structureName)
+					if (export.ToStructure().Columns.ABAPStructureName == structureName)
 					{
 						isEntityParameterAvailable = true;
 						mi.InputParameters.Add(new InputParameterInfo
 							{
-								Name = r.Name,
+								Name = export.Name,
 								TypeName = "Structure"
 							});
 					}
@@ -566,13 +566,13 @@ namespace BCSConnector.Helper
 				{
 					// Non-structure exports are added only when their type can be converted;
 					// structures that do not match the entity are left out entirely.
-					if (TypeHelper.IsExportTypeValid(r))
+					if (TypeHelper.IsExportTypeValid(export))
 					{
 						mi.InputParameters.Add(new InputParameterInfo
 							{
-								Name = r.Name,
-								TypeName = TypeHelper.GetDotNetTypeName(r.Type.ToString()),
-								ABAPType = new BCSConnector.Core.ABAPType(r.Type, r.Length, r.Decimals)
+								Name = export.Name,
+								TypeName = TypeHelper.GetDotNetTypeName(export.Type.ToString()),
+								ABAPType = new BCSConnector.Core.ABAPType(export.Type, export.Length, export.Decimals)
 							});
 					}
 				}
