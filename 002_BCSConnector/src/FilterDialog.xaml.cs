@@ -60,23 +60,23 @@ namespace BCSConnector
         {
             _loaded = true;
 
-            var p = this.ViewModel.FilterDescriptorInfo;
+            var filterDescriptorInfo = this.ViewModel.FilterDescriptorInfo;
 
             // On load, a parameter name is only derived when none is set yet, so an existing name
             // is kept.
-            if (p != null && string.IsNullOrEmpty(p.ParameterName))
+            if (filterDescriptorInfo != null && string.IsNullOrEmpty(filterDescriptorInfo.ParameterName))
             {
-                this.UpdateParameterName(p.MappingType, p.MappingName);
+                this.UpdateParameterName(filterDescriptorInfo.MappingType, filterDescriptorInfo.MappingName);
             }
         }
         void OnLocaliseDisplayNamesButtonClick(object sender, RoutedEventArgs e)
         {
-            var t = (sender as Button).Tag as string;
+            var tag = (sender as Button).Tag as string;
 
-            if (!string.IsNullOrWhiteSpace(t))
+            if (!string.IsNullOrWhiteSpace(tag))
             {
                 // Filter name
-                if (t == "FilterName")
+                if (tag == "FilterName")
                 {                    
                     var dlg = new LocalizationDialog(
                         string.Format("Filter '{0}'", this.ViewModel.FilterDescriptorInfo.Name),
