@@ -20,15 +20,15 @@ namespace BCSConnector
             : this()
         {
             // Works on a clone so halving the length below never changes the caller's parameter.
-            InputParameterInfo c = (InputParameterInfo)inputParameter.Clone();
+            InputParameterInfo inputParameterCopy = (InputParameterInfo)inputParameter.Clone();
             // On a Unicode system the stored length is halved before display, e.g. a stored length
             // of 20 is shown as 10; zero or a missing type is shown as it stands.
-            if (c.ABAPType != null && c.ABAPType.Length > 0 & isUnicode)
+            if (inputParameterCopy.ABAPType != null && inputParameterCopy.ABAPType.Length > 0 & isUnicode)
             {
-                c.ABAPType.Length = c.ABAPType.Length / 2; ;
+                inputParameterCopy.ABAPType.Length = inputParameterCopy.ABAPType.Length / 2; ;
             }
 
-            this.DataContext = c;
+            this.DataContext = inputParameterCopy;
         }
 
         #endregion
