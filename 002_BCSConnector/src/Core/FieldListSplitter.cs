@@ -35,12 +35,12 @@ namespace BCSConnector.Core
 
                 foreach (var fieldInfo in fields)
                 {
-                    var s = fieldInfo.ToString();
+                    var fieldText = fieldInfo.ToString();
 
                     // A slice is closed before it would pass the limit. A single field longer than
                     // SliceSize still forms its own oversized slice, and if the first field is
                     // that long, an empty first slice is added.
-                    if (fieldStringBuilder.Length + s.Length > FieldListSplitter.SliceSize)
+                    if (fieldStringBuilder.Length + fieldText.Length > FieldListSplitter.SliceSize)
                     {
                         // The first slice has no suffix, so the second is name2, not name1.
                         Slices.Add(name + (Slices.Count > 0 ? (Slices.Count + 1).ToString() : string.Empty), fieldStringBuilder.ToString());
@@ -51,7 +51,7 @@ namespace BCSConnector.Core
                     {
                         fieldStringBuilder.Append(@"|");
                     }
-                    fieldStringBuilder.Append(s);
+                    fieldStringBuilder.Append(fieldText);
                 }
 
                 // With at least one field this always adds the last slice. No fields give an empty
