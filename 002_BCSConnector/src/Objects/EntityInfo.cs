@@ -261,7 +261,7 @@ namespace BCSConnector.Objects
         }
 
         /// <summary>
-        /// Gets a collection for fields (indentifiers)
+        /// Gets a collection for fields (identifiers)
         /// </summary>
         public FieldInfoCollection Identifiers
         {
@@ -385,7 +385,7 @@ namespace BCSConnector.Objects
         /// <param name="messages">Collection that receives the validation messages</param>
         public void Validate(DataContext context, ValidationInfoCollection messages)
         {
-            Version v = null;
+            Version parsedVersion = null;
 
             // validate name
             if (String.IsNullOrWhiteSpace(this.Name))
@@ -402,7 +402,7 @@ namespace BCSConnector.Objects
                 messages.AddError("Version  of entity '{0}' is not defined.", FullName);
             // This runs even when Version is empty, so an empty version produces both the "not
             // defined" and the "not valid" error.
-            if (!System.Version.TryParse(this.Version, out v))
+            if (!System.Version.TryParse(this.Version, out parsedVersion))
                 messages.AddError("Version  of entity '{0}' is not valid.", FullName);
 
             // EstimatedInstanceCount is unsigned, so this test only catches zero.
