@@ -416,7 +416,7 @@ namespace WebServiceDesigner
                                 }
 
                                 ProgressDialog.Current.Report("Uploading ECS Core package to server...");
-                                client.UploadExtension(solutionGenerator.AssemlbyPath, oldExtensionName, package);
+                                client.UploadExtension(solutionGenerator.AssemblyPath, oldExtensionName, package);
                             }, ProgressDialogSettings.WithSubLabel);
 
                             if (result.OperationFailed)
@@ -667,15 +667,15 @@ namespace WebServiceDesigner
                     {
                         this.CheckECSCoreConnection();
 
-                        var gen = new ECSCoreSolutionGenerator(this.ViewModel.Package);
+                        var solutionGenerator = new ECSCoreSolutionGenerator(this.ViewModel.Package);
 
                         // best practicve: do not perform local workloads on UI thread, show a progress dialog to indicate this to the user
                         var result = ProgressDialog.Execute(this, "Creating web service package...", () =>
                         {
                             // The second argument tells the ECS Core generator to produce output
                             // for a package file instead of an upload.
-                            gen.CreateSolution(message => ProgressDialog.Current.Report(message), true);
-                            gen.CreatePackageFile();
+                            solutionGenerator.CreateSolution(message => ProgressDialog.Current.Report(message), true);
+                            solutionGenerator.CreatePackageFile();
                         }, ProgressDialogSettings.WithSubLabel);
 
                         if (result.OperationFailed)
@@ -686,7 +686,7 @@ namespace WebServiceDesigner
 
                         var dialog = new SaveFileDialog
                         {
-                            FileName = gen.PackageFileName, // Default file name
+                            FileName = solutionGenerator.PackageFileName, // Default file name
                             DefaultExt = "ecspackage", // Default file extension
                             Filter = "ECS Core package file (*.ecspackage)|*.ecspackage", // Filter files by extension
                             InitialDirectory = FileDialogHelper.GetFileDialogPath(),
@@ -701,7 +701,7 @@ namespace WebServiceDesigner
 
                             try
                             {
-                                File.Copy(gen.PackageFilePath, dialog.FileName, true);
+                                File.Copy(solutionGenerator.PackageFilePath, dialog.FileName, true);
                             }
                             catch (Exception exc)
                             {
@@ -1567,13 +1567,13 @@ namespace WebServiceDesigner
             var popup = (Popup)grid.Children[2];
 
             EventHandler popupOpenedHandler = null;
-            popupOpenedHandler = (a, b) =>
+            popupOpenedHandler = (sender, e) =>
             {
                 // The popup's inner toggle button only exists after the popup has opened once, so
                 // it is reached through a fixed path (Decorator, Grid, Canvas child 1, child 0) of
                 // the ribbon template; any change to that template makes these casts throw.
-                var toggleButton2 = (RibbonToggleButton)((Canvas)((Grid)((Decorator)popup.Child).Child).Children[1]).Children[0];
-                this.ReplaceRibbonToggleButtonContent(toggleButton2, menu.Label);
+                var popupToggleButton = (RibbonToggleButton)((Canvas)((Grid)((Decorator)popup.Child).Child).Children[1]).Children[0];
+                this.ReplaceRibbonToggleButtonContent(popupToggleButton, menu.Label);
                 // The handler removes itself after the first opening so the label is not added
                 // again every time the menu opens.
                 popup.Opened -= popupOpenedHandler;

@@ -159,7 +159,7 @@ namespace WebServiceDesigner.Tests
             Assert.Contains("Orders.espx", listing);
             string espx = File.ReadAllText(Path.Combine(generator.OutputDirectory, "Orders.espx"));
             Assert.Contains("Name=\"Type\" Value=\"WSD\"", espx);
-            Assert.NotNull(System.Reflection.AssemblyName.GetAssemblyName(generator.AssemlbyPath).GetPublicKeyToken());
+            Assert.NotNull(System.Reflection.AssemblyName.GetAssemblyName(generator.AssemblyPath).GetPublicKeyToken());
         }
 
         [Fact]
@@ -173,7 +173,7 @@ namespace WebServiceDesigner.Tests
             var client = new ECSCoreClient(_connection);
             Assert.Empty(client.GetExtensions());
 
-            client.UploadExtension(generator.AssemlbyPath, string.Empty, package);
+            client.UploadExtension(generator.AssemblyPath, string.Empty, package);
 
             var deployed = Assert.Single(ECSCoreHelper.GetPackages(_connection));
             Assert.Equal("Orders", deployed.Name);
@@ -206,7 +206,7 @@ namespace WebServiceDesigner.Tests
             ECSClient.ConnectionStrings[ECSClient.DefaultServiceApplication] = SapTests.Connection().ToR3ConnectionString();
             var generator = new ECSCoreSolutionGenerator(package);
             generator.CreateSolution();
-            new ECSCoreClient(_connection).UploadExtension(generator.AssemlbyPath, string.Empty, package);
+            new ECSCoreClient(_connection).UploadExtension(generator.AssemblyPath, string.Empty, package);
 
             var connection = new R3Connection(SapTests.Connection().ToR3ConnectionString());
             connection.Open();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using ERPConnectServices;
 using WebServiceDesigner.DataModels;
 using WebServiceDesigner.Helpers;
@@ -18,7 +17,7 @@ namespace WebServiceDesigner.Generators.ECSCore
         public string OutputDirectory { get; private set; }
         public string Namespace { get; private set; }
         public string AssemblyName { get; private set; }
-        public string AssemlbyPath { get; private set; }
+        public string AssemblyPath { get; private set; }
         public string ServiceName { get; private set; }
         public string PackageFileName { get; private set; }
         public string PackageFilePath { get; private set; }
@@ -29,7 +28,6 @@ namespace WebServiceDesigner.Generators.ECSCore
             this.Package = package;
 
             this.Namespace = SourceCodeHelper.GetNamespace();
-            var assembly = Assembly.GetExecutingAssembly();
         }
 
         /// <summary>
@@ -69,7 +67,7 @@ namespace WebServiceDesigner.Generators.ECSCore
             // The package name becomes the file name of the assembly, the .espx file and the
             // package, so it must be valid in a file name.
             this.AssemblyName = this.Package.Name + ".dll";
-            this.AssemlbyPath = Path.Combine(this.OutputDirectory, this.AssemblyName);
+            this.AssemblyPath = Path.Combine(this.OutputDirectory, this.AssemblyName);
 
             var generator = new ECSCoreAssemblyGenerator(this.Package.WebService.Type, this.AssemblyName, this.OutputDirectory);
             foreach (var source in this.Package.GenerateSourceCodes(false))
@@ -100,8 +98,8 @@ namespace WebServiceDesigner.Generators.ECSCore
                     metadataXml.Properties.Add(entry.Key, entry.Value);
                 }
 
-                var espxPath = this.Package.Name + ".espx";
-                using (var writer = File.CreateText(Path.Combine(this.OutputDirectory, espxPath)))
+                var espxFileName = this.Package.Name + ".espx";
+                using (var writer = File.CreateText(Path.Combine(this.OutputDirectory, espxFileName)))
                 {
                     writer.Write(metadataXml.ToECSPackageXml());
                 }
