@@ -59,10 +59,10 @@ namespace WebServiceDesigner.DataModels
 
         protected override void UpdateFromXmlInternal(ActivityInfo activity, XmlNode node)
         {
-            var addItemBinding = activity as AddItemActivityInfo;
-            var binaryAssignmentNode = node.SelectSingleNode("AddItem");
-            addItemBinding.Collection = XmlHelper.GetXmlAttributeValue(binaryAssignmentNode, "Collection");
-            addItemBinding.ItemVariable = XmlHelper.GetXmlAttributeValue(binaryAssignmentNode, "ItemVariable");
+            var addItemActivity = activity as AddItemActivityInfo;
+            var addItemNode = node.SelectSingleNode("AddItem");
+            addItemActivity.Collection = XmlHelper.GetXmlAttributeValue(addItemNode, "Collection");
+            addItemActivity.ItemVariable = XmlHelper.GetXmlAttributeValue(addItemNode, "ItemVariable");
         }
 
         public override bool IsExpressionObjectUsed(string value)

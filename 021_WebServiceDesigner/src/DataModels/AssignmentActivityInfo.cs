@@ -92,33 +92,33 @@ namespace WebServiceDesigner.DataModels
 
         protected override void UpdateFromXmlInternal(ActivityInfo activity, XmlNode node)
         {
-            var assignmentBinding = activity as AssignmentActivityInfo;
-            var binaryAssignmentNode = node.SelectSingleNode("Assignment");
-            assignmentBinding.Target = XmlHelper.GetXmlAttributeValue(binaryAssignmentNode, "Target");
+            var assignmentActivity = activity as AssignmentActivityInfo;
+            var assignmentNode = node.SelectSingleNode("Assignment");
+            assignmentActivity.Target = XmlHelper.GetXmlAttributeValue(assignmentNode, "Target");
 
             // new style, now with multiple properties, supported
-            foreach (XmlNode propertyTargetNode in binaryAssignmentNode.SelectNodes("TargetProperties/TargetProperty"))
+            foreach (XmlNode propertyTargetNode in assignmentNode.SelectNodes("TargetProperties/TargetProperty"))
             {
-                assignmentBinding.TargetProperties.Add(AssignmentTargetPropertyInfo.CreateFromXml(propertyTargetNode));
+                assignmentActivity.TargetProperties.Add(AssignmentTargetPropertyInfo.CreateFromXml(propertyTargetNode));
             }
 
             // real old style, where property name is stored in TargetProperty attribute
-            var oldTargetProperty = XmlHelper.GetXmlAttributeValue(binaryAssignmentNode, "TargetProperty", null);
+            var oldTargetProperty = XmlHelper.GetXmlAttributeValue(assignmentNode, "TargetProperty", null);
             // The null default separates a missing attribute from an empty one, which the
             // old-format check below depends on.
-            var oldExpression = XmlHelper.GetXmlAttributeValue(binaryAssignmentNode, "Expression", null);
+            var oldExpression = XmlHelper.GetXmlAttributeValue(assignmentNode, "Expression", null);
 
             // Old files carry a single property name and expression as attributes; both must be
             // present to be turned into one property assignment.
             if (oldTargetProperty != null && oldExpression != null)
             {
-                assignmentBinding.TargetProperties.Clear();
-                assignmentBinding.TargetProperties.Add(new AssignmentTargetPropertyInfo() { Name = oldTargetProperty, Expression = oldExpression });
+                assignmentActivity.TargetProperties.Clear();
+                assignmentActivity.TargetProperties.Add(new AssignmentTargetPropertyInfo() { Name = oldTargetProperty, Expression = oldExpression });
             }
             else
             {
                 // new style, "simple" case - only one property assignment, no second ToXml-chile node
-                assignmentBinding.Expression = oldExpression;
+                assignmentActivity.Expression = oldExpression;
             }
         }
 

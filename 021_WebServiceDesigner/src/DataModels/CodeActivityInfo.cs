@@ -48,9 +48,9 @@ namespace WebServiceDesigner.DataModels
 
         protected override void UpdateFromXmlInternal(ActivityInfo activity, XmlNode node)
         {
-            var bindingCodeNode = activity as CodeActivityInfo;
-            var binaryAssignmentNode = node.SelectSingleNode("Code");
-            bindingCodeNode.Text = binaryAssignmentNode.InnerText;
+            var codeActivity = activity as CodeActivityInfo;
+            var codeNode = node.SelectSingleNode("Code");
+            codeActivity.Text = codeNode.InnerText;
         }
 
         public override bool IsExpressionObjectUsed(string value)

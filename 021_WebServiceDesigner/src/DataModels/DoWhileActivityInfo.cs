@@ -79,15 +79,15 @@ namespace WebServiceDesigner.DataModels
 		}
 		protected override void UpdateFromXmlInternal(ActivityInfo activity, XmlNode node)
 		{
-			var obj = activity as DoWhileActivityInfo;
+			var doWhileActivity = activity as DoWhileActivityInfo;
 			var doWhileNode = node.SelectSingleNode("DoWhile");
 
-			obj.Expression = doWhileNode.GetXmlAttributeValue("Expression");
+			doWhileActivity.Expression = doWhileNode.GetXmlAttributeValue("Expression");
 			// Existing branches are cleared before loading so that the XML replaces them rather
-			// than adding to them. This clears obj's branches before it fills them.
-			obj.Branches.Clear();
+			// than adding to them. This clears doWhileActivity's branches before it fills them.
+			doWhileActivity.Branches.Clear();
 			foreach (XmlNode branchNode in doWhileNode.SelectNodes("Branches/Branch"))
-				obj.Branches.Add(BranchInfo.CreateFromXml(branchNode));
+				doWhileActivity.Branches.Add(BranchInfo.CreateFromXml(branchNode));
 		}
 
 		public override bool IsExpressionObjectUsed(string value)

@@ -85,16 +85,16 @@ namespace WebServiceDesigner.DataModels
 		}
 		protected override void UpdateFromXmlInternal(ActivityInfo activity, XmlNode node)
 		{
-			var obj = activity as ForEachActivityInfo;
+			var forEachActivity = activity as ForEachActivityInfo;
 			var forEachNode = node.SelectSingleNode("ForEach");
 
-			obj.Collection = forEachNode.GetXmlAttributeValue("Collection");
-			obj.ItemVariable = forEachNode.GetXmlAttributeValue("ItemVariable");
+			forEachActivity.Collection = forEachNode.GetXmlAttributeValue("Collection");
+			forEachActivity.ItemVariable = forEachNode.GetXmlAttributeValue("ItemVariable");
 			// The branches are reset before reading, so that loading replaces the branch set
 			// created by the constructor.
-			obj.Branches.Clear();
+			forEachActivity.Branches.Clear();
 			foreach (XmlNode branchNode in forEachNode.SelectNodes("Branches/Branch"))
-				obj.Branches.Add(BranchInfo.CreateFromXml(branchNode));
+				forEachActivity.Branches.Add(BranchInfo.CreateFromXml(branchNode));
 		}
 
 		public override bool IsExpressionObjectUsed(string value)

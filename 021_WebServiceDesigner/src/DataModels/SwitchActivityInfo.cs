@@ -110,21 +110,21 @@ namespace WebServiceDesigner.DataModels
 
         protected override void UpdateFromXmlInternal(ActivityInfo activity, XmlNode node)
         {
-            var switchBinding = activity as SwitchActivityInfo;
+            var switchActivity = activity as SwitchActivityInfo;
             var switchNode = node.SelectSingleNode("Switch");
-            switchBinding.Variable = XmlHelper.GetXmlAttributeValue(switchNode, "Variable");
+            switchActivity.Variable = XmlHelper.GetXmlAttributeValue(switchNode, "Variable");
 
             // Existing entries are cleared first, so reloading does not append duplicates.
-            switchBinding.Branches.Clear();
+            switchActivity.Branches.Clear();
             foreach (XmlNode branchNode in switchNode.SelectNodes("Branches/Branch"))
             {
-                switchBinding.Branches.Add(BranchInfo.CreateFromXml(branchNode));
+                switchActivity.Branches.Add(BranchInfo.CreateFromXml(branchNode));
             }
 
-            switchBinding.SwitchCases.Clear();
+            switchActivity.SwitchCases.Clear();
             foreach (XmlNode switchCaseNode in switchNode.SelectNodes("SwitchCases/SwitchCase"))
             {
-                switchBinding.SwitchCases.Add(SwitchCaseInfo.CreateFromXml(switchCaseNode));
+                switchActivity.SwitchCases.Add(SwitchCaseInfo.CreateFromXml(switchCaseNode));
             }
         }
 
@@ -136,13 +136,13 @@ namespace WebServiceDesigner.DataModels
             var name = expressionObject == null ? string.Empty : expressionObject.Name;
             if (Variable == name) return true;
 
-            foreach (SwitchCaseInfo switchCaseBinding in SwitchCases)
+            foreach (SwitchCaseInfo switchCase in SwitchCases)
             {
-                if (ExpressionHelper.IsExpressionObjectUsed(switchCaseBinding.Expression, value)) return true;
+                if (ExpressionHelper.IsExpressionObjectUsed(switchCase.Expression, value)) return true;
             }
-            foreach (BranchInfo branchBinding in Branches)
+            foreach (BranchInfo branch in Branches)
             {
-                foreach (ActivityInfo activity in branchBinding.Activities)
+                foreach (ActivityInfo activity in branch.Activities)
                 {
                     if (activity.IsExpressionObjectUsed(value)) return true;
                 }
@@ -156,9 +156,9 @@ namespace WebServiceDesigner.DataModels
         /// </summary>
         public override bool IsCustomDataTypePropertyDescriptorUsed(string value)
         {
-            foreach (BranchInfo branchBinding in Branches)
+            foreach (BranchInfo branch in Branches)
             {
-                foreach (ActivityInfo activity in branchBinding.Activities)
+                foreach (ActivityInfo activity in branch.Activities)
                 {
                     if (activity.IsCustomDataTypePropertyDescriptorUsed(value)) return true;
                 }

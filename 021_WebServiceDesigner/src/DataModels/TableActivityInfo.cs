@@ -175,24 +175,24 @@ namespace WebServiceDesigner.DataModels
 		}
 		protected override void UpdateFromXmlInternal(ActivityInfo activity, XmlNode node)
 		{
-			var obj = activity as TableActivityInfo;
+			var tableActivity = activity as TableActivityInfo;
 			var tableNode = node.SelectSingleNode("Table");
 
-			obj.Name = tableNode.GetXmlAttributeValue("Name");
-			obj.CustomFunction = tableNode.GetXmlAttributeValue("CustomFunction");
-			obj.RowSkip = tableNode.GetXmlAttributeValueAsInteger("RowSkip", 0);
-			obj.RowCount = tableNode.GetXmlAttributeValueAsInteger("RowCount", 0);
-			obj.SelectedFields = tableNode.GetXmlAttributeValue("SelectedFields", "*");
-			obj.WhereClause = tableNode.GetXmlAttributeValue("WhereClause");
-			obj.OrderClause = tableNode.GetXmlAttributeValue("OrderClause");
+			tableActivity.Name = tableNode.GetXmlAttributeValue("Name");
+			tableActivity.CustomFunction = tableNode.GetXmlAttributeValue("CustomFunction");
+			tableActivity.RowSkip = tableNode.GetXmlAttributeValueAsInteger("RowSkip", 0);
+			tableActivity.RowCount = tableNode.GetXmlAttributeValueAsInteger("RowCount", 0);
+			tableActivity.SelectedFields = tableNode.GetXmlAttributeValue("SelectedFields", "*");
+			tableActivity.WhereClause = tableNode.GetXmlAttributeValue("WhereClause");
+			tableActivity.OrderClause = tableNode.GetXmlAttributeValue("OrderClause");
 			// Items are appended to the collections already on the target and are not cleared
 			// first, so loading into an object that already has items gives duplicates.
 			foreach (XmlNode fieldNode in tableNode.SelectNodes("Fields/Field"))
-				obj.Fields.Add(FieldInfo.CreateFromXml(fieldNode));
+				tableActivity.Fields.Add(FieldInfo.CreateFromXml(fieldNode));
 			foreach (XmlNode whereClauseParameterNode in tableNode.SelectNodes("WhereClauseParameters/WhereClauseParameter"))
-				obj.WhereClauseParameters.Add(TableWhereClauseParameterInfo.CreateFromXml(whereClauseParameterNode));
+				tableActivity.WhereClauseParameters.Add(TableWhereClauseParameterInfo.CreateFromXml(whereClauseParameterNode));
 			foreach (XmlNode mappingNode in tableNode.SelectNodes("Mappings/Mapping"))
-				obj.Mappings.Add(MappingInfo.CreateFromXml(mappingNode));
+				tableActivity.Mappings.Add(MappingInfo.CreateFromXml(mappingNode));
 		}
 
 		public override bool IsExpressionObjectUsed(string value)
@@ -351,13 +351,13 @@ namespace WebServiceDesigner.DataModels
 										}
 										var itemFields = this.GetFields(item);
 										var properties = this.GetProperties(dataType);
-										var contextExpressionObjects2 = this.GetContextExpressionObjects(contextExpressionObjects, itemFields, properties, dataType.IsCollection);
-										var contextExpressionObjectsUsed2 = new MappingItemCollection();
+										var rowContextExpressionObjects = this.GetContextExpressionObjects(contextExpressionObjects, itemFields, properties, dataType.IsCollection);
+										var rowContextExpressionObjectsUsed = new MappingItemCollection();
 										var sourceCodePart1 = sourceCode.CreateEmptyCopy();
 										var sourceCodePart2 = sourceCode.CreateEmptyCopy();
 										foreach (var setter in mappingInfo.Setters)
 										{
-											var value = ExpressionHelper.ParseValue(setter.Value, contextExpressionObjects2, contextExpressionObjectsUsed2, variableName, tableName, itemName, tableName);
+											var value = ExpressionHelper.ParseValue(setter.Value, rowContextExpressionObjects, rowContextExpressionObjectsUsed, variableName, tableName, itemName, tableName);
 											if (dataType.IsUserDefined)
 												sourceCodePart2.AppendLineWithIndent("{0}.{1} = {2};", itemName, setter.Name, value);
 											else
@@ -366,7 +366,7 @@ namespace WebServiceDesigner.DataModels
 										// Only fields that the setter expressions actually
 										// referenced get a local read from the row, named
 										// table_item_field.
-										this.GenerateContextFields(contextExpressionObjects2, contextExpressionObjectsUsed2, newContextExpressionObjectsUsed, sourceCodePart1, tableName, "row");
+										this.GenerateContextFields(rowContextExpressionObjects, rowContextExpressionObjectsUsed, newContextExpressionObjectsUsed, sourceCodePart1, tableName, "row");
 										this.MergeSourceCodeParts(sourceCode, sourceCodePart1, sourceCodePart2);
 										sourceCode.AppendLineWithIndent("{0}.Add({1});", mappingInfo.NameAsIdentifier, itemName);
 										sourceCode.AppendLine();
