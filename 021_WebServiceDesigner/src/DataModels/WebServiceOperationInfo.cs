@@ -141,7 +141,7 @@ namespace WebServiceDesigner.DataModels
 		}
 
 		/// <summary>
-		/// The cached signature is not copied, so the clone computes its own on first use.
+		/// The signature is not copied; the clone computes its own on each read.
 		/// </summary>
 		public override object Clone()
 		{
@@ -725,10 +725,10 @@ namespace WebServiceDesigner.DataModels
 			var result = new RequestResponseDataTypeCollection();
 
 			var request = GetRequestDataType();
-			var respons = GetResponseDataType();
+			var response = GetResponseDataType();
 
 			if (request != null) result.Add(request);
-			if (respons != null) result.Add(respons);
+			if (response != null) result.Add(response);
 
 			return result;
 		}
