@@ -166,15 +166,15 @@ namespace WebServiceDesigner.DataModels.OpenAPI
 
         public string GetArrayItemType(string originalType = null)
         {
-            var wsdOrignalType = originalType ?? OriginalType;
+            var wsdOriginalType = originalType ?? OriginalType;
 
-            if (wsdOrignalType.IndexOf(ListOfLiteral) < 0)
+            if (wsdOriginalType.IndexOf(ListOfLiteral) < 0)
             {
                 return null;
             }
 
             // This strips "List of " plus a space, e.g. "List of Int32" becomes "Int32".
-            return wsdOrignalType.Replace("List of ", string.Empty);
+            return wsdOriginalType.Replace("List of ", string.Empty);
         }
 
         #endregion
