@@ -56,10 +56,10 @@ namespace WebServiceDesigner.DataModels
         {
             // Expects a WebServiceOperationInfo to have been set in ObjectContext, because every
             // error message uses its Name.
-            WebServiceOperationInfo info = ObjectContext.Get<WebServiceOperationInfo>();
+            WebServiceOperationInfo operation = ObjectContext.Get<WebServiceOperationInfo>();
             if (Name.IsNullOrWhiteSpace() == true)
             {
-                messages.AddError("Where clause parameter name must be defined for operation '{0}'.", info.Name);
+                messages.AddError("Where clause parameter name must be defined for operation '{0}'.", operation.Name);
                 return;
             }
 
@@ -67,12 +67,12 @@ namespace WebServiceDesigner.DataModels
             // names never get this far.
             if (Name.StartsWith("@") == false)
             {
-                messages.AddError("Where clause parameter name must start with '@' for operation '{0}'.", info.Name);
+                messages.AddError("Where clause parameter name must start with '@' for operation '{0}'.", operation.Name);
                 return;
             }
 
             if (Expression.IsNullOrWhiteSpace() == true)
-                messages.AddError("Where clause parameter expression must be defined for operation '{0}'.", info.Name);
+                messages.AddError("Where clause parameter expression must be defined for operation '{0}'.", operation.Name);
         }
         #endregion // IValidatable Members
 

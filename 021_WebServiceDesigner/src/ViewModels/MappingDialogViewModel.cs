@@ -322,7 +322,7 @@ namespace WebServiceDesigner.ViewModels
         /// <returns>Targets.</returns>
         private MappingItemCollection UpdateTargets()
         {
-            var webServiceInfo = ObjectContext.Get<WebServiceOperationInfo>();
+            var operation = ObjectContext.Get<WebServiceOperationInfo>();
 
             MappingItemCollection targets = new MappingItemCollection();
 
@@ -391,7 +391,7 @@ namespace WebServiceDesigner.ViewModels
                 return new MappingItemCollection();
             }
 
-            var webServiceInfo = ObjectContext.Get<WebServiceOperationInfo>();
+            var operation = ObjectContext.Get<WebServiceOperationInfo>();
 
             MappingItemCollection sources = new MappingItemCollection();
 
@@ -406,13 +406,13 @@ namespace WebServiceDesigner.ViewModels
                 // Only Input and InputOutput operation parameters can feed an input mapping, and
                 // every source must pass CanMapTo for the target type. This keeps the list limited
                 // to type-compatible entries.
-                foreach (MappingItem source in MappingItemHelper.GetItemCollectionForParameters(webServiceInfo.Parameters.Where(p => (p.Direction == ParameterDirections.Input || p.Direction == ParameterDirections.InputOutput) &&
+                foreach (MappingItem source in MappingItemHelper.GetItemCollectionForParameters(operation.Parameters.Where(p => (p.Direction == ParameterDirections.Input || p.Direction == ParameterDirections.InputOutput) &&
                                                                                                                                      DataTypeHelper.CanMapTo(targetDataType, p.DataType))))
                 {
                     sources.Add(source);
                 }
 
-                foreach (MappingItem source in MappingItemHelper.GetItemCollectionForVariables(webServiceInfo.Variables.Where(v => DataTypeHelper.CanMapTo(targetDataType, v.DataType))))
+                foreach (MappingItem source in MappingItemHelper.GetItemCollectionForVariables(operation.Variables.Where(v => DataTypeHelper.CanMapTo(targetDataType, v.DataType))))
                 {
                     sources.Add(source);
                 }
