@@ -65,16 +65,16 @@ namespace WebServiceDesigner.Helpers
             }
         }
 
-        public static void SaveRecentUsedObjects(RecentUsedObjectCollection ruo)
+        public static void SaveRecentUsedObjects(RecentUsedObjectCollection recentUsedObjects)
         {
-            if (ruo != null)
+            if (recentUsedObjects != null)
             {
                 var values = new List<string>();
-                foreach (var o in ruo)
+                foreach (var recentUsedObject in recentUsedObjects)
                 {
                     // Each entry is name#description#type; a '#' inside a value is stored as
                     // "&hs;".
-                    values.Add(ConvertHelper.Join("#", "&hs;", o.Name, o.Description, o.ObjectType.ToString()));
+                    values.Add(ConvertHelper.Join("#", "&hs;", recentUsedObject.Name, recentUsedObject.Description, recentUsedObject.ObjectType.ToString()));
                 }
 
                 // Entries are joined with '|' and a '|' inside an entry becomes "&ts;"; both
@@ -87,23 +87,23 @@ namespace WebServiceDesigner.Helpers
         public static RecentUsedObjectCollection ReadRecentUsedObjects()
         {
             var values = Settings.Default.RecentUsedObjects;
-            var o = new RecentUsedObjectCollection();
+            var recentUsedObjects = new RecentUsedObjectCollection();
             if (!string.IsNullOrWhiteSpace(values))
             {
                 try
                 {
                     // Split in reverse order, outer '|' then inner '#', so the escapes unwind
                     // correctly.
-                    foreach (var t in ConvertHelper.Split("|", "&ts;", values))
+                    foreach (var entry in ConvertHelper.Split("|", "&ts;", values))
                     {
                         // Each entry needs at least three fields; fewer throws and ends the read.
-                        var u = ConvertHelper.Split("#", "&hs;", t);
+                        var fields = ConvertHelper.Split("#", "&hs;", entry);
                         // Enum.Parse expects the stored enum name and throws on an unknown name.
-                        o.Add(new RecentUsedObject
+                        recentUsedObjects.Add(new RecentUsedObject
                         {
-                            Name = u[0],
-                            Description = u[1],
-                            ObjectType = (ObjectTypes)System.Enum.Parse(typeof(ObjectTypes), u[2])
+                            Name = fields[0],
+                            Description = fields[1],
+                            ObjectType = (ObjectTypes)System.Enum.Parse(typeof(ObjectTypes), fields[2])
                         });
                     }
                 }
@@ -114,7 +114,7 @@ namespace WebServiceDesigner.Helpers
 
             // A parse failure midway returns the entries read so far and drops the rest, never
             // throwing.
-            return o;
+            return recentUsedObjects;
         }
         #endregion
     }
