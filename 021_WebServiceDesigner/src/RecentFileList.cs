@@ -25,12 +25,12 @@ namespace WebServiceDesigner
 		public void ToXml(XmlTextWriter writer)
 		{
             writer.WriteStartElement("RecentFileList");
-            int num = RecentFileList.Length;
+            int remaining = RecentFileList.Length;
 			foreach (RecentFile file in this)
 			{
-				// After ten entries num drops to -1 and the loop stops, so a longer in-memory list
+				// After ten entries remaining is -1 and the loop stops, so a longer in-memory list
 				// is cut to ten on save.
-				if (--num < 0)
+				if (--remaining < 0)
 				{
 					break;
 				}
@@ -48,12 +48,12 @@ namespace WebServiceDesigner
             document.LoadXml(xml);
             XmlElement documentElement = document.DocumentElement;
             RecentFileList list = new RecentFileList();
-            int num = RecentFileList.Length;
+            int remaining = RecentFileList.Length;
 			foreach (XmlNode node in documentElement.SelectNodes("RecentFile"))
 			{
 				// Skipped entries with an empty Path still count toward the cap, so fewer than ten
 				// may load.
-				if (--num < 0)
+				if (--remaining < 0)
 				{
 					break;
 				}
