@@ -176,16 +176,16 @@ namespace WebServiceDesigner.Activities
                 var top = this.ActivityBox.DesiredSize.Height + 20;
 
                 // left
-                var left1 = left + (this._branchLeft.DesiredSize.Width / 2);
+                var leftBranchCenter = left + (this._branchLeft.DesiredSize.Width / 2);
                 GeometryGroup linesLeft = new GeometryGroup();
-                linesLeft.Children.Add(new LineGeometry(new Point(left1, top), new Point(left1, activityBoxSize.Height))); // V-Line
-                linesLeft.Children.Add(new LineGeometry(new Point(left1 - 1, activityBoxSize.Height), new Point(center - activityBoxSize.Width, activityBoxSize.Height))); // H-Line
+                linesLeft.Children.Add(new LineGeometry(new Point(leftBranchCenter, top), new Point(leftBranchCenter, activityBoxSize.Height))); // V-Line
+                linesLeft.Children.Add(new LineGeometry(new Point(leftBranchCenter - 1, activityBoxSize.Height), new Point(center - activityBoxSize.Width, activityBoxSize.Height))); // H-Line
                 // A branch ending in a stop activity does not continue, so no join line is drawn
                 // from its bottom to the lower centre.
                 if (!this._branchLeft.ContainsStopActivity())
                 {
-                    linesLeft.Children.Add(new LineGeometry(new Point(left1, top + this._branchLeft.DesiredSize.Height - 1), new Point(left1, finalSize.Height - 1))); // V-Line
-                    linesLeft.Children.Add(new LineGeometry(new Point(left1 - 1, finalSize.Height - 1), new Point(center + 1, finalSize.Height - 1))); // H-Line
+                    linesLeft.Children.Add(new LineGeometry(new Point(leftBranchCenter, top + this._branchLeft.DesiredSize.Height - 1), new Point(leftBranchCenter, finalSize.Height - 1))); // V-Line
+                    linesLeft.Children.Add(new LineGeometry(new Point(leftBranchCenter - 1, finalSize.Height - 1), new Point(center + 1, finalSize.Height - 1))); // H-Line
                 }
 
                 this._branchPathLeft.Data = linesLeft;
@@ -198,14 +198,14 @@ namespace WebServiceDesigner.Activities
                 left += this._branchLeft.DesiredSize.Width + 40;
 
                 // right
-                var left2 = left + (this._branchRight.DesiredSize.Width / 2);
+                var rightBranchCenter = left + (this._branchRight.DesiredSize.Width / 2);
                 GeometryGroup linesRight = new GeometryGroup();
-                linesRight.Children.Add(new LineGeometry(new Point(left2, top), new Point(left2, activityBoxSize.Height))); // V-Line
-                linesRight.Children.Add(new LineGeometry(new Point(left2 + 1, activityBoxSize.Height), new Point(center + activityBoxSize.Width, activityBoxSize.Height))); // H-Line
+                linesRight.Children.Add(new LineGeometry(new Point(rightBranchCenter, top), new Point(rightBranchCenter, activityBoxSize.Height))); // V-Line
+                linesRight.Children.Add(new LineGeometry(new Point(rightBranchCenter + 1, activityBoxSize.Height), new Point(center + activityBoxSize.Width, activityBoxSize.Height))); // H-Line
                 if (!this._branchRight.ContainsStopActivity())
                 {
-                    linesRight.Children.Add(new LineGeometry(new Point(left2, top + this._branchRight.DesiredSize.Height - 1), new Point(left2, finalSize.Height - 1))); // V-Line
-                    linesRight.Children.Add(new LineGeometry(new Point(left2 + 1, finalSize.Height - 1), new Point(center - 1, finalSize.Height - 1))); // H-Line
+                    linesRight.Children.Add(new LineGeometry(new Point(rightBranchCenter, top + this._branchRight.DesiredSize.Height - 1), new Point(rightBranchCenter, finalSize.Height - 1))); // V-Line
+                    linesRight.Children.Add(new LineGeometry(new Point(rightBranchCenter + 1, finalSize.Height - 1), new Point(center - 1, finalSize.Height - 1))); // H-Line
                 }
 
                 this._branchPathRight.Data = linesRight;
