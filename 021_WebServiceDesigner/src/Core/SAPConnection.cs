@@ -133,14 +133,14 @@ namespace WebServiceDesigner.Core {
 			// with fields set falls through to the empty text, as an empty instance does.
 			get {
 				if (IsEmpty() == false) {
-					string uc = IsUnicode == true ? " (UNICODE)" : string.Empty;
+					string unicodeSuffix = IsUnicode == true ? " (UNICODE)" : string.Empty;
 					switch (ConnectionType) {
 						case ConnectionTypes.ApplicationServer:
-							return string.Format("{0}: {1}{2}", StringTable.SAPConnectionText, (string.IsNullOrEmpty(Host) ? string.Empty : Host), uc);
+							return string.Format("{0}: {1}{2}", StringTable.SAPConnectionText, (string.IsNullOrEmpty(Host) ? string.Empty : Host), unicodeSuffix);
 						case ConnectionTypes.MessageServer:
-							return string.Format("{0}: {1}{2}", StringTable.SAPConnectionText, (string.IsNullOrEmpty(MessageServer) ? string.Empty : MessageServer), uc);
+							return string.Format("{0}: {1}{2}", StringTable.SAPConnectionText, (string.IsNullOrEmpty(MessageServer) ? string.Empty : MessageServer), unicodeSuffix);
 						case ConnectionTypes.HttpUrl:
-							return string.Format("{0}: {1}{2}", StringTable.SAPConnectionText, (string.IsNullOrEmpty(HTTPURL) ? string.Empty : HTTPURL), uc);
+							return string.Format("{0}: {1}{2}", StringTable.SAPConnectionText, (string.IsNullOrEmpty(HTTPURL) ? string.Empty : HTTPURL), unicodeSuffix);
 					}
 				}
 				return StringTable.SAPConnectionTextEmpty;
