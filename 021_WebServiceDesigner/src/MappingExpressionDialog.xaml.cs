@@ -113,7 +113,7 @@ namespace WebServiceDesigner
             if (dataGrid.SelectedIndex > -1)
             {
                 MappingItem mappingItem = dataGrid.SelectedItem as MappingItem;
-                string expressionTemp = ViewModel.Expression;
+                string expression = ViewModel.Expression;
 
                 // The item's Value is inserted at the caret. For "a+b" with the caret at 2 and
                 // value "X", the result is "a+Xb". A caret at 0 prepends and a caret at or past
@@ -121,17 +121,17 @@ namespace WebServiceDesigner
                 int selectionStart = MappingExpressionBox.SelectionStart;
                 if (selectionStart < 1)
                 {
-                    ViewModel.Expression = mappingItem.Value + expressionTemp;
+                    ViewModel.Expression = mappingItem.Value + expression;
                 }
                 else
                 {
-                    if (selectionStart >= expressionTemp.Length)
+                    if (selectionStart >= expression.Length)
                     {
-                        ViewModel.Expression = expressionTemp + mappingItem.Value;
+                        ViewModel.Expression = expression + mappingItem.Value;
                     }
                     else
                     {
-                        ViewModel.Expression = expressionTemp.Substring(0, selectionStart) + mappingItem.Value + expressionTemp.Substring(selectionStart);
+                        ViewModel.Expression = expression.Substring(0, selectionStart) + mappingItem.Value + expression.Substring(selectionStart);
                     }
                 }
             }
