@@ -14,11 +14,11 @@ namespace WebServiceDesigner
         /// The activity is put into ObjectContext before InitializeComponent so bindings and
         /// view-model code created afterwards can read it.
         /// </summary>
-        internal SwitchActivityDialog(SwitchActivityInfo switzh)
+        internal SwitchActivityDialog(SwitchActivityInfo switchActivity)
         {
-            ObjectContext.Set(switzh);
+            ObjectContext.Set(switchActivity);
             InitializeComponent();
-            DataContext = new SwitchActivityDialogViewModel(switzh);
+            DataContext = new SwitchActivityDialogViewModel(switchActivity);
             ViewModel.NewSwitchCaseCommandExecuted += OnNewSwitchCaseCommandExecuted;
             ViewModel.DeleteSwitchCaseCommandExecuted += OnDeleteSwitchCaseCommandExecuted;
             ViewModel.MoveUpSwitchCaseCommandExecuted += OnMoveUpSwitchCaseCommandExecuted;

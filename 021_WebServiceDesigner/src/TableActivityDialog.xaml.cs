@@ -35,15 +35,15 @@ namespace WebServiceDesigner
         /// <summary>
         /// Constructor
         /// </summary>
-        /// <param name="doWhile">The table activity.</param>
-        internal TableActivityDialog(TableActivityInfo doWhile)
+        /// <param name="table">The table activity.</param>
+        internal TableActivityDialog(TableActivityInfo table)
         {
             // The activity is placed in ObjectContext before InitializeComponent, so anything
             // created while the XAML loads can already read it.
-            ObjectContext.Set(doWhile);
+            ObjectContext.Set(table);
             InitializeComponent();
 
-            this.DataContext = new ViewModels.TableActivityDialogViewModel(doWhile);
+            this.DataContext = new ViewModels.TableActivityDialogViewModel(table);
             this.ViewModel.NewOutputMappingCommandExecuted += this.OnNewOutputMappingCommandExecuted;
             this.ViewModel.EditOutputMappingCommandExecuted += this.OnEditOutputMappingCommandExecuted;
             this.ViewModel.DeleteOutputMappingCommandExecuted += this.OnDeleteOutputMappingCommandExecuted;

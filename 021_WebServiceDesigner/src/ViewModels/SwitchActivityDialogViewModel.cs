@@ -59,11 +59,11 @@ namespace WebServiceDesigner.ViewModels
             set { SetProperty(value, ref _selectedSwitchCase); }
         }
 
-        public SwitchActivityDialogViewModel(SwitchActivityInfo switzh)
+        public SwitchActivityDialogViewModel(SwitchActivityInfo switchActivity)
         {
             // Edits go to a clone; the caller's switch changes only when the caller takes Switch
             // back.
-            Switch = switzh.Clone() as SwitchActivityInfo;
+            Switch = switchActivity.Clone() as SwitchActivityInfo;
 
             WebServiceOperationInfo definition = ObjectContext.Get<WebServiceOperationInfo>();
             // Only variables of primitive type are offered as the switch subject, since case
