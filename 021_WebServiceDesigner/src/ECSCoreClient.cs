@@ -77,7 +77,7 @@ namespace WebServiceDesigner
 
 		public void UploadExtension(string assemblyPath, string oldExtensionName, string name, string title, string version, string serviceApplication, string description, bool unicodeSystem, string webServiceData)
         {
-            var dict = new Dictionary<string, string>
+            var properties = new Dictionary<string, string>
                    {
                        {"Type", "WSD"},
                        {"Name", name.GetOrThrowIfNullOrEmpty("name")},
@@ -89,7 +89,7 @@ namespace WebServiceDesigner
                        {"WebServiceData", webServiceData.GetOrThrowIfNullOrEmpty("webServiceData")}
                    };
 
-			UploadExtension(assemblyPath, oldExtensionName, dict);
+			UploadExtension(assemblyPath, oldExtensionName, properties);
 		}
 
 		public void UploadExtension(string assemblyPath, string oldExtensionName, IDictionary<string, string> properties)

@@ -19,13 +19,13 @@ namespace WebServiceDesigner.Helpers
             ecsCoreConnection.ThrowIfNull("ecsCoreConnection");
 
             ECSCoreClient client = new ECSCoreClient(ecsCoreConnection);
-            ERPExtensionInfoCollection res = client.GetExtensions();
+            ERPExtensionInfoCollection extensions = client.GetExtensions();
 
             List<PackageInfo> packages = new List<PackageInfo>();
-            if (res != null)
+            if (extensions != null)
             {
                 // Extensions with no properties are skipped before the "Type" lookup is made.
-                foreach (var extension in res.Where(e => e.Properties != null && e.Properties.Count > 0))
+                foreach (var extension in extensions.Where(e => e.Properties != null && e.Properties.Count > 0))
                 {
                     if (extension.Properties.GetPropertyValue("Type") == "WSD")
                     {
