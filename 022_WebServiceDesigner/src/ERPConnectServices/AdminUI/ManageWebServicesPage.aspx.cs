@@ -150,8 +150,8 @@ namespace ERPConnectServices.AdminUI
             //
             foreach (var option in webServiceOptionList)
             {
-                var ws = packages.FirstOrDefault(ws2 => ws2.Name == option.ServiceName);
-                if (ws == null)
+                var package = packages.FirstOrDefault(p => p.Name == option.ServiceName);
+                if (package == null)
                 {
                     // Orphan options - for which we do not have web service package.
                     orphanWebServiceOptionList.Add(option);
@@ -160,7 +160,7 @@ namespace ERPConnectServices.AdminUI
                 {
                     // The farm-wide setting overrides the manifest's ServiceApplication value
                     // shown in the grid.
-                    ws.ServiceApplication = option.ApplicationProxy;
+                    package.ServiceApplication = option.ApplicationProxy;
                 }
             }
 
