@@ -93,7 +93,7 @@ namespace WebServiceDesigner.Core
                     throw new System.InvalidOperationException("Web service response is not valid.");
                 }
 
-                ServiceInfo siResult = new ServiceInfo();
+                ServiceInfo serviceInfo = new ServiceInfo();
 
                 // Descendants at any depth are read, so a nested element with one of these names
                 // overwrites an earlier value.
@@ -104,21 +104,21 @@ namespace WebServiceDesigner.Core
                         case "Name":
                             // XElement.Value is never null; an empty element gives an empty
                             // string. Fields with no element stay null.
-                            siResult.Name = element.Value ?? string.Empty;
+                            serviceInfo.Name = element.Value ?? string.Empty;
                             break;
                         case "Title":
-                            siResult.Title = element.Value ?? string.Empty;
+                            serviceInfo.Title = element.Value ?? string.Empty;
                             break;
                         case "Description":
-                            siResult.Description = element.Value ?? string.Empty;
+                            serviceInfo.Description = element.Value ?? string.Empty;
                             break;
                         case "ConnectionTestResult":
-                            siResult.ConnectionTestResult = element.Value ?? string.Empty;
+                            serviceInfo.ConnectionTestResult = element.Value ?? string.Empty;
                             break;
                     }
                 }
 
-                return siResult;
+                return serviceInfo;
             }
         }
 
