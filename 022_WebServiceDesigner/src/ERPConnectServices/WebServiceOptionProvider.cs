@@ -113,7 +113,7 @@ namespace ERPConnectServices
             SPWeb web = currentWeb ?? SPContext.Current.Web;
             // The web's original AllowUnsafeUpdates setting is restored in finally, even when the
             // update fails.
-            bool value = web.AllowUnsafeUpdates;
+            bool oldAllowUnsafeUpdates = web.AllowUnsafeUpdates;
 
             try
             {
@@ -128,7 +128,7 @@ namespace ERPConnectServices
             }
             finally
             {
-                web.AllowUnsafeUpdates = value;
+                web.AllowUnsafeUpdates = oldAllowUnsafeUpdates;
             }
         }
 
