@@ -185,13 +185,13 @@ namespace BCSConnector.Helper
                         }
                     }
                 }
-                catch (Exception rexc)
+                catch (Exception restoreExc)
                 {
-                    LogHelper.Error(rexc);
+                    LogHelper.Error(restoreExc);
                     modelReloaded = null;
                     exception = new OperationCanceledException("Model could not be saved and original model could not be restored", exc);
                     exception.Data.Add("XML", xmlModelBackup);
-                    exception.Data.Add("ErrorMessage", rexc.ToString());
+                    exception.Data.Add("ErrorMessage", restoreExc.ToString());
                 }
 
                 if (exception != null)
