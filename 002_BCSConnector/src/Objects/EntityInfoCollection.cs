@@ -6,13 +6,13 @@ namespace BCSConnector.Objects
     {
         public override object Clone()
         {
-            EntityInfoCollection obj = new EntityInfoCollection();
+            EntityInfoCollection clone = new EntityInfoCollection();
             foreach (EntityInfo ei in this)
             {
-                obj.Add(ei.Clone() as EntityInfo);
+                clone.Add(ei.Clone() as EntityInfo);
             }
-            obj.HasChangesInternal = this.HasChangesInternal;
-            return obj;
+            clone.HasChangesInternal = this.HasChangesInternal;
+            return clone;
         }
 
         public void ToXml(XmlTextWriter writer)

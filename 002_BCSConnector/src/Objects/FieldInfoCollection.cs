@@ -89,13 +89,13 @@ namespace BCSConnector.Objects
 
         public override object Clone()
         {
-            var obj = new FieldInfoCollection();
+            var clone = new FieldInfoCollection();
             foreach (FieldInfo fi in this)
             {
-                obj.Add(fi.Clone() as FieldInfo);
+                clone.Add(fi.Clone() as FieldInfo);
             }
-            obj.HasChangesInternal = HasChangesInternal;
-            return obj;
+            clone.HasChangesInternal = HasChangesInternal;
+            return clone;
         }
 
         public void ToXml(XmlTextWriter writer)

@@ -15,13 +15,13 @@ namespace BCSConnector.Objects
 
         public override object Clone()
         {
-            var obj = new FilterDescriptorInfoCollection();
+            var clone = new FilterDescriptorInfoCollection();
             foreach (FilterDescriptorInfo fdi in this)
             {
-                obj.Add(fdi.Clone() as FilterDescriptorInfo);
+                clone.Add(fdi.Clone() as FilterDescriptorInfo);
             }
-            obj.HasChangesInternal = HasChangesInternal;
-            return obj;
+            clone.HasChangesInternal = HasChangesInternal;
+            return clone;
         }
 
         public void ToXml(XmlTextWriter writer)

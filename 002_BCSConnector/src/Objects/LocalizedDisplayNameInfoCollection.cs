@@ -88,14 +88,14 @@ namespace BCSConnector.Objects
 
         public override object Clone()
         {
-            LocalizedDisplayNameInfoCollection ldnic = new LocalizedDisplayNameInfoCollection();
+            LocalizedDisplayNameInfoCollection clone = new LocalizedDisplayNameInfoCollection();
             foreach (LocalizedDisplayNameInfo ldni in this)
             {
-                ldnic.Add(ldni.Clone() as LocalizedDisplayNameInfo);
+                clone.Add(ldni.Clone() as LocalizedDisplayNameInfo);
             }
             // Copies the change flag so a clone reports the same dirty state as its source.
-            ldnic.HasChangesInternal = this.HasChangesInternal;
-            return ldnic;
+            clone.HasChangesInternal = this.HasChangesInternal;
+            return clone;
         }
 
         public void ToXml(System.Xml.XmlTextWriter writer)

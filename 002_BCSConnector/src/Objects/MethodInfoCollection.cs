@@ -53,13 +53,13 @@ namespace BCSConnector.Objects
         /// </summary>
         public override object Clone()
         {
-            MethodInfoCollection obj = new MethodInfoCollection();
+            MethodInfoCollection clone = new MethodInfoCollection();
             foreach (MethodInfo mi in this)
             {
-                obj.Add(mi.Clone() as MethodInfo);
+                clone.Add(mi.Clone() as MethodInfo);
             }
-            obj.HasChangesInternal = this.HasChangesInternal;
-            return obj;
+            clone.HasChangesInternal = this.HasChangesInternal;
+            return clone;
         }
 
         /// <summary>

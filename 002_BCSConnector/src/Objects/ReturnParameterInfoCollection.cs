@@ -84,13 +84,13 @@ namespace BCSConnector.Objects
 
         public override object Clone()
         {
-            ReturnParameterInfoCollection obj = new ReturnParameterInfoCollection();
+            ReturnParameterInfoCollection clone = new ReturnParameterInfoCollection();
             foreach (ReturnParameterInfo info in this)
             {
-                obj.Add(info.Clone() as ReturnParameterInfo);
+                clone.Add(info.Clone() as ReturnParameterInfo);
             }
-            obj.HasChangesInternal = this.HasChangesInternal;
-            return obj;
+            clone.HasChangesInternal = this.HasChangesInternal;
+            return clone;
         }
 
         /// <summary>
