@@ -145,24 +145,24 @@ namespace BCSConnector.Objects
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(xml);
             XmlNode node = doc.DocumentElement;
-            ModelInfo obj = new ModelInfo();
+            ModelInfo modelInfo = new ModelInfo();
             
-            obj.Name = XmlHelper.GetXmlAttributeValue(node, "name");
+            modelInfo.Name = XmlHelper.GetXmlAttributeValue(node, "name");
             foreach (XmlNode itemNode in node.SelectNodes("localizedDisplayNames/localizedDisplayName"))
             {
-                obj.LocalizedDisplayNames.Add(LocalizedDisplayNameInfo.CreateFromXml(itemNode));
+                modelInfo.LocalizedDisplayNames.Add(LocalizedDisplayNameInfo.CreateFromXml(itemNode));
             }
 
             // Only the last "lobSystem" element is kept; with none, the empty one from the
             // constructor stays.
             foreach (XmlNode itemNode in node.SelectNodes("lobSystem"))
             {
-                obj.LobSystem = LobSystemInfo.CreateFromXml(itemNode);
+                modelInfo.LobSystem = LobSystemInfo.CreateFromXml(itemNode);
             }
             // Loading through the setters marks the object as changed; this resets it so a freshly
             // read model is clean.
-            obj.SetUnchanged();
-            return obj;
+            modelInfo.SetUnchanged();
+            return modelInfo;
         }
 
         public void Generate(DataContext context)
@@ -208,7 +208,7 @@ namespace BCSConnector.Objects
             DataContext context = new DataContext();
             context.Set(model);
 
-            ModelInfo obj = new ModelInfo()
+            ModelInfo modelInfo = new ModelInfo()
                 {
                     Name = model.Name,
                     AccessControlList = model.GetAccessControlList().Clone(),
@@ -217,8 +217,8 @@ namespace BCSConnector.Objects
                 };
             // The initializer setters mark the object dirty; a model read from the server must
             // start out unchanged.
-            obj.SetUnchanged();
-            return obj;
+            modelInfo.SetUnchanged();
+            return modelInfo;
         }
     }
 }

@@ -85,7 +85,7 @@ namespace BCSConnector.Objects
         public static ReturnParameterInfo CreateFromXml(XmlNode node)
         {
             // A missing "isSelected" attribute reads as false.
-            ReturnParameterInfo obj = new ReturnParameterInfo()
+            ReturnParameterInfo info = new ReturnParameterInfo()
             {
                 Name = XmlHelper.GetXmlAttributeValue(node, "name"),
                 Type = XmlHelper.GetXmlAttributeValue(node, "type"),
@@ -93,8 +93,8 @@ namespace BCSConnector.Objects
             };
             // Reading through the setters raises the dirty flag; clear it so loaded data counts as
             // unchanged.
-            obj.SetUnchanged();
-            return obj;
+            info.SetUnchanged();
+            return info;
         }
     }
 }
