@@ -236,7 +236,7 @@ namespace ERPConnectServices.NintexWorkflowActions
                 using (ERPConnectServiceClient client = ERPConnectClientHelper.GetERPConnectServiceClient(this.ApplicationName, __Context))
                 {
                     string ssoType = client.GetSettingSSOType();
-                    LoggingService.WriteTrace(TraceSeverity.Verbose, "Nintex Worflow - ssoType: {0}", new string[] { ssoType });
+                    LoggingService.WriteTrace(TraceSeverity.Verbose, "Nintex Worflow - ssoType: {0}", ssoType);
 
                     // For these single sign-on modes the call runs under the initiating user's
                     // Windows identity, so the connector sees that user rather than the workflow
