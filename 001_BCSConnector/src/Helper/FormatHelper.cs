@@ -85,12 +85,12 @@ namespace BCSConnector.Helper
                     case "DTFd":
                     case "DTFD":
                     case "DTFY":
-                        if (DateTimeHelper.TryParseDateAndConvertTo((string)value, out valueConverted))
+                        if (DateTimeHelper.TryParseDateAndConvertTo(stringValue, out valueConverted))
                             return valueConverted;
                         break;
                     case "DTFt":
                     case "DTFT":
-                        if (DateTimeHelper.TryParseTimeAndConvertTo((string)value, out valueConverted))
+                        if (DateTimeHelper.TryParseTimeAndConvertTo(stringValue, out valueConverted))
                             return valueConverted;
                         break;
                     case "NRLZ":
@@ -166,7 +166,7 @@ namespace BCSConnector.Helper
                     case "NRLZ":                        
                         {
                             long valueLong;
-                            if(long.TryParse((string)value, out valueLong))
+                            if(long.TryParse(stringValue, out valueLong))
                                 return valueLong.ToString();
                         }
                         break;
