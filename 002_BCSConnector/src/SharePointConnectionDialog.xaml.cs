@@ -120,10 +120,10 @@ namespace BCSConnector
                         bool showDefaultErrorMessage = true;                        
                         if (result.Error is BdcException)
                         {
-                            BdcException be = result.Error as BdcException;
+                            BdcException bdcException = result.Error as BdcException;
                             // Unauthorized access is recognised only by the "(401) Unauthorized"
                             // text in the inner WebException message.
-                            if (be.InnerException is WebException && (be.InnerException as WebException).Message.Contains("(401) Unauthorized"))
+                            if (bdcException.InnerException is WebException && (bdcException.InnerException as WebException).Message.Contains("(401) Unauthorized"))
                             {
                                 MessageBoxHelper.ShowError("You are not authorized by SharePoint to access the BCS service.");
                                 showDefaultErrorMessage = false;
