@@ -677,7 +677,7 @@ namespace ERPConnectServices.NintexWorkflowActions
                         // if the parameter does not exist.
                         if (valueStorageItem.VariableType != "Text")
                         {
-                            throw new InvalidOperationException(String.Format("Workflow variable '{0}' must be a text type for parameter '{1}'.", parameter, valueStorageItem.VariableName));
+                            throw new InvalidOperationException(String.Format("Workflow variable '{0}' must be a text type for parameter '{1}'.", valueStorageItem.VariableName, parameter));
                         }
 
                         if (parameter.Contains("."))

@@ -330,7 +330,7 @@ namespace ERPConnectServices.NintexWorkflowActions
                     // exception goes to Execute's catch.
                     if (valueStorage.VariableType != "Text")
                     {
-                        throw new InvalidOperationException(string.Format("Workflow variable '{0}' must be a text type for XQL parameter '{1}'.", transformedValueStorage, valueStorage.VariableName));
+                        throw new InvalidOperationException(string.Format("Workflow variable '{0}' must be a text type for XQL parameter '{1}'.", valueStorage.VariableName, transformedValueStorage));
                     }
 
                     // Removes every leading "@", so "@@ID" and "@ID" both look up "ID".

@@ -78,7 +78,7 @@ namespace ERPConnectServices.NintexWorkflowActions.Tests
             var textVariable = Action(new TestWorkflow(), "", "T");
             textVariable.MultiOutputInfo = new MultiOutputValueInfo();
             textVariable.MultiOutputInfo.ValueStorageItems.Add(new ValueStorage { ValueIdentifier = "output.NOPE", VariableName = "ErrorOccurred", VariableType = "Boolean" });
-            Assert.Equal("Workflow variable 'NOPE' must be a text type for parameter 'ErrorOccurred'.", Assert.Throws<InvalidOperationException>(() => Run(textVariable)).Message);
+            Assert.Equal("Workflow variable 'ErrorOccurred' must be a text type for parameter 'NOPE'.", Assert.Throws<InvalidOperationException>(() => Run(textVariable)).Message);
 
             var twoRoots = Action(new TestWorkflow(), "", "T", "<X><TABLES /><TABLES /></X>");
             Assert.Equal("Invalid XML! Multiple root elements found.", Assert.Throws<InvalidOperationException>(() => Run(twoRoots)).Message);

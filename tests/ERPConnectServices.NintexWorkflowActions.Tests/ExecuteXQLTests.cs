@@ -38,7 +38,7 @@ namespace ERPConnectServices.NintexWorkflowActions.Tests
 
             activity.MultiOutputInfo.ValueStorageItems.Add(new ValueStorage { ValueIdentifier = "@COUNT", VariableName = "ErrorOccurred", VariableType = "Boolean" });
             var wrongType = Assert.Throws<InvalidOperationException>(() => Invoke(activity, "HandleResults", Context(activity), results));
-            Assert.Equal("Workflow variable '@COUNT' must be a text type for XQL parameter 'ErrorOccurred'.", wrongType.Message);
+            Assert.Equal("Workflow variable 'ErrorOccurred' must be a text type for XQL parameter '@COUNT'.", wrongType.Message);
         }
     }
 }
