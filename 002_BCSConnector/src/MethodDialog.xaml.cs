@@ -87,7 +87,7 @@ namespace BCSConnector
         {
             // A parameter with a mapping gets its value from the mapping, so its Value cell cannot
             // be edited by hand.
-            if (InputParametersGrid.Columns.IndexOf(e.Column) == 2) /* The index of the 'Value' column. */
+            if (InputParametersGrid.Columns.IndexOf(e.Column) == ValueColumnIndex)
             {
                 var inputParameterInfo = e.Row.Item as InputParameterInfo;
                 if (inputParameterInfo != null && !String.IsNullOrWhiteSpace(inputParameterInfo.MappingName))
