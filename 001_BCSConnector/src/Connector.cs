@@ -27,7 +27,7 @@ namespace BCSConnector
         #region public properties
 
         /// <summary>
-        /// Gets the emtpy default type reflector.
+        /// Gets the empty default type reflector.
         /// </summary>
         public ITypeReflector DefaultTypeReflector
         {
@@ -35,7 +35,7 @@ namespace BCSConnector
         }
 
         /// <summary>
-        /// Gets the empty default connetion manager.
+        /// Gets the empty default connection manager.
         /// </summary>
         public IConnectionManager DefaultConnectionManager
         {

@@ -95,7 +95,7 @@ namespace BCSConnector.Objects
         /// <typeparam name="T">Type of the referenced property.</typeparam>
         /// <param name="value">New value of the referenced property.</param>
         /// <param name="field">Referenced property field.</param>
-        /// <param name="propertyName">Name of the setted property. This will be used to notify clients; the calling property when left out.</param>
+        /// <param name="propertyName">Name of the property set. This will be used to notify clients; the calling property when left out.</param>
         public virtual void SetProperty<T>(T value, ref T field, [CallerMemberName] string propertyName = null)
         {
             field = value;
@@ -108,7 +108,7 @@ namespace BCSConnector.Objects
         /// <typeparam name="T">Type of the referenced property.</typeparam>
         /// <param name="value">New value of the referenced property.</param>
         /// <param name="field">Referenced property field.</param>
-        /// <param name="propertyName">Name of the setted property. This will be used to notify clients.</param>
+        /// <param name="propertyName">Name of the property set. This will be used to notify clients.</param>
         /// <param name="raiseEventForHasChanges">Whether change events of the property type should trigger this type's change event for <see cref="HasChanges"/>.</param>
         public virtual void SetProperty<T>(T value, ref T field, string propertyName, bool raiseEventForHasChanges) where T : INotifyPropertyChanged
         {
