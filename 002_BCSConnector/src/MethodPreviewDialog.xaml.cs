@@ -364,7 +364,7 @@ namespace BCSConnector
 						rfc.SetCustomFunctionName(entity.CustomFunction);
 					}
 
-					// Excecute it
+					// Execute it
 					rfc.Run();
 					
 					dt = rfc.Result;
@@ -449,7 +449,7 @@ namespace BCSConnector
 						}
 					}
 
-					// Excecute it
+					// Execute it
 					rfc.Execute();
 
 					// Do filtering / limiting

@@ -5,7 +5,7 @@ using BCSConnector.Objects;
 namespace BCSConnector.Generator
 {
     /// <summary>
-    /// Represents assembly-scope .NET enitity type informations.
+    /// Represents assembly-scope .NET entity type informations.
     /// </summary>
     internal class ClassInfo
     {
@@ -30,7 +30,7 @@ namespace BCSConnector.Generator
         }
 
         /// <summary>
-        /// Gets the full qualified asembly class name of the <see cref="ClassInfo"/>.
+        /// Gets the full qualified assembly class name of the <see cref="ClassInfo"/>.
         /// </summary>
         public string FullName
         {
@@ -57,7 +57,7 @@ namespace BCSConnector.Generator
         }
 
         /// <summary>
-        /// Gets the full qualified asembly Service-Type class name of the <see cref="ClassInfo"/>.
+        /// Gets the full qualified assembly Service-Type class name of the <see cref="ClassInfo"/>.
         /// </summary>
         public string ServiceClassFullName
         {
@@ -73,7 +73,7 @@ namespace BCSConnector.Generator
         /// Constructor creates a new instance of the <see cref="ClassInfo"/> class.
         /// </summary>
         /// <param name="name">A name of the <see cref="ClassInfo"/>. </param>
-        /// <param name="namespaceName">A nameapace name of the <see cref="ClassInfo"/>.</param>
+        /// <param name="namespaceName">A namespace name of the <see cref="ClassInfo"/>.</param>
         /// <param name="assemblyName">A assembly name.</param>
         /// <param name="entityInfo">A <see cref="global::BCSConnector.Objects.EntityInfo"/> object to retrieve the entity information.</param>
         public ClassInfo(string name, string namespaceName, string assemblyName, EntityInfo entityInfo)

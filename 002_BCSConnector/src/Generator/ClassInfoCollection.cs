@@ -3,7 +3,7 @@ using System.Linq;
 namespace BCSConnector.Generator
 {
     /// <summary>
-    /// Represents a collection of <see cref="ClassInfo"/> instaces.
+    /// Represents a collection of <see cref="ClassInfo"/> instances.
     /// </summary>
     internal class ClassInfoCollection : System.Collections.ObjectModel.Collection<ClassInfo>
     {

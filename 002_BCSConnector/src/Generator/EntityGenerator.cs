@@ -71,7 +71,7 @@ namespace BCSConnector.Generator
 
         #region Methods
         /// <summary>
-        /// Method creates the entity string wioth the underlying language specification.
+        /// Method creates the entity string with the underlying language specification.
         /// </summary>
         public string CreateEntity()
         {

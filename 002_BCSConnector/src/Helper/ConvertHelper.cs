@@ -68,7 +68,7 @@ namespace BCSConnector.Helper
         /// Method splits a delimited <see cref="string"/> into a <see cref="string"/> array
         /// </summary>
         /// <param name="delimiter">A delimiter character</param>
-        /// <param name="replacement">A replacement character for detected substructring duplicates of the delimiter character</param>
+        /// <param name="replacement">A replacement character for detected substring duplicates of the delimiter character</param>
         /// <param name="text"><see cref="string"/> contains the delimited value</param>
         /// <returns>A <see cref="string"/> array of delimited elements</returns>
         public static string[] Split(string delimiter, string replacement, string text)
@@ -89,7 +89,7 @@ namespace BCSConnector.Helper
         }
 
         /// <summary>
-        /// Method replaces all <c>`\´</c> characters with <c>`\u005C´</c> and retuns the updatesd value.
+        /// Method replaces all <c>`\´</c> characters with <c>`\u005C´</c> and returns the updated value.
         /// </summary>
         /// <param name="text">The source <see cref="string"/></param>
         /// <returns>A <see cref="string"/> value with replaced <c>`\´</c> signs</returns>
@@ -106,7 +106,7 @@ namespace BCSConnector.Helper
         }
 
         /// <summary>
-        /// Method replaces all <c>`\u005C´</c> characters with <c>`\´</c> and retuns the updatesd value.
+        /// Method replaces all <c>`\u005C´</c> characters with <c>`\´</c> and returns the updated value.
         /// </summary>
         /// <param name="text">The source <see cref="string"/></param>
         /// <returns>A <see cref="string"/> value with replaced <c>`\u005C´</c> signs</returns>

@@ -25,7 +25,7 @@ namespace BCSConnector.Helper
         /// Method tries to convert a formatted date <see cref="string"/> into a specified date <see cref="string"/> format.
         /// </summary>
         /// <param name="value"><see cref="string"/> value to convert</param>
-        /// <param name="outputFormat"><see cref="string"/> converstion format</param>
+        /// <param name="outputFormat"><see cref="string"/> conversion format</param>
         /// <param name="output"><see cref="object"/> contains the converted date value</param>
         /// <returns>True if the converison was successfull otherwise False</returns>
         public static bool TryParseDateAndConvertTo(string value, string outputFormat, out object output)
@@ -74,7 +74,7 @@ namespace BCSConnector.Helper
         /// Method tries to convert a formatted ABAP time <see cref="string"/> into a specified date <see cref="string"/> format.
         /// </summary>
         /// <param name="value"><see cref="string"/> value to convert</param>
-        /// <param name="outputFormat"><see cref="string"/> converstion format</param>
+        /// <param name="outputFormat"><see cref="string"/> conversion format</param>
         /// <param name="output"><see cref="object"/> contains the converted date value</param>
         /// <returns>True if the converison was successfull otherwise False</returns>
         public static bool TryParseTimeAndConvertTo(string value, string outputFormat, out object output)

@@ -10,7 +10,7 @@ using ERPConnect.Utils;
 namespace BCSConnector.Helper
 {
 	/// <summary>
-	/// Encapuslated helper procedures to simplify the access to the SAP connection.
+	/// Encapsulated helper procedures to simplify the access to the SAP connection.
 	/// </summary>
 	internal class SAPHelper
 	{

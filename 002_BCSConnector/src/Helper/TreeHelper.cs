@@ -10,7 +10,7 @@ namespace BCSConnector.Helper
 	internal class TreeHelper
 	{
 		/// <summary>
-		/// Get children directly controled by io.
+		/// Get children directly controlled by parent.
 		/// </summary>
 		public static IEnumerable<DependencyObject> GetChildren(DependencyObject parent)
 		{

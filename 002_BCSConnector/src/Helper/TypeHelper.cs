@@ -8,7 +8,7 @@ using ERPConnect;
 namespace BCSConnector.Helper
 {
     /// <summary>
-    /// Class <c>TypeHelper</c> contains handy methods to simplify type interoperabilty, convertion and validation. 
+    /// Class <c>TypeHelper</c> contains handy methods to simplify type interoperability, conversion and validation. 
     /// </summary>
     internal class TypeHelper
     {
@@ -116,7 +116,7 @@ namespace BCSConnector.Helper
         }
 
         /// <summary>
-        /// Retrieves a enumation value from a <see cref="string"/> value. The type must be an enum type,
+        /// Retrieves an enumeration value from a <see cref="string"/> value. The type must be an enum type,
         /// </summary>
         /// <typeparam name="T">An enum type</typeparam>
         /// <param name="value">An <see cref="string"/> value which contains an enum identifier.</param>
@@ -129,7 +129,7 @@ namespace BCSConnector.Helper
         /// <summary>
         /// Retrieves a boolean of a <see cref="string"/> value. 
         /// </summary>
-        /// <param name="value">An <see cref="string"/> value which contains an boolen identifier.</param>
+        /// <param name="value">An <see cref="string"/> value which contains a boolean identifier.</param>
         /// <returns>A boolean value</returns>
         public static bool GetBooleanValue(string value)
         {
@@ -174,7 +174,7 @@ namespace BCSConnector.Helper
         }
 
         /// <summary>
-        /// Method indicates whether a source type delaration name is type assignable or not to a target type name
+        /// Method indicates whether a source type declaration name is type assignable or not to a target type name
         /// </summary>
         /// <param name="targetTypeName">A <see cref="string"/> contains a .NET declaration name of a target type.</param>
         /// <param name="sourceTypeName">A <see cref="string"/> contains a .NET declaration name of a source type.</param>
@@ -195,7 +195,7 @@ namespace BCSConnector.Helper
         }
 
         /// <summary>
-        /// Method indicates whether the type delcaration is convertable to the targetType declaration name.
+        /// Method indicates whether the type declaration is convertable to the targetType declaration name.
         /// </summary>
         /// <param name="targetTypeName">A <see cref="string"/> contains a .NET declaration name of a target type.</param>
         /// <param name="sourceTypeName">A <see cref="System.Type"/> contains a .NET declaration name of a source type.</param>

@@ -44,7 +44,7 @@ namespace BCSConnector.ViewModels
             // set all external list definition properties
             this.ExternalLists = externalLists;
 
-            // sets the first external list definition as activ list definition:
+            // sets the first external list definition as active list definition:
             if (externalLists.Count > 0)
                 this.ExternalList = externalLists[0];
         }

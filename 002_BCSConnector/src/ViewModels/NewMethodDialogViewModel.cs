@@ -70,8 +70,8 @@ namespace BCSConnector.ViewModels
         /// <summary>
         /// Constructor
         /// </summary>
-        /// <param name="sapConnection">Curretn SAp connection</param>
-        /// <param name="entityInfo">Current entinty info</param>
+        /// <param name="sapConnection">Current SAP connection</param>
+        /// <param name="entityInfo">Current entity info</param>
         public NewMethodDialogViewModel(SAPConnection sapConnection, EntityInfo entityInfo)
         {
             this.SAPConnection = sapConnection;
