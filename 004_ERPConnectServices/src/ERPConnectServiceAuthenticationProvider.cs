@@ -3,7 +3,7 @@ using System;
 namespace ERPConnectServices
 {
     /// <summary>
-    /// Represents an implementation of <see cref="IAuthenticationProvider"/> providing auhtentication based on specified credentials (username and password).
+    /// Represents an implementation of <see cref="IAuthenticationProvider"/> providing authentication based on specified credentials (username and password).
     /// </summary>
     public sealed class ERPConnectServiceAuthenticationProvider : IAuthenticationProvider
     {
