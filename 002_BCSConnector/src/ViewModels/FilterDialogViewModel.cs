@@ -136,22 +136,20 @@ namespace BCSConnector.ViewModels
                     }
                 }
 
-                // Indexes InputParameters by MappingName only when the name is one of the input
-                // parameter names; otherwise the mapping check below reports the missing mapping.
-                if (this.FilterDescriptorInfo.Type == FilterTypes.Limit &&
-                    this.FilterDescriptorInfo.MappingType == MappingTypes.InputParameter && 
-                    !string.IsNullOrWhiteSpace(this.FilterDescriptorInfo.MappingName) &&
-                    this.InputParameterNames.Contains(this.FilterDescriptorInfo.MappingName) &&
+                bool limitOnInputParameter = this.FilterDescriptorInfo.Type == FilterTypes.Limit &&
+                    this.FilterDescriptorInfo.MappingType == MappingTypes.InputParameter;
+
+                // The mapping is checked first, so InputParameters is indexed by MappingName only
+                // when the name is one of the input parameter names.
+                if (string.IsNullOrWhiteSpace(this.FilterDescriptorInfo.MappingName) ||
+                    (limitOnInputParameter && !this.InputParameterNames.Contains(this.FilterDescriptorInfo.MappingName)))
+                {
+                    message = "Field or input parameter mapping must be defined.";
+                }
+                else if (limitOnInputParameter &&
                     !TypeHelper.AreConvertable(this.MethodInfo.InputParameters[this.FilterDescriptorInfo.MappingName].TypeName, typeof(int).ToString()))
                 {
                     message = "Filter data type of Integer for LIMIT type cannot be assigned to input parameter.";
-                }
-                else if (string.IsNullOrWhiteSpace(this.FilterDescriptorInfo.MappingName) ||
-                    (this.FilterDescriptorInfo.Type == FilterTypes.Limit &&
-                     this.FilterDescriptorInfo.MappingType == MappingTypes.InputParameter &&
-                     !this.InputParameterNames.Contains(this.FilterDescriptorInfo.MappingName)))
-                {
-                    message = "Field or input parameter mapping must be defined.";
                 }
                 else if (this.EntityObjectType == ObjectTypes.Table && this.FilterDescriptorInfo.MappingType == MappingTypes.InputParameter)
                 {
