@@ -25,7 +25,6 @@ namespace WebServiceDesigner.DataModels
 		#region Fields
 
 		private string _name;
-		private string _signature;
 		private ParameterInfoCollection _parameters;
 		private VariableInfoCollection _variables;
 		private ActivityInfoCollection _activities;
@@ -46,33 +45,31 @@ namespace WebServiceDesigner.DataModels
 			{
 				// The signature is recomputed on every read, so later parameter or name changes
 				// are reflected.
-				_signature = null;
-				if (_signature == null)
+				string signature;
+
+				// A package already placed in the context wins; the application's current
+				// package is only a fallback, set inside a scope so the outer context is left
+				// as it was.
+				PackageInfo package = ObjectContext.Get<PackageInfo>(false);
+
+				using (ObjectContext.BeginScope())
 				{
-					// A package already placed in the context wins; the application's current
-					// package is only a fallback, set inside a scope so the outer context is left
-					// as it was.
-					PackageInfo package = ObjectContext.Get<PackageInfo>(false);
+					if (package == null) package = DesignerContext.CurrentPackage;
+					ObjectContext.Set(package);
 
-					using (ObjectContext.BeginScope())
+					if (package != null && package.IsECSCoreTarget)
 					{
-						if (package == null) package = DesignerContext.CurrentPackage;
-						ObjectContext.Set(package);
-
-						if (package != null && package.IsECSCoreTarget)
-						{
-							// The return type name is needed only by code generation; here it is
-							// discarded.
-							string returnTypeName = null;
-							_signature = GetSignatureForECSCore(out returnTypeName);
-						}
-						else
-						{
-							_signature = GetSignature();
-						}
+						// The return type name is needed only by code generation; here it is
+						// discarded.
+						string returnTypeName = null;
+						signature = GetSignatureForECSCore(out returnTypeName);
+					}
+					else
+					{
+						signature = GetSignature();
 					}
 				}
-				return _signature;
+				return signature;
 			}
 		}
 
@@ -141,7 +138,7 @@ namespace WebServiceDesigner.DataModels
 		}
 
 		/// <summary>
-		/// The signature is not copied; the clone computes its own on each read.
+		/// The signature is computed on each read, so the clone's follows its own name and parameters.
 		/// </summary>
 		public override object Clone()
 		{
