@@ -95,10 +95,6 @@ namespace ERPConnectServices
                 web.AllowUnsafeUpdates = true;
                 farm.Update();
             }
-            catch
-            {
-                throw;
-            }
             finally
             {
                 web.AllowUnsafeUpdates = oldAllowUnsafeUpdates;

@@ -122,10 +122,6 @@ namespace ERPConnectServices
                 // the caller.
                 farm.Update();
             }
-            catch
-            {
-                throw;
-            }
             finally
             {
                 web.AllowUnsafeUpdates = oldAllowUnsafeUpdates;
