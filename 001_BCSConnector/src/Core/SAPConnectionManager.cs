@@ -132,16 +132,22 @@ namespace BCSConnector.Core
         public void FlushConnectionCache()
         {
             _rwlock.AcquireWriterLock(100000);
-            foreach (var item in _connections)
+            try
             {
-                if (item.Value.Ping())
+                foreach (var item in _connections)
                 {
-                    item.Value.Close();
+                    if (item.Value.Ping())
+                    {
+                        item.Value.Close();
+                    }
+                    item.Value.Dispose();
                 }
-                item.Value.Dispose();
+                this._connections.Clear();
             }
-            this._connections.Clear();
-            _rwlock.ReleaseWriterLock();
+            finally
+            {
+                _rwlock.ReleaseWriterLock();
+            }
         }
     }
 }
