@@ -382,13 +382,13 @@ namespace ERPConnectServices
         }
 
         /// <summary>
-        /// Subscribing to change notification throws NotSupportedException. This matches
-        /// SupportsChangeNotification returning false.
+        /// No change notification is raised, as SupportsChangeNotification returns false, but
+        /// subscribing is accepted: grids and binding sources subscribe to any binding list.
         /// </summary>
         event ListChangedEventHandler IBindingList.ListChanged
         {
-            add { throw new NotSupportedException(); }
-            remove { throw new NotSupportedException(); }
+            add { }
+            remove { }
         }
 
         void IBindingList.RemoveIndex(PropertyDescriptor property)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.ComponentModel;
 using System.Data;
 using System.IO;
 using System.ServiceModel;
@@ -144,6 +145,8 @@ namespace ERPConnectServices.Server.Common.Tests
             Assert.Equal(3, table.RowCount);
             Assert.Throws<ArgumentException>(() => list.Add(new ERPStructure()));
             Assert.Throws<ArgumentException>(() => list[0] = CreateTable().Rows[0]);
+            // A grid or binding source subscribes to ListChanged of any binding list.
+            ((IBindingList)table).ListChanged += (sender, e) => { };
 
             table.Columns = null;
             Assert.Equal(0, table.RowCount);
