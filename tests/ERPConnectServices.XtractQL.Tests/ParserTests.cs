@@ -26,15 +26,15 @@ namespace ERPConnectServices.XtractQL.Tests
         [Fact]
         public void Tokenizer_ReadsKeywordsOperatorsLiteralsCommentsAndVariables()
         {
-            Tokenizer tokenizer = new Tokenizer("select x <> 'it''s' // note\n AND y LE -3.5 /* block */ [a]]b] |MDX| @var-1 12;");
+            Tokenizer tokenizer = new Tokenizer("select x <> 'it''s' // note\n AND y LE -3.5 /* block */ [a]]b] |MDX| @var-1 12 422.94;");
             List<Token> tokens = new List<Token>();
             Assert.Equal(TokenKind.Select, tokenizer.Peek().Type);
             for (Token token = tokenizer.Next(); token.Type != TokenKind.EOT; token = tokenizer.Next())
                 tokens.Add(token);
 
-            Assert.Equal("Select Identifier NotEqual String And Identifier LessThanOrEqual Number StringPassThrough StringPassThrough Variable Integer Semikolon",
+            Assert.Equal("Select Identifier NotEqual String And Identifier LessThanOrEqual Number StringPassThrough StringPassThrough Variable Integer Number Semikolon",
                 string.Join(" ", tokens.Select(t => t.Type)));
-            Assert.Equal(new[] { "select", "x", "NE", "it's", "AND", "y", "LE", "-3.5", "a]b", "MDX", "var-1", "12", null }, tokens.Select(t => t.Value));
+            Assert.Equal(new[] { "select", "x", "NE", "it's", "AND", "y", "LE", "-3.5", "a]b", "MDX", "var-1", "12", "422.94", null }, tokens.Select(t => t.Value));
         }
 
         [Theory]

@@ -326,9 +326,9 @@ namespace ERPConnectServices.XtractQL
 							Abort("Comments must begin with '//' or '/*'.");
 						break;
 					default:
-						// Order matters. ScanInteger claims every token that starts with a digit,
-						// so ScanNumber only ever sees text beginning with '+' or '-', such as
-						// "-3.5", which becomes a Number token.
+						// Order matters. ScanInteger claims every token that starts with a digit
+						// and has no fractional part, so ScanNumber sees text beginning with '+'
+						// or '-', such as "-3.5", and decimals such as "3.5": Number tokens.
 						if((token = ScanInteger()) != null)
 							return token;
 						if((token = ScanNumber()) != null)
@@ -384,10 +384,18 @@ namespace ERPConnectServices.XtractQL
 		{
 			if(Char.IsDigit(_text[_i]))
 			{
+				int start = _i;
 				StringBuilder builder = new StringBuilder(_text[_i].ToString());
 				_i++;
 				while(_i < _text.Length && Char.IsDigit(_text[_i]))
 					builder.Append(_text[_i++]);
+
+				// Digits with a fractional part are left to ScanNumber.
+				if(_text[_i] == '.' && Char.IsDigit(_text[_i + 1]))
+				{
+					_i = start;
+					return null;
+				}
 
 				return new Token(TokenKind.Integer, builder.ToString());
 			}
