@@ -58,7 +58,7 @@ namespace ERPConnectServices
 
     /// <summary>
     /// Saved query parameters, keyed by name, are persisted as three parallel "|"-separated
-    /// settings strings.
+    /// settings strings. A "%" or "|" in a value is written as "%25" or "%7C".
     /// </summary>
     public class Parameter
     {
@@ -79,12 +79,11 @@ namespace ERPConnectServices
             string[] keys = Settings.Default.ParameterKeys.Split(separator);
             string[] types = Settings.Default.ParameterTypes.Split(separator);
             string[] values = Settings.Default.ParameterValues.Split(separator);
-            // Lists whose lengths do not match are dropped silently. A value containing "|" causes
-            // such a mismatch, so it is lost on the next load.
+            // Lists whose lengths do not match are dropped silently.
             if (types.Length != keys.Length || values.Length != keys.Length)
                 return;
             for (int i = 0; i < keys.Length; i++)
-                List.Add(keys[i], new Parameter(types[i], values[i]));
+                List.Add(keys[i], new Parameter(types[i], values[i].Replace("%7C", "|").Replace("%25", "%")));
         }
 
         public static void SaveList()
@@ -99,7 +98,7 @@ namespace ERPConnectServices
             {
                 parameterKeys[index] = parameter.Key;
                 parameterTypes[index] = parameter.Value.Type;
-                parameterValues[index++] = parameter.Value.Value;
+                parameterValues[index++] = parameter.Value.Value.Replace("%", "%25").Replace("|", "%7C");
             }
             string separator = "|";
             Settings.Default.ParameterKeys = string.Join(separator, parameterKeys);

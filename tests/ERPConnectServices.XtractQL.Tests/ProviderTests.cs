@@ -111,6 +111,10 @@ namespace ERPConnectServices.XtractQL.Tests
             Parameter.List.Clear();
             Parameter.List.Add("ID", new Parameter("STRING", "SQ"));
             Parameter.List.Add("MAX", new Parameter("int32", "400"));
+            Parameter.List.Add("TEXT", new Parameter("STRING", "a|b%7C"));
+            Parameter.SaveList();
+            Parameter.LoadList();
+            Assert.Equal("a|b%7C", Parameter.List["TEXT"].Value);
             Connection co = new Connection { Host = "localhost", SystemNumber = "00", Client = "800", Language = "EN", Username = "ECSUSER", Password = "Welcome1" };
             try
             {
@@ -129,6 +133,7 @@ namespace ERPConnectServices.XtractQL.Tests
             finally
             {
                 Parameter.List.Clear();
+                Parameter.SaveList();
             }
         }
 
