@@ -128,9 +128,9 @@ namespace WebServiceDesigner.Tests
             }
             Assert.Equal("Double", DataTypeHelper.GetDataTypeFromABAPType("F"));
 
-            package.Description = @"Orders of C:\Orders";
+            package.Description = "Orders of C:\\Orders\r\nby date";
             string service = package.GenerateSourceCodes(false)[@"ISAPI\Orders.svc"];
-            Assert.Contains(@"Description = ""Orders of C:\\Orders""", service);
+            Assert.Contains(@"Description = ""Orders of C:\\Orders\r\nby date""", service);
         }
 
         static XmlNode SaveAndLoad(Action<XmlTextWriter> save)
