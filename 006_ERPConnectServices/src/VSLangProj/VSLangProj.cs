@@ -18,12 +18,20 @@ namespace VSLangProj
 #region Methods
 
 	/// <summary>
+	/// The _VtblGap methods hold the slots of the members that are not declared here (DTE, Parent,
+	/// ContainingProject, Count and Item before the enumerator, Find after it), so each method
+	/// keeps its COM slot.
+	/// </summary>
+	void _VtblGap1_5();
+
+	/// <summary>
 	/// The custom marshaler exposes the COM enumerator behind DispId -4 (DISPID_NEWENUM) as a .NET
 	/// IEnumerator, so foreach over References works.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=1.0.3300.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 	[DispId(-4)]
 	new System.Collections.IEnumerator GetEnumerator();
+	void _VtblGap2_1();
 	
 	/// <summary>
 	/// Adds an assembly reference by file path; the path goes across as a BSTR.
