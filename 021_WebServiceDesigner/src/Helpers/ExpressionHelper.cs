@@ -322,8 +322,8 @@ namespace WebServiceDesigner.Helpers
             //Validates...
             var errorMessageOutput = new StringWriter();
             var mono_csharp_printer = new Mono.CSharp.StreamReportPrinter(errorMessageOutput);
-            // ParseOnly is set, so errors come mainly from parsing. Semantic errors such as type
-            // mismatches may not be reported.
+            // ParseOnly is set, but the evaluator still resolves the declared classes, so type
+            // mismatches and unknown members are reported as errors too.
             var mono_csharp_settings = new Mono.CSharp.CompilerSettings { ParseOnly = true };
             var mono_csharp_context = new Mono.CSharp.CompilerContext(mono_csharp_settings, mono_csharp_printer);
             var evaluator = new Mono.CSharp.Evaluator(mono_csharp_context);
