@@ -306,10 +306,18 @@ namespace ERPConnectServices.XtractQL
         {
             if (Char.IsDigit(_text[_i]))
             {
+                int start = _i;
                 StringBuilder num = new StringBuilder(_text[_i].ToString());
                 _i += 1;
 
                 while (_i < _text.Length && Char.IsDigit(_text[_i])) num.Append(_text[_i++]);
+
+                // Digits with a fractional part are left to ScanNumber.
+                if (_text[_i] == '.' && Char.IsDigit(_text[_i + 1]))
+                {
+                    _i = start;
+                    return null;
+                }
 
                 return new Token(TokenKind.Integer, num.ToString());
             }
