@@ -75,7 +75,7 @@ namespace WebServiceDesigner.Tests
             table.Mappings.Add(new MappingInfo(MappingDirections.Output) { Name = "count", DataType = "Int32", Value = "${Table:RESULT}.Rows.Count" });
 
             var flights = SAPHelper.CreateTableActivityInfo(SapTests.Connection(), "SFLIGHT", "Flights");
-            flights.WhereClause = "CURRENCY = '@cur'";
+            flights.WhereClause = "CURRENCY =\r\n'@cur'";
             flights.WhereClauseParameters.Add(new TableWhereClauseParameterInfo { Name = "@cur", Expression = "${Parameter:currency}" });
             var seats = new MappingInfo(MappingDirections.Output) { Name = "seats", DataType = "List of Int32", Value = "${Table:RESULT}" };
             seats.Setters.Add(new MappingSetterInfo { Name = "Item", DataType = "Int32", Value = "${Field:SEATSMAX}" });

@@ -271,7 +271,7 @@ namespace WebServiceDesigner.DataModels
 					var expression = ExpressionHelper.ParseValue(whereClauseParameter.Expression ?? string.Empty, whereExpressionObjects);
 					parameters.AppendFormat(", {0}", expression);
 				}
-				sourceCode.AppendLineWithIndent("{0}.WhereClause = string.Format(\"{1}\"{2});", settingsVariableName, whereClause.Replace("\\", "\\\\").Replace("\"", "\\\""), parameters);
+				sourceCode.AppendLineWithIndent("{0}.WhereClause = string.Format(\"{1}\"{2});", settingsVariableName, whereClause.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r", "\\r").Replace("\n", "\\n"), parameters);
 			}
 			sourceCode.AppendLine();
 			sourceCode.AppendLineWithIndent("var {0} = client.ExecuteTableQuery(\"{1}\", {2});", resultVariableName, this.Name, settingsVariableName);
